@@ -1,0 +1,64 @@
+using DBACCESS;
+using SQLPUB;
+using System.Collections.Generic;
+using System.Data;
+
+namespace LgcPUB
+{
+    /// <summary>
+    /// Data access for the bill master custom field settings of one company and module.
+    /// </summary>
+    public class Lgc_Bill_MasterField : LgcBase
+    {
+        #region 1.查询当前用户的自定义字段设置(公共方法）
+        public static DataTable Select(string connString, string Company, string modulecode)
+        {
+            return DataAccess.ExecDataTableQuery(connString, SQLBase_BillMasterField.Select(Company, modulecode));
+        }
+        #endregion
+
+        #region 2.修改当前用户的自定义字段设置
+        /// <summary>
+        /// 修改当前用户的自定义字段设置
+        /// </summary> 
+        public static string Update(string connString, string moduleCode, string companyID, bool isDefaultSet, string operatorID, DataTable changeFieldTable)
+        {
+            IList<string> cmdList = new List<string>();
+
+            //过滤掉自定义设置字段所需数据行
+            string sqlFilter = LgcCommon.CustomSetFieldFilter();
+            // Only rows matching the shared custom-set filter become master update statements, and
+            // none matching gives an empty list.
+            DataRow[] editRowArray = changeFieldTable.Select(sqlFilter);
+
+            foreach (DataRow modifyRow in editRowArray)
+            {
+                cmdList.Add(SQLBase_BillMasterField.Update(moduleCode, companyID, isDefaultSet, operatorID, modifyRow));
+            }
+
+            // One data-layer call runs every statement, and "0" follows only when it returns
+            // without throwing.
+            DataAccess.ExecuteNonQuery(connString, cmdList);
+            return "0";
+        }
+        #endregion
+
+        #region 3.将公司设置的字段设置恢复成全局默认设置
+        /// <summary>
+        /// 将公司设置的字段设置恢复成全局默认设置
+        /// </summary>
+        public static string ClearCustomSetField(string connString, string moduleCode, string companyID, bool isDefaultSet, string operatorID, DataTable changeFieldTable)
+        {
+            IList<string> cmdList = new List<string>();
+
+            // This reset uses the detail-field SQL builder, and the passed table is ignored in
+            // favour of null.
+            cmdList.Add(SQLBase_BillDetailField.ClearCustomSetField(moduleCode, companyID, isDefaultSet, operatorID, null));
+
+            DataAccess.ExecuteNonQuery(connString, cmdList);
+
+            return "0";
+        }
+        #endregion
+    }
+}
