@@ -5,7 +5,6 @@ namespace Utility
     using System.Diagnostics;
     using System.IO;
     using System.Management;
-    using System.ServiceProcess;
     using System.Windows.Forms;
     using System.Threading;
     using Utility.Enums;

@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 using System.Runtime.CompilerServices;
 using System;
 using System.Xml.Linq;
-using Microsoft.Office.Interop.Excel;
 using System.Linq;
 
 

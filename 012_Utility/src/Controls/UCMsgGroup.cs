@@ -291,4 +291,14 @@ namespace Utility.Controls
             set { this._dialogResult = value; }
         }
     }
+
+    /// <summary>
+    /// 用户选择用户建议的按钮时的事件委托
+    /// </summary>
+    public delegate void GroupExpandEventArgsHandle(object sender, GroupExpandEventArgs e);
+
+    /// <summary>
+    /// 当前用户对话框处理后返回结果的事件委托
+    /// </summary>
+    public delegate void DialogResultEventArgsHandle(object sender, DialogResultEventArgs e);
 }
