@@ -252,13 +252,13 @@ namespace FenbeRel
                         {
                             tran.Commit();
                             bm.IsOK = true;
-                            bm.Msg = Utility.Util.GetCol0Row0(ds);
+                            bm.Msg = Util.GetCol0Row0(ds);
                         }
                         else
                         {
                             tran.Rollback();
                             bm.IsOK = false;
-                            bm.Msg = Utility.Util.GetCol0Row0(ds);
+                            bm.Msg = Util.GetCol0Row0(ds);
                         }
                     }
                 }

@@ -56,7 +56,7 @@ namespace FenbeRel
                     else { msg.IsOK = false; msg.Msg = str; }
                     break;
                 case "MovOutInAuditBill":
-                    msg = FenbeRel.Lgc.LgcMoveOut.MovOutInAuditBill(list[0], list[1], list[2], list[3]);
+                    msg = LgcMoveOut.MovOutInAuditBill(list[0], list[1], list[2], list[3]);
                     break;
                 default:
                     msg.IsOK = false;
@@ -416,7 +416,7 @@ namespace FenbeRel
                     msg = LgcPosSale.Cashier(strs, table);
                     break;
                 case "promotion":
-                    msg = FenbeRel.Lgc.LgcPosSale.promotion(strs, table);
+                    msg = LgcPosSale.promotion(strs, table);
                     break;
 
                 default:

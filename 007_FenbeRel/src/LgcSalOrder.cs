@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using DBACCESS;
 using FenbeRel.Model;
-using FenbeRel.dataBase;
 
 namespace FenbeRel
 {

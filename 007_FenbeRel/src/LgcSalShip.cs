@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using DBACCESS;
 using FenbeRel.Model;
-using FenbeRel.dataBase;
 using Utility;
 
 namespace FenbeRel

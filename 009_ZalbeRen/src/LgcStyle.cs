@@ -1,4 +1,3 @@
-using DbAccess;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -201,13 +201,13 @@ namespace ZenleRix.api
                     if (LgcBase.GetConfig("AllowLogin") != ErrorCodeMenu.Success)
                     {
                         response.IsOK = false;
-                        if (isNull(LgcBase.GetConfig("Massage")))
+                        if (isNull(LgcBase.GetConfig("Message")))
                         {
                             response.Msg = "系统暂未开放!";
                         }
                         else
                         {
-                            response.Msg = LgcBase.GetConfig("Massage");
+                            response.Msg = LgcBase.GetConfig("Message");
                         }
                         return response;
                     }
