@@ -15,6 +15,14 @@ namespace ExManagement
 			objExManager.ProcessExeception(connString, ex, errorCode, layerName, userCode, webFlag, strExtention);
 		}
 
+		/// <summary>
+		/// 非web方式处理异常，用户为 UserID
+		/// </summary>
+		public static void ProcessExeception(string connString, Exception ex, string errorCode, string layerName)
+		{
+			objExManager.ProcessExeception(connString, ex, errorCode, layerName, userID, false);
+		}
+
 		public static void ProcessExeception(string connString, Exception ex, string errorCode, LayerName enumLayer, string userCode, bool webFlag, params string[] strExtention)
 		{
 			// The enum member's name is used as the handler name, so it must match a Name in the

@@ -87,6 +87,9 @@ namespace SQLPUB
     {
         Select,
         Add,
-        Update
+        Update,
+        Insert,
+        Delete,
+        SQL
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Data;
 using System.Runtime.Remoting;
-using MessageSystem.Properties;
 
 namespace SQLPUB
 {
