@@ -173,6 +173,11 @@ namespace DBACCESS
             return sqlHelper.TranExecuteNonQuery(idbTrans, commandText, parameters, DefaultCommandTimeout);
         }
 
+        public static int TranExecuteNonQuery(IDbTransaction idbTrans, IList<string> commandTextList)
+        {
+            return sqlHelper.TranExecuteNonQuery(idbTrans, commandTextList, DefaultCommandTimeout);
+        }
+
         public static T TranExecuteScalar<T>(IDbTransaction idbTrans, string commandText)
         {
             return sqlHelper.TranExecuteScalar<T>(idbTrans, commandText, DefaultCommandTimeout);

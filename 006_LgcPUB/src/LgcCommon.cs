@@ -907,7 +907,7 @@ namespace LgcPUB
         /// <returns></returns>
         public static string CustomSetFieldFilter()
         {
-            return string.Format("{0} = '1' Or {1} = '1' Or {2} Is Not Null", Utility.CommonConst.CustomSetField.ShowFlag, Utility.CommonConst.CustomSetField.AllowUserModify, Utility.CommonConst.CustomSetField.AllowNullOrEmpty);
+            return string.Format("{0} = '1' Or {1} = '1' Or {2} Is Not Null", StringHelper.ShowFlag_FieldName_Const, StringHelper.AllowUserModify_FieldName_Const, StringHelper.AllowNullOrEmpty_FieldName_Const);
         }
     }
 }

@@ -1,6 +1,5 @@
 using ExManagement;
 using SQLAF;
-using SQLAF.DBAccess;
 using System;
 
 
