@@ -1,0 +1,360 @@
+// SQL Server stand-in (stubs/SqlServer): runs one client session's T-SQL in SQLite. Each statement
+// of a batch is rewritten by SqlRewriter and run on its own, so that each gets its own result set
+// or row count as SQL Server sends them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Mono.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    /// <summary>
+    /// SQL Server 的错误（号、级别、内容），以 ERROR 令牌发给客户端
+    /// </summary>
+    public class SqlError : Exception
+    {
+        public int Number { get; private set; }
+        public byte Class { get; private set; }
+        public byte State { get; private set; }
+
+        public SqlError(int number, string message, byte state = 1, byte severity = 16) : base(message)
+        {
+            Number = number;
+            State = state;
+            Class = severity;
+        }
+    }
+
+    /// <summary>
+    /// 结果列的类型（按 SQL Server 类型发送）
+    /// </summary>
+    public enum ColType { TinyInt, SmallInt, Int, BigInt, Bit, Float, Decimal, DateTime, NVarChar, VarBinary }
+
+    /// <summary>
+    /// 结果列
+    /// </summary>
+    public class Column
+    {
+        public string Name;
+        public ColType Type;
+        public byte Precision = 38;
+        public byte Scale;
+        public bool Long;
+    }
+
+    /// <summary>
+    /// 一条语句的结果：结果集或影响行数
+    /// </summary>
+    public class StatementResult
+    {
+        public List<Column> Columns;
+        public List<object[]> Rows;
+        public long RowCount = -1;
+    }
+
+    /// <summary>
+    /// 一个会话的执行器：一个 SQLite 连接，事务开始、提交、回滚
+    /// </summary>
+    public class SqlEngine : IDisposable
+    {
+        private readonly SqliteConnection conn;
+        public bool InTransaction { get; private set; }
+
+        public SqlEngine(string dbFile)
+        {
+            conn = new SqliteConnection("Data Source=" + dbFile + ";Version=3;Default Timeout=30");
+            conn.Open();
+            Run("PRAGMA busy_timeout = 30000");
+            Run("PRAGMA journal_mode = WAL");
+        }
+
+        public bool HasTables()
+        {
+            using (SqliteCommand cmd = new SqliteCommand("SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'", conn))
+            {
+                return System.Convert.ToInt64(cmd.ExecuteScalar()) > 0;
+            }
+        }
+
+        private void Run(string sql)
+        {
+            using (SqliteCommand cmd = new SqliteCommand(sql, conn))
+            {
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        public void Begin()
+        {
+            if (!InTransaction)
+            {
+                Run("BEGIN IMMEDIATE");
+                InTransaction = true;
+            }
+        }
+
+        public void Commit()
+        {
+            if (InTransaction)
+            {
+                InTransaction = false;
+                Run("COMMIT");
+            }
+        }
+
+        public void Rollback()
+        {
+            if (InTransaction)
+            {
+                InTransaction = false;
+                Run("ROLLBACK");
+            }
+        }
+
+        /// <summary>
+        /// 执行一批 T-SQL；结果逐条放入 results，出错时抛 SqlError（之前的结果保留在 results 中）
+        /// </summary>
+        public List<StatementResult> Execute(string tsql, IDictionary<string, object> parameters, List<StatementResult> results = null)
+        {
+            results = results ?? new List<StatementResult>();
+            foreach (Statement stmt in SqlRewriter.Translate(tsql))
+            {
+                switch (stmt.Kind)
+                {
+                    case StatementKind.Ignored:
+                        continue;
+                    case StatementKind.Begin:
+                        Begin();
+                        continue;
+                    case StatementKind.Commit:
+                        if (!InTransaction)
+                            throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+                        Commit();
+                        continue;
+                    case StatementKind.Rollback:
+                        if (!InTransaction)
+                            throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+                        Rollback();
+                        continue;
+                    case StatementKind.Exec:
+                        throw new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", stmt.Sql), 62);
+                }
+                results.Add(RunStatement(stmt, parameters));
+            }
+            return results;
+        }
+
+        private StatementResult RunStatement(Statement stmt, IDictionary<string, object> parameters)
+        {
+            try
+            {
+                using (SqliteCommand cmd = new SqliteCommand(stmt.Sql, conn))
+                {
+                    if (parameters != null)
+                    {
+                        foreach (KeyValuePair<string, object> p in parameters)
+                        {
+                            if (stmt.Sql.IndexOf(p.Key, StringComparison.OrdinalIgnoreCase) >= 0)
+                            {
+                                cmd.Parameters.Add(new SqliteParameter(p.Key, ToSqlite(p.Value)));
+                            }
+                        }
+                    }
+                    using (SqliteDataReader reader = cmd.ExecuteReader())
+                    {
+                        StatementResult result = new StatementResult();
+                        if (stmt.Kind == StatementKind.Query)
+                        {
+                            ReadRows(reader, result);
+                        }
+                        else if (stmt.Kind == StatementKind.Dml)
+                        {
+                            result.RowCount = reader.RecordsAffected;
+                        }
+                        return result;
+                    }
+                }
+            }
+            catch (SqliteException e)
+            {
+                throw Translate(e, stmt.Sql);
+            }
+        }
+
+        /// <summary>
+        /// SQLite 的错误换成 SQL Server 对同一情况给的错误号
+        /// </summary>
+        private static SqlError Translate(SqliteException e, string sql)
+        {
+            string msg = e.Message;
+            int nl = msg.IndexOf('\n');
+            string detail = nl >= 0 ? msg.Substring(nl + 1).Trim() : msg;
+            if (detail.StartsWith("no such table: "))
+                return new SqlError(208, string.Format("Invalid object name '{0}'.", detail.Substring(15)));
+            if (detail.StartsWith("no such column: "))
+                return new SqlError(207, string.Format("Invalid column name '{0}'.", detail.Substring(16)));
+            if (detail.StartsWith("UNIQUE constraint failed") || detail.StartsWith("PRIMARY KEY"))
+                return new SqlError(2627, "Violation of PRIMARY KEY constraint. Cannot insert duplicate key. (" + detail + ")", 1, 14);
+            if (detail.StartsWith("NOT NULL constraint failed: "))
+                return new SqlError(515, string.Format("Cannot insert the value NULL into column '{0}'.", detail.Substring(28)));
+            if (detail.Contains("syntax error"))
+                return new SqlError(102, "Incorrect syntax (" + detail + ") in: " + sql);
+            return new SqlError(50000, detail + " in: " + sql);
+        }
+
+        /// <summary>
+        /// 参数值换成 SQLite 存储的形式（日期存为文本 yyyy-MM-dd HH:mm:ss.fff）
+        /// </summary>
+        public static object ToSqlite(object value)
+        {
+            if (value == null || value is DBNull) return DBNull.Value;
+            if (value is DateTime) return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+            if (value is decimal) return (double)(decimal)value;
+            if (value is bool) return (bool)value ? 1L : 0L;
+            if (value is Guid) return value.ToString();
+            return value;
+        }
+
+        private static void ReadRows(SqliteDataReader reader, StatementResult result)
+        {
+            int n = reader.FieldCount;
+            result.Rows = new List<object[]>();
+            while (reader.Read())
+            {
+                object[] row = new object[n];
+                for (int i = 0; i < n; i++)
+                {
+                    try
+                    {
+                        row[i] = reader.GetValue(i);
+                    }
+                    catch (FormatException)
+                    {
+                        row[i] = reader.GetString(i);
+                    }
+                }
+                result.Rows.Add(row);
+            }
+            result.RowCount = result.Rows.Count;
+            result.Columns = new List<Column>();
+            for (int i = 0; i < n; i++)
+            {
+                result.Columns.Add(MakeColumn(reader.GetName(i), reader.GetDataTypeName(i), result.Rows, i));
+            }
+        }
+
+        /// <summary>
+        /// 列类型：有声明类型按声明类型，否则按值；值与类型不符时改为文本列
+        /// </summary>
+        private static Column MakeColumn(string name, string decl, List<object[]> rows, int index)
+        {
+            Column col = new Column { Name = name };
+            string baseType = (decl ?? "").ToLowerInvariant();
+            int paren = baseType.IndexOf('(');
+            int[] args = new int[0];
+            if (paren >= 0)
+            {
+                args = baseType.Substring(paren + 1).TrimEnd(')').Split(',')
+                    .Select(a => { int v; return int.TryParse(a.Trim(), out v) ? v : 0; }).ToArray();
+                baseType = baseType.Substring(0, paren).Trim();
+            }
+            IEnumerable<object> values = rows.Select(r => r[index]).Where(v => !(v is DBNull));
+            switch (baseType)
+            {
+                case "int": case "integer": col.Type = ColType.Int; break;
+                case "bigint": col.Type = ColType.BigInt; break;
+                case "smallint": col.Type = ColType.SmallInt; break;
+                case "tinyint": col.Type = ColType.TinyInt; break;
+                case "bit": col.Type = ColType.Bit; break;
+                case "float": case "real": col.Type = ColType.Float; break;
+                case "decimal": case "numeric": case "money": case "smallmoney":
+                    col.Type = ColType.Decimal;
+                    col.Precision = (byte)(args.Length > 0 && args[0] > 0 ? args[0] : 18);
+                    col.Scale = (byte)(args.Length > 1 ? args[1] : baseType.EndsWith("money") ? 4 : 0);
+                    break;
+                case "datetime": case "smalldatetime": case "date": case "datetime2": col.Type = ColType.DateTime; break;
+                case "varbinary": case "binary": case "image": case "blob": col.Type = ColType.VarBinary; break;
+                case "": col.Type = InferType(values); break;
+                default: col.Type = ColType.NVarChar; break;
+            }
+            if (col.Type == ColType.Decimal && decl.Length == 0)
+            {
+                col.Scale = (byte)Math.Min(10, values.Select(v => (decimal.GetBits((decimal)v)[3] >> 16) & 0xFF).DefaultIfEmpty(0).Max());
+            }
+            if (!values.All(v => Fits(col.Type, v)))
+            {
+                col.Type = values.All(v => v is byte[]) ? ColType.VarBinary : ColType.NVarChar;
+            }
+            for (int r = 0; r < rows.Count; r++)
+            {
+                rows[r][index] = Convert(col.Type, rows[r][index]);
+            }
+            col.Long = rows.Any(r => r[index] is string && ((string)r[index]).Length > 4000 || r[index] is byte[] && ((byte[])r[index]).Length > 8000);
+            return col;
+        }
+
+        private static ColType InferType(IEnumerable<object> values)
+        {
+            if (!values.Any() || values.Any(v => v is string)) return ColType.NVarChar;
+            if (values.All(v => v is long)) return values.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? ColType.Int : ColType.BigInt;
+            if (values.All(v => v is long || v is double)) return ColType.Float;
+            if (values.All(v => v is decimal)) return ColType.Decimal;
+            if (values.All(v => v is byte[])) return ColType.VarBinary;
+            return ColType.NVarChar;
+        }
+
+        private static bool Fits(ColType type, object v)
+        {
+            switch (type)
+            {
+                case ColType.NVarChar: return true;
+                case ColType.VarBinary: return v is byte[];
+                case ColType.DateTime: return v is DateTime || v is string && ParseDate((string)v) != null;
+                default: return !(v is string || v is byte[] || v is DateTime);
+            }
+        }
+
+        private static object Convert(ColType type, object v)
+        {
+            if (v is DBNull) return v;
+            switch (type)
+            {
+                case ColType.TinyInt: return System.Convert.ToByte(v);
+                case ColType.SmallInt: return System.Convert.ToInt16(v);
+                case ColType.Int: return System.Convert.ToInt32(v);
+                case ColType.BigInt: return System.Convert.ToInt64(v);
+                case ColType.Bit: return System.Convert.ToBoolean(v);
+                case ColType.Float: return System.Convert.ToDouble(v);
+                case ColType.Decimal: return System.Convert.ToDecimal(v);
+                case ColType.DateTime: return v is DateTime ? v : ParseDate((string)v).Value;
+                case ColType.VarBinary: return v;
+                default:
+                    if (v is DateTime) return ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+                    if (v is byte[]) return System.Text.Encoding.UTF8.GetString((byte[])v);
+                    return System.Convert.ToString(v, CultureInfo.InvariantCulture);
+            }
+        }
+
+        private static readonly string[] DateFormats = { "yyyy-MM-dd HH:mm:ss.fff", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd", "yyyyMMdd", "yyyy/MM/dd HH:mm:ss", "yyyy/MM/dd", "yyyy-MM-ddTHH:mm:ss.fff", "yyyy-MM-ddTHH:mm:ss" };
+
+        /// <summary>
+        /// 解析文本形式的日期，不能解析时为 null
+        /// </summary>
+        public static DateTime? ParseDate(string s)
+        {
+            DateTime d;
+            if (s != null && (DateTime.TryParseExact(s.Trim(), DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)
+                || s.Trim().Length >= 8 && DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)))
+            {
+                return d;
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            conn.Dispose();
+        }
+    }
+}
