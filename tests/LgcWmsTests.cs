@@ -1,0 +1,104 @@
+using System;
+using System.Data;
+using DBACCESS;
+using LgcWMS;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// LgcWMS 的规则(对 SQL Server 替身, 每个测试用自己的单号/储位)
+    /// </summary>
+    public class LgcWmsTests
+    {
+        private static void Exec(string sql)
+        {
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, sql);
+        }
+
+        private static DataTable Query(string sql)
+        {
+            return DataAccess.ExecDataTableQuery(TestDb.ConnString, sql);
+        }
+
+        [Fact]
+        public void PersonTaskStartsOnceFinishesOnceAndStaysFinished()
+        {
+            LgcWMS_TaskList taskList = new LgcWMS_TaskList();
+            // {CompanyID, BillNo, PersonnelID, UserID, SourceBillNo, TaskType, SourceBillTypeID, BillCon, StockID}
+            string[] task = { "T1", "WV-TASK", "P01", "U01", "SO-1", "1", "Sal_Ship", "", "K1" };
+
+            Assert.Equal("任务没有开始或已经完成!", taskList.ExecEspecialOperate(TestDb.ConnString, "CN", "FinishTask", task));
+            Assert.Equal("0", taskList.ExecEspecialOperate(TestDb.ConnString, "CN", "StartTask", task));
+            DataTable started = Query("SELECT Sequence, TaskStatus, BegDate FROM Wms_PickTaskPerson WHERE CompanyID = 'T1' AND BillNo = 'WV-TASK'");
+            Assert.Single(started.Rows);
+            Assert.Equal("1", started.Rows[0]["TaskStatus"]);
+            Assert.NotEqual(DBNull.Value, started.Rows[0]["BegDate"]);
+
+            Assert.Equal("0", taskList.ExecEspecialOperate(TestDb.ConnString, "CN", "FinishTask", task));
+            Assert.Equal("任务没有开始或已经完成!", taskList.ExecEspecialOperate(TestDb.ConnString, "CN", "FinishTask", task));
+            Assert.Equal("任务已经完成!", taskList.ExecEspecialOperate(TestDb.ConnString, "CN", "StartTask", task));
+            DataTable finished = Query("SELECT TaskStatus, EndDate FROM Wms_PickTaskPerson WHERE CompanyID = 'T1' AND BillNo = 'WV-TASK'");
+            Assert.Single(finished.Rows);
+            Assert.Equal("2", finished.Rows[0]["TaskStatus"]);
+            Assert.NotEqual(DBNull.Value, finished.Rows[0]["EndDate"]);
+        }
+
+        [Fact]
+        public void RemovableStorersGoUpTogetherOrNotAtAll()
+        {
+            Exec("INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode) VALUES ('T2', 'UP-A', 'K1', 'A'), ('T2', 'UP-P1', 'K1', 'P1'), ('T2', 'UP-P2', 'K1', 'P2')");
+
+            Exception ex = Assert.ThrowsAny<Exception>(() => LgcWMS_StorerMove.StorerUp(TestDb.ConnString, "T2", "U01", "P01", "K1", "UP-A", "UP-P1,UP-NONE"));
+            Assert.Contains("UP-NONE", ex.Message);
+            Assert.Equal(0, Query("SELECT 1 FROM Wms_Bas_Storer WHERE CompanyID = 'T2' AND ParentStorerID IS NOT NULL").Rows.Count);
+
+            Assert.Equal("2", LgcWMS_StorerMove.StorerUp(TestDb.ConnString, "T2", "U01", "P01", "K1", "UP-A", "'UP-P1','UP-P2'"));
+            Assert.Equal("1", LgcWMS_StorerMove.StorerDown(TestDb.ConnString, "T2", "U01", "P01", "K1", "UP-P1"));
+            DataTable rows = Query("SELECT StorerID FROM Wms_Bas_Storer WHERE CompanyID = 'T2' AND ParentStorerID = 'UP-A'");
+            Assert.Single(rows.Rows);
+            Assert.Equal("UP-P2", rows.Rows[0]["StorerID"]);
+        }
+
+        [Fact]
+        public void PickRowsOfOneLocationAreSummedAgainstItsStock()
+        {
+            Exec("INSERT INTO Wms_Inv_MaterialStorer (CompanyID, StockID, StorerID, MaterialID, SizeID, StorerQty) VALUES ('T3', 'K1', 'INV-S', 'M1', 'Z1', 5), ('T3', 'K1', 'INV-S', 'M2', 'Z1', 9)");
+            DataTable pick = new DataTable();
+            foreach (string column in new[] { "StockID", "ExpStorerID", "ExpStorerCode", "MaterialID", "MaterialCode", "SizeID", "SizeName" })
+            {
+                pick.Columns.Add(column, typeof(string));
+            }
+            pick.Columns.Add("ConfirmQty", typeof(int));
+            pick.Rows.Add("K1", "INV-S", "A-01", "M1", "MC1", "Z1", "XL", 3);
+            pick.Rows.Add("K1", "INV-S", "A-01", "M1", "MC1", "Z1", "XL", 3);
+            pick.Rows.Add("K1", "INV-S", "A-01", "M2", "MC2", "Z1", "XL", 9);
+            DataSet ds = new DataSet();
+            ds.Tables.Add(pick);
+
+            DataTable shortRows = LgcWms_ScanPublic.Comm_CheckStorerInv(TestDb.ConnString, "CN", new[] { "T3", "" }, ds).Tables[0];
+
+            Assert.Single(shortRows.Rows);
+            Assert.Equal("A-01", shortRows.Rows[0]["StorerCode"]);
+            Assert.Equal("MC1", shortRows.Rows[0]["MaterialCode"]);
+            Assert.Equal(6m, shortRows.Rows[0]["Qty"]);
+            Assert.Equal(5m, shortRows.Rows[0]["StorerQty"]);
+        }
+
+        [Fact]
+        public void SubmitThatTheDatabaseRefusesComesBackAsAMessage()
+        {
+            // Callers take an empty reply as success; a failed submit must return its message.
+            DataTable rows = new DataTable();
+            rows.Columns.Add("CompanyID", typeof(string));
+            rows.Rows.Add("T4");
+            DataSet ds = new DataSet();
+            ds.Tables.Add(rows);
+
+            DataSet reply = new LgcWms_ScanPublic().ExecEspecialOperate2(TestDb.ConnString, "CN", "WMS_MaterialSowTask", ds);
+
+            Assert.Single(reply.Tables[0].Rows);
+            Assert.False(string.IsNullOrEmpty(reply.Tables[0].Rows[0][0].ToString()));
+        }
+    }
+}
