@@ -5,8 +5,6 @@ using System.Data.SqlClient;
 using DBACCESS;
 using LanguageResource;
 using LgcWMS;
-using LgcsModel;
-using LgcSModel;
 using BrivoVio.Model;
 
 namespace BrivoVio
@@ -20,7 +18,7 @@ namespace BrivoVio
         public static string SaveStorerBindState(string BindID, string StorerCode, string BindState, string StockID)
         {
             string strSql = @"Select BindID From WMS_RFID_StorerBindState where BindID = @BindID";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@BindID", 100, BindID)
             };
@@ -34,7 +32,7 @@ UPDATE WMS_RFID_StorerBindState
 SET StockID = @StockID, StorerCode = @StorerCode, BindState = @BindState, ModifyDTM = getdate( ), BindTime = getdate( )
 WHERE BindID = @BindID
 ";
-                IDbDataParameter[] parasUpdate = new SqlParameter[]
+                IDbDataParameter[] parasUpdate = new IDbDataParameter[]
                 {
                     GetDBParamString("@BindID", 100, BindID),
                     GetDBParamString("@StorerCode", 100, StorerCode),
@@ -59,7 +57,7 @@ WHERE BindID = @BindID
 INSERT INTO WMS_RFID_StorerBindState( BindID, StockID, StorerCode, BindState, IsPutShelf, BindTime, PutShelfTime, ModifyDTM )
   SELECT @BindID BindID, @StockID StockID, @StorerCode StorerCode, @BindState BindState, 0 IsPutShelf, getdate( ) BindTime, getdate( ) PutShelfTime, getdate( ) ModifyDTM
 ";
-                IDbDataParameter[] parasInsert = new SqlParameter[]
+                IDbDataParameter[] parasInsert = new IDbDataParameter[]
                 {
                     GetDBParamString("@BindID", 100, BindID),
                     GetDBParamString("@StorerCode", 100, StorerCode),
@@ -90,7 +88,7 @@ INSERT INTO WMS_RFID_StorerBindState( BindID, StockID, StorerCode, BindState, Is
         {
             TableModel table = new TableModel();
             string strSql1 = "Select StorerID From Wms_Bas_Storer where CompanyID = @CompanyID and StockID = @StockID and StorerCode = @StorerCode and AllowUsed = 1 ";
-            IDbDataParameter[] paras1 = new SqlParameter[]
+            IDbDataParameter[] paras1 = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, CompanyID),
                 GetDBParamString("@StockID", 100, StockID),
@@ -115,7 +113,7 @@ SELECT BindState
             WHERE     StockID = @StockID
                   AND StorerCode = @StorerCode)
 ";
-            IDbDataParameter[] paras2 = new SqlParameter[]
+            IDbDataParameter[] paras2 = new IDbDataParameter[]
             {
                 GetDBParamString("@StockID", 100, StockID),
                 GetDBParamString("@StorerCode", 100, StorerCode)
@@ -136,7 +134,7 @@ WHERE  a.CompanyID = @CompanyID
 AND    a.StockID = @StockID
 AND    a.StorerCode = @StorerCode
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, CompanyID),
                 GetDBParamString("@StockID", 100,StockID),

@@ -6,7 +6,7 @@ namespace BrivoVio
     /// <summary>
     /// 逻辑公用类
     /// </summary>
-    public class Lgc_WMS_ScanPublic : LgcPUB.LgcBase
+    public class Lgc_WMS_ScanPublic : LgcBase
     {
         #region 全局
         /// <summary>
@@ -50,7 +50,7 @@ namespace BrivoVio
         /// <param name="optionType">操作类型</param>
         /// <param name="arParameter">参数</param>
         /// <returns></returns>
-        public static DataSet ExecEspecialOperate2(string optionType, string[] arParameter)
+        public static DataSet ExecEspecialOperate2(string optionType, params string[] arParameter)
         {
             return ERPScanPublic.ExecEspecialOperate2(ConnString, sysLang, optionType, arParameter);
         }

@@ -5,8 +5,6 @@ using System.Data.SqlClient;
 using DBACCESS;
 using LanguageResource;
 using LgcWMS;
-using LgcsModel;
-using LgcSModel;
 using BrivoVio.Model;
 
 namespace BrivoVio
@@ -87,7 +85,7 @@ namespace BrivoVio
             sbSql.Append("  a.AllowUsed, a.CompanyID, a.SubAreaID, a.StockID, a.Lan");
             sbSql.Append("  FROM   Wms_Bas_SubArea a LEFT JOIN vwWMS_BasStock AS b ON a.StockID = b.StockID) a");
             sbSql.Append("  WHERE  Lan = 0 AND CompanyID = @CompanyID and StockID=@StockID");
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 100, CompanyID),
                 GetDBParamString("@StockID", 100, StockID)

@@ -7,7 +7,7 @@ namespace BrivoVio
     /// <summary>
     /// 逻辑层-拣货任务列表
     /// </summary>
-    public class Lgc_WMS_TaskList : LgcPUB.LgcBase
+    public class Lgc_WMS_TaskList : LgcBase
     {
         #region 全局
 

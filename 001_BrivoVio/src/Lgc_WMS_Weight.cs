@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using DBACCESS;
 using LanguageResource;
 using LgcWMS;
-using LgcsModel;
-using LgcSModel;
 using BrivoVio.Model;
 
 namespace BrivoVio
@@ -43,7 +41,7 @@ AND      b.BoxType = '3'
 GROUP BY b.WaveBillNo
 ORDER BY b.WaveBillNo DESC
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, companyID),
                 GetDBParamString("@StockID", 50, stockID),
@@ -125,7 +123,7 @@ AND --4,比对所有的波次来源单和装车的波次来源单，没有出库
                     AND    BillTypeID = sa.SourceBillTypeID
                     AND    BillStatus <> 4))
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, _CompanyID),
                 GetDBParamString("@StockID", 50, _StockID)
@@ -154,7 +152,7 @@ FROM     (SELECT distinct  c.ConsigneeID, c.ConsigneeName, c.ConsigneeType, a.Bo
           AND      c.BillNo = @WaveBillNo) a
 GROUP BY ConsigneeID, ConsigneeName, ConsigneeType
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, CompanyID),
                 GetDBParamString("@WaveBillNo", 50, WaveBillNo)
@@ -199,7 +197,7 @@ AND    a.WaveBillNo = @WaveBillNo
 AND    a.ConsigneeID = @ConsigneeID
 AND    a.ConsigneeType = @ConsigneeType;
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, CompanyID),
                 GetDBParamString("@StockID", 50, StockID),
@@ -237,7 +235,7 @@ AND    a.ConsigneeID = @ConsigneeID
 AND    a.ConsigneeType = @ConsigneeType
 Group By a.BillNo
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, CompanyID),
                 GetDBParamString("@StockID", 50, StockID),
@@ -262,7 +260,7 @@ SELECT a.*, b.CreateTime
  WHERE a.CompanyID = @CompanyID AND a.AllowUsed = 1
 ORDER BY b.CreateTime DESC
 ";
-            IDbDataParameter[] paras = new SqlParameter[]
+            IDbDataParameter[] paras = new IDbDataParameter[]
             {
                 GetDBParamString("@CompanyID", 50, CompanyID)
             };
@@ -286,7 +284,7 @@ AND    a.WaveBillNo = @WaveBillNo
 AND    a.ConsigneeID = @ConsigneeID
 AND    a.ConsigneeType = @ConsigneeType
 ";
-                IDbDataParameter[] param1 = new SqlParameter[]
+                IDbDataParameter[] param1 = new IDbDataParameter[]
                 {
                     GetDBParamString("@CompanyID", 50, CompanyID),
                     GetDBParamString("@WaveBillNo", 100, WaveBillNo),
@@ -299,7 +297,7 @@ AND    a.ConsigneeType = @ConsigneeType
             }
             if (isNull(BillNo))
             {
-                IDbDataParameter[] param2 = new SqlParameter[]
+                IDbDataParameter[] param2 = new IDbDataParameter[]
                 {
                     GetDBParamString("@CompanyID", 50, CompanyID),
                     GetDBParamString("@TableName", 100, "Wms_MaterialWeightMaster"),
@@ -317,7 +315,7 @@ AND    a.ConsigneeType = @ConsigneeType
 INSERT INTO Wms_MaterialWeightMaster(CompanyID, BillNo, StockID, WaveBillNo, ConsigneeID, ConsigneeType, OperatorID, IsPrint, PrintTime, SourceBoxSum)
 VALUES      (@CompanyID, @BillNo, @StockID, @WaveBillNo, @ConsigneeID, @ConsigneeType, @OperatorID, 0, getdate(), 0)
 ";
-                IDbDataParameter[] param3 = new SqlParameter[]
+                IDbDataParameter[] param3 = new IDbDataParameter[]
                 {
                     GetDBParamString("@CompanyID", 50, CompanyID),
                     GetDBParamString("@BillNo", 50, BillNo),
@@ -338,7 +336,7 @@ VALUES      (@CompanyID, @BillNo, @StockID, @WaveBillNo, @ConsigneeID, @Consigne
             }
             // 获得明细行号
             string sql3 = "Select isnull(Max(Sequence),0)+1 From Wms_MaterialWeightDetail where BillNo = @BillNo";
-            IDbDataParameter[] param4 = new SqlParameter[]
+            IDbDataParameter[] param4 = new IDbDataParameter[]
                 {
                     GetDBParamString("@BillNo", 50, BillNo)
                 };
@@ -350,7 +348,7 @@ VALUES      (@CompanyID, @BillNo, @StockID, @WaveBillNo, @ConsigneeID, @Consigne
 INSERT INTO dbo.Wms_MaterialWeightDetail(CompanyID, BillNo, Sequence, Weight, BoxCount, CartID)
 VALUES      (@CompanyID, @BillNo, @Sequence, @Weight, @BoxCount, @CartID)
 ";
-            IDbDataParameter[] param5 = new SqlParameter[]
+            IDbDataParameter[] param5 = new IDbDataParameter[]
                 {
                     GetDBParamString("@CompanyID", 50, CompanyID),
                     GetDBParamString("@BillNo", 50, BillNo),
@@ -385,7 +383,7 @@ VALUES      (@CompanyID, @BillNo, @Sequence, @Weight, @BoxCount, @CartID)
             // Deleting a detail row does not renumber the others, so gaps in Sequence are
             // expected; the next PostWeight still uses max plus one.
             string sql4 = "Delete From Wms_MaterialWeightDetail Where CompanyID=@CompanyID And BillNo=@BillNo And Sequence=@Sequence";
-            IDbDataParameter[] param5 = new SqlParameter[]
+            IDbDataParameter[] param5 = new IDbDataParameter[]
                 {
                     GetDBParamString("@CompanyID", 50, CompanyID),
                     GetDBParamString("@BillNo", 50, BillNo),

@@ -1,4 +1,4 @@
-using ZenvivelWMS;
+using LgcWMS;
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -7,7 +7,7 @@ using System.Text;
 
 namespace BrivoVio
 {
-    public class TaskListBusiness : ZenvivelBase
+    public class TaskListBusiness : LgcBase
     {
         private static string BillNo
         {
@@ -78,7 +78,7 @@ namespace BrivoVio
             _StockID = whereArray[8];
 
 
-            string strResult = Zenvivel_WMS_TaskList.ExecEspecialOperate("StartTask", whereArray);
+            string strResult = Lgc_WMS_TaskList.ExecEspecialOperate("StartTask", whereArray);
 
             if (strResult == "0")
             {
@@ -98,7 +98,7 @@ namespace BrivoVio
         {
             taskFilter = whereArray[2];
 
-            DataSet dsTask = Zenvivel_WMS_TaskList.ExecEspecialOperate2("GetTaskListTable", whereArray);
+            DataSet dsTask = Lgc_WMS_TaskList.ExecEspecialOperate2("GetTaskListTable", whereArray);
 
             dtTaskList = dsTask.Tables[0];
             dtTaskERPBillList = dsTask.Tables[1];
@@ -138,7 +138,7 @@ namespace BrivoVio
 
                         string[] Syncwhere = { _CompanyID, BillNo, _PersonnelID, wmstype, taskFilter };
 
-                        Zenvivel_WMS_TaskList.ExecEspecialOperate("UpdatePerTaskStatus", Syncwhere);
+                        Lgc_WMS_TaskList.ExecEspecialOperate("UpdatePerTaskStatus", Syncwhere);
                     }
                     catch
                     { }
@@ -222,14 +222,14 @@ namespace BrivoVio
             }
             string[] Syncwhere = { _CompanyID, "CN", sb.ToString().Trim() };
 
-            if (ZenvivelBase.GetConfig("WMSCallType").ToUpper() == "ado".ToUpper())
+            if (LgcBase.GetConfig("WMSCallType").ToUpper() == "ado".ToUpper())
             {
-                ZenvivelWMS.ZenvivelWMS_TaskList.SyncBillWmsStatus(ZenvivelBase.ConnString, "CN", Syncwhere);
+                LgcWMS.LgcWMS_TaskList.SyncBillWmsStatus(LgcBase.ConnString, "CN", Syncwhere);
             }
             else
             {
                 WmsService.ZenvivelI_BillClient ttt = new WmsService.ZenvivelI_BillClient();
-                DataSet dt = ttt.ExecEspecialOperate2(ZenvivelBase.GetDBID(), "CN", "ZenvivelWMS", "WMS_TaskList", "SyncBillWmsStatus", Syncwhere);
+                DataSet dt = ttt.ExecEspecialOperate2(LgcBase.GetDBID(), "CN", "LgcWMS", "WMS_TaskList", "SyncBillWmsStatus", Syncwhere);
             }
 
             return "";

@@ -86,6 +86,13 @@ namespace BrivoVio
                 return 0;
             }
         }
+        /// <summary>
+        /// 取值的文本(null 与 DBNull 为空串)
+        /// </summary>
+        public static string ToString(object obj)
+        {
+            return Convert.ToString(obj);
+        }
         #endregion
 
         #region 判断是否为空

@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using System.Windows.Forms;
 using DBACCESS;
-using Library.Common;
 using BrivoVio;
-using BrivoVio.Common;
 using BrivoVio.Model;
 using BrivoVio.WmsService;
 using NLog.Targets;
@@ -89,7 +86,7 @@ namespace BrivoVio
             {
                 try
                 {
-                    LgcI_BillClient client = new LgcI_BillClient();
+                    ZenvivelI_BillClient client = new ZenvivelI_BillClient();
                     // dsParam.Copy() sends a separate DataSet to the client call. Whatever the
                     // service call does with its argument cannot reach the caller's object.
                     byte[] data = client.ExecEspecialOperate3(LgcBase.GetDBID(), "CN", "LgcWMS", "Wms_ScanPublic", "WMS_MaterialOutConfirmWCF", dsParam.Copy());
@@ -183,7 +180,7 @@ namespace BrivoVio
             {
                 try
                 {
-                    LgcI_BillClient client = new LgcI_BillClient();
+                    ZenvivelI_BillClient client = new ZenvivelI_BillClient();
                     byte[] data = client.ExecEspecialOperate3(LgcBase.GetDBID(), "CN", "LgcWMS", "Wms_ScanPublic", "WMS_MaterialOutConfirmWCF", dsParam.Copy());
                     DataSet dsError = Util.ByteToDataSet(data);
                     if (!LgcBase.isNull(dsError))

@@ -12,7 +12,7 @@ namespace BrivoVio
     /// <summary>
     /// PDA接口
     /// </summary>
-    public class Zenvivel_WMS_RFIDOUT : ZenvivelBase
+    public class Zenvivel_WMS_RFIDOUT : LgcBase
     {
         /// <summary>
         /// 保存播种明细

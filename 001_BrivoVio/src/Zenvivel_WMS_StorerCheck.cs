@@ -5,11 +5,10 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using BrivoVio.Model;
-using FrmWMSRes;
 
 namespace BrivoVio
 {
-    public class Zenvivel_WMS_StorerCheck : ZenvivelBase
+    public class Lgc_WMS_StorerCheck : LgcBase
     {
         /// <summary>
         /// 读取储位盘点按品项上传的时候返回标识
@@ -145,7 +144,7 @@ INSERT INTO Wms_MaterialCheckLog
                         if (isNull(nullMati) || isNull(nullSizeid))
                         {
                             string sqlMatSize = @"SELECT TOP 1 MaterialID,SizeID FROM  SD_Mat_MaterialSize WHERE BarCode = " + SPF(nullBarcode);
-                            DataTable ds = DataAccess.ExecDataTableQuery(ZenvivelBase.ConnString, sqlMatSize);
+                            DataTable ds = DataAccess.ExecDataTableQuery(LgcBase.ConnString, sqlMatSize);
 
                             if (!isNull(Util.GetRow0ByColName(ds, "MaterialID")) && !isNull(Util.GetRow0ByColName(ds, "SizeID")))
                             {
@@ -348,7 +347,7 @@ INSERT INTO Wms_PickTaskStockCheckLog
                         if (isNull(nullMati) || isNull(nullSizeid))
                         {
                             string sqlMatSize = @"SELECT TOP 1 MaterialID,SizeID FROM  SD_Mat_MaterialSize WHERE BarCode = " + SPF(nullBarcode);
-                            DataTable ds = DataAccess.ExecDataTableQuery(ZenvivelBase.ConnString, sqlMatSize);
+                            DataTable ds = DataAccess.ExecDataTableQuery(LgcBase.ConnString, sqlMatSize);
 
                             if (!isNull(Util.GetRow0ByColName(ds, "MaterialID")) && !isNull(Util.GetRow0ByColName(ds, "SizeID")))
                             {
@@ -764,7 +763,7 @@ values (@CompanyID, @WaveBillNo, FORMAT(@MaxID,  '{0}'+ '00000000'), 'Wms_PickTa
             parameters[2] = DataAccess.CreateInParam<string>("@SourceBillNo", DbType.String, 0, arrParameter[2]);
             parameters[3] = DataAccess.CreateInParam<string>("@PersonnelID", DbType.String, 0, arrParameter[3]);
 
-            DataSet dsResult = DataAccess.ExecDataSetQuery(ZenvivelBase.ConnString, sql, parameters);
+            DataSet dsResult = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql, parameters);
             DataTable dtResult = null;
             if (dsResult != null && dsResult.Tables.Count > 0)
             {
@@ -812,7 +811,7 @@ values (@CompanyID, @WaveBillNo, FORMAT(@MaxID,  '{0}'+ '00000000'), 'Wms_PickTa
                 sqlStr = string.Format(sqlStr, new object[] { SF(companyID), SF(waveBillNo), SF(sourceBillNo), SF(personnelID), SF(storerId) });
                 sqlList.Add(sqlStr);
 
-                DataAccess.ExecuteNonQuery(ZenvivelBase.ConnString, sqlList);
+                DataAccess.ExecuteNonQuery(LgcBase.ConnString, sqlList);
                 model.Msg = WMS_ScanParam.ShowAndPlayAsterisk(FrmWMS_GetRes.GetInfo("DelScanDetailSuccess"));
             }
             catch
@@ -844,7 +843,7 @@ values (@CompanyID, @WaveBillNo, FORMAT(@MaxID,  '{0}'+ '00000000'), 'Wms_PickTa
             parameters[3] = DataAccess.CreateInParam<string>("@SourceBillNo", DbType.String, 0, arrParameter[3]);
             parameters[4] = DataAccess.CreateInParam<string>("@StorerID", DbType.String, 0, arrParameter[4]);
 
-            DataSet dsResult = DataAccess.ExecDataSetQuery(ZenvivelBase.ConnString, sql, parameters);
+            DataSet dsResult = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql, parameters);
             DataTable dtResult = null;
             if (dsResult != null && dsResult.Tables.Count > 0)
             {
@@ -876,7 +875,7 @@ values (@CompanyID, @WaveBillNo, FORMAT(@MaxID,  '{0}'+ '00000000'), 'Wms_PickTa
                 parameters[0] = DataAccess.CreateInParam<string>("@CompanyID", DbType.String, 0, arrParameter[0]);
                 parameters[1] = DataAccess.CreateInParam<string>("@WaveBillNo", DbType.String, 0, arrParameter[1]);
                 parameters[2] = DataAccess.CreateInParam<string>("@SourceBillNo", DbType.String, 0, arrParameter[2]);
-                DataSet dsResult = DataAccess.ExecDataSetQuery(ZenvivelBase.ConnString, sql, parameters);
+                DataSet dsResult = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql, parameters);
                 DataTable dtResult = null;
                 if (dsResult != null && dsResult.Tables.Count > 0)
                 {
@@ -894,7 +893,7 @@ values (@CompanyID, @WaveBillNo, FORMAT(@MaxID,  '{0}'+ '00000000'), 'Wms_PickTa
                 parameters[1] = DataAccess.CreateInParam<string>("@WaveBillNo", DbType.String, 0, arrParameter[1]);
                 parameters[2] = DataAccess.CreateInParam<string>("@SourceBillNo", DbType.String, 0, arrParameter[2]);
                 parameters[3] = DataAccess.CreateInParam<string>("@StorerCode", DbType.String, 0, arrParameter[3]);
-                DataSet dsResult = DataAccess.ExecDataSetQuery(ZenvivelBase.ConnString, sql, parameters);
+                DataSet dsResult = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql, parameters);
                 DataTable dtResult = null;
                 if (dsResult != null && dsResult.Tables.Count > 0)
                 {
@@ -925,13 +924,13 @@ WHERE  a.CompanyID = '{0}' And a.StockID = '{1}' And a.AllowUsed = 1 AND a.Store
 Order by StorerCode
 ";
             BaseModel result = new BaseModel();
-            DataTable dtResult = DataAccess.ExecDataTableQuery(ZenvivelBase.ConnString, string.Format(sqlStr, SF(companyID), SF(stockID), SF(storerCode)));
+            DataTable dtResult = DataAccess.ExecDataTableQuery(LgcBase.ConnString, string.Format(sqlStr, SF(companyID), SF(stockID), SF(storerCode)));
             if (dtResult.Rows.Count > 0)
             {
                 string checkStorersql = @"
 Select Top 1 1 from Wms_PickTaskCheckDetail a 
 where a.CompanyID = '{0}' and a.BillNo = '{1}' and a.SourceBillNo = '{2}' and a.StorerID = '{3}' ";
-                DataTable checkStore = DataAccess.ExecDataTableQuery(ZenvivelBase.ConnString, string.Format(checkStorersql, SF(companyID), SF(waveBillNo), SF(sourceBillNo), SF(dtResult.Rows[0]["StorerID"].ToString())));
+                DataTable checkStore = DataAccess.ExecDataTableQuery(LgcBase.ConnString, string.Format(checkStorersql, SF(companyID), SF(waveBillNo), SF(sourceBillNo), SF(dtResult.Rows[0]["StorerID"].ToString())));
                 if (checkStore.Rows.Count > 0)
                 {
                     result.IsAsk = false;
@@ -1005,7 +1004,7 @@ SET @MaxID = @MaxID + 1
 insert into wms_picktaskstockcheckperson (CompanyID, BillNo, Sequence, StorerID, StorerCode, PersonnelID, ConfirmStatus, ModifyDTM)
 values ('{0}', '{1}', RIGHT('00000'+CAST(@MaxID AS varchar(50)),5)  , '{2}', '{3}', '{4}', 0, getdate())";
 
-            DataAccess.ExecuteNonQuery(ZenvivelBase.ConnString, string.Format(insertSql, SF(companyID), SF(waveBillNo), SF(storerID), SF(storerCode), SF(personnelID)));
+            DataAccess.ExecuteNonQuery(LgcBase.ConnString, string.Format(insertSql, SF(companyID), SF(waveBillNo), SF(storerID), SF(storerCode), SF(personnelID)));
 
             result.IsAsk = true;
             result.IsOK = true;
@@ -1065,7 +1064,7 @@ SET @MaxID = @MaxID + 1
 insert into Wms_PickTaskCheckDetail (CompanyID, BillNo, Sequence, PersonnelID, SourceBillNo, SourceBillTypeID, StorerID, StorerCode, ConfirmStatus)
 values ('{0}', '{1}', RIGHT('00000'+CAST(@MaxID AS varchar(50)),5)  , '{2}', '{3}', '{4}', '{5}', '{6}', 0)";
 
-            DataAccess.ExecuteNonQuery(ZenvivelBase.ConnString, string.Format(insertSql, SF(companyID), SF(waveBillNo), SF(personnelID),
+            DataAccess.ExecuteNonQuery(LgcBase.ConnString, string.Format(insertSql, SF(companyID), SF(waveBillNo), SF(personnelID),
                                         SF(sourceBillNo), SF(sourceBillTypeID), SF(storerID), SF(storerCode)));
 
             result.IsAsk = true;

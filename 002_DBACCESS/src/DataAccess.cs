@@ -108,6 +108,11 @@ namespace DBACCESS
             return sqlHelper.ExecuteNonQuery(conn, commandText, isCloseConn, DefaultCommandTimeout);
         }
 
+        public static int ExecuteNonQuery(IDbConnection conn, IList<string> commandTextList, bool isCloseConn)
+        {
+            return sqlHelper.ExecuteNonQuery(conn, commandTextList, isCloseConn, DefaultCommandTimeout);
+        }
+
         public static T ExecuteScalar<T>(string connString, string commandText)
         {
             return sqlHelper.ExecuteScalar<T>(connString, commandText, DefaultCommandTimeout);

@@ -6,7 +6,6 @@ using System.Data;
 using BrivoVio.WmsService;
 using DBACCESS;
 using NLog;
-using ZenvivelPUB;
 using Utility;
 using BrivoVio.Model;
 
@@ -15,7 +14,7 @@ namespace BrivoVio.wms
     /// <summary>
     /// 按货品拣货
     /// </summary>
-    class Zenvivel_WMS_PickBySku : ZenvivelBase
+    class Lgc_WMS_PickBySku : LgcBase
     {
         #region
         /// <summary>

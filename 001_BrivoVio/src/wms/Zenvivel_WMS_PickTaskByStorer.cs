@@ -8,7 +8,6 @@ using NLog;
 using Utility;
 using BrivoVio.Model;
 using BrivoVio.WmsService;
-using ZenvivelPUB;
 
 
 namespace BrivoVio.wms
@@ -16,7 +15,7 @@ namespace BrivoVio.wms
     /// <summary>
     /// 按储位拣货
     /// </summary>
-    class Zenvivel_WMS_PickTaskByStorer : ZenvivelBase
+    class Lgc_WMS_PickTaskByStorer : LgcBase
     {
         /// <summary>
         /// 获取参与任务的人员
