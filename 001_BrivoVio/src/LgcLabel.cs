@@ -1757,7 +1757,7 @@ namespace BrivoVio
                 #region WMS_CheckBoxIsTransfer
 
                 case "WMS_CheckBoxIsTransfer":
-                    TableModel rWMS_CheckBoxIsTransfer = Lgc_WMS_OutTran.WMS_CheckBoxIsTransfer(list[0], list[1],list[2]);
+                    TableModel rWMS_CheckBoxIsTransfer = Lgc_WMS_URRFID.CheckBoxIsTransfer(list[0], list[1],list[2]);
                     result.IsOK = rWMS_CheckBoxIsTransfer.IsOK;
                     result.IsAsk = rWMS_CheckBoxIsTransfer.IsAsk;
                     result.Msg = rWMS_CheckBoxIsTransfer.Msg;

@@ -906,7 +906,7 @@ where b.CompanyID = '{0}' and b.StockID = '{1}' and b.PickBillNo= '{2}')";
 
             string sql1 = @"Create Table #BillList (BillNo varchar(40),BillTypeID varchar(20),SowingStorerID varchar(20))";
 
-            List<string> listSql = LgcWMS.LgcWms_Base.GetAllRowSaveSql("#BillList", dsParameter.Tables[0]);
+            List<string> listSql = LgcPUB.LgcCommon.GetAllRowSaveSql("#BillList", dsParameter.Tables[0]);
             IDbConnection conn = DBACCESS.DataAccess.GetConn(connString);
             try
             {
@@ -922,7 +922,7 @@ where b.CompanyID = '{0}' and b.StockID = '{1}' and b.PickBillNo= '{2}')";
             }
             catch (Exception e)
             {
-                LgcWMS.LgcWMSPublic.SaveErrorLog(connString, companyID, stockID, "spEWMS_ProjectCalcPickDetail", "", e.Message);
+                LgcComm.SaveErrorLog(connString, companyID, stockID, "spEWMS_ProjectCalcPickDetail", "", e.Message);
 
                 return LgcWMS.LgcWms_Base.ReturnErrorCodeAndMessage("-1", e.Message);
             }
