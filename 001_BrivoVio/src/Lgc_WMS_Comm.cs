@@ -172,8 +172,8 @@ Where a.CompanyID = '{0}' and b.AllowUsed = 1 and isnull(b.IsStorer,0) = 0 and b
             {
                 MCEdit = MCEdit + dr1["ModuleCode"] + ",";
             }
-            MCBro.Trim(',');
-            MCEdit.Trim(',');
+            MCBro = MCBro.Trim(',');
+            MCEdit = MCEdit.Trim(',');
             bm.MsgList.Add(MCBro);
             bm.MsgList.Add(MCEdit);
             return bm;

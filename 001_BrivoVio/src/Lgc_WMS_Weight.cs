@@ -309,11 +309,10 @@ AND    a.ConsigneeType = @ConsigneeType
                 // The new number comes from a stored procedure using the prefix "W" and the table
                 // and column names passed above.
                 BillNo = DataAccess.RunProc(ConnString, "spSys_GetMaxBillNo", param2, "@NewBillNo");
-                // SourceBoxSum is inserted as the literal 0 here, not from the @SourceBoxSum
-                // parameter; IsPrint starts at 0.
+                // IsPrint starts at 0.
                 string sql2 = @"
 INSERT INTO Wms_MaterialWeightMaster(CompanyID, BillNo, StockID, WaveBillNo, ConsigneeID, ConsigneeType, OperatorID, IsPrint, PrintTime, SourceBoxSum)
-VALUES      (@CompanyID, @BillNo, @StockID, @WaveBillNo, @ConsigneeID, @ConsigneeType, @OperatorID, 0, getdate(), 0)
+VALUES      (@CompanyID, @BillNo, @StockID, @WaveBillNo, @ConsigneeID, @ConsigneeType, @OperatorID, 0, getdate(), @SourceBoxSum)
 ";
                 IDbDataParameter[] param3 = new IDbDataParameter[]
                 {
