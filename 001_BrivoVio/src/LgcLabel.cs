@@ -2015,7 +2015,7 @@ namespace BrivoVio
                 default:
                     result.IsOK = false;
                     result.Msg = "GetDataSetByLabel:标签不存在:" + Label;
-                    break;
+                    return result;
             }
 
             // A null or empty DataSet marks the result as failed. Otherwise up to ten tables are
