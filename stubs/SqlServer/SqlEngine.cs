@@ -113,6 +113,24 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
+        /// 连接池重用连接时：结束未完成的事务，删除临时表
+        /// </summary>
+        public void Reset()
+        {
+            Rollback();
+            List<string> temp = new List<string>();
+            using (SqliteCommand cmd = new SqliteCommand("SELECT name FROM sqlite_temp_master WHERE type = 'table'", conn))
+            using (SqliteDataReader reader = cmd.ExecuteReader())
+            {
+                while (reader.Read()) temp.Add(reader.GetString(0));
+            }
+            foreach (string name in temp)
+            {
+                Run("DROP TABLE temp.\"" + name.Replace("\"", "\"\"") + "\"");
+            }
+        }
+
+        /// <summary>
         /// 执行一批 T-SQL；结果逐条放入 results，出错时抛 SqlError（之前的结果保留在 results 中）
         /// </summary>
         public List<StatementResult> Execute(string tsql, IDictionary<string, object> parameters, List<StatementResult> results = null)
@@ -275,7 +293,7 @@ namespace SqlServerStandIn
                     break;
                 case "datetime": case "smalldatetime": case "date": case "datetime2": col.Type = ColType.DateTime; break;
                 case "varbinary": case "binary": case "image": case "blob": col.Type = ColType.VarBinary; break;
-                case "": col.Type = InferType(values); break;
+                case "": case "num": col.Type = InferType(values); break;
                 default: col.Type = ColType.NVarChar; break;
             }
             if (col.Type == ColType.Decimal && decl.Length == 0)

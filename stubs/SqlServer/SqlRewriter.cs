@@ -140,7 +140,8 @@ namespace SqlServerStandIn
                 {
                     i++;
                     while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '#' || s[i] == '@' || s[i] == '$')) i++;
-                    list.Add(new Tok(c == '@' ? TK.Param : TK.Word, s.Substring(start, i - start)));
+                    string word = s.Substring(start, i - start);
+                    list.Add(c == '#' ? new Tok(TK.Quoted, "\"" + word + "\"") : new Tok(c == '@' ? TK.Param : TK.Word, word));
                 }
                 else
                 {
@@ -264,10 +265,6 @@ namespace SqlServerStandIn
                         continue;
                     }
                 }
-                if (k.Kind == TK.Word && k.Text.StartsWith("#"))
-                {
-                    throw Unsupported(k.Text);
-                }
                 o.Add(k);
             }
             return o;
@@ -390,7 +387,17 @@ namespace SqlServerStandIn
                         if (t[i].IsOp("(")) depth++;
                         if (t[i].IsOp(")")) depth--;
                         bool assign = t[i].Kind == TK.Param && i + 1 < t.Count && t[i + 1].IsOp("=") && (t[i - 1].Is("SELECT") || t[i - 1].IsOp(","));
-                        if (depth == 0 && t[i].Is("INTO") || assign) throw Unsupported(t[i].Text);
+                        if (assign) throw Unsupported(t[i].Text);
+                        if (depth == 0 && t[i].Is("INTO") && i + 1 < t.Count && first.Is("SELECT"))
+                        {
+                            // SELECT ... INTO t FROM ... -> CREATE [TEMP] TABLE t AS SELECT ... FROM ...
+                            List<Tok> create = new List<Tok> { new Tok(TK.Word, "CREATE") };
+                            if (t[i + 1].Text.StartsWith("\"#")) create.Add(new Tok(TK.Word, "TEMP"));
+                            create.AddRange(new[] { new Tok(TK.Word, "TABLE"), t[i + 1], new Tok(TK.Word, "AS") });
+                            create.AddRange(t.Take(i));
+                            create.AddRange(t.Skip(i + 2));
+                            return new Statement { Kind = StatementKind.Other, Sql = Rewrite(create) };
+                        }
                     }
                     return new Statement { Kind = StatementKind.Query, Sql = Rewrite(t) };
                 case "INSERT": case "UPDATE": case "DELETE":
@@ -419,8 +426,24 @@ namespace SqlServerStandIn
             if (t[0].Is("INSERT") && t.Count > 1 && !t[1].Is("INTO")) t.Insert(1, new Tok(TK.Word, "INTO"));
             if (t[0].Is("DELETE") && t.Count > 1 && !t[1].Is("FROM"))
             {
-                if (t.Skip(2).Any(x => x.Is("FROM"))) throw Unsupported("FROM");
-                t.Insert(1, new Tok(TK.Word, "FROM"));
+                int from = TopLevel(t, 2, "FROM");
+                if (from < 0)
+                {
+                    t.Insert(1, new Tok(TK.Word, "FROM"));
+                }
+                else
+                {
+                    // DELETE a FROM T a JOIN ... -> DELETE FROM T WHERE rowid IN (SELECT a.rowid FROM T a JOIN ...)
+                    List<Tok> d = new List<Tok> { t[0], new Tok(TK.Word, "FROM"), t[from + 1], new Tok(TK.Word, "WHERE"), new Tok(TK.Word, "rowid"),
+                        new Tok(TK.Word, "IN"), new Tok(TK.Op, "("), new Tok(TK.Word, "SELECT"), t[1], new Tok(TK.Op, "."), new Tok(TK.Word, "rowid") };
+                    d.AddRange(t.Skip(from));
+                    d.Add(new Tok(TK.Op, ")"));
+                    t = d;
+                }
+            }
+            if (t[0].Is("UPDATE") && TopLevel(t, 1, "FROM") > 0)
+            {
+                t = UpdateFrom(t);
             }
             if (t[0].Is("UPDATE"))
             {
@@ -433,7 +456,6 @@ namespace SqlServerStandIn
                     if (depth != 0) continue;
                     if (t[i].Is("SET")) { inSet = true; left = true; continue; }
                     if (t[i].Is("FROM") || t[i].Is("WHERE")) inSet = false;
-                    if (t[i].Is("FROM")) throw Unsupported("FROM");
                     if (inSet && t[i].IsOp(",")) { left = true; continue; }
                     if (inSet && left && i + 2 < t.Count && t[i + 1].IsOp(".") && t[i + 3 < t.Count ? i + 3 : i].IsOp("="))
                     {
@@ -443,6 +465,76 @@ namespace SqlServerStandIn
                 }
             }
             return t;
+        }
+
+        private static int TopLevel(List<Tok> t, int start, string word)
+        {
+            for (int i = start, depth = 0; i < t.Count; i++)
+            {
+                if (t[i].IsOp("(")) depth++;
+                if (t[i].IsOp(")")) depth--;
+                if (depth == 0 && t[i].Is(word)) return i;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// UPDATE a SET ... FROM T a INNER JOIN X b ON c WHERE w
+        /// 改为 UPDATE T AS a SET ... FROM X b WHERE (c) AND (w)
+        /// </summary>
+        private static List<Tok> UpdateFrom(List<Tok> t)
+        {
+            int from = TopLevel(t, 1, "FROM");
+            int where = TopLevel(t, from, "WHERE");
+            int end = where < 0 ? t.Count : where;
+            if (!t[2].Is("SET")) throw Unsupported(t[2].Text);
+            // FROM list: items separated by "," or [INNER] JOIN ... ON ...
+            List<List<Tok>> items = new List<List<Tok>>();
+            List<List<Tok>> conditions = new List<List<Tok>>();
+            List<Tok> cur = new List<Tok>();
+            bool inOn = false;
+            for (int i = from + 1, depth = 0; i < end; i++)
+            {
+                Tok k = t[i];
+                if (k.IsOp("(")) depth++;
+                if (k.IsOp(")")) depth--;
+                if (depth == 0 && (k.Is("LEFT") || k.Is("RIGHT") || k.Is("FULL") || k.Is("OUTER") || k.Is("CROSS") || k.Is("APPLY"))) throw Unsupported(k.Text);
+                if (depth == 0 && (k.IsOp(",") || k.Is("INNER") || k.Is("JOIN")))
+                {
+                    if (cur.Count > 0) (inOn ? conditions : items).Add(cur);
+                    cur = new List<Tok>();
+                    inOn = false;
+                    continue;
+                }
+                if (depth == 0 && k.Is("ON"))
+                {
+                    items.Add(cur);
+                    cur = new List<Tok>();
+                    inOn = true;
+                    continue;
+                }
+                cur.Add(k);
+            }
+            if (cur.Count > 0) (inOn ? conditions : items).Add(cur);
+            List<Tok> first = items[0];
+            string alias = first[first.Count - 1].Text;
+            if (!string.Equals(alias, t[1].Text, StringComparison.OrdinalIgnoreCase) || first[0].IsOp("(")) throw Unsupported("FROM");
+            List<Tok> o = new List<Tok> { t[0], first[0], new Tok(TK.Word, "AS"), t[1] };
+            o.AddRange(t.Skip(2).Take(from - 2));
+            for (int i = 1; i < items.Count; i++)
+            {
+                o.Add(i == 1 ? new Tok(TK.Word, "FROM") : new Tok(TK.Op, ","));
+                o.AddRange(items[i]);
+            }
+            if (where >= 0) conditions.Add(t.Skip(where + 1).ToList());
+            for (int i = 0; i < conditions.Count; i++)
+            {
+                o.Add(new Tok(TK.Word, i == 0 ? "WHERE" : "AND"));
+                o.Add(new Tok(TK.Op, "("));
+                o.AddRange(conditions[i]);
+                o.Add(new Tok(TK.Op, ")"));
+            }
+            return o;
         }
 
         /// <summary>
@@ -481,6 +573,16 @@ namespace SqlServerStandIn
                 {
                     t.Insert(end, new Tok(TK.Word, "LIMIT"));
                     t.InsertRange(end + 1, count);
+                    int select = t[top - 1].Is("SELECT") ? top - 1 : top - 2;
+                    Tok before = select > 0 ? t[select - 1] : null;
+                    Tok after = end + 1 + count.Count < t.Count ? t[end + 1 + count.Count] : null;
+                    if (before != null && (before.Is("UNION") || before.Is("ALL") || before.Is("EXCEPT") || before.Is("INTERSECT"))
+                        || after != null && (after.Is("UNION") || after.Is("EXCEPT") || after.Is("INTERSECT")))
+                    {
+                        // SQLite takes LIMIT only at the end of a compound SELECT.
+                        t.Insert(end + 1 + count.Count, new Tok(TK.Op, ")"));
+                        t.InsertRange(select, new[] { new Tok(TK.Word, "SELECT"), new Tok(TK.Op, "*"), new Tok(TK.Word, "FROM"), new Tok(TK.Op, "(") });
+                    }
                 }
             }
         }
@@ -656,6 +758,7 @@ namespace SqlServerStandIn
                 o.Add(k);
             }
             if (!(o.Count > 2 && o[0].Is("CREATE") && o[1].Is("TABLE"))) return o;
+            if (o[2].Text.StartsWith("\"#")) o.Insert(1, new Tok(TK.Word, "TEMP"));
 
             int open = o.FindIndex(x => x.IsOp("("));
             if (open < 0) return o;

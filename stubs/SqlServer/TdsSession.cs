@@ -51,8 +51,8 @@ namespace SqlServerStandIn
                     if (msg == null) break;
                     if ((status & 0x08) != 0 || (status & 0x10) != 0)
                     {
-                        // Connection reset by the pool: an open transaction ends.
-                        engine.Rollback();
+                        // Connection reset by the pool: an open transaction and temp tables end.
+                        engine.Reset();
                     }
                     switch (type)
                     {
