@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using DBACCESS;
 using Xunit;
@@ -42,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RolledBackTransactionLeavesNothing()
+        public void RolledBackTransactionLeavesNothingAfterAFailedProcedure()
         {
             IDbConnection conn = DataAccess.GetConn(TestDb.ConnString);
             IDbTransaction tran = DataAccess.OpenTrans(conn);
@@ -53,11 +54,17 @@ namespace Tests
                 DataAccess.CreateInParam<string>("@Name", DbType.String, 100, "回滚")
             });
             int inside = DataAccess.TranExecuteScalar<int>(tran, "SELECT COUNT(*) FROM Sys_State WHERE StateFixFlag = 'TestRollback'");
+            // A procedure failing inside the transaction reaches the caller as the SqlException
+            // itself, and the caller rolls back.
+            object[] outputs;
+            SqlException failed = Assert.Throws<SqlException>(() => DataAccess.TranRunProc("spWMS_UpdateReceiptDetail2",
+                new[] { DataAccess.CreateOutParam<int>("@RowCount", DbType.Int32, 0) }, tran, new[] { "@RowCount" }, out outputs));
             tran.Rollback();
             DataAccess.Close(conn);
 
             Assert.Equal(1, added);
             Assert.Equal(1, inside);
+            Assert.Equal(2812, failed.Number);
             Assert.Equal(0, CountStates("TestRollback"));
         }
 
