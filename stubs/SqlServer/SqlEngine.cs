@@ -314,6 +314,8 @@ namespace SqlServerStandIn
 
         private static ColType InferType(IEnumerable<object> values)
         {
+            // Text in the stored date form (GETDATE(), a date parameter) goes out as datetime.
+            if (values.Any() && values.All(v => v is string && System.Text.RegularExpressions.Regex.IsMatch((string)v, @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$"))) return ColType.DateTime;
             if (!values.Any() || values.Any(v => v is string)) return ColType.NVarChar;
             if (values.All(v => v is long)) return values.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? ColType.Int : ColType.BigInt;
             if (values.All(v => v is long || v is double)) return ColType.Float;
