@@ -211,7 +211,7 @@ DELETE FROM Wms_MaterialOutTranMaster WHERE CompanyID = @CompanyID AND WaveBillN
         {
             string CompanyID = header[0];
             string sqlBill = "SELECT DISTINCT WaveBillNo, SourceBillNo, SourceBillTypeID FROM Wms_MaterialBoxDetail WHERE CompanyID = @CompanyID AND BoxID = @BoxID AND BoxType = '3'";
-            string sqlLogID = "SELECT LogID FROM Wms_MaterialOutTranMaster with (nolock) WHERE CompanyID = @CompanyID AND WaveBillNo = @WaveBillNo AND SourceBillNo = @SourceBillNo AND SourceBillTypeID = @SourceBillTypeID";
+            string sqlLogID = "SELECT LogID FROM Wms_MaterialOutTranMaster WHERE CompanyID = @CompanyID AND WaveBillNo = @WaveBillNo AND SourceBillNo = @SourceBillNo AND SourceBillTypeID = @SourceBillTypeID";
             string sqlMaster = @"
 INSERT INTO Wms_MaterialOutTranMaster(CompanyID, LogID, StockID, WaveBillNo, SourceBillNo, SourceBillTypeID, PersonnelID, Operator, TaskStatus, ModifyDTM)
 VALUES (@CompanyID, @LogID, @StockID, @WaveBillNo, @SourceBillNo, @SourceBillTypeID, @PersonnelID, @Operator, '0', GETDATE())";
@@ -219,11 +219,11 @@ VALUES (@CompanyID, @LogID, @StockID, @WaveBillNo, @SourceBillNo, @SourceBillTyp
 INSERT INTO Wms_MaterialOutTranDetail(CompanyID, LogID, BoxID, BoxCode, ModifyDTM)
 SELECT @CompanyID, @LogID, @BoxID, @BoxCode, GETDATE()
 WHERE  NOT EXISTS (SELECT 1 FROM Wms_MaterialOutTranDetail WHERE CompanyID = @CompanyID AND LogID = @LogID AND BoxID = @BoxID)";
-            // Heads created in this call are not committed yet, so they are remembered here
-            // rather than read back.
+            // The reads and the new numbers come first, each on its own connection; the
+            // transaction then only writes. A head is looked up once per call.
             Dictionary<string, string> logIDs = new Dictionary<string, string>();
-            IDbConnection conn = DataAccess.GetConn(ConnString);
-            IDbTransaction tran = DataAccess.OpenTrans(conn);
+            List<KeyValuePair<string, DataRow>> heads = new List<KeyValuePair<string, DataRow>>();
+            List<string[]> boxes = new List<string[]>();
             try
             {
                 foreach (string[] box in detail)
@@ -231,7 +231,6 @@ WHERE  NOT EXISTS (SELECT 1 FROM Wms_MaterialOutTranDetail WHERE CompanyID = @Co
                     DataTable bills = ExecutQuery(sqlBill, new IDbDataParameter[] { GetDBParamString("@CompanyID", 0, CompanyID), GetDBParamString("@BoxID", 0, box[0]) });
                     if (isNull(bills))
                     {
-                        tran.Rollback();
                         return "箱号[" + box[1] + "]没有出货装箱数据!";
                     }
                     foreach (DataRow bill in bills.Rows)
@@ -244,20 +243,39 @@ WHERE  NOT EXISTS (SELECT 1 FROM Wms_MaterialOutTranDetail WHERE CompanyID = @Co
                             if (isNull(logID))
                             {
                                 logID = CompanyID + GetMaxNum(CompanyID, "WMS_OutTranLog", 1).ToString().PadLeft(10, '0');
-                                DataAccess.TranExecuteNonQuery(tran, sqlMaster, BillParams(CompanyID, bill).Concat(new[] {
-                                    GetDBParamString("@LogID", 0, logID),
-                                    GetDBParamString("@StockID", 0, header[1]),
-                                    GetDBParamString("@PersonnelID", 0, header[2]),
-                                    GetDBParamString("@Operator", 0, header[3]) }).ToArray());
+                                heads.Add(new KeyValuePair<string, DataRow>(logID, bill));
                             }
                             logIDs.Add(key, logID);
                         }
-                        DataAccess.TranExecuteNonQuery(tran, sqlDetail, new IDbDataParameter[] {
-                            GetDBParamString("@CompanyID", 0, CompanyID),
-                            GetDBParamString("@LogID", 0, logID),
-                            GetDBParamString("@BoxID", 0, box[0]),
-                            GetDBParamString("@BoxCode", 0, box[1]) });
+                        boxes.Add(new string[] { logID, box[0], box[1] });
                     }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex.ToString());
+                return ex.Message;
+            }
+
+            IDbConnection conn = DataAccess.GetConn(ConnString);
+            IDbTransaction tran = DataAccess.OpenTrans(conn);
+            try
+            {
+                foreach (KeyValuePair<string, DataRow> head in heads)
+                {
+                    DataAccess.TranExecuteNonQuery(tran, sqlMaster, BillParams(CompanyID, head.Value).Concat(new[] {
+                        GetDBParamString("@LogID", 0, head.Key),
+                        GetDBParamString("@StockID", 0, header[1]),
+                        GetDBParamString("@PersonnelID", 0, header[2]),
+                        GetDBParamString("@Operator", 0, header[3]) }).ToArray());
+                }
+                foreach (string[] box in boxes)
+                {
+                    DataAccess.TranExecuteNonQuery(tran, sqlDetail, new IDbDataParameter[] {
+                        GetDBParamString("@CompanyID", 0, CompanyID),
+                        GetDBParamString("@LogID", 0, box[0]),
+                        GetDBParamString("@BoxID", 0, box[1]),
+                        GetDBParamString("@BoxCode", 0, box[2]) });
                 }
                 tran.Commit();
                 return "";
