@@ -71,6 +71,7 @@ namespace SqlServerStandIn
         {
             using (SqlEngine engine = new SqlEngine(dbFile))
             {
+                engine.UseWriteAheadLog();
                 if (engine.HasTables() || schemaDir == null)
                 {
                     return;

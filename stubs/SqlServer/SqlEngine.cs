@@ -66,6 +66,13 @@ namespace SqlServerStandIn
             conn = new SqliteConnection("Data Source=" + dbFile + ";Version=3;Default Timeout=30");
             conn.Open();
             Run("PRAGMA busy_timeout = 30000");
+        }
+
+        /// <summary>
+        /// 启动时设一次（保存在库文件中）：读不等待写
+        /// </summary>
+        public void UseWriteAheadLog()
+        {
             Run("PRAGMA journal_mode = WAL");
         }
 
