@@ -299,7 +299,7 @@ namespace SqlServerStandIn
             }
             // The stand-in holds no stored procedures: SQL Server's answer for a missing one.
             TokenWriter w = new TokenWriter();
-            w.Bytes(Error(new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", bare), 62)));
+            w.Bytes(Error(new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", name.Replace("[", "").Replace("]", "")), 62)));
             w.Bytes(Done(0xFE, 0x0002, 0, 0));
             Send(w.ToArray());
         }
