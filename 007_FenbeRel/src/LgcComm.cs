@@ -7,7 +7,7 @@ using System.Data;
 
 namespace FenbeRel
 {
-    class LgcComm : LgcBase
+    public class LgcComm : LgcBase
     {
         private const string CustomerFilter = "(CustProperty like '%1%' Or CustProperty like '%2%' Or CustProperty like '%5%' Or CustProperty like '%6%') ";
 

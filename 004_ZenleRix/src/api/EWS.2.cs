@@ -13,7 +13,7 @@ using FenbeRel;
 
 namespace ZenleRix.api
 {
-    public partial class EWS : WOSBASEAPI, IEWSService
+    public partial class EWS : BasAPI, IEWSService
     {
     }
 }

@@ -1,5 +1,4 @@
 using ZenleRix.apibase;
-using ZenleRix.WOSService;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,14 +20,11 @@ using System.Collections.ObjectModel;
 using System.ServiceModel.Channels;
 using ZenleRix.request;
 using ZenleRix.response;
-using ZenleRix.more;
-using ZenleRix.model;
-using ZenleRix.single;
 
 namespace ZenleRix.api
 {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class EWS : IServiceBehavior, IEWSService
+    public partial class EWS : IServiceBehavior, IEWSService
     {
         public response.response ExcuteCreateOutBill()
         {
@@ -423,12 +419,12 @@ and PickStatus = 0";
             Select * into #EWS_Out_OrderReceiverInfo From EWS_Out_OrderReceiverInfo Where 1=2;
             Select * into #EWS_Out_OrderSenderInfo From EWS_Out_OrderSenderInfo Where 1=2";
 
-                    List<string> Out_OrderMaster_Sql = LgcSDI.GetAllRowSaveSql("#EWS_Out_OrderMaster", MasterTable);
-                    List<string> Out_OrderDetail_Sql = LgcSDI.GetAllRowSaveSql("#EWS_Out_OrderLine", DetailTable);
-                    List<string> Out_OrderDeliveryRequirements_Sql = LgcSDI.GetAllRowSaveSql("#EWS_Out_OrderDeliveryRequirement", DeliveryRequirementsTable);
-                    List<string> Out_OrderMasterOtherInfo_Sql = LgcSDI.GetAllRowSaveSql("#EWS_Out_OrderMasterOtherInfo", MasterOtherInfoTable);
-                    List<string> Out_OrderReceiverInfo_Sql = LgcSDI.GetAllRowSaveSql("#EWS_Out_OrderReceiverInfo", ReceiverInfoTable);
-                    List<string> Out_OrderSenderInfo_Sql = LgcSDI.GetAllRowSaveSql("#EWS_Out_OrderSenderInfo", SenderInfoTable);
+                    List<string> Out_OrderMaster_Sql = LgcPUB.LgcCommon.GetAllRowSaveSql("#EWS_Out_OrderMaster", MasterTable);
+                    List<string> Out_OrderDetail_Sql = LgcPUB.LgcCommon.GetAllRowSaveSql("#EWS_Out_OrderLine", DetailTable);
+                    List<string> Out_OrderDeliveryRequirements_Sql = LgcPUB.LgcCommon.GetAllRowSaveSql("#EWS_Out_OrderDeliveryRequirement", DeliveryRequirementsTable);
+                    List<string> Out_OrderMasterOtherInfo_Sql = LgcPUB.LgcCommon.GetAllRowSaveSql("#EWS_Out_OrderMasterOtherInfo", MasterOtherInfoTable);
+                    List<string> Out_OrderReceiverInfo_Sql = LgcPUB.LgcCommon.GetAllRowSaveSql("#EWS_Out_OrderReceiverInfo", ReceiverInfoTable);
+                    List<string> Out_OrderSenderInfo_Sql = LgcPUB.LgcCommon.GetAllRowSaveSql("#EWS_Out_OrderSenderInfo", SenderInfoTable);
 
                     DataAccess.TranExecuteNonQuery(trans, sql);
                     if (Out_OrderMaster_Sql.Count > 0)
@@ -473,7 +469,7 @@ and PickStatus = 0";
                         DataAccess.CreateInParam("@OutBillNo",DbType.String,0,DeliveryOrder.deliveryOrderCode),
                     };
                     String[] procOuts = null;
-                    DataSet ds = DataAccess.TranRunProc("spEWS_CreateOrder", procParams, trans, procOutNames, 0, ref procOuts);
+                    DataSet ds = DataAccess.TranRunProc("spEWS_CreateOrder", procParams, trans, procOutNames, 0, out procOuts);
                     var Code = ds.Tables[0].Rows[0][0].ToString();
                     if (Code == "-1")
                     {

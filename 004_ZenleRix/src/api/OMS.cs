@@ -1,7 +1,6 @@
 using DBACCESS;
 using ZenleRix.apibase;
 using ZenleRix.response;
-using LgcsFAI;
 using ZalbeRen;
 using System.Collections.Generic;
 using System.Data;

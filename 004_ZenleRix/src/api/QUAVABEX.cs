@@ -222,7 +222,7 @@ namespace ZenleRix.api
                         String msg = "客户端错误: CompanyID:{0},UserID:{1},APIKey:{2},SessionKey:{3},IMEI:{4},ServiceIP:{5},ClientType:{6},ClientVersion:{7}  \r\nErrorMessage:\r\n{8}";
                         string maskedSessionKey = String.IsNullOrEmpty(request.SessionKey) ? request.SessionKey : "***";
                         msg = String.Format(msg, request.CompanyID, request.UserID, request.APIKey, maskedSessionKey, array[0], array[1], array[2], array[3], array[4]);
-                        LgcSDI.AddErrorLog(msg);
+                        LgcComm.SaveErrorLog(LgcSDI.ConnString, msg);
                         rspQUAVABEX.IsOK = true;
                     }
                     break;

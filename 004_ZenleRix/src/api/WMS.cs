@@ -25,7 +25,7 @@ namespace ZenleRix.api
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        [My]
+        [MyAttribute]
         [OperationContract]
         [WebInvoke(UriTemplate = "ExcuteByLabel", Method = "POST")]
         public BaseResponse ExcuteByLabel(BaseLabelRequest request)
@@ -53,7 +53,7 @@ namespace ZenleRix.api
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        [My]
+        [MyAttribute]
         [OperationContract]
         [WebInvoke(UriTemplate = "GetTableByLabel", Method = "POST")]
         public DataTableResponse GetTableByLabel(BaseLabelRequest request)
@@ -85,7 +85,7 @@ namespace ZenleRix.api
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        [My]
+        [MyAttribute]
         [OperationContract]
         [WebInvoke(UriTemplate = "GetDataSetByLabel", Method = "POST")]
         public DataSetResponse GetDataSetByLabel(BaseLabelRequest request)
@@ -132,7 +132,7 @@ namespace ZenleRix.api
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        [My]
+        [MyAttribute]
         [OperationContract]
         [WebInvoke(UriTemplate = "SubmitTableByLabel", Method = "POST")]
         public BaseResponse SubmitTableByLabel(SubmitTableRequest request)
@@ -154,7 +154,7 @@ namespace ZenleRix.api
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        [My]
+        [MyAttribute]
         [OperationContract]
         [WebInvoke(UriTemplate = "SubmitTablesByLabel", Method = "POST")]
         public BaseResponse SubmitTablesByLabel(SubmitTablesRequest request)
@@ -177,7 +177,7 @@ namespace ZenleRix.api
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        [My]
+        [MyAttribute]
         [OperationContract]
         [WebInvoke(UriTemplate = "GetWhenNotLoginedIn", Method = "POST")]
         public DataSetResponse GetWhenNotLoginedIn(BaseLabelRequest request)
@@ -201,7 +201,7 @@ namespace ZenleRix.api
             {
                 //产生错误
                 string strLog = "客户端错误: CompanyID:{0},UserID:{1},APIKey:{2},SessionKey:{3},IMEI:{4},ServiceIP:{5},ClientType:{6},ClientVersion:{7}  \r\nErrorMessage:\r\n{8}";
-                LgcSDI.AddErrorLog(string.Format(strLog, request.CompanyID, request.UserID, request.APIKey, "***", list[0], list[1], list[2], list[3], list[4]));
+                FenbeRel.LgcComm.SaveErrorLog(LgcSDI.ConnString, string.Format(strLog, request.CompanyID, request.UserID, request.APIKey, "***", list[0], list[1], list[2], list[3], list[4]));
                 response.IsOK = true;
             }
             else

@@ -217,7 +217,7 @@ namespace ZenleRix.api
                     break;
                 case "SDI_ClientError":
                     string szAdviceContent="客户端错误: CompanyID:{0},UserID:{1},APIKey:{2},SessionKey:{3},IMEI:{4},ServiceIP:{5},ClientType:{6},ClientVersion:{7}  \r\nErrorMessage:\r\n{8}";
-                    LgcSDI.AddErrorLog(string.Format(szAdviceContent, request.CompanyID, request.UserID, request.APIKey, request.SessionKey, label_list[0], label_list[1], label_list[2], label_list[3], label_list[4]));
+                    FenbeRel.LgcComm.SaveErrorLog(LgcSDI.ConnString, string.Format(szAdviceContent, request.CompanyID, request.UserID, request.APIKey, request.SessionKey, label_list[0], label_list[1], label_list[2], label_list[3], label_list[4]));
                     response.IsOK = true;
                     break;
                 default:

@@ -80,4 +80,29 @@ namespace ZenleRix.apibase
             return null;
         }
     }
+
+    /// <summary>
+    /// 消息格式化(响应的压缩数据已在CompressData中)
+    /// </summary>
+    public class CompressionMessageFormatter : IDispatchMessageFormatter
+    {
+        private readonly string OperationName;
+        private readonly IDispatchMessageFormatter Inner;
+
+        public CompressionMessageFormatter(string operationName, IDispatchMessageFormatter inner)
+        {
+            OperationName = operationName;
+            Inner = inner;
+        }
+
+        public void DeserializeRequest(Message message, object[] parameters)
+        {
+            Inner.DeserializeRequest(message, parameters);
+        }
+
+        public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result)
+        {
+            return Inner.SerializeReply(messageVersion, parameters, result);
+        }
+    }
 }

@@ -38,7 +38,7 @@ namespace ZenleRix.apibase
             string errorMsg = error.Message + " ===== " + error.StackTrace;
             NLog.Logger logger = NLog.LogManager.GetLogger("error");
             logger.ErrorException(time, error);
-            LgcSDI.AddErrorLog(errorMsg);
+            FenbeRel.LgcComm.SaveErrorLog(LgcSDI.ConnString, errorMsg);
             return false;
         }
         public static void Print2Log(string errorMsg)

@@ -1,0 +1,72 @@
+-- Tables and columns read by the logins of the services (LgcUser of BrivoVio, FenbeRel, LgcsFAI, ZalbeRen)
+
+CREATE TABLE Bas_Company (
+    CompanyID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    CompanyCode nvarchar(50) NOT NULL,
+    CompanyName nvarchar(200) NOT NULL,
+    ShortName nvarchar(100) NULL,
+    ForeignName nvarchar(200) NULL,
+    FullName nvarchar(200) NULL,
+    ParentID nvarchar(50) NULL,
+    FullParentID nvarchar(500) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    IsAccount bit NOT NULL DEFAULT 1,
+    PRIMARY KEY (CompanyID, Lan)
+);
+
+CREATE TABLE Sys_User (
+    UserID nvarchar(50) NOT NULL PRIMARY KEY,
+    CompanyID nvarchar(50) NOT NULL,
+    UserCode nvarchar(50) NOT NULL,
+    UserName nvarchar(100) NOT NULL,
+    UserPassword nvarchar(100) NOT NULL,
+    ADAccount nvarchar(100) NULL,
+    PersonnelID nvarchar(50) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1
+);
+CREATE INDEX IX_Sys_User_UserCode ON Sys_User (UserCode);
+
+CREATE TABLE Sys_User_Role (
+    CompanyID nvarchar(50) NOT NULL,
+    UserID nvarchar(50) NOT NULL,
+    RoleID nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, UserID, RoleID)
+);
+
+CREATE TABLE Bas_Personnel (
+    CompanyID nvarchar(50) NOT NULL,
+    PersonnelID nvarchar(50) NOT NULL,
+    PersonnelName nvarchar(100) NOT NULL,
+    ShopID nvarchar(500) NULL,
+    StockID nvarchar(50) NULL,
+    PRIMARY KEY (CompanyID, PersonnelID)
+);
+
+CREATE TABLE Bas_Shop (
+    ShopID nvarchar(50) NOT NULL PRIMARY KEY,
+    CompanyID nvarchar(50) NOT NULL,
+    ShopCode nvarchar(50) NOT NULL,
+    ShopName nvarchar(100) NOT NULL,
+    StockID nvarchar(50) NULL
+);
+
+CREATE TABLE Bas_Stock (
+    StockID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    CompanyID nvarchar(50) NOT NULL,
+    StockCode nvarchar(50) NOT NULL,
+    StockName nvarchar(100) NOT NULL,
+    PRIMARY KEY (StockID, Lan)
+);
+
+-- Batches of an ordering meeting (OMS login takes the first one not yet ended)
+CREATE TABLE SD_Web_OrderingMeetingDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    ExhibitionID nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    BatchNo nvarchar(50) NOT NULL,
+    FirstStartTime datetime NULL,
+    SecondEndTime datetime NULL,
+    PRIMARY KEY (CompanyID, ExhibitionID, Sequence)
+);
