@@ -1,5 +1,8 @@
 using System;
 using System.Data;
+using System.ServiceModel;
+using BrivoVio;
+using BrivoVio.WmsService;
 using DBACCESS;
 using LgcWMS;
 using Xunit;
@@ -99,6 +102,41 @@ namespace Tests
 
             Assert.Single(reply.Tables[0].Rows);
             Assert.False(string.IsNullOrEmpty(reply.Tables[0].Rows[0][0].ToString()));
+        }
+    
+        [Fact]
+        public void RemoteBillServiceDoesTheSameWorkAsInProcess()
+        {
+            // WMSCallType other than "ado": 001 sends the work through WmsService.ZenvivelI_BillClient
+            // with the database's DBID; the bill service stand-in (started by .ci/run) runs it.
+            Exec("INSERT INTO Wms_UseStock (CompanyID, StockID, DBID) VALUES ('T5', 'K1', 'DB-T5')");
+            Exec("INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID) VALUES ('T5', 'RB1', 'RBOX', 'K1')");
+            Exec("INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, MaterialID, SizeID, BarCode, Qty) VALUES ('T5', 'RB1', 1, 'WV-R', 'M1', 'Z1', '6901', 4)");
+            string[] box = { "T5", "K1", "RBOX" };
+            ZenvivelI_BillClient client = new ZenvivelI_BillClient();
+
+            DataTable local = Lgc_WMS_ScanPublic.ExecEspecialOperate2("MaterialTransferStock_GetBoxDetialIsTransfer", box).Tables[0];
+            DataTable remote = Util.ByteToDataSet(client.ExecEspecialOperate4("DB-T5", "CN", "LgcWMS", "Wms_ScanPublic", "MaterialTransferStock_GetBoxDetialIsTransfer", box)).Tables[0];
+            Assert.Single(remote.Rows);
+            Assert.Equal(local.Rows[0].ItemArray, remote.Rows[0].ItemArray);
+            Assert.Equal("WV-R", remote.Rows[0]["WaveBillNo"]);
+
+            // A submit the database refuses comes back with the same message on both paths.
+            DataTable master = new DataTable("Master");
+            master.Columns.Add("CompanyID", typeof(string));
+            master.Rows.Add("T5");
+            DataSet outBill = new DataSet();
+            outBill.Tables.Add(master);
+            DataTable detail = master.Copy();
+            detail.TableName = "Detail";
+            outBill.Tables.Add(detail);
+            DataSet localError = Lgc_WMS_ScanPublic.ExecEspecialOperate2("WMS_MaterialOutConfirmWCF", outBill.Copy());
+            DataSet remoteError = Util.ByteToDataSet(client.ExecEspecialOperate3("DB-T5", "CN", "LgcWMS", "Wms_ScanPublic", "WMS_MaterialOutConfirmWCF", outBill.Copy()));
+            Assert.Contains("spWMS_CreateOutBillData_APP", remoteError.Tables[0].Rows[0][0].ToString());
+            Assert.Equal(localError.Tables[0].Rows[0][0], remoteError.Tables[0].Rows[0][0]);
+
+            // A database the service does not serve is refused.
+            Assert.ThrowsAny<FaultException>(() => client.ExecEspecialOperate4("DB-NONE", "CN", "LgcWMS", "Wms_ScanPublic", "MaterialTransferStock_GetBoxDetialIsTransfer", box));
         }
     }
 }
