@@ -372,26 +372,23 @@ WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID");
         {
             string companyID = arParameter[0];
             DataTable dtShort = new DataTable("ShortInv");
-            dtShort.Columns.Add("StorerID", typeof(string));
-            dtShort.Columns.Add("StorerCode", typeof(string));
-            dtShort.Columns.Add("MaterialID", typeof(string));
-            dtShort.Columns.Add("MaterialCode", typeof(string));
-            dtShort.Columns.Add("SizeID", typeof(string));
-            dtShort.Columns.Add("SizeName", typeof(string));
+            foreach (string column in new[] { "StockID", "StorerID", "StorerCode", "MaterialID", "MaterialCode", "SizeID", "SizeName" })
+            {
+                dtShort.Columns.Add(column, typeof(string));
+            }
             dtShort.Columns.Add("Qty", typeof(decimal));
             dtShort.Columns.Add("StorerQty", typeof(decimal));
 
             // Rows for the same location, material and size are summed before the comparison.
             Dictionary<string, DataRow> sums = new Dictionary<string, DataRow>();
-            Dictionary<string, string> stocks = new Dictionary<string, string>();
             foreach (DataRow dr in dsParameter.Tables[0].Rows)
             {
                 string key = dr["StockID"] + "\u0001" + dr["ExpStorerID"] + "\u0001" + dr["MaterialID"] + "\u0001" + dr["SizeID"];
-                decimal qty = dr.IsNull("ConfirmQty") || dr["ConfirmQty"].ToString().Trim() == "" ? 0 : Convert.ToDecimal(dr["ConfirmQty"]);
                 DataRow sum;
                 if (!sums.TryGetValue(key, out sum))
                 {
                     sum = dtShort.NewRow();
+                    sum["StockID"] = dr["StockID"];
                     sum["StorerID"] = dr["ExpStorerID"];
                     sum["StorerCode"] = dr["ExpStorerCode"];
                     sum["MaterialID"] = dr["MaterialID"];
@@ -400,19 +397,20 @@ WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID");
                     sum["SizeName"] = dr["SizeName"];
                     sum["Qty"] = 0m;
                     sums.Add(key, sum);
-                    stocks.Add(key, dr["StockID"].ToString());
                 }
-                sum["Qty"] = (decimal)sum["Qty"] + qty;
+                if (dr["ConfirmQty"].ToString().Trim() != "")
+                {
+                    sum["Qty"] = (decimal)sum["Qty"] + Convert.ToDecimal(dr["ConfirmQty"]);
+                }
             }
 
             string sql = @"
 SELECT IsNull(SUM(StorerQty), 0) FROM Wms_Inv_MaterialStorer
 WHERE  CompanyID = @CompanyID AND StockID = @StockID AND StorerID = @StorerID AND MaterialID = @MaterialID AND SizeID = @SizeID";
-            foreach (KeyValuePair<string, DataRow> item in sums)
+            foreach (DataRow sum in sums.Values)
             {
-                DataRow sum = item.Value;
                 object storerQty = DataAccess.ExecuteScalar<object>(connString, sql, new IDbDataParameter[] {
-                    InParam("@CompanyID", companyID), InParam("@StockID", stocks[item.Key]), InParam("@StorerID", sum["StorerID"]),
+                    InParam("@CompanyID", companyID), InParam("@StockID", sum["StockID"]), InParam("@StorerID", sum["StorerID"]),
                     InParam("@MaterialID", sum["MaterialID"]), InParam("@SizeID", sum["SizeID"]) });
                 sum["StorerQty"] = storerQty == null || storerQty == DBNull.Value ? 0m : Convert.ToDecimal(storerQty);
                 if ((decimal)sum["StorerQty"] < (decimal)sum["Qty"])
