@@ -1,6 +1,4 @@
-using System.IO;
 using System.Net;
-using System.Text;
 using Xunit;
 
 namespace Tests
@@ -11,32 +9,6 @@ namespace Tests
     /// </summary>
     public class HostTests
     {
-        private const string Site = "http://127.0.0.1:18080/api/";
-
-        private static string Post(string path, string contentType, string body, out HttpWebResponse response)
-        {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Site + path);
-            request.Method = "POST";
-            request.ContentType = contentType;
-            byte[] bytes = Encoding.UTF8.GetBytes(body);
-            using (Stream stream = request.GetRequestStream())
-            {
-                stream.Write(bytes, 0, bytes.Length);
-            }
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-            {
-                return reader.ReadToEnd();
-            }
-        }
-
         [Theory]
         [InlineData("WMS/GetTableByLabel", "null", "参数解析失败")]
         [InlineData("WMS/ExcuteByLabel", "{}", "公共参数不能为空")]
@@ -47,7 +19,7 @@ namespace Tests
         public void EachServiceChecksItsRequest(string operation, string body, string message)
         {
             HttpWebResponse response;
-            string answer = Post(operation, "application/json", body, out response);
+            string answer = Site.Post(operation, "application/json", body, out response);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains(message, answer);
         }
@@ -59,7 +31,7 @@ namespace Tests
         {
             string request = "{\"CompanyID\":\"1\",\"UserID\":\"1\",\"APIKey\":\"k\",\"SessionKey\":\"no such key\",\"label\":\"x\"}";
             HttpWebResponse response;
-            string answer = Post(operation, "application/json", string.Format(wrapping, request), out response);
+            string answer = Site.Post(operation, "application/json", string.Format(wrapping, request), out response);
             Assert.Contains("\"IsOK\":false", answer);
             Assert.Contains("会话已过期,请重新登录!", answer);
         }
@@ -68,7 +40,7 @@ namespace Tests
         public void EwsReadsTheQueryAndRefusesAnUnknownCustomer()
         {
             HttpWebResponse response;
-            string answer = Post("EWS/ExcuteCreateOutBill?method=deliveryorder.create&customerId=nobody&app_key=none", "text/xml",
+            string answer = Site.Post("EWS/ExcuteCreateOutBill?method=deliveryorder.create&customerId=nobody&app_key=none", "text/xml",
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><request><deliveryOrder><deliveryOrderCode>D1</deliveryOrderCode></deliveryOrder></request>", out response);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains("访问权限受限！", answer);
@@ -78,7 +50,7 @@ namespace Tests
         public void ServiceErrorComesBackThroughItsErrorHandler()
         {
             HttpWebResponse response;
-            string answer = Post("WMS/ExcuteByLabel", "application/json", "null", out response);
+            string answer = Site.Post("WMS/ExcuteByLabel", "application/json", "null", out response);
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Equal("true", response.Headers["jsonerror"]);
             Assert.StartsWith("\"服务错误:", answer);

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
+using DBACCESS;
 
 namespace Tests
 {
@@ -16,6 +18,21 @@ namespace Tests
             XmlDocument doc = new XmlDocument();
             doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Other.config"));
             return ((XmlElement)doc.GetElementsByTagName("add")[0]).GetAttribute("connectionString");
+        }
+
+        /// <summary>
+        /// 执行 tests/data 下的测试数据文件（语句之间以单独一行的 GO 分隔）
+        /// </summary>
+        public static void Load(string dataFile)
+        {
+            string text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", dataFile));
+            foreach (string batch in Regex.Split(text, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+            {
+                if (batch.Trim().Length > 0)
+                {
+                    DataAccess.ExecuteNonQuery(ConnString, batch);
+                }
+            }
         }
     }
 }
