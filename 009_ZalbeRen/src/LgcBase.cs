@@ -236,7 +236,11 @@ namespace ZalbeRen
             // returned as a table.
             if (ds != null && ds.Tables.Count > 0)
             {
-                return ds.Tables[0];
+                // 与无参数的重载一样返回独立、无表名的表，调用方可以把它加入自己的DataSet
+                DataTable dt = ds.Tables[0];
+                ds.Tables.Remove(dt);
+                dt.TableName = "";
+                return dt;
             }else
             {
                 return null;

@@ -323,7 +323,7 @@ and PickStatus = 0";
                     }
                     else
                     {
-                        MasterRow["ScheduleStartTime"] = Convert.ToDateTime(time);
+                        DeliveryRequirementsRow["ScheduleStartTime"] = Convert.ToDateTime(time);
                     }
 
                     if (DeliveryRequirements.scheduleEndTime != null)
@@ -332,7 +332,7 @@ and PickStatus = 0";
                     }
                     else
                     {
-                        MasterRow["ScheduleEndTime"] = Convert.ToDateTime(time);
+                        DeliveryRequirementsRow["ScheduleEndTime"] = Convert.ToDateTime(time);
                     }
 
                     DeliveryRequirementsRow["DeliveryType"] = DeliveryRequirements.deliveryType;
