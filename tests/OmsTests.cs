@@ -86,6 +86,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AdviceIsStoredWithoutLogin()
+        {
+            JToken result = Result("GetWhenNotLoginedIn",
+                "\"CompanyID\":\"O1\",\"UserID\":\"OU1\",\"APIKey\":\"O-APIKEY-ADVICE\",\"label\":\"SDI_AdviceSubmit\",\"list\":[\"imei\",\"127.0.0.1\",\"OMS\",\"1.0\",\"款式图片太小\"]");
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal("款式图片太小", DataAccess.ExecuteScalar<string>(TestDb.ConnString, "SELECT AdviceContent FROM SDI_AdviceSubmit WHERE APIKey = 'O-APIKEY-ADVICE'"));
+        }
+
+        [Fact]
         public void ExcuteByLabelReachesTheBillProcedure()
         {
             // Every label of ZalbeRen's ExcuteByLabel ends in a stored procedure or a T-SQL batch:
