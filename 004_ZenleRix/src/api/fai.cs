@@ -192,6 +192,10 @@ namespace ZenleRix.api
                         response.IsOK = LgcUserModel.IsOK;
                         response.Msg = LgcUserModel.Msg;
                         response.MsgList = LgcUserModel.MsgList;
+                        if (!response.IsOK)
+                        {
+                            return response;
+                        }
                         response.BaseResponse CreateSessionKeyResponse = LgcSDI.CreateSessionKey(label_list[2], response.MsgList[0], label_list[1], label_list[3], label_list[4], label_list[5], label_list[6], label_list[7]);//0公司id,1用户id,2IMEI,3IP,4ClientType,5ClientVersion
                         if (!CreateSessionKeyResponse.IsOK)
                         {
@@ -202,7 +206,7 @@ namespace ZenleRix.api
                         string sessionkey = CreateSessionKeyResponse.Msg;
                         response.MsgList.Add(sessionkey);
                     }
-                    System.Data.DataTable dtTmp = LgcSDI.GetNewVersionInfo("OMS");
+                    System.Data.DataTable dtTmp = LgcSDI.GetNewVersionInfo("FAI");
                     response.list5 = Convert2List(dtTmp);         
                     break;
                 case "SDI_AdviceSubmit":
