@@ -34,12 +34,16 @@ CREATE TABLE Sys_User_Role (
     PRIMARY KEY (CompanyID, UserID, RoleID)
 );
 
+-- Personnel; the FAI handhelds sync them per language (Lan) and by ModifyDTM
 CREATE TABLE Bas_Personnel (
     CompanyID nvarchar(50) NOT NULL,
     PersonnelID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    PersonnelCode nvarchar(50) NULL,
     PersonnelName nvarchar(100) NOT NULL,
     ShopID nvarchar(500) NULL,
     StockID nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
     PRIMARY KEY (CompanyID, PersonnelID)
 );
 

@@ -100,6 +100,7 @@ CREATE TABLE SD_Mat_Material (
     CardID nvarchar(50) NULL,
     KindID nvarchar(50) NULL,
     ModelID nvarchar(50) NULL,
+    ColorID nvarchar(50) NULL,
     ProRetailPrice decimal(18,2) NULL,
     ModifyDTM datetime NULL
 );
