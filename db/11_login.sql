@@ -61,6 +61,7 @@ CREATE TABLE Bas_Stock (
     CompanyID nvarchar(50) NOT NULL,
     StockCode nvarchar(50) NOT NULL,
     StockName nvarchar(100) NOT NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
     PRIMARY KEY (StockID, Lan)
 );
 

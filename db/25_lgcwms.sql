@@ -78,6 +78,7 @@ CREATE TABLE Wms_MaterialBoxDetail (
     BoxType nvarchar(10) NULL,
     SourceBillNo nvarchar(50) NULL,
     SourceBillTypeID nvarchar(50) NULL,
+    VendCustID nvarchar(50) NULL,
     MaterialID nvarchar(50) NOT NULL,
     SizeID nvarchar(50) NOT NULL,
     BarCode nvarchar(50) NULL,
@@ -102,13 +103,15 @@ CREATE TABLE SD_Mat_Material (
     ModelID nvarchar(50) NULL,
     ColorID nvarchar(50) NULL,
     ProRetailPrice decimal(18,2) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
     ModifyDTM datetime NULL
 );
 
 CREATE TABLE SD_Mat_Size (
     SizeID nvarchar(50) NOT NULL PRIMARY KEY,
     SizeCode nvarchar(50) NULL,
-    SizeName nvarchar(50) NULL
+    SizeName nvarchar(50) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1
 );
 
 CREATE TABLE SD_Mat_MaterialSize (

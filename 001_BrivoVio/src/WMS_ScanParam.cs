@@ -590,6 +590,7 @@ public class WMS_ScanParam : BrivoVio.LgcBase
     public static bool CheckCallProjectTask(string CompanyID, string _UserID, string _PersonnelID, string _StockID, string _TaskType, string _ProjectBillNo, string _SourceBillNo, string _SourceBillTypeID, string calltype, string sourcebillparamtype = "0")
     {
         isAsk = false;
+        Msg = "";
         if (isNull(CompanyID) || isNull(_UserID) || isNull(_PersonnelID) || isNull(_StockID) || isNull(_TaskType) || isNull(_ProjectBillNo) || isNull(calltype))
         {
             Msg = "必填参数不能为空";
@@ -937,6 +938,7 @@ public class WMS_ScanParam : BrivoVio.LgcBase
     public static bool CheckFinishProjectTask(string CompanyID, string _UserID, string _PersonnelID, string _StockID, string _TaskType, string _ProjectBillNo, string _SourceBillNo, string _SourceBillTypeID, string sourcebillparamtype = "0")
     {
         isAsk = false;
+        Msg = "";
         if (isNull(CompanyID) || isNull(_UserID) || isNull(_PersonnelID) || isNull(_StockID) || isNull(_TaskType) || isNull(_ProjectBillNo))
         {
             Msg = "必填参数不能为空";

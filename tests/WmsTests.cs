@@ -1,0 +1,387 @@
+using System;
+using System.Data;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using DBACCESS;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// api/WMS 与 api/RFID 测试共用: 测试数据 tests/data/wms.sql (公司 W1, 仓库 WK1, 用户 wuser/wpass) 和登录
+    /// </summary>
+    internal static class Wms
+    {
+        private static readonly Lazy<bool> data = new Lazy<bool>(() => { TestDb.Load("wms.sql"); return true; });
+
+        public static void Load()
+        {
+            bool loaded = data.Value;
+        }
+
+        public static JObject Post(string operation, object body)
+        {
+            return JObject.Parse(Site.PostJson(operation, JObject.FromObject(body).ToString()));
+        }
+
+        /// <summary>
+        /// 用户登录(每个注册码一个会话), 返回应答
+        /// </summary>
+        public static JObject Login(string apiKey, string password = "wpass", string companyID = "W1")
+        {
+            return Post("WMS/UserLogin", new { CompanyID = companyID, UserCode = "wuser", UserPassword = password, APIKey = apiKey });
+        }
+
+        /// <summary>
+        /// 已登录的请求: 公共字段加上 extra 的字段
+        /// </summary>
+        public static JObject Request(string apiKey, string sessionKey, object extra)
+        {
+            JObject request = JObject.FromObject(new { CompanyID = "W1", UserID = "WU1", APIKey = apiKey, SessionKey = sessionKey });
+            request.Merge(JObject.FromObject(extra));
+            return request;
+        }
+
+        public static DataTable Query(string sql)
+        {
+            return DataAccess.ExecDataTableQuery(TestDb.ConnString, sql);
+        }
+
+        /// <summary>
+        /// 应答的 CompressData: base64 的 gzip 压缩的 JSON
+        /// </summary>
+        public static JObject Unzip(JObject reply)
+        {
+            using (GZipStream zip = new GZipStream(new MemoryStream(Convert.FromBase64String((string)reply["CompressData"])), CompressionMode.Decompress))
+            using (StreamReader reader = new StreamReader(zip, Encoding.UTF8))
+            {
+                return JObject.Parse(reader.ReadToEnd());
+            }
+        }
+    }
+
+    /// <summary>
+    /// api/WMS 的作业, 经 IIS 替身上的站点(SQL Server 替身): 登录、标签调用、任务检查和任务列表
+    /// </summary>
+    public class WmsTests
+    {
+        private const string ApiKey = "wms-tests";
+        private static readonly string sessionKey;
+
+        static WmsTests()
+        {
+            Wms.Load();
+            sessionKey = (string)Wms.Login(ApiKey)["SessionKey"];
+        }
+
+        private static JObject Call(string operation, object extra)
+        {
+            return Wms.Post("WMS/" + operation, Wms.Request(ApiKey, sessionKey, extra));
+        }
+
+        private static JObject Label(string operation, string label, params string[] list)
+        {
+            return Call(operation, new { label, list });
+        }
+
+        [Fact]
+        public void UserLoginGivesASessionKeyThatOpensTheLabelCalls()
+        {
+            JObject login = Wms.Login("wms-login");
+            Assert.True((bool)login["IsOK"]);
+            Assert.Equal("WP1", (string)login["PersonnelID"]);
+            string key = (string)login["SessionKey"];
+            Assert.False(string.IsNullOrEmpty(key));
+
+            // Only the warehouses in use are listed.
+            JObject stocks = Wms.Unzip(Wms.Post("WMS/GetTableByLabel", Wms.Request("wms-login", key, new { label = "WOS_StockNameCache" })));
+            Assert.True((bool)stocks["IsOK"]);
+            Assert.Equal(new[] { "StockID", "StockName", "WK1", "一号仓" }, stocks["list"].SelectMany(row => row.Values<string>()));
+
+            JObject refused = Wms.Login("wms-login", "wrong");
+            Assert.False((bool)refused["IsOK"]);
+            Assert.Equal("登录失败", (string)refused["Msg"]);
+            Assert.Equal(JTokenType.Null, refused["SessionKey"].Type);
+        }
+
+        [Fact]
+        public void LoginRules()
+        {
+            string first = (string)Wms.Login("wms-relogin")["SessionKey"];
+            string second = (string)Wms.Login("wms-relogin")["SessionKey"];
+
+            // A newer login with the same APIKey ends the earlier session, with its own message.
+            JObject replaced = Wms.Post("WMS/GetTableByLabel", Wms.Request("wms-relogin", first, new { label = "WOS_StockNameCache" }));
+            Assert.Equal("5010", (string)replaced["ErrCode"]);
+            Assert.Equal("当前注册码已经重新登录,回话过期!", (string)replaced["Msg"]);
+            Assert.True((bool)Wms.Post("WMS/GetTableByLabel", Wms.Request("wms-relogin", second, new { label = "WOS_StockNameCache" }))["IsOK"]);
+
+            // The key is bound to its user.
+            JObject request = Wms.Request("wms-relogin", second, new { label = "WOS_StockNameCache" });
+            request["UserID"] = "WU2";
+            Assert.Equal("会话已过期,请重新登录!", (string)Wms.Post("WMS/GetTableByLabel", request)["Msg"]);
+
+            // Without a company the login lists the user's companies and opens no session.
+            JObject companies = Wms.Login("wms-relogin", companyID: null);
+            Assert.True((bool)companies["IsOK"]);
+            Assert.Equal("W1", (string)companies["ListCompany"][0]["CompanyID"]);
+            Assert.Equal(JTokenType.Null, companies["SessionKey"].Type);
+        }
+
+        [Fact]
+        public void LoggingOutEndsTheSession()
+        {
+            string key = (string)Wms.Login("wms-logout")["SessionKey"];
+
+            JObject reply = Wms.Post("WMS/ExcuteByLabel", Wms.Request("wms-logout", key, new { label = "InvalidateSessionKey" }));
+
+            Assert.True((bool)reply["IsOK"]);
+            Assert.Equal("0", Wms.Query("SELECT State FROM SDI_Session WHERE SessionKey = '" + key + "'").Rows[0][0].ToString());
+            JObject refused = Wms.Post("WMS/ExcuteByLabel", Wms.Request("wms-logout", key, new { label = "Base_CurrentTime" }));
+            Assert.Equal("5010", (string)refused["ErrCode"]);
+            Assert.Equal("会话已过期,请重新登录!", (string)refused["Msg"]);
+        }
+
+        [Fact]
+        public void ExcuteByLabelChecksALocationAndRecordsANewBarcode()
+        {
+            // Put-up location check: the location's ID comes back in Msg.
+            JObject storer = Label("ExcuteByLabel", "WMS_StoreUp_CheckStoreCodeGetStoreID", "W1", "WP1", "WK1", "A-01");
+            Assert.True((bool)storer["IsOK"]);
+            Assert.Equal("WS1", (string)storer["Msg"]);
+
+            // Receiving: a replacement barcode for a material size of the wave.
+            JObject barcode = Label("ExcuteByLabel", "WMS_Receipt_NewBarcode", "W1", "WP1", "WU1", "WV-IN1", "W690009", "WMAT1", "WM1", "WZ1", "L", "W690001", "1");
+            Assert.True((bool)barcode["IsOK"]);
+            DataTable rows = Wms.Query("SELECT BarCode, NewBarCode, Operator FROM Wms_MaterialSizeBarDetail WHERE CompanyID = 'W1' AND WaveBillNo = 'WV-IN1'");
+            Assert.Equal(new object[] { "W690001", "W690009", "WU1" }, rows.Rows[0].ItemArray);
+        }
+
+        [Theory]
+        [InlineData("F-01", false, "储位[F-01]已冻结!")]
+        [InlineData("Z-99", false, "储位[Z-99]不存在!")]
+        [InlineData("P-01", false, "当前储位不能做储位调整")]
+        public void LocationChecksRefuseWhatCannotBeUsed(string storerCode, bool ok, string message)
+        {
+            JObject reply = Label("ExcuteByLabel", "WMS_StoreUp_CheckStoreCodeGetStoreID", "W1", "WP1", "WK1", storerCode);
+            Assert.Equal(ok, (bool)reply["IsOK"]);
+            Assert.Equal(message, (string)reply["Msg"]);
+        }
+
+        [Fact]
+        public void ABarcodeReplacedAgainIsAskedForThenReplaced()
+        {
+            string[] second = { "W1", "WP1", "WU1", "WV-IN9", "W690020", "WMAT1", "WM1", "WZ1", "L", "W690001", "1" };
+            Label("ExcuteByLabel", "WMS_Receipt_NewBarcode", "W1", "WP1", "WU1", "WV-IN9", "W690019", "WMAT1", "WM1", "WZ1", "L", "W690001", "1");
+
+            JObject ask = Label("ExcuteByLabel", "WMS_Receipt_NewBarcode", second);
+            Assert.False((bool)ask["IsOK"]);
+            Assert.True((bool)ask["IsAsk"]);
+            Assert.Equal("货品[WMAT1]尺码[L]已有条码[W690019],是否改为[W690020]?", (string)ask["Msg"]);
+
+            second[10] = "0";
+            Assert.True((bool)Label("ExcuteByLabel", "WMS_Receipt_NewBarcode", second)["IsOK"]);
+            DataTable rows = Wms.Query("SELECT NewBarCode FROM Wms_MaterialSizeBarDetail WHERE CompanyID = 'W1' AND WaveBillNo = 'WV-IN9'");
+            Assert.Single(rows.Rows);
+            Assert.Equal("W690020", rows.Rows[0][0]);
+        }
+
+        [Fact]
+        public void GetTableByLabelSendsItsRowsCompressed()
+        {
+            JObject reply = Label("GetTableByLabel", "StorerQueryByCode", "W1", "WU1", "WK1", "P-01");
+            Assert.Equal(JTokenType.Null, reply["list"].Type);
+            JObject storer = Wms.Unzip(reply);
+            Assert.True((bool)storer["IsOK"]);
+            string[] header = storer["list"][0].Values<string>().ToArray();
+            string[] row = storer["list"][1].Values<string>().ToArray();
+            Assert.Equal("WS2", row[Array.IndexOf(header, "StorerID")]);
+            Assert.Equal("A-01", row[Array.IndexOf(header, "ParentStorerCode")]);
+
+            // Outbound handover: the box's detail, and its wave and source bill in MsgList.
+            JObject box = Wms.Unzip(Label("GetTableByLabel", "OutTran_GetBoxDetial4BoxOutTran", "W1", "WK1", "WBOX2"));
+            Assert.Equal(new[] { "WB2", "WV-OUT1", "WSO2", "Sal_Ship" }, box["MsgList"].Values<string>());
+            Assert.Equal(new[] { "WB2", "WBOX2", "WV-OUT1", "WSO2", "Sal_Ship", "WMAT1", "L", "W690001", "2.00" }, box["list"][1].Values<string>());
+        }
+
+        [Fact]
+        public void LargeTablesAreCutToTheCellLimit()
+        {
+            // Base_QueryMat3 gives three columns; 1001 rows are over the 3000 cells a reply holds.
+            for (int start = 0; start < 1001; start += 500)
+            {
+                string values = string.Join(", ", Enumerable.Range(start, Math.Min(500, 1001 - start)).Select(i => string.Format("('WBIG{0:0000}', 'WBIG{0:0000}', 'WCBIG')", i)));
+                DataAccess.ExecuteNonQuery(TestDb.ConnString, "INSERT INTO SD_Mat_Material (MaterialID, MaterialCode, CardID) VALUES " + values);
+            }
+
+            JObject reply = Wms.Unzip(Label("GetTableByLabel", "Base_QueryMat3", "WCBIG", "WBIG"));
+
+            Assert.True((bool)reply["IsCut"]);
+            Assert.Equal("1001", (string)reply["Msg"]);
+            Assert.Equal(1 + 1000, reply["list"].Count());
+        }
+
+        [Fact]
+        public void GetDataSetByLabelSendsTheWeighingsOfAConsignee()
+        {
+            // A second weighing of bill WW1 (ExcuteByLabel), then the bill, its weighings and their totals.
+            Assert.True((bool)Label("ExcuteByLabel", "Weight_PostWeight", "W1", "WK1", "WU1", "WV-OUT1", "WCU1", "1", "2", "WW1", "7.25", "1", "")["IsOK"]);
+
+            JObject reply = Label("GetDataSetByLabel", "Weight_GetWeightList", "W1", "WK1", "WV-OUT1", "WCU1", "1");
+
+            Assert.Equal(JTokenType.Null, reply["list0"].Type);
+            JObject tables = Wms.Unzip(reply);
+            Assert.True((bool)tables["IsOK"]);
+            Assert.Equal("WW1", (string)tables["list0"][1][1]);
+            Assert.Equal(new[] { "2", "WW1", "2", "7.25", "1" }, tables["list1"][2].Values<string>());
+            Assert.Equal(new[] { "2", "19.75", "2" }, tables["list2"][1].Values<string>());
+            Assert.Equal(JTokenType.Null, tables["list3"].Type);
+
+            // The task list of a wave comes from spWms_Inv_GetMGPersTaskInfo (not in this repository):
+            // the stand-in's error 2812 comes back through the service's error handler.
+            string error = Site.PostJson("WMS/GetDataSetByLabel", Wms.Request(ApiKey, sessionKey, new { label = "WMS_GetMgPersTaskListTable", list = new[] { "W1", "WV-PK1" } }).ToString());
+            Assert.StartsWith("\"服务错误:", error);
+            Assert.Contains("spWms_Inv_GetMGPersTaskInfo", error);
+        }
+
+        [Fact]
+        public void SubmitTableByLabelRegistersTheReceivedBox()
+        {
+            // A typed box code with a receiving prefix is registered; the receipt itself is
+            // spWMS_UpdateReceiptDetail's work (not in this repository): its error comes back in Msg.
+            string[] line = { "W1", "WV-IN1", "WM1", "WMAT1", "衬衫", "WZ1", "W690001", "L", "PCS", "2", "1", "", "WR0002", "0", "", "WPO1", "Pur_Receipt", "0", "WK1", "WP1", "WU1", "false", "5" };
+            JObject reply = Call("SubmitTableByLabel", new { label = "WMS_Receipt_Save", list = new[] { line } });
+
+            Assert.False((bool)reply["IsOK"]);
+            Assert.Contains("spWMS_UpdateReceiptDetail", (string)reply["Msg"]);
+            Assert.Equal("AUTO", Wms.Query("SELECT Operator FROM Wms_Bas_BoxDetail WHERE CompanyID = 'W1' AND BoxCode = 'WR0002'").Rows[0][0]);
+
+            // A code of no receiving prefix is refused before anything is written.
+            line[12] = "XX0002";
+            Assert.Equal("箱号[XX0002]不存在!", (string)Call("SubmitTableByLabel", new { label = "WMS_Receipt_Save", list = new[] { line } })["Msg"]);
+
+            // Moving stock between locations: the rows reach spWMS_UpdateStorerMove (not in this repository).
+            string[] move = { "W1", "WK1", "WP1", "WU1", "0", "WS1", "WM1", "WMAT1", "衬衫", "WZ1", "1", "WS2" };
+            JObject moved = Call("SubmitTableByLabel", new { label = "WMS_UpdateStorerMove", list = new[] { move } });
+            Assert.False((bool)moved["IsOK"]);
+            Assert.Contains("Could not find stored procedure 'spWMS_UpdateStorerMove'", (string)moved["Msg"]);
+        }
+
+        [Fact]
+        public void SubmitTablesByLabelHandsABoxOverOnce()
+        {
+            string[] header = { "W1", "WK1", "WP1", "WU1", "WV-OUT1", "WSO2", "Sal_Ship" };
+            string[][] boxes = { new[] { "WB1", "WBOX1" } };
+
+            JObject reply = Call("SubmitTablesByLabel", new { label = "OutTran_Submit4BoxOutTran", list0 = new[] { header }, list1 = boxes });
+            Assert.True((bool)reply["IsOK"]);
+            DataTable handed = Wms.Query("SELECT LogID, BoxCode FROM Wms_MaterialOutTranDetail WHERE CompanyID = 'W1' AND BoxID = 'WB1'");
+            Assert.Equal(new object[] { "WLOG1", "WBOX1" }, handed.Rows[0].ItemArray);
+
+            JObject again = Call("SubmitTablesByLabel", new { label = "OutTran_Submit4BoxOutTran", list0 = new[] { header }, list1 = boxes });
+            Assert.False((bool)again["IsOK"]);
+            Assert.Equal("箱号[WBOX1]已出库交接!", (string)again["Msg"]);
+
+            // Receiving a box by its arrival bill: Lgc_WMS_URRFID's task query is a T-SQL batch
+            // (variables, IF), which the stand-in refuses with error 102 after the start is logged.
+            string error = Site.PostJson("WMS/SubmitTablesByLabel", Wms.Request(ApiKey, sessionKey, new { label = "WMS_SubmitBoxDetail", list0 = new[] { new[] { "W1", "WPO7", "WP1", "WR0007" } }, list1 = new[] { new[] { "W690001", "2" } } }).ToString());
+            Assert.StartsWith("\"服务错误:", error);
+            Assert.Contains("Incorrect syntax near 'DECLARE'", error);
+            Assert.Single(Wms.Query("SELECT 1 FROM Wms_Log WHERE CompanyID = 'W1' AND StockID = 'WPO7' AND LogFlag = 'URRFID_START'").Rows);
+        }
+
+        [Fact]
+        public void GetWhenNotLoginedInTakesAdviceAndClientErrors()
+        {
+            string[] client = { "IMEI-W", "127.0.0.1", "Android", "2.1" };
+
+            JObject advice = Wms.Post("WMS/GetWhenNotLoginedIn", new { CompanyID = "W1", UserID = "WU1", APIKey = "wms-advice", label = "SDI_AdviceSubmit", list = client.Concat(new[] { "扫描太慢" }) });
+            Assert.True((bool)advice["IsOK"]);
+            Assert.Equal("扫描太慢", Wms.Query("SELECT AdviceContent FROM SDI_AdviceSubmit WHERE APIKey = 'wms-advice'").Rows[0][0]);
+
+            JObject error = Wms.Post("WMS/GetWhenNotLoginedIn", new { CompanyID = "W1", UserID = "WU1", APIKey = "wms-advice", label = "SDI_ClientError", list = client.Concat(new[] { "W-NullReference" }) });
+            Assert.True((bool)error["IsOK"]);
+            Assert.Single(Wms.Query("SELECT 1 FROM SDI_Logs WHERE Message LIKE '客户端错误: CompanyID:W1,UserID:WU1,APIKey:wms-advice,SessionKey:***,IMEI:IMEI-W%W-NullReference'").Rows);
+
+            JObject unknown = Wms.Post("WMS/GetWhenNotLoginedIn", new { CompanyID = "W1", label = "NoSuchLabel" });
+            Assert.False((bool)unknown["IsOK"]);
+            Assert.Equal("GetByLabelNotLoginedIn:标签不存在:NoSuchLabel", (string)unknown["Msg"]);
+        }
+
+        [Fact]
+        public void GetDataSetByDataSetEndsAtThePutAwayCalculation()
+        {
+            // The put-away calculation is spWms_Project_Calc_PutShelf (not in this repository): the
+            // rows reach it as #MatSizeQty and its error comes back in Msg.
+            JObject reply = Call("GetDataSetByDataSet", new { label = "StroerMv_Calculate_Putshelf", list = new[] { "W1", "WK1", "", "" }, table0 = new[] { new[] { "WM1", "WZ1", "2" } } });
+            Assert.False((bool)reply["IsOK"]);
+            Assert.Contains("Could not find stored procedure 'spWms_Project_Calc_PutShelf'", (string)reply["Msg"]);
+        }
+
+        [Fact]
+        public void GetMatSizeBarcodeCacheListsTheCompanysBarcodes()
+        {
+            JObject reply = Call("GetMatSizeBarcodeCache", new { });
+            Assert.True((bool)reply["IsOK"]);
+            Assert.Equal(new[] { "MaterialID", "MaterialCode", "MaterialName", "CardID", "CardName", "SizeID", "SizeName", "Barcode" }, reply["list"][0].Values<string>());
+            Assert.Contains(reply["list"], row => row.Values<string>().SequenceEqual(new[] { "WM1", "WMAT1", "衬衫", "WC1", "上衣", "WZ1", "L", "W690001" }));
+            Assert.True((int)reply["totalCount"] >= 1);
+        }
+
+        [Fact]
+        public void ProjectTaskChecksPassAReceivingAndAskBeforeFinishingAPick()
+        {
+            JObject call = Call("CheckCallProjectTask", new { PersonnelID = "WP1", StockID = "WK1", TaskType = "0", ProjectBillNo = "WV-IN1", calltype = "0", sourcebillparamtype = "0" });
+            Assert.True((bool)call["IsOK"]);
+            Assert.False((bool)call["IsAsk"]);
+
+            // Nothing of the pick is picked yet: finishing it asks first.
+            JObject finish = Call("CheckFinishProjectTask", new { PersonnelID = "WP1", StockID = "WK1", TaskType = "2", ProjectBillNo = "WV-PK1", SourceBillNo = "WSO1", SourceBillTypeID = "Sal_Ship", sourcebillparamtype = "0" });
+            Assert.True((bool)finish["IsOK"]);
+            Assert.True((bool)finish["IsAsk"]);
+            Assert.Equal("有挂起的任务,是否继续?", (string)finish["Msg"]);
+        }
+
+        [Theory]
+        [InlineData("WV-XX", "WK1", "WP1", "波次[WV-XX]不存在!")]
+        [InlineData("WV-IN1", "WK2", "WP1", "仓库[旧仓]中不存在波次[WV-IN1]!")]
+        [InlineData("WV-IN1", "WK1", "WP9", "扫描的波次[WV-IN1]没有当前登录的操作人员[]!")]
+        [InlineData("WV-IN2", "WK1", "WP1", "波次[WV-IN2]已经收货完成!")]
+        public void ReceivingTaskCheckRefusesWhatTheWaveDoesNotAllow(string wave, string stock, string personnel, string message)
+        {
+            JObject refused = Call("CheckCallProjectTask", new { PersonnelID = personnel, StockID = stock, TaskType = "0", ProjectBillNo = wave, calltype = "0" });
+            Assert.False((bool)refused["IsOK"]);
+            Assert.Equal(message, (string)refused["Msg"]);
+
+            // The next check that passes carries no message of this one.
+            JObject passed = Call("CheckCallProjectTask", new { PersonnelID = "WP1", StockID = "WK1", TaskType = "0", ProjectBillNo = "WV-IN1", calltype = "0" });
+            Assert.True((bool)passed["IsOK"]);
+            Assert.Equal("", (string)passed["Msg"]);
+        }
+
+        [Fact]
+        public void TaskListStartsFinishesAndSetsTasksFinished()
+        {
+            string[] task = { "W1", "WV-TK1", "WP1", "WU1", "WSO9", "2", "Sal_Ship", "", "WK1" };
+
+            // The start is written; the task list read after it is spWms_Inv_GetTaskListInfo's (not
+            // in this repository), whose error comes back through the service's error handler.
+            string start = Site.PostJson("WMS/TaskListStartTask", Wms.Request(ApiKey, sessionKey, new { list = task }).ToString());
+            Assert.StartsWith("\"服务错误:", start);
+            Assert.Contains("spWms_Inv_GetTaskListInfo", start);
+            Assert.Equal("1", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);
+
+            Assert.Equal("0", (string)Call("TaskListFinishTask", new { list = task })["result"]);
+            Assert.Equal("2", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);
+            Assert.Equal("任务没有开始或已经完成!", (string)Call("TaskListFinishTask", new { list = task })["result"]);
+
+            // Setting a task line finished is spWMS_SetFinishedTask's work (not in this repository).
+            JObject finished = Call("SetFinishedTask", new { list = new[] { "W1", "WK1", "WV-TK1", "2", "WSO9", "Sal_Ship", "WP1", "WM1", "WZ1", "W690001", "1" } });
+            Assert.False((bool)finished["IsOK"]);
+            Assert.Contains("Could not find stored procedure 'spWMS_SetFinishedTask'", (string)finished["Msg"]);
+        }
+    }
+}

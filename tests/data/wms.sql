@@ -1,0 +1,78 @@
+-- Made-up data of the api/WMS and api/RFID tests: company W1, warehouse WK1, user wuser / wpass
+INSERT INTO Bas_Company (CompanyID, Lan, CompanyCode, CompanyName, AllowUsed, IsAccount) VALUES ('W1', 0, 'W1', N'仓储测试公司', 1, 1)
+GO
+INSERT INTO Sys_User (UserID, CompanyID, UserCode, UserName, UserPassword, PersonnelID, AllowUsed) VALUES ('WU1', 'W1', 'wuser', N'仓管员', 'wpass', 'WP1', 1)
+GO
+INSERT INTO Sys_User_Role (CompanyID, UserID, RoleID) VALUES ('W1', 'WU1', 'R1')
+GO
+INSERT INTO Bas_Personnel (CompanyID, PersonnelID, PersonnelName, StockID) VALUES ('W1', 'WP1', N'张三', 'WK1')
+GO
+INSERT INTO Bas_Stock (StockID, Lan, CompanyID, StockCode, StockName, AllowUsed) VALUES ('WK1', 0, 'W1', 'WK1', N'一号仓', 1), ('WK2', 0, 'W1', 'WK2', N'旧仓', 0)
+GO
+INSERT INTO Wms_UseStock (CompanyID, StockID, ManagerUserID) VALUES ('W1', 'WK1', 'WU1')
+GO
+-- Locations: WS2 is a pallet on WS1, F-01 is frozen, SW-01 is a sowing position
+INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode, StorerName, ParentStorerID, StorerKind, IsFrozen) VALUES
+    ('W1', 'WS1', 'WK1', 'A-01', N'一排一位', NULL, '2', 0), ('W1', 'WS2', 'WK1', 'P-01', N'托盘', 'WS1', '0', 0),
+    ('W1', 'WS3', 'WK1', 'F-01', N'冻结位', NULL, '2', 1), ('W1', 'WSW1', 'WK1', 'SW-01', N'播种位', NULL, '0', 0)
+GO
+INSERT INTO SD_Mat_Card (CardID, CardCode, CardName) VALUES ('WC1', 'WC1', N'上衣')
+GO
+INSERT INTO SD_Mat_Material (MaterialID, MaterialCode, MaterialShortName, CardID) VALUES ('WM1', 'WMAT1', N'衬衫', 'WC1')
+GO
+INSERT INTO SD_Mat_Size (SizeID, SizeCode, SizeName) VALUES ('WZ1', 'L', 'L')
+GO
+INSERT INTO SD_Mat_MaterialSize (MaterialID, SizeID, BarCode) VALUES ('WM1', 'WZ1', 'W690001')
+GO
+-- Receiving wave: WP1 receives, one line still open
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-IN1', 'WK1', '0', '0', '0', '5', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, PersonnelID, TaskStatus) VALUES ('W1', 'WV-IN1', 1, '0', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskReceiptDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, Qty, InQty, ReceiptStatus, CreateType)
+    VALUES ('W1', 'WV-IN1', 1, 'WPO1', 'Pur_Receipt', 'WM1', 'WZ1', 10, 0, '0', '0')
+GO
+-- A second receiving wave, all received
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-IN2', 'WK1', '0', '0', '0', '5', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, PersonnelID, TaskStatus) VALUES ('W1', 'WV-IN2', 1, '0', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskReceiptDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, Qty, InQty, ReceiptStatus, CreateType)
+    VALUES ('W1', 'WV-IN2', 1, 'WPO2', 'Pur_Receipt', 'WM1', 'WZ1', 5, 5, '2', '0')
+GO
+INSERT INTO Wms_Bas_BoxPrefix (CompanyID, StockID, BoxPrefixCode, BoxPrefixType) VALUES ('W1', 'WK1', 'WR', 2)
+GO
+-- Picking wave: WP1 picks source bill WSO1, nothing picked yet
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-PK1', 'WK1', '2', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WV-PK1', 1, '2', 'WSO1', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-PK1', 1, 'WSO1', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 3, 0, 0, '0')
+GO
+-- Outbound wave: packed boxes WBOX1, WBOX2 of source bill WSO2, weighed once for consignee WCU1
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB1', 'WBOX1', 'WK1', 'WV-OUT1'), ('W1', 'WB2', 'WBOX2', 'WK1', 'WV-OUT1')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty)
+    VALUES ('W1', 'WB1', 1, 'WV-OUT1', '3', 'WSO2', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2), ('W1', 'WB2', 1, 'WV-OUT1', '3', 'WSO2', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2)
+GO
+INSERT INTO Wms_MaterialOutTranMaster (CompanyID, LogID, StockID, WaveBillNo, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WLOG1', 'WK1', 'WV-OUT1', 'WSO2', 'Sal_Ship', 'WP1', '0')
+GO
+INSERT INTO Wms_MaterialWeightMaster (CompanyID, BillNo, StockID, WaveBillNo, ConsigneeID, ConsigneeType, OperatorID, SourceBoxSum) VALUES ('W1', 'WW1', 'WK1', 'WV-OUT1', 'WCU1', '1', 'WU1', 2)
+GO
+INSERT INTO Wms_MaterialWeightDetail (CompanyID, BillNo, Sequence, Weight, BoxCount) VALUES ('W1', 'WW1', 1, 12.5, 1)
+GO
+-- Handovers of wave WV-OUT2: one open, one confirmed
+INSERT INTO Wms_MaterialOutTranMaster (CompanyID, LogID, StockID, WaveBillNo, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES
+    ('W1', 'WLOG2', 'WK1', 'WV-OUT2', 'WSO4', 'Sal_Ship', 'WP1', '0'), ('W1', 'WLOG3', 'WK1', 'WV-OUT2', 'WSO5', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_MaterialOutTranDetail (CompanyID, LogID, BoxID, BoxCode) VALUES ('W1', 'WLOG2', 'WB4', 'WBOX4'), ('W1', 'WLOG3', 'WB5', 'WBOX5')
+GO
+-- Check (packing) wave of the RFID packing: sowing position SW-01, WP1 packs
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType, Operator) VALUES ('W1', 'WV-CK1', 'WK1', '2', '0', '0', '0', '0', '0', 'WU1')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WV-CK1', 1, '5', 'WSO3', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-CK1', 1, 'WSO3', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WM1', 'WZ1', 2, 2, 2, '0')
+GO
