@@ -30,9 +30,9 @@ namespace Tests
         /// <summary>
         /// 用户登录(每个注册码一个会话), 返回应答
         /// </summary>
-        public static JObject Login(string apiKey, string password = "wpass", string companyID = "W1")
+        public static JObject Login(string apiKey, string password = "wpass")
         {
-            return Post("WMS/UserLogin", new { CompanyID = companyID, UserCode = "wuser", UserPassword = password, APIKey = apiKey });
+            return Post("WMS/UserLogin", new { CompanyID = "W1", UserCode = "wuser", UserPassword = password, APIKey = apiKey });
         }
 
         /// <summary>
@@ -124,10 +124,12 @@ namespace Tests
             request["UserID"] = "WU2";
             Assert.Equal("会话已过期,请重新登录!", (string)Wms.Post("WMS/GetTableByLabel", request)["Msg"]);
 
-            // Without a company the login lists the user's companies and opens no session.
-            JObject companies = Wms.Login("wms-relogin", companyID: null);
+            // Without a company the login lists the user's companies and the newest version of
+            // the client, and opens no session.
+            JObject companies = Wms.Post("WMS/UserLogin", new { UserCode = "wuser", UserPassword = "wpass", APIKey = "wms-relogin", OSType = "W-PDA" });
             Assert.True((bool)companies["IsOK"]);
             Assert.Equal("W1", (string)companies["ListCompany"][0]["CompanyID"]);
+            Assert.Equal(new[] { "W-PDA", "1.1", "http://127.0.0.1/w11.apk", "新版", "2026-03-01 09:30:15" }, companies["ListVersionInfo"][1].Values<string>());
             Assert.Equal(JTokenType.Null, companies["SessionKey"].Type);
         }
 
