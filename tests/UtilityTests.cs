@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Utility;
 using Xunit;
 
@@ -19,6 +21,21 @@ namespace Tests
             string result;
             Assert.Equal(string.Empty, EncryptAndUnEncrypt.EncodeStr("abc", "short", "123456789012", out result));
             Assert.Contains("32", result);
+        }
+
+        [Fact]
+        public void ErrorLogHoldsTheWholeExceptionChain()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "error.txt");
+            Exception ex = new InvalidOperationException("保存失败", new ArgumentException("条码为空"));
+            LogHelper.WriteExceptionLog(file, ex);
+            LogHelper.WriteLog(file, "");
+
+            string log = ReadWriteDataHelper.ReadData(file);
+            Assert.Contains("异常信息：保存失败", log);
+            Assert.Contains("内部异常如下:", log);
+            Assert.Contains("异常信息：条码为空", log);
+            Assert.Single(log.Split('\n'), line => line.StartsWith("====="));
         }
     }
 }
