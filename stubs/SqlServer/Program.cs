@@ -2,8 +2,9 @@
 // machine, so this small program listens for TDS (the SQL Server wire protocol, as Mono's
 // System.Data.SqlClient speaks it) on 127.0.0.1 and runs each statement in SQLite
 // (Mono.Data.Sqlite) after rewriting the T-SQL idioms the project's SQL uses.
-// What it cannot run (T-SQL control flow, temp-table batches, stored procedures) is answered with
-// the error SQL Server gives for it. Start: mono SqlServer.exe <port> <database file> [<schema folder>]
+// T-SQL variables, control flow and the stored procedures of db/*.sql are run by TsqlInterpreter;
+// what it cannot run is answered with the error SQL Server gives for it.
+// Start: mono SqlServer.exe <port> <database file> [<schema folder>]
 using System;
 using System.IO;
 using System.Linq;
@@ -15,7 +16,7 @@ using Mono.Data.Sqlite;
 namespace SqlServerStandIn
 {
     /// <summary>
-    /// SQL Server 替身：启动监听，空库时按 db/*.sql 建库
+    /// SQL Server 替身：启动监听，空库时按 db/*.sql 建库，每次启动登记 db/*.sql 中的过程
     /// </summary>
     public static class Program
     {
@@ -39,6 +40,7 @@ namespace SqlServerStandIn
                 Console.Error.WriteLine("schema failed: " + e.Message);
                 return 1;
             }
+            ProcedureCatalog.Load(schemaDir);
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("SQL Server stand-in on 127.0.0.1:{0}, database {1}", port, dbFile);

@@ -56,16 +56,20 @@ namespace SqlServerStandIn
     /// <summary>
     /// 一个会话的执行器：一个 SQLite 连接，事务开始、提交、回滚
     /// </summary>
-    public class SqlEngine : IDisposable
+    public partial class SqlEngine : IDisposable
     {
         private readonly SqliteConnection conn;
-        public bool InTransaction { get; private set; }
+        public int TranCount { get; private set; }
 
         public SqlEngine(string dbFile)
         {
             conn = new SqliteConnection("Data Source=" + dbFile + ";Version=3;Default Timeout=30");
             conn.Open();
             Run("PRAGMA busy_timeout = 30000");
+            // SQL Server's catalog views that the code asks (the ids are OBJECT_ID's).
+            Run("CREATE TEMP VIEW sysobjects AS SELECT rowid AS id, name, CASE type WHEN 'view' THEN 'V' ELSE 'U' END AS xtype, CASE type WHEN 'view' THEN 'V' ELSE 'U' END AS type FROM sqlite_master WHERE type IN ('table', 'view')");
+            Run("CREATE TEMP VIEW sys_objects AS SELECT id AS object_id, name, type FROM sysobjects");
+            Run("CREATE TEMP VIEW information_schema_columns AS SELECT m.name AS TABLE_NAME, c.name AS COLUMN_NAME, c.type AS DATA_TYPE FROM sqlite_master m, pragma_table_info(m.name) c WHERE m.type IN ('table', 'view')");
         }
 
         /// <summary>
@@ -92,29 +96,38 @@ namespace SqlServerStandIn
             }
         }
 
+        /// <summary>
+        /// BEGIN TRAN：计数加一，最外层才开始 SQLite 事务
+        /// </summary>
         public void Begin()
         {
-            if (!InTransaction)
+            if (TranCount == 0)
             {
                 Run("BEGIN IMMEDIATE");
-                InTransaction = true;
             }
+            TranCount++;
         }
 
+        /// <summary>
+        /// COMMIT：计数减一，到零才提交（过程自己的 COMMIT 不提交调用方的事务）
+        /// </summary>
         public void Commit()
         {
-            if (InTransaction)
+            if (TranCount == 1)
             {
-                InTransaction = false;
                 Run("COMMIT");
             }
+            TranCount = Math.Max(0, TranCount - 1);
         }
 
+        /// <summary>
+        /// ROLLBACK：回滚整个事务
+        /// </summary>
         public void Rollback()
         {
-            if (InTransaction)
+            if (TranCount > 0)
             {
-                InTransaction = false;
+                TranCount = 0;
                 Run("ROLLBACK");
             }
         }
@@ -135,39 +148,6 @@ namespace SqlServerStandIn
             {
                 Run("DROP TABLE temp.\"" + name.Replace("\"", "\"\"") + "\"");
             }
-        }
-
-        /// <summary>
-        /// 执行一批 T-SQL；结果逐条放入 results，出错时抛 SqlError（之前的结果保留在 results 中）
-        /// </summary>
-        public List<StatementResult> Execute(string tsql, IDictionary<string, object> parameters, List<StatementResult> results = null)
-        {
-            results = results ?? new List<StatementResult>();
-            foreach (Statement stmt in SqlRewriter.Translate(tsql))
-            {
-                switch (stmt.Kind)
-                {
-                    case StatementKind.Ignored:
-                        continue;
-                    case StatementKind.Begin:
-                        Begin();
-                        continue;
-                    case StatementKind.Commit:
-                        if (!InTransaction)
-                            throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-                        Commit();
-                        continue;
-                    case StatementKind.Rollback:
-                        if (!InTransaction)
-                            throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-                        Rollback();
-                        continue;
-                    case StatementKind.Exec:
-                        throw new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", stmt.Sql), 62);
-                }
-                results.Add(RunStatement(stmt, parameters));
-            }
-            return results;
         }
 
         private StatementResult RunStatement(Statement stmt, IDictionary<string, object> parameters)
@@ -210,7 +190,7 @@ namespace SqlServerStandIn
         /// <summary>
         /// SQLite 的错误换成 SQL Server 对同一情况给的错误号
         /// </summary>
-        private static SqlError Translate(SqliteException e, string sql)
+        internal static SqlError Translate(SqliteException e, string sql)
         {
             string msg = e.Message;
             int nl = msg.IndexOf('\n');
@@ -313,7 +293,7 @@ namespace SqlServerStandIn
             }
             for (int r = 0; r < rows.Count; r++)
             {
-                rows[r][index] = Convert(col.Type, rows[r][index]);
+                rows[r][index] = ConvertTo(col.Type, rows[r][index]);
             }
             col.Long = rows.Any(r => r[index] is string && ((string)r[index]).Length > 4000 || r[index] is byte[] && ((byte[])r[index]).Length > 8000);
             return col;
@@ -342,7 +322,7 @@ namespace SqlServerStandIn
             }
         }
 
-        private static object Convert(ColType type, object v)
+        internal static object ConvertTo(ColType type, object v)
         {
             if (v is DBNull) return v;
             switch (type)

@@ -3,6 +3,7 @@
 // Dates are kept as text "yyyy-MM-dd HH:mm:ss.fff".
 using System;
 using System.Globalization;
+using System.Linq;
 using Mono.Data.Sqlite;
 
 namespace SqlServerStandIn
@@ -289,6 +290,53 @@ namespace SqlServerStandIn
                     case "second": return (long)d.Second;
                     case "millisecond": return (long)d.Millisecond;
                     default: return (long)d.Day;
+                }
+            }
+        }
+
+        /// <summary>FORMAT(数字或日期, .NET 格式串)，如 FORMAT(5, 'A00000000') = A00000005</summary>
+        [SqliteFunction(Name = "TSQL_FORMAT", Arguments = -1, FuncType = FunctionType.Scalar)]
+        public class Format : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                if (args.Length < 2 || IsNull(args[0]) || IsNull(args[1])) return DBNull.Value;
+                string f = Text(args[1]);
+                // SQL Server's framework reads a letter with more than two digits ('A00000000') as a
+                // custom format, whose letter is copied; Mono reads it as a standard one.
+                if (f.Length > 3 && char.IsLetter(f[0]) && f.Skip(1).All(char.IsDigit)) f = "\\" + f;
+                object v = args[0];
+                if (v is long) return ((long)v).ToString(f, CultureInfo.InvariantCulture);
+                if (v is double) return ((double)v).ToString(f, CultureInfo.InvariantCulture);
+                decimal m;
+                if (decimal.TryParse(Text(v), NumberStyles.Float, CultureInfo.InvariantCulture, out m)) return m.ToString(f, CultureInfo.InvariantCulture);
+                DateTime? d = Date(v);
+                return d == null ? (object)DBNull.Value : d.Value.ToString(f, CultureInfo.InvariantCulture);
+            }
+        }
+
+        [SqliteFunction(Name = "TSQL_NEWID", Arguments = 0, FuncType = FunctionType.Scalar)]
+        public class NewId : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return Guid.NewGuid().ToString().ToUpperInvariant();
+            }
+        }
+
+        /// <summary>DATENAME：月份、星期为英文名称，其余为 DATEPART 的数字文本</summary>
+        [SqliteFunction(Name = "TSQL_DATENAME", Arguments = 2, FuncType = FunctionType.Scalar)]
+        public class DateName : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                DateTime? d = Date(args[1]);
+                if (d == null) return DBNull.Value;
+                switch (Part(args[0]))
+                {
+                    case "month": return d.Value.ToString("MMMM", CultureInfo.InvariantCulture);
+                    case "weekday": return d.Value.DayOfWeek.ToString();
+                    default: return Text(new DatePart().Invoke(args));
                 }
             }
         }

@@ -3,7 +3,7 @@
 // DATEADD/DATEDIFF date parts, LEFT/RIGHT, text "+" (to the PLUS function, which concatenates text
 // and adds numbers as SQL Server does), statements without ";" between them, and the SQL Server
 // forms of CREATE TABLE (IDENTITY, CLUSTERED, ON [PRIMARY], nvarchar(max); text columns compare
-// case-insensitively as under a _CI_ collation). T-SQL control flow and variables are refused.
+// case-insensitively as under a _CI_ collation). Parse reads control flow for TsqlInterpreter.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,13 +26,25 @@ namespace SqlServerStandIn
     }
 
     /// <summary>
+    /// 批或过程体的语句树：简单语句、BEGIN...END、IF...ELSE、WHILE
+    /// </summary>
+    public class Node
+    {
+        internal List<SqlRewriter.Tok> Toks;
+        internal List<SqlRewriter.Tok> Condition;
+        public List<Node> Body;
+        public Node Then, Else;
+        public bool IsIf, IsWhile;
+    }
+
+    /// <summary>
     /// T-SQL 到 SQLite 的改写
     /// </summary>
     public static class SqlRewriter
     {
-        private enum TK { Word, Quoted, String, Number, Param, Op }
+        internal enum TK { Word, Quoted, String, Number, Param, Op }
 
-        private class Tok
+        internal class Tok
         {
             public TK Kind;
             public string Text;
@@ -69,27 +81,69 @@ namespace SqlServerStandIn
         };
 
         /// <summary>
-        /// 把一批 T-SQL 拆成语句并逐条改写
+        /// 把一批 T-SQL 读成语句树（IF/WHILE 的条件到下一条语句开头为止，语句体为一条语句或 BEGIN ... END）
         /// </summary>
-        public static List<Statement> Translate(string tsql)
+        public static List<Node> Parse(string tsql)
         {
-            List<Tok> tokens = Tokenize(tsql);
-            tokens = Common(tokens);
-            List<Statement> result = new List<Statement>();
-            foreach (List<Tok> stmt in Split(tokens))
-            {
-                result.Add(Classify(stmt));
-            }
-            return result;
+            return Parse(Common(Tokenize(tsql)));
         }
 
-        private static SqlError Unsupported(string near)
+        internal static List<Node> Parse(List<Tok> tokens)
         {
-            return new SqlError(102, string.Format("Incorrect syntax near '{0}'. (The SQL Server stand-in runs plain statements only: no T-SQL variables, control flow or temp tables.)", near), 1, 15);
+            List<List<Tok>> segments = Split(tokens);
+            List<Node> nodes = new List<Node>();
+            int i = 0;
+            while (i < segments.Count)
+            {
+                nodes.Add(ParseStatement(segments, ref i));
+            }
+            return nodes;
+        }
+
+        private static bool IsBlockStart(List<Tok> seg)
+        {
+            return seg[0].Is("BEGIN") && !(seg.Count > 1 && (seg[1].Is("TRAN") || seg[1].Is("TRANSACTION")));
+        }
+
+        private static Node ParseStatement(List<List<Tok>> segs, ref int i)
+        {
+            List<Tok> seg = segs[i++];
+            if (IsBlockStart(seg))
+            {
+                if (seg.Count > 1) throw Unsupported(seg[1].Text);
+                Node block = new Node { Body = new List<Node>() };
+                while (true)
+                {
+                    if (i >= segs.Count) throw Unsupported("BEGIN");
+                    if (segs[i][0].Is("END") && segs[i].Count == 1) { i++; return block; }
+                    block.Body.Add(ParseStatement(segs, ref i));
+                }
+            }
+            if (seg[0].Is("IF") || seg[0].Is("WHILE"))
+            {
+                if (seg.Count < 2 || i >= segs.Count) throw Unsupported(seg[0].Text);
+                Node node = new Node { IsIf = seg[0].Is("IF"), IsWhile = seg[0].Is("WHILE"), Condition = seg.Skip(1).ToList() };
+                node.Then = ParseStatement(segs, ref i);
+                if (node.IsIf && i < segs.Count && segs[i][0].Is("ELSE"))
+                {
+                    if (segs[i].Count > 1) throw Unsupported(segs[i][1].Text);
+                    i++;
+                    if (i >= segs.Count) throw Unsupported("ELSE");
+                    node.Else = ParseStatement(segs, ref i);
+                }
+                return node;
+            }
+            if (seg[0].Is("ELSE") || seg[0].Is("END")) throw Unsupported(seg[0].Text);
+            return new Node { Toks = seg };
+        }
+
+        internal static SqlError Unsupported(string near)
+        {
+            return new SqlError(102, string.Format("Incorrect syntax near '{0}'.", near), 1, 15);
         }
 
         #region 词法
-        private static List<Tok> Tokenize(string s)
+        internal static List<Tok> Tokenize(string s)
         {
             List<Tok> list = new List<Tok>();
             int i = 0, n = s.Length;
@@ -161,7 +215,7 @@ namespace SqlServerStandIn
             return list;
         }
 
-        private static int Match(List<Tok> t, int open, int end)
+        internal static int Match(List<Tok> t, int open, int end)
         {
             int depth = 0;
             for (int i = open; i < end; i++)
@@ -172,7 +226,7 @@ namespace SqlServerStandIn
             return end - 1;
         }
 
-        private static string Join(List<Tok> t)
+        internal static string Join(List<Tok> t)
         {
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < t.Count; i++)
@@ -192,7 +246,7 @@ namespace SqlServerStandIn
         /// <summary>
         /// 去掉 dbo.、表提示 WITH (NOLOCK)；改写函数
         /// </summary>
-        private static List<Tok> Common(List<Tok> t)
+        internal static List<Tok> Common(List<Tok> t)
         {
             List<Tok> o = new List<Tok>();
             for (int i = 0; i < t.Count; i++)
@@ -218,9 +272,36 @@ namespace SqlServerStandIn
                     if (k.Kind == TK.Param) { o.Add(new Tok(TK.Op, "(")); o.Add(new Tok(TK.Op, ")")); }
                     continue;
                 }
-                if (k.Text.Equals("@@ROWCOUNT", StringComparison.OrdinalIgnoreCase))
+                if (k.Kind == TK.Param)
                 {
-                    o.AddRange(new[] { new Tok(TK.Word, "changes"), new Tok(TK.Op, "("), new Tok(TK.Op, ")") });
+                    // Variables are bound by the interpreter under lower-case names; @@ROWCOUNT and
+                    // @@TRANCOUNT are its counters, @@ERROR is 0 (an error ends the batch).
+                    string name = k.Text.ToLowerInvariant();
+                    if (name == "@@error") o.Add(new Tok(TK.Number, "0"));
+                    else o.Add(new Tok(TK.Param, name.StartsWith("@@") ? "@__" + name.Substring(2) : name));
+                    continue;
+                }
+                if ((k.Is("FORMAT") || k.Is("NEWID")) && next != null && next.IsOp("(")) { o.Add(new Tok(TK.Word, "TSQL_" + k.Text.ToUpperInvariant())); continue; }
+                if ((k.Is("YEAR") || k.Is("MONTH") || k.Is("DAY")) && next != null && next.IsOp("("))
+                {
+                    o.AddRange(new[] { new Tok(TK.Word, "TSQL_DATEPART"), next, new Tok(TK.String, "'" + k.Text.ToLowerInvariant() + "'"), new Tok(TK.Op, ",") });
+                    i++;
+                    continue;
+                }
+                if ((k.Is("sys") || k.Is("information_schema")) && next != null && next.IsOp(".") && i + 2 < t.Count)
+                {
+                    // Catalog views: sys.objects, information_schema.columns (SqlEngine makes them).
+                    o.Add(new Tok(TK.Word, k.Text + "_" + t[i + 2].Text));
+                    i += 2;
+                    continue;
+                }
+                if (k.Is("OBJECT_ID") && next != null && next.IsOp("(") && i + 2 < t.Count && t[i + 2].Kind == TK.String)
+                {
+                    // OBJECT_ID('tempdb..#t') / OBJECT_ID('t'): the catalog's row id (sysobjects.id), or NULL.
+                    string obj = t[i + 2].Text.Trim('\'').Split('.').Last().Trim('[', ']').Replace("'", "''");
+                    string master = obj.StartsWith("#") ? "sqlite_temp_master" : "sqlite_master";
+                    o.AddRange(Tokenize(string.Format("(SELECT rowid FROM {0} WHERE name = '{1}' COLLATE NOCASE AND type IN ('table', 'view'))", master, obj)));
+                    i = Match(t, i + 1, t.Count);
                     continue;
                 }
                 if ((k.Is("CONVERT") || k.Is("DATEADD") || k.Is("DATEDIFF") || k.Is("DATEPART") || k.Is("DATENAME")) && next != null && next.IsOp("("))
@@ -293,7 +374,7 @@ namespace SqlServerStandIn
         /// <summary>
         /// 按 ; 和语句开头的关键字拆分（T-SQL 允许语句之间不写分号）
         /// </summary>
-        private static List<List<Tok>> Split(List<Tok> t)
+        internal static List<List<Tok>> Split(List<Tok> t)
         {
             List<List<Tok>> list = new List<List<Tok>>();
             List<Tok> cur = new List<Tok>();
@@ -360,7 +441,7 @@ namespace SqlServerStandIn
         #endregion
 
         #region 单条语句
-        private static Statement Classify(List<Tok> t)
+        internal static Statement Classify(List<Tok> t)
         {
             Tok first = t[0];
             string w = first.Kind == TK.Word ? first.Text.ToUpperInvariant() : first.Text;
@@ -411,7 +492,7 @@ namespace SqlServerStandIn
             }
         }
 
-        private static string Rewrite(List<Tok> t)
+        internal static string Rewrite(List<Tok> t)
         {
             t = Top(t);
             return Join(Arith(t, 0, t.Count));
@@ -467,7 +548,7 @@ namespace SqlServerStandIn
             return t;
         }
 
-        private static int TopLevel(List<Tok> t, int start, string word)
+        internal static int TopLevel(List<Tok> t, int start, string word)
         {
             for (int i = start, depth = 0; i < t.Count; i++)
             {

@@ -1,6 +1,7 @@
 // SQL Server stand-in (stubs/SqlServer): one client connection speaking TDS 7.4 as Mono's
 // SqlClient does: PRELOGIN (no encryption), LOGIN7, SQL batches, RPC (sp_executesql with its
-// parameters; any other procedure name gets error 2812), transaction manager requests, attention.
+// parameters, or a stored procedure of the catalog, with OUTPUT values and the RETURN status; an
+// unknown name gets error 2812), transaction manager requests, attention.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -191,28 +192,34 @@ namespace SqlServerStandIn
         {
             int pos = SkipHeaders(msg);
             string sql = Encoding.Unicode.GetString(msg, pos, msg.Length - pos);
-            Respond(sql, null, false);
+            List<StatementResult> results = new List<StatementResult>();
+            SqlError error = Run(() => engine.Execute(sql, null, results));
+            Respond(results, error, false, 0, null);
         }
 
-        /// <summary>
-        /// 执行并回复：每条语句一个结果集或行数（DONE / DONEINPROC），出错时 ERROR
-        /// </summary>
-        private void Respond(string sql, Dictionary<string, object> parameters, bool inProc)
+        private static SqlError Run(Action action)
         {
-            List<StatementResult> results = new List<StatementResult>();
-            SqlError error = null;
             try
             {
-                engine.Execute(sql, parameters, results);
+                action();
+                return null;
             }
             catch (SqlError e)
             {
-                error = e;
+                return e;
             }
             catch (Exception e)
             {
-                error = new SqlError(50000, e.Message);
+                return new SqlError(50000, e.Message);
             }
+        }
+
+        /// <summary>
+        /// 回复：每条语句一个结果集或行数（DONE / DONEINPROC），出错时 ERROR；
+        /// RPC 另有 RETURNSTATUS、OUTPUT 参数的 RETURNVALUE 与 DONEPROC
+        /// </summary>
+        private void Respond(List<StatementResult> results, SqlError error, bool inProc, int returnStatus, List<RpcArg> args)
+        {
             TokenWriter w = new TokenWriter();
             byte doneToken = inProc ? (byte)0xFF : (byte)0xFD;
             for (int i = 0; i < results.Count; i++)
@@ -240,7 +247,11 @@ namespace SqlServerStandIn
             if (inProc)
             {
                 w.Byte(0x79);
-                w.Int(error == null ? 0 : -6);
+                w.Int(error == null ? returnStatus : -6);
+                for (int i = 0; error == null && args != null && i < args.Count; i++)
+                {
+                    if (args[i].Output) WriteReturnValue(w, i, args[i]);
+                }
                 w.Bytes(Done(0xFE, (ushort)(error != null ? 0x0002 : 0), 0, 0));
             }
             else if (error != null || results.Count == 0)
@@ -248,6 +259,14 @@ namespace SqlServerStandIn
                 w.Bytes(Done(0xFD, (ushort)(error != null ? 0x0002 : 0), 0, 0));
             }
             Send(w.ToArray());
+        }
+
+        /// <summary>
+        /// RPC 的一个参数：值、是否 OUTPUT、送来时的类型（OUTPUT 值按此类型送回）
+        /// </summary>
+        private class RpcArg : ProcArg
+        {
+            public byte Type, Length, Precision, Scale;
         }
 
         private void Rpc(byte[] msg)
@@ -268,17 +287,24 @@ namespace SqlServerStandIn
                 pos += nameLength * 2;
             }
             pos += 2;
-            List<KeyValuePair<string, object>> args = new List<KeyValuePair<string, object>>();
+            List<RpcArg> args = new List<RpcArg>();
             try
             {
                 while (pos < msg.Length && msg[pos] != 0xFF && msg[pos] != 0x80)
                 {
                     int n = msg[pos++];
-                    string pname = Encoding.Unicode.GetString(msg, pos, n * 2);
+                    RpcArg a = new RpcArg { Name = n > 0 ? Encoding.Unicode.GetString(msg, pos, n * 2) : null };
                     pos += n * 2;
-                    pos++; // status
-                    object value = ReadValue(msg, ref pos);
-                    args.Add(new KeyValuePair<string, object>(pname, value));
+                    a.Output = (msg[pos++] & 0x01) != 0;
+                    a.Type = msg[pos];
+                    if (pos + 3 < msg.Length)
+                    {
+                        a.Length = msg[pos + 1];
+                        a.Precision = msg[pos + 2];
+                        a.Scale = msg[pos + 3];
+                    }
+                    a.Value = ReadValue(msg, ref pos);
+                    args.Add(a);
                 }
             }
             catch (Exception e)
@@ -286,22 +312,27 @@ namespace SqlServerStandIn
                 Send(Error(new SqlError(8016, "The incoming tabular data stream (TDS) remote procedure call (RPC) protocol stream is incorrect. " + e.Message)).Concat(Done(0xFE, 0x0002, 0, 0)).ToArray());
                 return;
             }
-            string bare = name.Split('.').Last().Trim('[', ']');
-            if (bare.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) && args.Count > 0)
+            List<StatementResult> results = new List<StatementResult>();
+            int returnStatus = 0;
+            List<RpcArg> passed = args;
+            SqlError error = Run(() =>
             {
-                Dictionary<string, object> parameters = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                foreach (KeyValuePair<string, object> a in args.Skip(2))
+                Procedure p;
+                if (ProcedureCatalog.Bare(name).Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) && args.Count > 0)
                 {
-                    parameters[a.Key] = a.Value;
+                    // The statement's parameters are variables of the batch, typed by the declaration.
+                    p = new Procedure { Name = "sp_executesql", Body = SqlRewriter.Parse(Convert.ToString(args[0].Value)),
+                        Params = args.Count > 1 ? ProcedureCatalog.ParseParams(Convert.ToString(args[1].Value)) : new List<ProcParam>() };
+                    passed = args.Skip(2).ToList();
                 }
-                Respond(Convert.ToString(args[0].Value), parameters, true);
-                return;
-            }
-            // The stand-in holds no stored procedures: SQL Server's answer for a missing one.
-            TokenWriter w = new TokenWriter();
-            w.Bytes(Error(new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", name.Replace("[", "").Replace("]", "")), 62)));
-            w.Bytes(Done(0xFE, 0x0002, 0, 0));
-            Send(w.ToArray());
+                else
+                {
+                    p = ProcedureCatalog.Find(name);
+                    if (p == null) throw new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", name.Replace("[", "").Replace("]", "")), 62);
+                }
+                returnStatus = engine.Call(p, passed.Cast<ProcArg>().ToList(), results);
+            });
+            Respond(results, error, true, returnStatus, passed);
         }
 
         private void TransactionRequest(byte[] msg)
@@ -526,19 +557,7 @@ namespace SqlServerStandIn
             {
                 w.Int(0);
                 w.UShort(0x0009); // nullable, updateable unknown
-                switch (c.Type)
-                {
-                    case ColType.TinyInt: w.Byte(0x26); w.Byte(1); break;
-                    case ColType.SmallInt: w.Byte(0x26); w.Byte(2); break;
-                    case ColType.Int: w.Byte(0x26); w.Byte(4); break;
-                    case ColType.BigInt: w.Byte(0x26); w.Byte(8); break;
-                    case ColType.Bit: w.Byte(0x68); w.Byte(1); break;
-                    case ColType.Float: w.Byte(0x6D); w.Byte(8); break;
-                    case ColType.Decimal: w.Byte(0x6A); w.Byte(17); w.Byte(c.Precision); w.Byte(c.Scale); break;
-                    case ColType.DateTime: w.Byte(0x6F); w.Byte(8); break;
-                    case ColType.VarBinary: w.Byte(0xA5); w.UShort(c.Long ? 0xFFFF : 8000); break;
-                    default: w.Byte(0xE7); w.UShort(c.Long ? 0xFFFF : 8000); w.Bytes(Collation); break;
-                }
+                WriteTypeInfo(w, c);
                 w.Bytes(BVarChar(c.Name.Length > 128 ? c.Name.Substring(0, 128) : c.Name));
             }
             foreach (object[] row in r.Rows)
@@ -549,6 +568,64 @@ namespace SqlServerStandIn
                     WriteValue(w, r.Columns[i], row[i]);
                 }
             }
+        }
+
+        private static void WriteTypeInfo(TokenWriter w, Column c)
+        {
+            switch (c.Type)
+            {
+                case ColType.TinyInt: w.Byte(0x26); w.Byte(1); break;
+                case ColType.SmallInt: w.Byte(0x26); w.Byte(2); break;
+                case ColType.Int: w.Byte(0x26); w.Byte(4); break;
+                case ColType.BigInt: w.Byte(0x26); w.Byte(8); break;
+                case ColType.Bit: w.Byte(0x68); w.Byte(1); break;
+                case ColType.Float: w.Byte(0x6D); w.Byte(8); break;
+                case ColType.Decimal: w.Byte(0x6A); w.Byte(17); w.Byte(c.Precision); w.Byte(c.Scale); break;
+                case ColType.DateTime: w.Byte(0x6F); w.Byte(8); break;
+                case ColType.VarBinary: w.Byte(0xA5); w.UShort(c.Long ? 0xFFFF : 8000); break;
+                default: w.Byte(0xE7); w.UShort(c.Long ? 0xFFFF : 8000); w.Bytes(Collation); break;
+            }
+        }
+
+        /// <summary>
+        /// OUTPUT 参数的值（RETURNVALUE），类型与客户端送来的一致，换不过去时为文本
+        /// </summary>
+        private static void WriteReturnValue(TokenWriter w, int ordinal, RpcArg a)
+        {
+            Column c = new Column { Name = a.Name ?? "" };
+            switch (a.Type)
+            {
+                case 0x26: c.Type = a.Length == 1 ? ColType.TinyInt : a.Length == 2 ? ColType.SmallInt : a.Length == 8 ? ColType.BigInt : ColType.Int; break;
+                case 0x30: c.Type = ColType.TinyInt; break;
+                case 0x34: c.Type = ColType.SmallInt; break;
+                case 0x38: c.Type = ColType.Int; break;
+                case 0x7F: c.Type = ColType.BigInt; break;
+                case 0x68: case 0x32: c.Type = ColType.Bit; break;
+                case 0x6D: case 0x3E: case 0x3B: c.Type = ColType.Float; break;
+                case 0x6A: case 0x6C: c.Type = ColType.Decimal; c.Precision = a.Precision; c.Scale = a.Scale; break;
+                case 0x6F: case 0x3D: case 0x28: case 0x2A: c.Type = ColType.DateTime; break;
+                case 0xA5: case 0xAD: c.Type = ColType.VarBinary; break;
+                default: c.Type = ColType.NVarChar; break;
+            }
+            object v = SqlEngine.ToSqlite(a.Value);
+            try
+            {
+                v = SqlEngine.ConvertTo(c.Type, v);
+            }
+            catch (Exception)
+            {
+                c.Type = ColType.NVarChar;
+                v = SqlEngine.ConvertTo(c.Type, v);
+            }
+            c.Long = v is string && ((string)v).Length > 4000 || v is byte[] && ((byte[])v).Length > 8000;
+            w.Byte(0xAC);
+            w.UShort(ordinal);
+            w.Bytes(BVarChar(a.Name ?? ""));
+            w.Byte(0x01);
+            w.Int(0);
+            w.UShort(0x0009);
+            WriteTypeInfo(w, c);
+            WriteValue(w, c, v);
         }
 
         private static void WriteValue(TokenWriter w, Column c, object v)
