@@ -120,3 +120,105 @@ CREATE TABLE SD_Mat_MaterialSize (
     BarCode nvarchar(50) NULL,
     PRIMARY KEY (MaterialID, SizeID)
 );
+
+-- Stock taken down from a location and not yet put up again (MoveType '0'): Qty down, PutQty put up
+CREATE TABLE Wms_MaterialStoreMoveLog (
+    LogID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    CompanyID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    PersonnelID nvarchar(50) NULL,
+    StorerID nvarchar(50) NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Qty decimal(18,2) NOT NULL DEFAULT 0,
+    PutQty decimal(18,2) NOT NULL DEFAULT 0,
+    MoveType nvarchar(10) NOT NULL DEFAULT '0',
+    ModifyDTM datetime NULL
+);
+
+-- Stock check: the check plans (CheckBound 0 by the wave's locations, CheckMaterialPropertyEN what is scanned)
+CREATE TABLE SD_Inv_CheckProjectMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    CheckBound nvarchar(10) NULL,
+    CheckMaterialPropertyEN nvarchar(100) NULL,
+    PRIMARY KEY (CompanyID, BillNo)
+);
+
+-- Locations of a check wave given to a person (ConfirmStatus 1 once the check is confirmed), and what was counted there
+CREATE TABLE Wms_PickTaskCheckDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence nvarchar(10) NOT NULL,
+    PersonnelID nvarchar(50) NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourceBillTypeID nvarchar(50) NULL,
+    StorerID nvarchar(50) NULL,
+    StorerCode nvarchar(50) NULL,
+    ConfirmStatus int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, BillNo, Sequence)
+);
+
+CREATE TABLE Wms_MaterialCheckLog (
+    CompanyID nvarchar(50) NOT NULL,
+    LogID nvarchar(50) NOT NULL,
+    BillTypeID nvarchar(50) NULL,
+    StockID nvarchar(50) NULL,
+    MaterialID nvarchar(50) NULL,
+    MaterialCode nvarchar(50) NULL,
+    MaterialShortName nvarchar(100) NULL,
+    UnitID nvarchar(20) NULL,
+    SizeID nvarchar(50) NULL,
+    BarCode nvarchar(50) NULL,
+    Qty decimal(18,2) NULL,
+    ConfirmQty decimal(18,2) NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourceBillTypeID nvarchar(50) NULL,
+    PersonnelID nvarchar(50) NULL,
+    StorerID nvarchar(50) NULL,
+    StorerCode nvarchar(50) NULL,
+    WaveBillNo nvarchar(50) NULL,
+    Operator nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, LogID)
+);
+
+-- The same for the check of large goods: the wave's source bills, its locations per person, what was counted
+CREATE TABLE Wms_PickTaskStockCheckSourceBillNo (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    SourceBillNo nvarchar(50) NOT NULL,
+    SourceBillTypeID nvarchar(50) NULL,
+    PRIMARY KEY (CompanyID, BillNo, SourceBillNo)
+);
+
+CREATE TABLE Wms_PickTaskStockCheckPerson (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence nvarchar(10) NOT NULL,
+    StorerID nvarchar(50) NULL,
+    StorerCode nvarchar(50) NULL,
+    PersonnelID nvarchar(50) NULL,
+    ConfirmStatus int NOT NULL DEFAULT 0,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BillNo, Sequence)
+);
+
+CREATE TABLE Wms_PickTaskStockCheckLog (
+    CompanyID nvarchar(50) NOT NULL,
+    WaveBillNo nvarchar(50) NOT NULL,
+    Sequence nvarchar(20) NOT NULL,
+    BillTypeID nvarchar(50) NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourceBillTypeID nvarchar(50) NULL,
+    MaterialID nvarchar(50) NULL,
+    SizeID nvarchar(50) NULL,
+    BarCode nvarchar(50) NULL,
+    Qty decimal(18,2) NULL,
+    ConfirmQty decimal(18,2) NULL,
+    StorerID nvarchar(50) NULL,
+    StorerCode nvarchar(50) NULL,
+    PersonnelID nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, WaveBillNo, Sequence)
+);

@@ -24,3 +24,26 @@ CREATE TABLE Wms_MaterialOutTranDetail (
     ModifyDTM datetime NULL,
     PRIMARY KEY (CompanyID, LogID, BoxID)
 );
+
+-- Shipping bills (the out bills an outbound wave is made from; WmsStatus is their state in the warehouse) and their sizes
+CREATE TABLE SD_Sal_ShipMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    BillTypeID nvarchar(50) NOT NULL DEFAULT 'Sal_Ship',
+    StockID nvarchar(50) NULL,
+    VendCustID nvarchar(50) NULL,
+    BillDate datetime NULL,
+    BillStatus nvarchar(10) NULL,
+    WmsStatus int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, BillNo)
+);
+
+CREATE TABLE SD_Sal_ShipSize (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Qty decimal(18,2) NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, BillNo, Sequence, MaterialID, SizeID)
+);

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.ServiceModel;
 using BrivoVio;
 using BrivoVio.WmsService;
@@ -103,7 +104,32 @@ namespace Tests
             Assert.Single(reply.Tables[0].Rows);
             Assert.False(string.IsNullOrEmpty(reply.Tables[0].Rows[0][0].ToString()));
         }
-    
+
+        [Fact]
+        public void SourceBillsTakeTheirTaskStateAndThePersonsTasksAreMarkedSynchronised()
+        {
+            LgcData.Load();
+            string sql = "Insert Into #BillListTable (CompanyID,SourceBillNo,BillTypeID,TaskType) Values ('W1','LSH2','Sal_Ship','2')";
+
+            LgcWMS_TaskList.SyncBillWmsStatus(TestDb.ConnString, "CN", new[] { "W1", "CN", sql });
+            Assert.Equal("2", Query("SELECT WmsStatus FROM SD_Sal_ShipMaster WHERE CompanyID = 'W1' AND BillNo = 'LSH2'").Rows[0][0].ToString());
+
+            Assert.Equal("0", new LgcWMS_TaskList().ExecEspecialOperate(TestDb.ConnString, "CN", "UpdatePerTaskStatus", new[] { "W1", "LV-CK1", "LP1", "'','Inv_Check'", "" }));
+            Assert.Equal("1", Query("SELECT SyncStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'LV-CK1'").Rows[0][0]);
+        }
+
+        [Fact]
+        public void ThePickedSourceBillsAreTheOnesToCheck()
+        {
+            LgcData.Load();
+            DataTable bills = Lgc_WMS_Comm.GetPickTaskCheckData(new[] { "W1", "WMS_MaterialCheck", "LP1", "WK1" });
+            Assert.Contains(bills.Rows.Cast<DataRow>(), r => (string)r["BillNo"] == "LV-BX1" && (string)r["SourceBillNo"] == "LSO2");
+            Assert.All(bills.Rows.Cast<DataRow>(), r => Assert.True(Convert.ToDouble(r["PickQty"]) > 0));
+
+            DataTable sources = Lgc_WMS_Comm.GetCheckSourceBillNo(new[] { "W1", "LV-SW1", "WMS_MaterialCheck", "LP1", "WK1" });
+            Assert.Equal(new object[] { "LSO3", "Sal_Ship" }, sources.Rows[0].ItemArray.Take(2));
+        }
+
         [Fact]
         public void RemoteBillServiceDoesTheSameWorkAsInProcess()
         {
@@ -121,18 +147,21 @@ namespace Tests
             Assert.Equal(local.Rows[0].ItemArray, remote.Rows[0].ItemArray);
             Assert.Equal("WV-R", remote.Rows[0]["WaveBillNo"]);
 
-            // A submit the database refuses comes back with the same message on both paths.
+            // A submit the database refuses (the box was not handed over) comes back with the same message on both paths.
             DataTable master = new DataTable("Master");
             master.Columns.Add("CompanyID", typeof(string));
-            master.Rows.Add("T5");
+            master.Columns.Add("WaveBillNo", typeof(string));
+            master.Rows.Add("T5", "WV-R");
+            DataTable detail = new DataTable("Detail");
+            detail.Columns.Add("BoxID", typeof(string));
+            detail.Columns.Add("BoxCode", typeof(string));
+            detail.Rows.Add("RB1", "RBOX");
             DataSet outBill = new DataSet();
             outBill.Tables.Add(master);
-            DataTable detail = master.Copy();
-            detail.TableName = "Detail";
             outBill.Tables.Add(detail);
             DataSet localError = Lgc_WMS_ScanPublic.ExecEspecialOperate2("WMS_MaterialOutConfirmWCF", outBill.Copy());
             DataSet remoteError = Util.ByteToDataSet(client.ExecEspecialOperate3("DB-T5", "CN", "LgcWMS", "Wms_ScanPublic", "WMS_MaterialOutConfirmWCF", outBill.Copy()));
-            Assert.Contains("spWMS_CreateOutBillData_APP", remoteError.Tables[0].Rows[0][0].ToString());
+            Assert.Equal("箱号[RBOX]没有出库交接!", remoteError.Tables[0].Rows[0][0]);
             Assert.Equal(localError.Tables[0].Rows[0][0], remoteError.Tables[0].Rows[0][0]);
 
             // A database the service does not serve is refused.
