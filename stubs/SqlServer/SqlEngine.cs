@@ -60,6 +60,9 @@ namespace SqlServerStandIn
     {
         private readonly SqliteConnection conn;
         public int TranCount { get; private set; }
+        private readonly object sync = new object();
+        private static volatile SqlEngine writer;
+        private readonly List<KeyValuePair<Statement, IDictionary<string, object>>> foreign = new List<KeyValuePair<Statement, IDictionary<string, object>>>();
 
         public SqlEngine(string dbFile)
         {
@@ -90,6 +93,7 @@ namespace SqlServerStandIn
 
         private void Run(string sql)
         {
+            lock (sync)
             using (SqliteCommand cmd = new SqliteCommand(sql, conn))
             {
                 cmd.ExecuteNonQuery();
@@ -101,11 +105,15 @@ namespace SqlServerStandIn
         /// </summary>
         public void Begin()
         {
-            if (TranCount == 0)
+            lock (sync)
             {
-                Run("BEGIN IMMEDIATE");
+                if (TranCount == 0)
+                {
+                    Run("BEGIN IMMEDIATE");
+                    writer = this;
+                }
+                TranCount++;
             }
-            TranCount++;
         }
 
         /// <summary>
@@ -113,23 +121,44 @@ namespace SqlServerStandIn
         /// </summary>
         public void Commit()
         {
-            if (TranCount == 1)
+            lock (sync)
             {
-                Run("COMMIT");
+                if (TranCount == 1)
+                {
+                    Run("COMMIT");
+                    End();
+                }
+                TranCount = Math.Max(0, TranCount - 1);
             }
-            TranCount = Math.Max(0, TranCount - 1);
         }
 
         /// <summary>
-        /// ROLLBACK：回滚整个事务
+        /// ROLLBACK：回滚整个事务；其间别的会话借用本事务写入的语句重新执行
         /// </summary>
         public void Rollback()
         {
-            if (TranCount > 0)
+            lock (sync)
             {
-                TranCount = 0;
-                Run("ROLLBACK");
+                if (TranCount > 0)
+                {
+                    TranCount = 0;
+                    Run("ROLLBACK");
+                    List<KeyValuePair<Statement, IDictionary<string, object>>> again = End();
+                    foreach (KeyValuePair<Statement, IDictionary<string, object>> f in again)
+                    {
+                        try { RunLocal(f.Key, f.Value); }
+                        catch (SqlError) { }
+                    }
+                }
             }
+        }
+
+        private List<KeyValuePair<Statement, IDictionary<string, object>>> End()
+        {
+            if (writer == this) writer = null;
+            List<KeyValuePair<Statement, IDictionary<string, object>>> list = new List<KeyValuePair<Statement, IDictionary<string, object>>>(foreign);
+            foreign.Clear();
+            return list;
         }
 
         /// <summary>
@@ -151,6 +180,30 @@ namespace SqlServerStandIn
         }
 
         private StatementResult RunStatement(Statement stmt, IDictionary<string, object> parameters)
+        {
+            SqlEngine owner = writer;
+            if (stmt.Kind == StatementKind.Dml && TranCount == 0 && owner != null && owner != this && stmt.Sql.IndexOf("\"#", StringComparison.Ordinal) < 0)
+            {
+                // SQLite has one writer. A write outside a transaction while another session's transaction
+                // is open (a log row, which SQL Server's row locks let through) runs in that transaction
+                // and is run again if it rolls back.
+                lock (owner.sync)
+                {
+                    if (owner.TranCount > 0)
+                    {
+                        StatementResult r = owner.RunLocal(stmt, parameters);
+                        owner.foreign.Add(new KeyValuePair<Statement, IDictionary<string, object>>(stmt, parameters));
+                        return r;
+                    }
+                }
+            }
+            lock (sync)
+            {
+                return RunLocal(stmt, parameters);
+            }
+        }
+
+        private StatementResult RunLocal(Statement stmt, IDictionary<string, object> parameters)
         {
             try
             {

@@ -495,6 +495,19 @@ namespace SqlServerStandIn
         internal static string Rewrite(List<Tok> t)
         {
             t = Top(t);
+            for (int i = 1; i + 1 < t.Count; i++)
+            {
+                // A number selected under an alias gets numeric affinity, so that it equals '1' as in
+                // SQL Server (SELECT 1 SourceType ... WHERE SourceType = '1').
+                if (t[i].Kind == TK.Number && (t[i - 1].Is("SELECT") || t[i - 1].IsOp(",")) && !t[i].Text.StartsWith("0x")
+                    && (t[i + 1].Is("AS") || t[i + 1].Kind == TK.Quoted || t[i + 1].Kind == TK.Word && !Separators.Contains(t[i + 1].Text)))
+                {
+                    t = new List<Tok>(t);
+                    t.InsertRange(i, new[] { new Tok(TK.Word, "CAST"), new Tok(TK.Op, "(") });
+                    t.InsertRange(i + 3, new[] { new Tok(TK.Word, "AS"), new Tok(TK.Word, t[i + 2].Text.Contains(".") ? "REAL" : "INTEGER"), new Tok(TK.Op, ")") });
+                    i += 5;
+                }
+            }
             return Join(Arith(t, 0, t.Count));
         }
 
@@ -723,6 +736,13 @@ namespace SqlServerStandIn
                         item.Toks.AddRange(Arith(t, i + 1, j));
                         item.Toks.Add(t[j]);
                         i = j + 1;
+                        if (i + 1 < e && t[i].Is("OVER") && t[i + 1].IsOp("("))
+                        {
+                            // A window function keeps its OVER (...) clause.
+                            j = Match(t, i + 1, e);
+                            item.Toks.AddRange(t.Skip(i).Take(j - i + 1));
+                            i = j + 1;
+                        }
                     }
                 }
                 else

@@ -695,6 +695,7 @@ namespace SqlServerStandIn
             List<object[]> rows = new List<object[]>();
             try
             {
+                lock (sync)
                 using (SqliteCommand cmd = new SqliteCommand(stmt.Sql, conn))
                 {
                     foreach (KeyValuePair<string, object> p in values) cmd.Parameters.Add(new SqliteParameter(p.Key, ToSqlite(p.Value)));
