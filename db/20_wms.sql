@@ -14,6 +14,7 @@ CREATE TABLE Wms_PickTaskMaster (
     InRule nvarchar(10) NULL,
     SowingType nvarchar(10) NULL,
     CheckType nvarchar(10) NULL,
+    ProjectStatus int NULL,
     Operator nvarchar(50) NULL,
     ModifyDTM datetime NULL,
     PRIMARY KEY (CompanyID, BillNo)
@@ -47,6 +48,7 @@ CREATE TABLE Wms_PickTaskPickDetail (
     PersonnelID nvarchar(50) NULL,
     StorerID nvarchar(50) NULL,
     SowingStorerID nvarchar(50) NULL,
+    VendCustID nvarchar(50) NULL,
     MaterialID nvarchar(50) NULL,
     SizeID nvarchar(50) NULL,
     Qty decimal(18,2) NULL,
@@ -148,3 +150,103 @@ CREATE TABLE Wms_MaterialWeightDetail (
     PRIMARY KEY (CompanyID, BillNo, Sequence)
 );
 
+
+-- Source bills of a wave: Direction 0 in (receiving), 1 out (picking and shipping)
+CREATE TABLE Wms_PickTaskContainBillList (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    SourceBillNo nvarchar(50) NOT NULL,
+    SourceBillTypeID nvarchar(50) NOT NULL,
+    Direction int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, BillNo, SourceBillNo, SourceBillTypeID)
+);
+
+-- Purchase arrival bills (the in-bills of vwWMS_InBill); Chooser holds the supplier's own delivery number
+CREATE TABLE SD_Pur_ReceiptMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    BillTypeID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NULL,
+    Chooser nvarchar(50) NULL,
+    BillStatus int NULL,
+    WmsStatus nvarchar(10) NULL,
+    PRIMARY KEY (CompanyID, BillNo)
+);
+
+-- Boxes received into a by-goods wave (Lgc_WMS_URRFID.RecToWaveBillNo): one row per box
+CREATE TABLE WMS_Log_UR_RecToWaveBillNo_BoxCode (
+    CompanyID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NULL,
+    WaveBillNo nvarchar(50) NOT NULL,
+    BoxCode nvarchar(50) NOT NULL,
+    PersonnelID nvarchar(50) NULL,
+    PRIMARY KEY (CompanyID, WaveBillNo, BoxCode)
+);
+
+-- Loading of handed-over boxes onto cars (Lgc_WMS_LoadCar)
+CREATE TABLE Wms_MaterialLoadCardTranMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    LogID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NULL,
+    PersonnelID nvarchar(50) NULL,
+    Operator nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, LogID)
+);
+
+CREATE TABLE Wms_MaterialLoadCardTranDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    LogID nvarchar(50) NOT NULL,
+    BoxID nvarchar(50) NOT NULL,
+    BoxCode nvarchar(50) NULL,
+    WaveBillNo nvarchar(50) NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourceBillTypeID nvarchar(50) NULL,
+    BillTypeName nvarchar(50) NULL,
+    VendCustName nvarchar(100) NULL,
+    Qty decimal(18,2) NULL,
+    Driver nvarchar(50) NULL,
+    CarCode nvarchar(50) NULL,
+    TransPers nvarchar(50) NULL,
+    PRIMARY KEY (CompanyID, LogID, BoxID)
+);
+
+-- Number counters of spCRM_GetMaxNum (LogIDs of WMS_OutTranLog, WMS_StoreCheckLog): MaxNum is the last number given
+CREATE TABLE Sys_MaxNum (
+    CompanyID nvarchar(50) NOT NULL,
+    ObjID nvarchar(50) NOT NULL,
+    MaxNum int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, ObjID)
+);
+
+-- Modules of the data interface (LgcComm GetBaseData, GetBillMaster/Detail/Grandson): the table or view each
+-- module reads and the field its rows are ordered by
+CREATE TABLE DI_Bas_Module (
+    ModuleCode nvarchar(50) NOT NULL PRIMARY KEY,
+    TableName nvarchar(100) NOT NULL,
+    OrderField nvarchar(50) NOT NULL
+);
+
+-- Member cards (LgcComm.GetVipInfo)
+CREATE TABLE CRM_VipCard (
+    CompanyID nvarchar(50) NOT NULL,
+    CardCode nvarchar(50) NOT NULL,
+    CustomerName nvarchar(100) NULL,
+    Tel nvarchar(50) NULL,
+    ShopID nvarchar(50) NULL,
+    Points int NULL,
+    PRIMARY KEY (CompanyID, CardCode)
+);
+
+-- Box codes given to the sowing positions of a wave when packing without boxes (Lgc_WMS_Comm.CheckBoxPrefix);
+-- IsFlag '1' once the box is checked
+CREATE TABLE Wms_LogPackPickBox (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    SowingNo nvarchar(50) NOT NULL,
+    BoxCode nvarchar(50) NULL,
+    PersonnelID nvarchar(50) NULL,
+    IsFlag nvarchar(10) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BillNo, SowingNo)
+);

@@ -42,33 +42,43 @@ namespace Tests
             Assert.Equal("WLOG3", left.Rows[0][0]);
         }
 
+        private static JObject SaveBox(string billNo, string boxCode)
+        {
+            return (JObject)Wms.Post("RFID/SaveBoxDetail2InBill", new
+            {
+                boxDetial = new { CompanyID = "W1", BillNo = billNo, ReceiptType = "01", PersonnelID = "WP1", BoxCode = boxCode, InRule = "", ListBoxDetail = new[] { new { Barcode = "W690001", Qty = 1 } } }
+            })["SaveBoxDetail2InBillResult"];
+        }
+
         [Fact]
-        public void SaveBoxDetail2InBillNeedsItsFieldsAndEndsAtTheTaskQuery()
+        public void SaveBoxDetail2InBillReceivesByTheSuppliersDeliveryNumber()
         {
             JObject refused = (JObject)Wms.Post("RFID/SaveBoxDetail2InBill", new { boxDetial = new { CompanyID = "W1", BillNo = "", ReceiptType = "", PersonnelID = "WP1", BoxCode = "WR0011", InRule = "" } })["SaveBoxDetail2InBillResult"];
             Assert.False((bool)refused["IsOK"]);
             Assert.Equal("必填参数不能为空004", (string)refused["Msg"]);
 
-            // The task query of a received box is a T-SQL batch (variables, IF): the stand-in
-            // refuses it with error 102, after the scan's start is logged.
-            string error = Site.PostJson("RFID/SaveBoxDetail2InBill", JObject.FromObject(new
-            {
-                boxDetial = new { CompanyID = "W1", BillNo = "WPO8", ReceiptType = "01", PersonnelID = "WP1", BoxCode = "WR0011", InRule = "", ListBoxDetail = new[] { new { Barcode = "W690001", Qty = 1 } } }
-            }).ToString());
-            Assert.StartsWith("\"服务错误:", error);
-            Assert.Contains("Incorrect syntax near 'DECLARE'", error);
-            Assert.Single(Wms.Query("SELECT 1 FROM Wms_Log WHERE CompanyID = 'W1' AND StockID = 'WPO8' AND LogFlag = 'URRFID_START' AND ErrorCode = 'WR0011'").Rows);
+            // DLV-8 is the supplier's number of arrival bill WPO8: a wave is made for it and the box received.
+            Assert.True((bool)SaveBox("DLV-8", "WR0011")["IsOK"]);
+            Assert.Single(Wms.Query("SELECT 1 FROM Wms_Log WHERE CompanyID = 'W1' AND StockID = 'DLV-8' AND LogFlag = 'URRFID_START' AND ErrorCode = 'WR0011'").Rows);
+            DataTable line = Wms.Query("SELECT b.InQty, p.TaskStatus FROM Wms_PickTaskContainBillList a INNER JOIN Wms_PickTaskReceiptDetail b ON a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo INNER JOIN Wms_PickTaskPerson p ON a.CompanyID = p.CompanyID AND a.BillNo = p.BillNo WHERE a.CompanyID = 'W1' AND a.SourceBillNo = 'WPO8'");
+            // One of five received: the receiving task stays open.
+            Assert.Equal(new[] { "1.00", "1" }, new[] { line.Rows[0][0].ToString(), line.Rows[0][1].ToString() });
+
+            Assert.Equal("没有找到对应的到货单:DLV-X", (string)SaveBox("DLV-X", "WR0012")["Msg"]);
         }
 
         [Fact]
         public void SaveCheckBoxInfoChecksTheBoxThenPacksIt()
         {
-            // The wave packs without sowing (production wave, picking apart); every check passes
-            // and the packing reaches spWMS_GetBoxUpParam (not in this repository).
+            // The wave packs without sowing (production wave, picking apart): the box takes the picked goods.
             JObject reply = CheckBox("WCB01", "W690001");
-            Assert.False((bool)reply["IsOK"]);
-            Assert.Contains("Could not find stored procedure 'spWMS_GetBoxUpParam'", (string)reply["Msg"]);
+            Assert.True((bool)reply["IsOK"]);
             Assert.Single(Wms.Query("SELECT 1 FROM Wms_Log WHERE CompanyID = 'W1' AND StockID = 'WV-CK1' AND LogFlag = 'SaveCheckBoxInfo_START' AND ErrorCode = 'WCB01'").Rows);
+            DataTable packed = Wms.Query("SELECT b.SourceBillNo, b.Qty FROM Wms_MaterialBoxMaster a INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID WHERE a.CompanyID = 'W1' AND a.BoxCode = 'WCB01' AND b.BoxType = '3'");
+            Assert.Equal(new[] { "WSO3", "2.00" }, new[] { packed.Rows[0][0].ToString(), packed.Rows[0][1].ToString() });
+
+            // Nothing picked is left for a second box.
+            Assert.Equal("复核装箱数量有问题", (string)CheckBox("WCB03", "W690001")["Msg"]);
         }
 
         [Theory]

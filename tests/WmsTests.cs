@@ -242,34 +242,34 @@ namespace Tests
             Assert.Equal(new[] { "2", "19.75", "2" }, tables["list2"][1].Values<string>());
             Assert.Equal(JTokenType.Null, tables["list3"].Type);
 
-            // The task list of a wave comes from spWms_Inv_GetMGPersTaskInfo (not in this repository):
-            // the stand-in's error 2812 comes back through the service's error handler.
-            string error = Site.PostJson("WMS/GetDataSetByLabel", Wms.Request(ApiKey, sessionKey, new { label = "WMS_GetMgPersTaskListTable", list = new[] { "W1", "WV-PK1" } }).ToString());
-            Assert.StartsWith("\"服务错误:", error);
-            Assert.Contains("spWms_Inv_GetMGPersTaskInfo", error);
+            // The people and tasks of a wave.
+            JObject persons = Wms.Unzip(Label("GetDataSetByLabel", "WMS_GetMgPersTaskListTable", "W1", "WV-PK1"));
+            Assert.Equal(new[] { "1", "2", "WSO1", "Sal_Ship", "WP1", "张三" }, persons["list0"][1].Values<string>().Take(6));
+            Assert.Equal(2, persons["list0"].Count());
         }
 
         [Fact]
         public void SubmitTableByLabelRegistersTheReceivedBox()
         {
-            // A typed box code with a receiving prefix is registered; the receipt itself is
-            // spWMS_UpdateReceiptDetail's work (not in this repository): its error comes back in Msg.
+            // A typed box code with a receiving prefix is registered, and the box's lines are
+            // received: a box in the wave and the quantity on the wave's receiving line.
             string[] line = { "W1", "WV-IN1", "WM1", "WMAT1", "衬衫", "WZ1", "W690001", "L", "PCS", "2", "1", "", "WR0002", "0", "", "WPO1", "Pur_Receipt", "0", "WK1", "WP1", "WU1", "false", "5" };
             JObject reply = Call("SubmitTableByLabel", new { label = "WMS_Receipt_Save", list = new[] { line } });
 
-            Assert.False((bool)reply["IsOK"]);
-            Assert.Contains("spWMS_UpdateReceiptDetail", (string)reply["Msg"]);
+            Assert.True((bool)reply["IsOK"]);
             Assert.Equal("AUTO", Wms.Query("SELECT Operator FROM Wms_Bas_BoxDetail WHERE CompanyID = 'W1' AND BoxCode = 'WR0002'").Rows[0][0]);
+            Assert.Equal(new object[] { "WR0002", "WV-IN1", "W690001" }, Wms.Query("SELECT a.BoxCode, b.WaveBillNo, b.BarCode FROM Wms_MaterialBoxMaster a INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID WHERE a.CompanyID = 'W1' AND a.BoxCode = 'WR0002'").Rows[0].ItemArray);
+            Assert.Equal("2.00", Wms.Query("SELECT InQty FROM Wms_PickTaskReceiptDetail WHERE CompanyID = 'W1' AND BillNo = 'WV-IN1' AND Sequence = 1").Rows[0][0].ToString());
 
             // A code of no receiving prefix is refused before anything is written.
             line[12] = "XX0002";
             Assert.Equal("箱号[XX0002]不存在!", (string)Call("SubmitTableByLabel", new { label = "WMS_Receipt_Save", list = new[] { line } })["Msg"]);
 
-            // Moving stock between locations: the rows reach spWMS_UpdateStorerMove (not in this repository).
+            // Moving stock between locations: WS1 holds none of the material to take down.
             string[] move = { "W1", "WK1", "WP1", "WU1", "0", "WS1", "WM1", "WMAT1", "衬衫", "WZ1", "1", "WS2" };
             JObject moved = Call("SubmitTableByLabel", new { label = "WMS_UpdateStorerMove", list = new[] { move } });
             Assert.False((bool)moved["IsOK"]);
-            Assert.Contains("Could not find stored procedure 'spWMS_UpdateStorerMove'", (string)moved["Msg"]);
+            Assert.Equal("货品[WMAT1]尺码[L]的储位库存不足!", (string)moved["Msg"]);
         }
 
         [Fact]
@@ -287,12 +287,29 @@ namespace Tests
             Assert.False((bool)again["IsOK"]);
             Assert.Equal("箱号[WBOX1]已出库交接!", (string)again["Msg"]);
 
-            // Receiving a box by its arrival bill: Lgc_WMS_URRFID's task query is a T-SQL batch
-            // (variables, IF), which the stand-in refuses with error 102 after the start is logged.
-            string error = Site.PostJson("WMS/SubmitTablesByLabel", Wms.Request(ApiKey, sessionKey, new { label = "WMS_SubmitBoxDetail", list0 = new[] { new[] { "W1", "WPO7", "WP1", "WR0007" } }, list1 = new[] { new[] { "W690001", "2" } } }).ToString());
-            Assert.StartsWith("\"服务错误:", error);
-            Assert.Contains("Incorrect syntax near 'DECLARE'", error);
-            Assert.Single(Wms.Query("SELECT 1 FROM Wms_Log WHERE CompanyID = 'W1' AND StockID = 'WPO7' AND LogFlag = 'URRFID_START'").Rows);
+            // A box of a source bill with no handover yet opens one, numbered by spCRM_GetMaxNum.
+            JObject opened = Call("SubmitTablesByLabel", new { label = "OutTran_Submit4BoxOutTran", list0 = new[] { new[] { "W1", "WK1", "WP1", "WU1", "WV-OUT3", "WSO7", "Sal_Ship" } }, list1 = new[] { new[] { "WB7", "WBOX7" } } });
+            Assert.True((bool)opened["IsOK"]);
+            Assert.StartsWith("W1000000000", (string)Wms.Query("SELECT LogID FROM Wms_MaterialOutTranMaster WHERE CompanyID = 'W1' AND WaveBillNo = 'WV-OUT3'").Rows[0][0]);
+        }
+
+        [Fact]
+        public void SubmitBoxDetailReceivesABoxIntoANewWaveOfItsArrivalBill()
+        {
+            object box = new { label = "WMS_SubmitBoxDetail", list0 = new[] { new[] { "W1", "WPO7", "WP1", "WR0007" } }, list1 = new[] { new[] { "W690001", "2" } } };
+
+            JObject reply = Call("SubmitTablesByLabel", box);
+
+            Assert.True((bool)reply["IsOK"]);
+            DataTable wave = Wms.Query("SELECT a.BillNo, b.Qty, b.InQty FROM Wms_PickTaskContainBillList a INNER JOIN Wms_PickTaskReceiptDetail b ON a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo WHERE a.CompanyID = 'W1' AND a.SourceBillNo = 'WPO7'");
+            Assert.StartsWith("WI", (string)wave.Rows[0][0]);
+            Assert.Equal(new[] { "2.00", "2.00" }, new[] { wave.Rows[0][1].ToString(), wave.Rows[0][2].ToString() });
+            // All of the bill is received: the receiving task of the person, new on the wave, is finished.
+            Assert.Equal("2", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = '" + wave.Rows[0][0] + "' AND PersonnelID = 'WP1'").Rows[0][0]);
+
+            JObject again = Call("SubmitTablesByLabel", box);
+            Assert.False((bool)again["IsOK"]);
+            Assert.Equal("箱号[WR0007]已经提交过了,不能再提交!", (string)again["Msg"]);
         }
 
         [Fact]
@@ -314,13 +331,16 @@ namespace Tests
         }
 
         [Fact]
-        public void GetDataSetByDataSetEndsAtThePutAwayCalculation()
+        public void GetDataSetByDataSetCalculatesWhereToPutAway()
         {
-            // The put-away calculation is spWms_Project_Calc_PutShelf (not in this repository): the
-            // rows reach it as #MatSizeQty and its error comes back in Msg.
+            // The rows reach the put-away calculation as #MatSizeQty; each comes back with a location
+            // of the warehouse to put it on.
             JObject reply = Call("GetDataSetByDataSet", new { label = "StroerMv_Calculate_Putshelf", list = new[] { "W1", "WK1", "", "" }, table0 = new[] { new[] { "WM1", "WZ1", "2" } } });
-            Assert.False((bool)reply["IsOK"]);
-            Assert.Contains("Could not find stored procedure 'spWms_Project_Calc_PutShelf'", (string)reply["Msg"]);
+            Assert.True((bool)reply["IsOK"]);
+            string[] header = reply["list0"][0].Values<string>().ToArray();
+            string[] row = reply["list0"][1].Values<string>().ToArray();
+            Assert.Equal(new[] { "WM1", "WMAT1", "2" }, new[] { row[Array.IndexOf(header, "MaterialID")], row[Array.IndexOf(header, "MaterialCode")], row[Array.IndexOf(header, "Qty")] });
+            Assert.Contains(row[Array.IndexOf(header, "StorerCode")], new[] { "A-01", "P-01", "SW-01" });
         }
 
         [Fact]
@@ -369,21 +389,120 @@ namespace Tests
         {
             string[] task = { "W1", "WV-TK1", "WP1", "WU1", "WSO9", "2", "Sal_Ship", "", "WK1" };
 
-            // The start is written; the task list read after it is spWms_Inv_GetTaskListInfo's (not
-            // in this repository), whose error comes back through the service's error handler.
-            string start = Site.PostJson("WMS/TaskListStartTask", Wms.Request(ApiKey, sessionKey, new { list = task }).ToString());
-            Assert.StartsWith("\"服务错误:", start);
-            Assert.Contains("spWms_Inv_GetTaskListInfo", start);
+            // The start is written, then the person's task list is read.
+            Assert.Equal("0", (string)Call("TaskListStartTask", new { list = task })["result"]);
             Assert.Equal("1", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);
 
             Assert.Equal("0", (string)Call("TaskListFinishTask", new { list = task })["result"]);
             Assert.Equal("2", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);
             Assert.Equal("任务没有开始或已经完成!", (string)Call("TaskListFinishTask", new { list = task })["result"]);
 
-            // Setting a task line finished is spWMS_SetFinishedTask's work (not in this repository).
-            JObject finished = Call("SetFinishedTask", new { list = new[] { "W1", "WK1", "WV-TK1", "2", "WSO9", "Sal_Ship", "WP1", "WM1", "WZ1", "W690001", "1" } });
-            Assert.False((bool)finished["IsOK"]);
-            Assert.Contains("Could not find stored procedure 'spWMS_SetFinishedTask'", (string)finished["Msg"]);
+            // Setting the task finished keeps it finished; a person with no task on the wave is refused.
+            string[] line = { "W1", "WK1", "WV-TK1", "2", "WSO9", "Sal_Ship", "WP1", "WM1", "WZ1", "W690001", "1" };
+            Assert.True((bool)Call("SetFinishedTask", new { list = line })["IsOK"]);
+            Assert.Equal("2", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);
+            line[6] = "WP9";
+            Assert.Equal("波次[WV-TK1]没有当前人员的任务!", (string)Call("SetFinishedTask", new { list = line })["Msg"]);
+        }
+
+        [Fact]
+        public void TaskAndWaveQueriesListWhatThePersonHas()
+        {
+            // The person's open tasks of the waves named like WV-PK1, one by one, grouped, and watched.
+            Assert.Equal(new[] { "WV-PK1" }, Wms.Unzip(Label("GetTableByLabel", "WMS_GetTaskListInfo", "W1", "WP1", "WV-PK1", "WK1"))["list"].Skip(1).Select(row => (string)row[0]));
+            JObject group = Wms.Unzip(Label("GetTableByLabel", "WMS_GetTaskListInfoNoMsg", "W1", "WP1", "WV-PK1", "'WK1'"));
+            Assert.Equal(new[] { "WV-PK1", "WK1", "2", "2", "1", "1" }, group["list"][1].Values<string>().Take(6));
+            JObject monitor = Wms.Unzip(Label("GetTableByLabel", "WMS_GetTaskMonitorInfo", "W1", "WK1", "WV-PK1"));
+            Assert.Equal(new[] { "WV-PK1", "WK1", "2", "WSO1", "WP1", "张三", "1" }, monitor["list"][1].Values<string>().Take(7));
+
+            // The waves the person picks, the source bills of one, and its pick lines by operation.
+            JObject waves = Wms.Unzip(Label("GetTableByLabel", "WMS_GetProjectData", "W1", "WMS_MaterialPick", "WP1", "WK1"));
+            string[] waveNos = waves["list"].Skip(1).Select(row => (string)row[0]).ToArray();
+            Assert.Contains("WV-CU1", waveNos);
+            Assert.Contains("WV-PK1", waveNos);
+            Assert.DoesNotContain("WV-CK1", waveNos);
+            JObject bills = Wms.Unzip(Label("GetTableByLabel", "WMS_GetSourceBillNo", "W1", "WV-CU1", "WMS_MaterialPick", "WP1", "WK1"));
+            Assert.Equal(new[] { "WSO11", "WSO12" }, bills["list"].Skip(1).Select(row => (string)row[0]));
+            JObject lines = Wms.Unzip(Label("GetDataSetByLabel", "WMS_GetScanTaskSearchData", "W1", "WV-PK1", "WMS_MaterialPick", "WSO1", "Sal_Ship", "WP1", "WU1", "WK1"));
+            string[] header = lines["list0"][0].Values<string>().ToArray();
+            Assert.Equal("A-01", (string)lines["list0"][1][Array.IndexOf(header, "StorerCode")]);
+            Assert.Equal("W690001", (string)lines["list0"][1][Array.IndexOf(header, "BarCode")]);
+        }
+
+        [Theory]
+        [InlineData("WV-PK2", "WSO6", false)]
+        [InlineData("WV-PK1", "WSO1", true)]
+        public void BoxUpCheckAsksWhenNothingPickedIsLeftToPack(string wave, string sourceBill, bool ask)
+        {
+            JObject reply = Label("ExcuteByLabel", "WMS_checkBoxUp1", "W1", wave, "WMS_MaterialPick", sourceBill, "Sal_Ship", "WR0090", "WP1");
+            Assert.True((bool)reply["IsOK"]);
+            Assert.Equal(ask, (bool)reply["IsAsk"]);
+        }
+
+        [Theory]
+        [InlineData("WCU1", "WSW1", true, "")]
+        [InlineData("WCU2", "WS1", false, "该波次下的厂商拣货任务未完成!")]
+        [InlineData("", "", false, "资源客户不能为空!")]
+        public void PickingByCustomerIsCheckedForTheCustomer(string customer, string sowingStorer, bool ok, string message)
+        {
+            JObject reply = Call("CheckCallProjectTask", new { PersonnelID = "WP1", StockID = "WK1", TaskType = "2", ProjectBillNo = "WV-CU1", SourceBillNo = customer, SourceBillTypeID = sowingStorer, calltype = "0", sourcebillparamtype = "1" });
+            Assert.Equal(ok, (bool)reply["IsOK"]);
+            Assert.Equal(message, (string)reply["Msg"]);
+        }
+
+        [Fact]
+        public void PickLocationsGoToOnePerson()
+        {
+            JObject given = Call("SubmitTableByLabel", new { label = "WMS_PickStorerSumbit", list = new[] { new[] { "W1", "WV-PK3", "WP1", "WS1" } } });
+            Assert.True((bool)given["IsOK"]);
+            Assert.Equal("WP1", Wms.Query("SELECT PersonnelID FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = 'WV-PK3'").Rows[0][0]);
+            Assert.Single(Wms.Query("SELECT 1 FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-PK3' AND PersonnelID = 'WP1' AND TaskType = '2'").Rows);
+
+            JObject taken = Call("SubmitTableByLabel", new { label = "WMS_PickStorerSumbit", list = new[] { new[] { "W1", "WV-PK3", "WP9", "WS1" } } });
+            Assert.False((bool)taken["IsOK"]);
+            Assert.Equal("储位[A-01]已经被分配过!", (string)taken["Msg"]);
+        }
+
+        [Theory]
+        [InlineData("WBOX5", true, "")]
+        [InlineData("WBOXX", false, "箱号不存在!")]
+        [InlineData("WBOX2", false, "箱号[WBOX2]没有出库交接,不能装车!")]
+        [InlineData("WBOX6", false, "箱号[WBOX6]已经装车交接!")]
+        public void LoadingTakesHandedOverBoxesOnce(string boxCode, bool ok, string message)
+        {
+            JObject reply = Wms.Unzip(Label("GetTableByLabel", "WMS_GetLoadCarDetail", "W1", boxCode));
+            Assert.Equal(ok, (bool)reply["IsOK"]);
+            Assert.Equal(message, (string)reply["Msg"] ?? "");
+            if (ok)
+            {
+                Assert.Equal(new[] { "W1", "WB5", "WBOX5", "WV-OUT2", "WSO5", "Sal_Ship", "WCU1" }, reply["list"][1].Values<string>().Take(7));
+            }
+        }
+
+        [Fact]
+        public void PackingWithoutBoxesKeepsOneBoxPerSowingPosition()
+        {
+            string[] box = { "W1", "WK1", "2", "WR0050", "WV-CK1", "SW-01", "WP1" };
+            Assert.True((bool)Label("ExcuteByLabel", "WMS_CheckBoxPrefix", box)["IsOK"]);
+            Assert.Equal("箱号与换箱前的箱号一样！", (string)Label("ExcuteByLabel", "WMS_CheckBoxPrefix", box)["Msg"]);
+
+            box[3] = "WR0051";
+            Assert.True((bool)Label("ExcuteByLabel", "WMS_CheckBoxPrefix", box)["IsOK"]);
+            Assert.Equal(new object[] { "WR0051", "0" }, Wms.Query("SELECT BoxCode, IsFlag FROM Wms_LogPackPickBox WHERE CompanyID = 'W1' AND BillNo = 'WV-CK1' AND SowingNo = 'SW-01'").Rows[0].ItemArray);
+        }
+
+        [Theory]
+        [InlineData("WV-IN1", false, "波次[WV-IN1]的收货任务没有全部完成!")]
+        [InlineData("WV-IN2", false, "波次[WV-IN2]已经拣货出库完成!")]
+        [InlineData("WV-IN3", true, null)]
+        public void HandoverNeedsTheWaveAllReceived(string wave, bool ok, string message)
+        {
+            JObject reply = Label("ExcuteByLabel", "WMS_CheckProjectBillIsExists", "W1", "WP1", "WK1", wave, "OutTran");
+            Assert.Equal(ok, (bool)reply["IsOK"]);
+            if (!ok)
+            {
+                Assert.Equal(message, (string)reply["Msg"]);
+            }
         }
     }
 }

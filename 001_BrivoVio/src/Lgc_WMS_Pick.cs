@@ -425,7 +425,7 @@ namespace BrivoVio
                              ,LgcBase.GetDBParamString("@SourceBillType",50,_SourceBillType)
                              ,LgcBase.GetDBParamString("@BoxCode",50,_BoxCode)
                              ,LgcBase.GetDBParamString("@MaterialID",50,"")
-                             ,LgcBase.GetDBParamString("@StockID",50,_PersonnelID)
+                             ,LgcBase.GetDBParamString("@PersonnelID",50,_PersonnelID)
                              ,LgcBase.GetDBParamString("@FormLang",50,"cn")
                      };
 

@@ -397,7 +397,7 @@ namespace BrivoVio
                     }
                     //自动完成任务
                     DataAccess.ExecuteNonQuery(ConnString, string.Format(SQLStr.sqlRecTaskFinishAuto,
-                        SF(CompanyID), SF(WaveBillNo), SF(resultExistPerson)));
+                        SF(CompanyID), SF(WaveBillNo), SF(PersonnelID)));
                 }
                 catch (Exception err)
                 {

@@ -79,3 +79,56 @@ GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-CK1', 1, 'WSO3', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WM1', 'WZ1', 2, 2, 2, '0')
 GO
+-- Arrival bills to receive by box: WPO7 (api/WMS), WPO8 with the supplier's delivery number DLV-8 (api/RFID)
+INSERT INTO SD_Pur_ReceiptMaster (CompanyID, BillNo, BillTypeID, StockID, Chooser, BillStatus, WmsStatus) VALUES
+    ('W1', 'WPO7', 'Pur_Receipt', 'WK1', '', 4, '0'), ('W1', 'WPO8', 'Pur_Receipt', 'WK1', 'DLV-8', 4, '0')
+GO
+INSERT INTO SD_Pur_ReceiptSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, Qty) VALUES ('W1', 'WPO7', 1, 'WM1', 'WZ1', 2), ('W1', 'WPO8', 1, 'WM1', 'WZ1', 5)
+GO
+-- Picking wave WV-PK2: WSO6 picked, nothing packed; WV-PK3: location WS1 not yet given to a picker
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES
+    ('W1', 'WV-PK2', 'WK1', '2', '0', '0', '0', '0'), ('W1', 'WV-PK3', 'WK1', '2', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus) VALUES
+    ('W1', 'WV-PK2', 1, 'WSO6', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 3, 3, 0, '0'), ('W1', 'WV-PK3', 1, 'WSO8', 'Sal_Ship', '', 'WS1', 'WM1', 'WZ1', 4, 0, 0, '0')
+GO
+-- Wave picked by customer (SowingType 1): WCU1 at SW-01 has goods to pick, WCU2 at A-01 is all picked
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-CU1', 'WK1', '2', '0', '0', '0', '1', '1')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, PersonnelID, TaskStatus) VALUES ('W1', 'WV-CU1', 1, '2', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus) VALUES
+    ('W1', 'WV-CU1', 1, 'WSO11', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WCU1', 'WM1', 'WZ1', 4, 1, 0, '0'),
+    ('W1', 'WV-CU1', 2, 'WSO12', 'Sal_Ship', 'WP1', 'WS1', 'WS1', 'WCU2', 'WM1', 'WZ1', 2, 2, 0, '0')
+GO
+-- A handed-over box of wave WV-OUT3 whose source bill has no handover yet
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB7', 'WBOX7', 'WK1', 'WV-OUT3')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, VendCustID, MaterialID, SizeID, BarCode, Qty)
+    VALUES ('W1', 'WB7', 1, 'WV-OUT3', '3', 'WSO7', 'Sal_Ship', 'WCU1', 'WM1', 'WZ1', 'W690001', 3), ('W1', 'WB5', 1, 'WV-OUT2', '3', 'WSO5', 'Sal_Ship', 'WCU1', 'WM1', 'WZ1', 'W690001', 1)
+GO
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB5', 'WBOX5', 'WK1', 'WV-OUT2')
+GO
+-- Data interface modules and members
+INSERT INTO DI_Bas_Module (ModuleCode, TableName, OrderField) VALUES ('WMS_Wave', 'Wms_PickTaskMaster', 'BillNo'), ('WMS_WavePick', 'Wms_PickTaskPickDetail', 'Sequence')
+GO
+INSERT INTO CRM_VipCard (CompanyID, CardCode, CustomerName, Tel, ShopID, Points) VALUES ('W1', 'V001', N'李四', '13800000001', 'S1', 10), ('W1', 'V002', N'王五', '13900000002', 'S1', 20)
+GO
+-- A box handed over (WLOG4) and already loaded onto a car
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB6', 'WBOX6', 'WK1', 'WV-OUT4')
+GO
+INSERT INTO Wms_MaterialOutTranMaster (CompanyID, LogID, StockID, WaveBillNo, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WLOG4', 'WK1', 'WV-OUT4', 'WSO9', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_MaterialOutTranDetail (CompanyID, LogID, BoxID, BoxCode) VALUES ('W1', 'WLOG4', 'WB6', 'WBOX6')
+GO
+INSERT INTO Wms_MaterialLoadCardTranDetail (CompanyID, LogID, BoxID, BoxCode, WaveBillNo, Driver, CarCode) VALUES ('W1', 'WLC1', 'WB6', 'WBOX6', 'WV-OUT4', N'老赵', 'A-12345')
+GO
+-- Wave WV-IN3: all received, its picking still open
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-IN3', 'WK1', '1', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskReceiptDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, Qty, InQty, ReceiptStatus, CreateType)
+    VALUES ('W1', 'WV-IN3', 1, 'WPO3', 'Pur_Receipt', 'WM1', 'WZ1', 1, 1, '2', '0')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-IN3', 1, 'WSO13', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 1, 0, 0, '0')
+GO
