@@ -1,6 +1,7 @@
--- Ordering-meeting (trade fair) tables read and written by the plain SQL of 009 ZalbeRen (api/OMS):
--- meetings and their notices, the styles on show with the attributes the filters list, order bills
--- and favourites. Batches of a meeting: SD_Web_OrderingMeetingDetail (11_login.sql).
+-- Ordering-meeting (trade fair) tables read and written by the SQL of 009 ZalbeRen (api/OMS) and by
+-- its procedures (71_oms_procs.sql): meetings, their users and notices, the styles on show with their
+-- colours, sizes, size ratios and the attributes the filters list, order bills and favourites. Batches
+-- of a meeting: SD_Web_OrderingMeetingDetail (11_login.sql).
 
 -- Ordering meetings; IsCurrent 1 marks the ones open now
 CREATE TABLE SD_Web_OrderingMeeting (
@@ -85,7 +86,8 @@ CREATE TABLE SD_Mat_Item (
 );
 
 -- Styles on show at a meeting: a style (IsStyle 1) or a single material (IsStyle 0, StyleID holds
--- the MaterialID), with its attributes
+-- the MaterialID), with its attributes; Seq orders the lists, a VendCustID keeps the style to that
+-- customer, prices are the ones the order lines take
 CREATE TABLE SD_Web_OrderingMeetingStyle (
     CompanyID nvarchar(50) NOT NULL,
     ExhibitionID nvarchar(50) NOT NULL,
@@ -93,6 +95,10 @@ CREATE TABLE SD_Web_OrderingMeetingStyle (
     IsStyle bit NOT NULL DEFAULT 1,
     StyleCode nvarchar(50) NOT NULL,
     ShortCode nvarchar(50) NULL,
+    Seq int NOT NULL DEFAULT 0,
+    VendCustID nvarchar(50) NULL,
+    RetailPrice decimal(18,2) NULL,
+    BalaPrice decimal(18,2) NULL,
     CardID nvarchar(50) NULL,
     ClothesVersionID nvarchar(50) NULL,
     SexID nvarchar(50) NULL,
@@ -108,9 +114,106 @@ CREATE TABLE SD_Web_OrderingMeetingStyle (
 GO
 CREATE VIEW vwOMS_Bas_Style AS
 SELECT CompanyID, ExhibitionID, StyleID, IsStyle, StyleCode, ShortCode, CardID, ClothesVersionID, SexID,
-       KindID, SeriesID, ModelID, SeasonID, ItemID, SizeTypeID, ProSaleDate
+       KindID, SeriesID, ModelID, SeasonID, ItemID, SizeTypeID, ProSaleDate, Seq, VendCustID, RetailPrice, BalaPrice
 FROM   SD_Web_OrderingMeetingStyle;
 GO
+-- Styles open to every customer, and those kept to one customer
+CREATE VIEW vwOMS_Bas_StyleNoLimit AS
+SELECT * FROM vwOMS_Bas_Style WHERE ISNULL(VendCustID, '') = '';
+GO
+CREATE VIEW vwOMS_Bas_StyleLimit AS
+SELECT * FROM vwOMS_Bas_Style WHERE ISNULL(VendCustID, '') <> '';
+GO
+
+-- Colours of a style on show in a batch (BatchID = SD_Web_OrderingMeetingDetail.Sequence); IsCancel 1:
+-- taken off the meeting
+CREATE TABLE SD_Web_OrderingMeetingStyleColor (
+    CompanyID nvarchar(50) NOT NULL,
+    ExhibitionID nvarchar(50) NOT NULL,
+    BatchID nvarchar(50) NOT NULL,
+    StyleID nvarchar(50) NOT NULL,
+    IsStyle bit NOT NULL DEFAULT 1,
+    ColorID nvarchar(50) NOT NULL,
+    IsCancel bit NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, ExhibitionID, BatchID, StyleID, IsStyle, ColorID)
+);
+GO
+CREATE VIEW vwOMS_Bas_BatchStyleColor AS
+SELECT CompanyID, ExhibitionID, BatchID, StyleID, IsStyle, ColorID, IsCancel
+FROM   SD_Web_OrderingMeetingStyleColor;
+GO
+-- Sizes of a size type, in order
+CREATE TABLE SD_Mat_SizeTypeDetail (
+    SizeTypeID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Sequence int NOT NULL DEFAULT 0,
+    PRIMARY KEY (SizeTypeID, SizeID)
+);
+
+-- Users who may order at a meeting, in one batch (BatchID) or in every batch (empty BatchID); SourceType
+-- 1 customer (VendCustID), 3 operation area, 4 staff (OperationAreaID)
+CREATE TABLE SD_Web_OrderingMeetingUser (
+    CompanyID nvarchar(50) NOT NULL,
+    ExhibitionID nvarchar(50) NOT NULL,
+    UserID nvarchar(50) NOT NULL,
+    BatchID nvarchar(50) NOT NULL DEFAULT '',
+    SourceType nvarchar(10) NOT NULL,
+    VendCustID nvarchar(50) NULL,
+    OperationAreaID nvarchar(50) NULL,
+    PRIMARY KEY (CompanyID, ExhibitionID, UserID, BatchID)
+);
+
+-- Operation areas in three levels (ParentID: the level above)
+CREATE TABLE Bas_OperationArea (
+    CompanyID nvarchar(50) NOT NULL,
+    OperationAreaID nvarchar(50) NOT NULL,
+    [Level] int NOT NULL,
+    ParentID nvarchar(50) NULL,
+    PRIMARY KEY (CompanyID, OperationAreaID)
+);
+
+-- Size ratios (配比) of customers and areas: per size type, a Sequence whose rows hold each size's
+-- ratio; StyleConEN / MaterialConEN: condition (SQL text) on the style or material that picks it
+CREATE TABLE SD_Web_Ordering_MatchSize (
+    CompanyID nvarchar(50) NOT NULL,
+    MatchSizeID nvarchar(50) NOT NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    PRIMARY KEY (CompanyID, MatchSizeID)
+);
+
+CREATE TABLE SD_Web_Ordering_MatchSize_Customer (
+    CompanyID nvarchar(50) NOT NULL,
+    MatchSizeID nvarchar(50) NOT NULL,
+    VendCustID nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, MatchSizeID, VendCustID)
+);
+
+CREATE TABLE SD_Web_Ordering_MatchSize_Area (
+    CompanyID nvarchar(50) NOT NULL,
+    MatchSizeID nvarchar(50) NOT NULL,
+    AreaID nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, MatchSizeID, AreaID)
+);
+
+CREATE TABLE SD_Web_Ordering_MatchSize_Ratio (
+    CompanyID nvarchar(50) NOT NULL,
+    MatchSizeID nvarchar(50) NOT NULL,
+    Sequence nvarchar(50) NOT NULL,
+    SizeTypeID nvarchar(50) NOT NULL,
+    RatioType int NOT NULL DEFAULT 0,
+    StyleConEN nvarchar(500) NULL,
+    MaterialConEN nvarchar(500) NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Ratio int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, MatchSizeID, Sequence, SizeID)
+);
+
+-- Styles of the product plan, with their size type
+CREATE TABLE PM_Bas_Styles (
+    StyleID nvarchar(50) NOT NULL PRIMARY KEY,
+    StyleCode nvarchar(50) NOT NULL,
+    SizeTypeID nvarchar(50) NULL
+);
 
 -- Order bills of a meeting: one per operator (customer or staff, SourceType), lines per style or
 -- material and colour, quantities per size
@@ -122,6 +225,7 @@ CREATE TABLE SD_Web_OrderMaster (
     Operator nvarchar(50) NOT NULL,
     SourceType nvarchar(10) NOT NULL,
     VendCustID nvarchar(50) NULL,
+    OperationAreaID nvarchar(50) NULL,
     ModifyDTM datetime NULL,
     PRIMARY KEY (CompanyID, BillNo)
 );
@@ -135,6 +239,11 @@ CREATE TABLE SD_Web_OrderDetail (
     MaterialID nvarchar(50) NULL,
     ColorID nvarchar(50) NULL,
     Qty int NOT NULL DEFAULT 0,
+    Price decimal(18,2) NULL,
+    RetailPrice decimal(18,2) NULL,
+    BalaPrice decimal(18,2) NULL,
+    Discount decimal(18,4) NULL,
+    PayAmount decimal(18,2) NOT NULL DEFAULT 0,
     PRIMARY KEY (CompanyID, BillNo, Sequence)
 );
 
@@ -146,6 +255,38 @@ CREATE TABLE SD_Web_OrderSize (
     Qty int NOT NULL DEFAULT 0,
     PRIMARY KEY (CompanyID, BillNo, Sequence, SizeID)
 );
+
+GO
+-- The meeting's styles with the quantity ordered so far, numbered for paging (spPub_Pagination):
+-- by Seq, and by the ordered quantity
+CREATE VIEW vwOMS_Bas_Style2 AS
+SELECT a.*, ISNULL((SELECT SUM(d.Qty) FROM SD_Web_OrderDetail d
+                    WHERE d.CompanyID = a.CompanyID AND d.ExhibitionID = a.ExhibitionID
+                    AND ((a.IsStyle = 1 AND d.StyleID = a.StyleID) OR (a.IsStyle = 0 AND d.MaterialID = a.StyleID))), 0) AS TotalOrderQty
+FROM   vwOMS_Bas_Style a;
+GO
+CREATE VIEW vwOMS_Bas_Style2OrderSeq AS
+SELECT ROW_NUMBER() OVER (PARTITION BY CompanyID, ExhibitionID ORDER BY Seq, StyleCode) AS rowNum, *
+FROM   vwOMS_Bas_Style2;
+GO
+CREATE VIEW vwOMS_Bas_Style2OrderBillQty AS
+SELECT ROW_NUMBER() OVER (PARTITION BY CompanyID, ExhibitionID ORDER BY TotalOrderQty DESC, Seq, StyleCode) AS rowNum, *
+FROM   vwOMS_Bas_Style2;
+GO
+-- Order lines with their bill and style or material (reports); IsCancel 1: the colour was taken off the
+-- meeting
+CREATE VIEW vwOMS_Bill_OrderLine AS
+SELECT m.CompanyID, m.ExhibitionID, m.BatchID, m.BillNo, m.Operator, m.SourceType, m.VendCustID, m.OperationAreaID,
+       d.Sequence, s.StyleID, s.IsStyle, s.StyleCode, s.CardID, s.KindID, s.SeriesID, s.SeasonID, s.ItemID,
+       d.ColorID, d.Qty, d.Price, d.BalaPrice, d.PayAmount,
+       ISNULL((SELECT MAX(CAST(c.IsCancel AS int)) FROM SD_Web_OrderingMeetingStyleColor c
+               WHERE c.CompanyID = d.CompanyID AND c.ExhibitionID = d.ExhibitionID AND c.StyleID = s.StyleID
+               AND c.IsStyle = s.IsStyle AND c.ColorID = d.ColorID), 0) AS IsCancel
+FROM   SD_Web_OrderMaster m
+       INNER JOIN SD_Web_OrderDetail d ON d.CompanyID = m.CompanyID AND d.BillNo = m.BillNo
+       INNER JOIN vwOMS_Bas_Style s ON s.CompanyID = d.CompanyID AND s.ExhibitionID = d.ExhibitionID
+         AND ((s.IsStyle = 1 AND s.StyleID = d.StyleID) OR (s.IsStyle = 0 AND s.StyleID = d.MaterialID));
+GO
 
 -- Favourites of a user at a meeting (a style, or a material with an empty StyleID)
 CREATE TABLE SD_Web_MyCollection (
