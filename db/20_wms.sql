@@ -250,3 +250,15 @@ CREATE TABLE Wms_LogPackPickBox (
     ModifyDTM datetime NULL,
     PRIMARY KEY (CompanyID, BillNo, SowingNo)
 );
+
+-- Picked quantities of the waves that sow into location stock (CheckType 4, 5), per material and size
+-- (SQLStr.sqlOutMatCheck)
+CREATE TABLE Wms_PickDetailLog (
+    CompanyID nvarchar(50) NOT NULL,
+    WaveBillNo nvarchar(50) NOT NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Qty decimal(18,2) NULL,
+    PickQty decimal(18,2) NULL,
+    PRIMARY KEY (CompanyID, WaveBillNo, MaterialID, SizeID)
+);

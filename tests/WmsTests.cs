@@ -504,5 +504,16 @@ namespace Tests
                 Assert.Equal(message, (string)reply["Msg"]);
             }
         }
+
+        [Fact]
+        public void TheRemoteBillServiceChecksAPickTaskAsInProcess()
+        {
+            // Customer WCU2 of wave WV-CU1 has all picked: the same refusal on both paths.
+            string[] check = { "W1", "WV-CU1", "WMS_MaterialPick_Cust", "WCU2", "WS1", "3", "2", "WK1", "WP1", "WU1" };
+            DataTable local = BrivoVio.Lgc_WMS_ScanPublic.ExecEspecialOperate2("WMS_CheckPickTask", check).Tables[0];
+            DataTable remote = BrivoVio.Util.ByteToDataSet(new BrivoVio.WmsService.ZenvivelI_BillClient().ExecEspecialOperate4("DB-W1", "CN", "LgcWMS", "Wms_ScanPublic", "WMS_CheckPickTask", check)).Tables[0];
+            Assert.Equal("拣货任务已经完成!", remote.Rows[0]["ErrorMsg"]);
+            Assert.Equal(local.Rows[0].ItemArray, remote.Rows[0].ItemArray);
+        }
     }
 }

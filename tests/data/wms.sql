@@ -12,7 +12,7 @@ GO
 INSERT INTO SDI_ClientVersion (ClientType, ClientVersion, DownloadUrl, UpdateInfo, ModifyDTM) VALUES
     ('W-PDA', '1.0', 'http://127.0.0.1/w10.apk', N'旧版', '2026-01-05 08:00:00'), ('W-PDA', '1.1', 'http://127.0.0.1/w11.apk', N'新版', '2026-03-01 09:30:15')
 GO
-INSERT INTO Wms_UseStock (CompanyID, StockID, ManagerUserID) VALUES ('W1', 'WK1', 'WU1')
+INSERT INTO Wms_UseStock (CompanyID, StockID, ManagerUserID, DBID) VALUES ('W1', 'WK1', 'WU1', 'DB-W1')
 GO
 -- Locations: WS2 is a pallet on WS1, F-01 is frozen, SW-01 is a sowing position
 INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode, StorerName, ParentStorerID, StorerKind, IsFrozen) VALUES
