@@ -16,7 +16,8 @@ CREATE TABLE SD_EDI_StockDetail (
     PRIMARY KEY (CompanyID, StockID)
 );
 
--- Delivery orders received (OutBillID given by spEWS_CreateOrder); WmsStatus >= 5 shipped, -2 cancelled
+-- Delivery orders received (OutBillID given by spEWS_CreateOrder); WmsStatus 0 received, 1 on a pick bill,
+-- 2 picking, 4 checked (spEWS_OutBillCheck), >= 5 shipped, -2 cancelled
 CREATE TABLE EWS_Out_OrderMaster (
     OutBillID int NOT NULL PRIMARY KEY,
     CompanyID nvarchar(50) NULL,
@@ -39,6 +40,7 @@ CREATE TABLE EWS_Out_OrderMaster (
     IsUrgency bit NULL,
     BuyerMessage nvarchar(500) NULL,
     WmsStatus int NOT NULL DEFAULT 0,
+    IsCancel bit NULL DEFAULT 0,
     ModifyDTM datetime NULL
 );
 
@@ -126,13 +128,45 @@ CREATE TABLE EWS_Out_OrderSenderInfo (
     DetailAddress nvarchar(500) NULL
 );
 
--- Picking of the orders: OutStatus / PickStatus -1 when the order is cancelled, PickStatus 0 not picked yet
+-- Waves of the orders (WaveBillStatus 1 released to the warehouse) and their pick bills: PickBillType 0
+-- picked by order, else picked in bulk then sown; PickBillStatus 0 unclaimed, 1 claimed, 2 picked
+CREATE TABLE EWS_Out_WaveBillMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    WaveBillNo nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    WaveBillDate datetime NULL,
+    WaveBillStatus int NOT NULL DEFAULT 0,
+    Remark nvarchar(200) NULL,
+    PRIMARY KEY (CompanyID, WaveBillNo)
+);
+
+CREATE TABLE EWS_Out_PickBillMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    PickBillNo nvarchar(50) NOT NULL,
+    WaveBillNo nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    PickBillType int NOT NULL DEFAULT 0,
+    PickBillStatus int NOT NULL DEFAULT 0,
+    PickUserID nvarchar(50) NOT NULL DEFAULT '',
+    PickPersonnelID nvarchar(50) NOT NULL DEFAULT '',
+    PickBeginTime datetime NULL,
+    PickEndTime datetime NULL,
+    PRIMARY KEY (CompanyID, PickBillNo)
+);
+
+-- Picking of the orders: OutStatus / PickStatus -1 when the order is cancelled, PickStatus 0 not picked yet,
+-- 2 picked; OutStatus 1 picking, 2 checked (spEWS_OutBillCheck); UpQty: picked quantity of a cancelled order
+-- put back on the shelf
 CREATE TABLE EWS_Out_PickBillDetail (
     CompanyID nvarchar(50) NOT NULL,
     PickBillNo nvarchar(50) NOT NULL,
     OutBillID int NOT NULL,
     orderOutNo nvarchar(50) NOT NULL,
     OutStatus int NOT NULL DEFAULT 0,
+    SowingNo nvarchar(50) NULL,
+    PickTime datetime NULL,
+    CheckTime datetime NULL,
+    CheckPersonnelID nvarchar(50) NULL,
     PRIMARY KEY (CompanyID, PickBillNo, OutBillID)
 );
 
@@ -144,7 +178,55 @@ CREATE TABLE EWS_Out_PickBillSize (
     SizeID nvarchar(50) NOT NULL,
     Qty int NOT NULL DEFAULT 0,
     PickStatus int NOT NULL DEFAULT 0,
+    PickStorerID nvarchar(50) NULL,
+    PickTime datetime NULL,
+    UpQty int NOT NULL DEFAULT 0,
     PRIMARY KEY (CompanyID, PickBillNo, orderOutNo, MaterialID, SizeID)
+);
+
+-- Replenishment bills of the pick locations: SignStatus 0 unclaimed, 1 claimed; PickQty taken down
+-- (to location PL), UpQty put up
+CREATE TABLE EWS_Bill_ReplenishMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    BillDate datetime NULL,
+    SignStatus int NOT NULL DEFAULT 0,
+    SignUserID nvarchar(50) NULL,
+    SignPersonnelID nvarchar(50) NULL,
+    SignTime datetime NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BillNo)
+);
+
+CREATE TABLE EWS_Bill_ReplenishDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Qty int NOT NULL DEFAULT 0,
+    PickQty int NOT NULL DEFAULT 0,
+    UpQty int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, BillNo, MaterialID, SizeID)
+);
+
+-- Stock moves between two locations (spWMS_Inv_StorerAdjust2): one MoveLogID per move, a row per size;
+-- MoveType 7 replenishment, 27 picked to the out location, 28 put back from it
+CREATE TABLE Wms_Inv_StorerMoveLog (
+    MoveLogID int NOT NULL,
+    CompanyID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    StorerID nvarchar(50) NOT NULL,
+    NewStorerID nvarchar(50) NOT NULL,
+    MoveType nvarchar(10) NOT NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Qty decimal(18,2) NOT NULL,
+    PersonnelID nvarchar(50) NULL,
+    Operator nvarchar(50) NULL,
+    WaveBillNo nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (MoveLogID, MaterialID, SizeID)
 );
 
 -- Logs of the interface: request bodies, and refusals/errors per order

@@ -105,3 +105,30 @@ CREATE TABLE FIFA_CHK_CardCheckScheme_D (
     AssetCardID nvarchar(50) NOT NULL,
     PRIMARY KEY (CompanyID, BillNo, Sequence)
 );
+
+-- 卡片盘点单（spFAI_CreateCardCheckBill 由盘点方案 PlanBillNo 生成）：BillStatus 0 未送审；明细为方案的卡片
+-- （State 0）及方案外盘到的卡片（State 1），BookQty 账面数量，CheckQty 盘点数量
+CREATE TABLE FIFA_CHK_CardCheck_M (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    BillDate datetime NULL,
+    PlanBillNo nvarchar(50) NOT NULL,
+    BillStatus nvarchar(20) NULL,
+    Operator nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BillNo)
+);
+
+CREATE TABLE FIFA_CHK_CardCheck_D (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    AssetCardID nvarchar(50) NOT NULL,
+    BookQty decimal(18,2) NULL,
+    CheckQty decimal(18,2) NULL,
+    AssetStateID nvarchar(50) NULL,
+    AdscDpt nvarchar(50) NULL,
+    UseDept nvarchar(50) NULL,
+    State int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CompanyID, BillNo, Sequence)
+);

@@ -38,8 +38,8 @@ namespace Tests
                 DataAccess.CreateOutParam<string>("@ReturnMsg", DbType.String, 0)
             };
 
-            Exception ex = Assert.ThrowsAny<Exception>(() => DataAccess.RunProc(TestDb.ConnString, "spWMS_UpdateReceiptDetail", parameters, "@ReturnMsg"));
-            Assert.Contains("Could not find stored procedure 'spWMS_UpdateReceiptDetail'", ex.Message);
+            Exception ex = Assert.ThrowsAny<Exception>(() => DataAccess.RunProc(TestDb.ConnString, "spTest_NotInTheDatabase", parameters, "@ReturnMsg"));
+            Assert.Contains("Could not find stored procedure 'spTest_NotInTheDatabase'", ex.Message);
         }
 
         [Fact]
@@ -57,7 +57,7 @@ namespace Tests
             // A procedure failing inside the transaction reaches the caller as the SqlException
             // itself, and the caller rolls back.
             object[] outputs;
-            SqlException failed = Assert.Throws<SqlException>(() => DataAccess.TranRunProc("spWMS_UpdateReceiptDetail2",
+            SqlException failed = Assert.Throws<SqlException>(() => DataAccess.TranRunProc("spTest_NotInTheDatabase",
                 new[] { DataAccess.CreateOutParam<int>("@RowCount", DbType.Int32, 0) }, tran, new[] { "@RowCount" }, out outputs));
             tran.Rollback();
             DataAccess.Close(conn);

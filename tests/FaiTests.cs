@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
 using DBACCESS;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -65,18 +64,6 @@ namespace Tests
             return string.Join(";", list.Skip(1).Select(row => string.Join(",", row.Select(v => (string)v))));
         }
 
-        /// <summary>
-        /// An operation that ends in an exception: the service's ErrorHandler answers 500 with its message.
-        /// </summary>
-        private string CallFailing(string operation, JObject request)
-        {
-            HttpWebResponse response;
-            string answer = Site.Post("FAI/" + operation, "application/json", new JObject(new JProperty("request", request)).ToString(), out response);
-            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
-            Assert.Equal("true", response.Headers["jsonerror"]);
-            return JsonConvert.DeserializeObject<string>(answer);
-        }
-
         [Fact]
         public void LoginListsTheCompaniesThenGivesASessionKey()
         {
@@ -97,13 +84,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ExcuteByLabelReachesTheModuleRightProcedure()
+        public void ExcuteByLabelAnswersTheModulesTheUserMayBrowseAndAdd()
         {
-            // User_GetModuleRight reads spWMS_GetModuleRight, a procedure not in this repository: the
-            // stand-in answers 2812 and the service's ErrorHandler reports it.
-            string message = CallFailing("ExcuteByLabel", Request("User_GetModuleRight", "F1", "FU1"));
-            Assert.StartsWith("服务错误:", message);
-            Assert.Contains("Could not find stored procedure 'spWMS_GetModuleRight'", message);
+            // The rights of the user's roles on the two modules of the card check (spWMS_GetModuleRight)
+            JObject result = Call("ExcuteByLabel", "User_GetModuleRight", "F1", "FU1");
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal(new[] { "CardCheck,CardCheckScheme,", "CardCheck," }, result["MsgList"].Values<string>());
         }
 
         [Fact]
@@ -123,17 +109,28 @@ namespace Tests
             Assert.Equal("FCS1,1,FC1,A001,笔记本电脑;FCS1,2,FC2,A002,办公桌", Rows(result["list1"]));
         }
 
-        [Fact]
-        public void SubmitTableByLabelStagesTheCountForItsProcedure()
+        [Theory]
+        [InlineData("FCS1", true)]
+        [InlineData("FCS2", false)]
+        public void SubmitTableByLabelCreatesTheCheckBillOfAPlanInEffect(string plan, bool ok)
         {
-            // The counted cards go to #FAI_CHK_Detail for spFAI_CreateCardCheckBill, a procedure not in
-            // this repository: the stand-in answers 2812, the logic rolls back and throws, the
-            // service's ErrorHandler reports it.
-            JObject request = Request("Bill_CreateCardCheckBill", "F1", "FU1", "FCS1");
+            // The counted cards (after the header row) reach spFAI_CreateCardCheckBill as #FAI_CHK_Detail: the
+            // bill lists every card of the plan, FC2 not counted; a plan not in effect (FCS2) gives no bill
+            JObject request = Request("Bill_CreateCardCheckBill", "F1", "FU1", plan);
             request["table"] = JArray.FromObject(new[] { new[] { "CardID", "Qty", "BookQty", "State" }, new[] { "FC1", "1", "1", "FAS1" } });
-            string message = CallFailing("SubmitTableByLabel", request);
-            Assert.StartsWith("服务错误:", message);
-            Assert.Contains("Could not find stored procedure 'spFAI_CreateCardCheckBill'", message);
+            JObject result = Post("SubmitTableByLabel", request);
+            Assert.Equal(ok, (bool)result["IsOK"]);
+            if (!ok)
+            {
+                Assert.Equal("保存盘点单失败!", (string)result["Msg"]);
+                return;
+            }
+            string billNo = (string)result["Msg"];
+            Assert.Matches(@"^PD\d{6}FU1-\d{4}$", billNo);
+            Assert.Equal("FCS1", DataAccess.ExecuteScalar<string>(TestDb.ConnString, "SELECT PlanBillNo FROM FIFA_CHK_CardCheck_M WHERE BillNo = '" + billNo + "'"));
+            Assert.Equal("FC1,1,FAS1,FD1;FC2,0,,FD1", string.Join(";", DataAccess.ExecDataTableQuery(TestDb.ConnString,
+                "SELECT AssetCardID, CAST(CheckQty AS int), AssetStateID, UseDept FROM FIFA_CHK_CardCheck_D WHERE BillNo = '" + billNo + "' ORDER BY Sequence").Rows
+                .Cast<System.Data.DataRow>().Select(r => string.Join(",", r.ItemArray))));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using DBACCESS;
 using LgcPUB;
 using Xunit;
@@ -78,6 +79,94 @@ namespace Tests
             Lgc_Basic_SubBase single = new Lgc_Basic_SubBase { ConnString = TestDb.ConnString, ModuleCode = "TestSingle" };
             Assert.Equal("0", single.Delete(TestDb.ConnString, meta, source, data.Rows[0], where));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM Sys_State WHERE StateFixFlag = 'TestSingle'"));
+        }
+
+        private static DataTable Table(string name, params string[] columns)
+        {
+            DataTable table = new DataTable(name);
+            foreach (string c in columns)
+                table.Columns.Add(c);
+            return table;
+        }
+
+        [Theory]
+        [InlineData("0", "TestKeyFree", "0")]
+        [InlineData("0", "TestKeyTaken", "1")]
+        [InlineData("1", "TestKeyTaken", "0")]
+        [InlineData("1", "TestKeyFree", "1")]
+        public void KeysAreCheckedByTheirProcedures(string checkType, string value, string result)
+        {
+            // Type 0: "1" when the key is already in a table of ReferenceTableList; type 1: "1" when no
+            // row of TableName (within FixWhere) has the foreign value
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, "DELETE FROM Sys_State WHERE StateFixFlag = 'TestKey'; INSERT INTO Sys_State (StateFixFlag, StateType) VALUES ('TestKey', 'TestKeyTaken')");
+            DataTable info = Table("Sys_StateA", "ReferenceTableList", "KeyFieldName", "TableName", "ForeignCodeField", "FixWhere", "ForeignCodeMode");
+            info.Rows.Add("Sys_State", "StateType", "Sys_State", "StateType", "StateFixFlag = 'TestKey'", "0");
+            DataSet infoSet = new DataSet();
+            infoSet.Tables.Add(info);
+            DataRow row = Table("Sys_State", "StateType").Rows.Add(value);
+
+            Assert.Equal(result, BasicOperation.CheckData(TestDb.ConnString, "TC1", infoSet, row, "A", checkType));
+        }
+
+        [Fact]
+        public void BillNumbersCodesAndParametersComeFromTheirProcedures()
+        {
+            Assert.Equal("TB261201u-0001", LgcCommon.GetMaxBillNo(TestDb.ConnString, "TestBill", "TB", "u", "261201", 4));
+            Assert.Equal("TB261201u-0002", LgcCommon.GetMaxBillNo(TestDb.ConnString, "TestBill", "TB", "u", "261201", 4));
+            Assert.Equal("TB261202u-0001", LgcCommon.GetMaxBillNo(TestDb.ConnString, "TestBill", "TB", "u", "261202", 4));
+
+            // The next ID is kept only when asked to
+            Assert.Equal("00001", LgcCommon.GetMaxCode(TestDb.ConnString, "TC1", "TestObj", 1, 5));
+            Assert.Equal("00002", LgcCommon.GetMaxCode(TestDb.ConnString, "TC1", "TestObj", 0, 5));
+            Assert.Equal("2", LgcCommon.GetMaxCode(TestDb.ConnString, "TC1", "TestObj", 1, 0));
+
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, "INSERT INTO Sys_ParameterDetail (CompanyID, SysParaCode, SysParaValue) VALUES ('TC1', 'TP01', '7')");
+            Assert.Equal("7", LgcCommon.GetParameter(TestDb.ConnString, "TC1", "TP01"));
+            Assert.Equal("", LgcCommon.GetParameter(TestDb.ConnString, "TC1", "TP02"));
+        }
+
+        [Fact]
+        public void ProductsAndFinancialMonthsAreListed()
+        {
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, new List<string>
+            {
+                "INSERT INTO SD_Mat_Season (SeasonID, SeasonCode, SeasonName) VALUES ('TSS1', 'S1', '春'), ('TSS2', 'S2', '秋')",
+                "INSERT INTO SD_Mat_Material (MaterialID, MaterialCode, MaterialName, YearNo, SeasonID) VALUES ('TMA1', 'T26-01', '风衣', 2026, 'TSS1'), ('TMA2', 'T26-02', '毛衣', 2026, 'TSS2'), ('TMA3', 'T25-01', '夹克', 2025, 'TSS1')",
+                "INSERT INTO Sys_FinancialMonth (CompanyID, YearMonth, BeginDate, EndDate) VALUES ('TC1', '202610', '2026-10-01', '2026-10-31'), ('TC1', '202611', '2026-11-01', '2026-11-30'), ('TC1', '202612', '2026-12-01', '2026-12-31')",
+                "INSERT INTO Sys_SubSystemCarry (CompanyID, SubSystemID, LastCarryMonth) VALUES ('TC1', 'SD', '202610'), ('TC1', 'FI', '202611'), ('TC1', 'HR', '202612')"
+            });
+            DataTable products = LgcCommon.GetProductInfo(TestDb.ConnString, "TC1", 2026, "春").Tables[0];
+            Assert.Equal("TMA1", Assert.Single(products.Rows.Cast<DataRow>())["MaterialID"]);
+            Assert.Equal(2, LgcCommon.GetProductInfo(TestDb.ConnString, "TC1", 2026, "").Tables[0].Rows.Count);
+
+            // The months still open after each subsystem's last carry-forward; all of them for a query
+            LgcBase_Query query = new LgcBase_Query { ConnString = TestDb.ConnString };
+            Assert.Equal(new[] { "FI 202612", "SD 202611", "SD 202612" }, query.GetMonthOfLastCarry("TC1", "SD|FI", "", 1).Rows.Cast<DataRow>().Select(r => r["SubSystemID"] + " " + r["YearMonth"]));
+            Assert.Equal(3, query.GetMonthOfLastCarry("TC1", "HR", "", 2).Rows.Count);
+        }
+
+        [Fact]
+        public void ReverseAuditResetsTheBillStatusAndLogsTheStep()
+        {
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, "INSERT INTO FIFA_CHK_CardCheck_M (CompanyID, BillNo, PlanBillNo, BillStatus) VALUES ('TC1', 'TBA1', 'TP1', '4')");
+            DataTable info = Table("FIFA_CHK_CardCheck_MA", "TableName", "BillNoFieldName", "BillCheckerField", "BillType", "BillKeyConfigFields", "BillStatusField");
+            info.Rows.Add("FIFA_CHK_CardCheck_M", "BillNo", "", "TestCheck", "", "BillStatus");
+            DataRow master = Table("FIFA_CHK_CardCheck_M", "CompanyID", "BillNo", "BillTypeID").Rows.Add("TC1", "TBA1", "TestCheck");
+            DataTable audit = Table("Sys_AF_AuditFlow", "CompanyID", "BillKey1", "BillKey2", "BillKey3", "BillKey4", "BillKey5", "ModuleCode", "LevelID", "Sequence",
+                "AuditResult", "AuditTime", "AuditPostil", "AuditUserID", "AuditUserName", "AuditType", "TurnAuditFlag", "SendUserID", "SendUserName", "ModifyDTM");
+            DataRow step = audit.Rows.Add("TC1", "TC1", "TBA1", "", "", "", "TestCheck", "1", "1", "3", "2026-12-01 10:00:00", "", "TU1", "审核员", "1", "0", "", "", "2026-12-01 10:00:00");
+
+            // spSD_BackAuditCheckBill and spSD_AuditBill_WF let it through: the status goes back to 3 (Success = "0")
+            Assert.Equal("0", new Lgc_Bill_Base { ModuleCode = "TestCheck" }.BackAuditBill(TestDb.ConnString, "CN", master, info, step));
+            Assert.Equal("3", DataAccess.ExecuteScalar<string>(TestDb.ConnString, "SELECT BillStatus FROM FIFA_CHK_CardCheck_M WHERE BillNo = 'TBA1'"));
+            Assert.Equal(1, Count("SELECT COUNT(*) FROM Sys_AF_AuditFlow WHERE BillKey2 = 'TBA1' AND AuditResult = '3'"));
+        }
+
+        [Fact]
+        public void OperationLogIsWritten()
+        {
+            OperateLogHelper.WriteOperateLog(TestDb.ConnString, OperateWriteLogTypeEnum.ModifyData, "TestLogModule", "TK1", "改了", "");
+            Assert.Equal("ModifyData,TK1,改了", DataAccess.ExecuteScalar<string>(TestDb.ConnString, "SELECT OperateState + ',' + LogKeyContent + ',' + LogContent FROM Sys_OperateLog WHERE ModuleCode = 'TestLogModule'"));
         }
     }
 }

@@ -13,6 +13,7 @@ DELETE FROM Bas_DepartMent WHERE CompanyID = 'F1';
 DELETE FROM FAI_NewCard_H WHERE CompanyID = 'F1';
 DELETE FROM FIFA_CHK_CardCheckScheme_M WHERE CompanyID = 'F1';
 DELETE FROM FIFA_CHK_CardCheckScheme_D WHERE CompanyID = 'F1';
+DELETE FROM Sys_Role_Right WHERE CompanyID = 'F1';
 GO
 INSERT INTO Bas_Company (CompanyID, Lan, CompanyCode, CompanyName, AllowUsed) VALUES ('F1', 0, 'F1', N'丰源资产', 1);
 INSERT INTO Sys_User (UserID, CompanyID, UserCode, UserName, UserPassword, PersonnelID, AllowUsed) VALUES
@@ -44,3 +45,8 @@ INSERT INTO FIFA_CHK_CardCheckScheme_M (CompanyID, BillNo, BillDate, ccsCode, cc
     ('F1', 'FCS2', '2024-05-02', 'CS2', N'年末盘点', '0', '2024-05-02');
 INSERT INTO FIFA_CHK_CardCheckScheme_D (CompanyID, BillNo, Sequence, AssetCardID) VALUES
     ('F1', 'FCS1', 1, 'FC1'), ('F1', 'FCS1', 2, 'FC2'), ('F1', 'FCS2', 1, 'FC1');
+
+-- 角色 R1 的权限：盘点可浏览、新增，盘点方案可浏览、删除
+INSERT INTO Sys_Role_Right (CompanyID, RoleID, ModuleCode, FuncItemID) VALUES
+    ('F1', 'R1', 'CardCheck', 'Browse'), ('F1', 'R1', 'CardCheck', 'Insert'),
+    ('F1', 'R1', 'CardCheckScheme', 'Browse'), ('F1', 'R1', 'CardCheckScheme', 'Delete');
