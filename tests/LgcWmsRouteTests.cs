@@ -59,16 +59,28 @@ namespace Tests
             return columns.Select(c => list[row][Array.IndexOf(header, c)].Value<string>()).ToArray();
         }
 
-        [Fact]
-        public void PickRecordsTheQuantityAndTakesItOutOfTheLocation()
+        [Theory]
+        [InlineData("WMS_MaterialPickTask", "LV-PK1")]
+        [InlineData("WMS_MaterialPickTask_0", "LV-PK2")]
+        [InlineData("WMS_MaterialPickTask2", "LV-PK3")]
+        [InlineData("WMS_MaterialPickTask3", "LV-PK4")]
+        public void PickRecordsTheQuantityAndTakesItOutOfTheLocation(string label, string wave)
         {
-            string[] line = { "W1", "WK1", "LP1", "WU1", "LV-PK1", "1", "LSO1", "Sal_Ship", "LS1", "LSW1", "LC1", "", "LM1", "LMAT1", "夹克", "PCS", "LZ1", "M", "L690001", "3", "L-01" };
+            string[] line = { "W1", "WK1", "LP1", "WU1", wave, "1", "LSO1", "Sal_Ship", "LS1", "LSW1", "LC1", "", "LM1", "LMAT1", "夹克", "PCS", "LZ1", "M", "L690001", "3", "L-01" };
+            if (label == "WMS_MaterialPickTask_0" || label == "WMS_MaterialPickTask2")
+            {
+                // These labels' rows also carry StorerID and Qty.
+                line = line.Concat(new[] { "LS1", "3" }).ToArray();
+            }
+            string stock = "SELECT StorerQty FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'W1' AND StorerID = 'LS1'";
+            double before = Convert.ToDouble(LgcData.Cell(stock));
 
-            Assert.True((bool)Rows("SubmitTableByLabel", "WMS_MaterialPickTask", line)["IsOK"]);
-            Assert.Equal(3.0, Convert.ToDouble(LgcData.Cell("SELECT PickQty FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = 'LV-PK1'")));
-            Assert.Equal(17.0, Convert.ToDouble(LgcData.Cell("SELECT StorerQty FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'W1' AND StorerID = 'LS1'")));
+            JObject picked = Rows("SubmitTableByLabel", label, line);
+            Assert.True((bool)picked["IsOK"], (string)picked["Msg"]);
+            Assert.Equal(3.0, Convert.ToDouble(LgcData.Cell("SELECT PickQty FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = '" + wave + "'")));
+            Assert.Equal(before - 3, Convert.ToDouble(LgcData.Cell(stock)));
 
-            JObject refused = Rows("SubmitTableByLabel", "WMS_MaterialPickTask_Cust", line);
+            JObject refused = Rows("SubmitTableByLabel", label, line);
             Assert.False((bool)refused["IsOK"]);
             Assert.Equal("货品[LMAT1]尺码[M]超出拣货数量!", (string)refused["Msg"]);
         }

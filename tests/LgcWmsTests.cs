@@ -131,6 +131,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ReceivingByStyleReceivesTheBoxAsTheReceiptDoes()
+        {
+            LgcData.Load();
+            DataTable box = new DataTable();
+            foreach (string column in new[] { "CompanyID", "BillNo", "MaterialID", "MaterialCode", "MaterialShortName", "SizeID", "BarCode", "SizeName", "UnitID", "Qty", "PageQty", "BoxID",
+                "BoxCode", "Materialtype", "VendCustID", "SourceBillNo", "SourceBillTypeID", "ReceiptType", "StockID", "PersonnelID", "Operator", "IsSysBoxCode", "InRule" })
+            {
+                box.Columns.Add(column, typeof(string));
+            }
+            box.Rows.Add("W1", "LV-IN2", "LM1", "LMAT1", "夹克", "LZ1", "L690001", "M", "PCS", "3", "1", "", "LR0002", "0", "", "LPO2", "Pur_Receipt", "0", "WK1", "LP1", "WU1", "true", "0");
+            DataSet ds = new DataSet();
+            ds.Tables.Add(box);
+
+            DataSet reply = new LgcWms_ScanPublic().ExecEspecialOperate2(TestDb.ConnString, "CN", "spWMS_UpdateStyleRecDetail", ds);
+
+            Assert.True(reply.Tables[0].Columns.Contains("BoxID"));
+            Assert.Equal(3.0, Convert.ToDouble(Query("SELECT InQty FROM Wms_PickTaskReceiptDetail WHERE CompanyID = 'W1' AND BillNo = 'LV-IN2'").Rows[0][0]));
+        }
+
+        [Fact]
         public void RemoteBillServiceDoesTheSameWorkAsInProcess()
         {
             // WMSCallType other than "ado": 001 sends the work through WmsService.ZenvivelI_BillClient

@@ -82,3 +82,21 @@ INSERT INTO Wms_PickTaskStockCheckSourceBillNo (CompanyID, BillNo, SourceBillNo,
 GO
 INSERT INTO Wms_PickTaskStockCheckPerson (CompanyID, BillNo, Sequence, StorerID, StorerCode, PersonnelID, ConfirmStatus) VALUES ('W1', 'LV-CK1', '00001', 'LS1', 'L-01', 'LP1', 0)
 GO
+-- Receiving wave LV-IN2: 5 of LM1 to receive (by style)
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'LV-IN2', 'WK1', '0', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, PersonnelID, TaskStatus) VALUES ('W1', 'LV-IN2', 1, '0', 'LP2', '1')
+GO
+INSERT INTO Wms_PickTaskReceiptDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, Qty, InQty, ReceiptStatus, CreateType)
+    VALUES ('W1', 'LV-IN2', 1, 'LPO2', 'Pur_Receipt', 'LM1', 'LZ1', 5, 0, '0', '0')
+GO
+-- Picking waves LV-PK2..LV-PK4 as LV-PK1, for the other picking labels
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES
+    ('W1', 'LV-PK2', 'WK1', '2', '0', '0', '0', '0', '0'), ('W1', 'LV-PK3', 'WK1', '2', '0', '0', '0', '0', '0'), ('W1', 'LV-PK4', 'WK1', '2', '0', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID,
+    MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus) VALUES
+    ('W1', 'LV-PK2', 1, 'LSO1', 'Sal_Ship', 'LP1', 'LS1', 'LSW1', 'LC1', 'LM1', 'LZ1', 5, 0, 0, '0'),
+    ('W1', 'LV-PK3', 1, 'LSO1', 'Sal_Ship', 'LP1', 'LS1', 'LSW1', 'LC1', 'LM1', 'LZ1', 5, 0, 0, '0'),
+    ('W1', 'LV-PK4', 1, 'LSO1', 'Sal_Ship', 'LP1', 'LS1', 'LSW1', 'LC1', 'LM1', 'LZ1', 5, 0, 0, '0')
+GO
