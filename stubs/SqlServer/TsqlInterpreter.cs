@@ -118,8 +118,15 @@ namespace SqlServerStandIn
                 while (i < t.Count && !t[i].Is("AS")) i++;
             }
             if (i >= t.Count || !t[i].Is("AS")) throw SqlRewriter.Unsupported(i < t.Count ? t[i].Text : p.Name);
-            p.Body = SqlRewriter.Parse(t.Skip(i + 1).ToList());
-            procs[p.Name] = p;
+            try
+            {
+                p.Body = SqlRewriter.Parse(t.Skip(i + 1).ToList());
+            }
+            finally
+            {
+                // A body that can't be read answers its error when called.
+                procs[p.Name] = p;
+            }
             return true;
         }
 
@@ -229,6 +236,7 @@ namespace SqlServerStandIn
         /// </summary>
         public int Call(Procedure p, List<ProcArg> args, List<StatementResult> results)
         {
+            if (p.Body == null) throw new SqlError(102, string.Format("Procedure {0} could not be read.", p.Name), 1, 15);
             Frame f = new Frame();
             Dictionary<ProcParam, ProcArg> map = new Dictionary<ProcParam, ProcArg>();
             for (int i = 0; i < args.Count; i++)
