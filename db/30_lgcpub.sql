@@ -24,3 +24,59 @@ CREATE TABLE Sys_AF_AuditFlow (
     SendUserName nvarchar(100) NULL,
     ModifyDTM datetime NULL
 );
+
+-- Columns of the grids as a company / user set them (LgcBase.GetCustomSetGrid, SQLGlobal.GetSaveFieldSql);
+-- UserID @Defualt holds the default of the company
+CREATE TABLE Sys_CustomSetGridField (
+    ModuleCode nvarchar(100) NOT NULL,
+    CompanyID nvarchar(50) NOT NULL,
+    UserID nvarchar(50) NOT NULL,
+    FieldName nvarchar(100) NOT NULL,
+    CNFieldTitle nvarchar(100) NULL,
+    TWFieldTitle nvarchar(100) NULL,
+    ENFieldTitle nvarchar(100) NULL,
+    JPFieldTitle nvarchar(100) NULL,
+    KRFieldTitle nvarchar(100) NULL,
+    ShowFlag char(1) NULL,
+    ShowSequence int NULL,
+    PrintFlag char(1) NULL,
+    ExcelFlag char(1) NULL,
+    SelectShow char(1) NULL,
+    SelectSequence int NULL,
+    SelectWidth int NULL,
+    ControlWidth int NULL,
+    OperatorID nvarchar(50) NULL,
+    DisplayFormat nvarchar(100) NULL,
+    FooterType nvarchar(20) NULL,
+    ModifyDTM datetime NULL,
+    AllowNullOrEmpty bit NULL,
+    FieldSource nvarchar(200) NULL,
+    DefaultValue nvarchar(200) NULL,
+    OtherKeyFlag char(1) NULL,
+    OtherKeyField nvarchar(100) NULL,
+    OtherTableName nvarchar(100) NULL,
+    OtherTableAlias nvarchar(50) NULL,
+    ControlType nvarchar(50) NULL,
+    FieldType nvarchar(50) NULL,
+    MaxLength int NULL,
+    ReadFlag char(1) NULL,
+    PRIMARY KEY (ModuleCode, CompanyID, UserID, FieldName)
+);
+
+-- Parameters of the print templates of a module (LgcBase.GetPrintParam): SqlInfo is the query or the
+-- procedure (SqlType) that gives the data, its keys in KeySequence order
+CREATE TABLE Bas_CustomPrintTemplateParam (
+    ModuleCode nvarchar(100) NOT NULL PRIMARY KEY,
+    SqlType nvarchar(20) NULL,
+    SqlInfo nvarchar(max) NULL,
+    KeyValueFrom nvarchar(50) NULL,
+    ModifyDTM datetime NULL
+);
+
+CREATE TABLE Bas_CustomPrintTemplateParamKey (
+    ModuleCode nvarchar(100) NOT NULL,
+    KeyField nvarchar(100) NOT NULL,
+    KeyDataType nvarchar(20) NULL,
+    KeySequence int NULL,
+    PRIMARY KEY (ModuleCode, KeyField)
+);
