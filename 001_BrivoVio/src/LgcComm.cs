@@ -757,6 +757,10 @@ namespace BrivoVio
             {
                 tran.Rollback();
             }
+            finally
+            {
+                DataAccess.Close(conn);
+            }
 
             return obj;
         }
