@@ -160,18 +160,31 @@ namespace Tests
             Assert.Equal("QM1,1,QS1,Q690001,0,0,QA100,衬衫,M,M;QM1,1,QS2,Q690002,6,0,QA100,衬衫,L,L", Rows(tables["list1"]));
         }
 
-        [Fact]
-        public void SubmitTableByLabelStagesTheBoxesForItsProcedure()
+        /// <summary>
+        /// SubmitTableByLabel with the label's values and its table rows.
+        /// </summary>
+        private JObject Submit(string label, string[] list, params string[][] rows)
         {
-            // CompanyID, BillNo, BillTypeID, BoxCode per row: staged in #billSignMaster for
-            // spQUAVABEX_BillSignByBoxCode, a procedure not in this repository; the stand-in answers
-            // 2812 and the logic rolls back and reports it.
-            JObject request = Request(data.SessionKey, "BillSign_SaveByBoxCode", "QSH1", "QST1", "QU1", "QP1", "");
-            request["table"] = JArray.FromObject(new[] { new[] { "Q1", "QMO2", "Inv_MovOut", "B1" }, new[] { "Q1", "QMO2", "Inv_MovOut", "B2" } });
-            JObject result = Call("SubmitTableByLabel", request);
-            Assert.False((bool)result["IsOK"]);
-            Assert.StartsWith("Could not find stored procedure 'spQUAVABEX_BillSignByBoxCode'", (string)result["Msg"]);
-            Assert.Null(Row("SELECT BillNo FROM SD_Inv_BillSign WHERE CompanyID = 'Q1' AND BillNo = 'QMO2'"));
+            JObject request = Request(data.SessionKey, label, list);
+            request["table"] = JArray.FromObject(rows);
+            return Call("SubmitTableByLabel", request);
+        }
+
+        [Fact]
+        public void SubmitTableByLabelSignsOffEachBoxOnce()
+        {
+            // ShopID, StockID, Operator, PersonnelID, Remark; rows: CompanyID, BillNo, BillTypeID, BoxCode
+            string[] list = { "QSH1", "QST1", "QU1", "QP1", "" };
+            JObject signed = Submit("BillSign_SaveByBoxCode", list, new[] { "Q1", "QMO5", "Inv_MovOut", "B1" }, new[] { "Q1", "QMO5", "Inv_MovOut", "B2" });
+            Assert.True((bool)signed["IsOK"]);
+            Assert.Equal("签收成功!", (string)signed["Msg"]);
+            Assert.Equal("2,QU1", Row("SELECT BoxCount, Operator FROM SD_Inv_BillSign WHERE CompanyID = 'Q1' AND BillNo = 'QMO5'"));
+
+            // A box signed before refuses the whole batch
+            JObject again = Submit("BillSign_SaveByBoxCode", list, new[] { "Q1", "QMO5", "Inv_MovOut", "B3" }, new[] { "Q1", "QMO5", "Inv_MovOut", "B2" });
+            Assert.False((bool)again["IsOK"]);
+            Assert.Equal("单号[QMO5]里的箱号[B2]已经签收过!", (string)again["Msg"]);
+            Assert.Null(Row("SELECT BoxCode FROM SD_Inv_BillSignDetail WHERE BoxCode = 'B3'"));
         }
 
         [Fact]
@@ -303,17 +316,247 @@ namespace Tests
         [Theory]
         [InlineData("QCK2", "R1", "盘点单不是[已生效]状态,不能进行提交!")]
         [InlineData("QCK1", "R2", "分区[R2]存在冻结的货品资料,不能修改盘点结果!")]
-        [InlineData("QCK1", "R1", "Incorrect syntax near 'IF'")]
+        [InlineData("QCK1", "R1", " 以下条码不存在:\r\n[X1]")]
         public void RegionCountIsRefusedForABillNotInEffectOrAFrozenRegion(string bill, string region, string message)
         {
-            // The last row passes the checks: the batch that replaces the region's rows uses T-SQL
-            // IF/ELSE, which the SQL Server stand-in refuses (error 102); the logic rolls back and reports it.
+            // Rows: header, then BarCode (unused), barcode, quantity; the last case counts a barcode that does not exist.
+            string barcode = message.Contains("X1") ? "X1" : "Q690001";
             JObject request = Request(data.SessionKey, "Check_SubmitCheckRegionDetail", "Q1", bill, region, "1", "QU1");
-            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { "", "Q690001", "3" } });
+            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { "", barcode, "3" } });
             JObject result = Call("SubmitTableByLabel", request);
             Assert.False((bool)result["IsOK"]);
-            Assert.Contains(message, (string)result["Msg"]);
+            Assert.Equal(message, (string)result["Msg"]);
             Assert.Equal("Q690001,2", Row("SELECT BarCode, Qty FROM SD_Inv_CheckFirstRegionSize WHERE CompanyID = 'Q1' AND BillNo = 'QCK1' AND RegionID = 'R1'"));
+        }
+
+        [Fact]
+        public void RegionCountReplacesTheRowsOfTheRegion()
+        {
+            JObject request = Request(data.SessionKey, "Check_SubmitCheckRegionDetail", "Q1", "QCK1", "R5", "1", "QU1");
+            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { "", "Q690001", "3" }, new[] { "", "Q690002", "1" } });
+            Assert.True((bool)Call("SubmitTableByLabel", request)["IsOK"]);
+            Assert.Equal("2,4,QU1", Row("SELECT COUNT(*), SUM(Qty), MAX(Operator) FROM SD_Inv_CheckFirstRegionSize WHERE CompanyID = 'Q1' AND BillNo = 'QCK1' AND RegionID = 'R5'"));
+        }
+
+        [Theory]
+        [InlineData("Base_MatSize", "2", "3", "", "4", 1, "QM3")]
+        [InlineData("Base_MatInfo", "1", "10", "", "2", 1, "QM1;QM3")]
+        [InlineData("Base_BillSign", "1", "10", "CompanyID = 'Q1' AND BillNo = 'QMO4'", "1", 3, "QMO4")]
+        [InlineData("Base_BillCheckMaster", "1", "1", "CompanyID = 'Q1'", "2", 2, "QCK1")]
+        [InlineData("Base_BillCheckCondition", "1", "10", "CompanyID = 'Q1' AND BillNo = 'QCK1'", "1", 2, "Q690001;Q690002")]
+        [InlineData("Base_BillSize", "1", "10", "CompanyID = 'Q1' AND BillNo = 'QMO7'", "1", 6, "Q690005")]
+        [InlineData("Base_StockInfo", "1", "10", "CompanyID = 'Q2'", "1", 3, "ST1")]
+        [InlineData("Base_BillMaster", "1", "10", "InStockID = 'QST4'", "2", 0, "")]
+        public void BaseDataComesPageByPageWithItsTotal(string label, string page, string size, string filter, string total, int column, string values)
+        {
+            // Base_MatSize/MatInfo: page, size, company, stocks, modified from/to; the others: page, size, WHERE text
+            JObject result = label.StartsWith("Base_Mat")
+                ? Call("GetTableByLabel", label, page, size, "Q1", "QST9;QST1", "", "")
+                : Call("GetTableByLabel", label, page, size, filter);
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal(total, (string)result["MsgList"][0]);
+            JToken rows = Unzip(result)["list"];
+            Assert.Equal(values, rows.Type == JTokenType.Null ? "" : string.Join(";", rows.Skip(1).Select(row => (string)row[column])));
+        }
+
+        [Fact]
+        public void BillsComingToAStockWithTheirSizes()
+        {
+            JObject tables = Unzip(Call("GetTablesByLabel", "Base_BillMaster", "1", "10", "Q1", "QST5", "2024-04-01", ""));
+            Assert.Equal("QMO6", (string)tables["list0"][1][2]);
+            Assert.Equal("QMO6,QM3,QS1,Q690004,3", string.Join(",", tables["list1"][1].Skip(1).Where((v, i) => i != 1).Select(v => (string)v)));
+            Assert.Equal("1", (string)tables["list2"][1][0]);
+            Assert.Equal("QB300", (string)tables["list3"][1][4]);
+        }
+
+        [Fact]
+        public void ReceivingATransferOutBillPutsItInStockOnce()
+        {
+            string[] list = { "Q1", "QMO6", "Inv_MovOut", "QU1" };
+            JObject result = Submit("CreateInBill", list, new[] { "QM3", "QS1", "3" });
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal("QMO6", (string)result["Msg"]);
+            Assert.Equal("Inv_MovIn,4,3", Row("SELECT BillTypeID, InBillStatus, InQty FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = 'QMO6'"));
+            Assert.Equal("3", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST5' AND MaterialID = 'QM3' AND SizeID = 'QS1'"));
+            Assert.Equal("生成失败: 已经产生下游单据!", (string)Submit("CreateInBill", list, new[] { "QM3", "QS1", "3" })["Msg"]);
+        }
+
+        [Theory]
+        [InlineData("QSS1", "QS2", "1", true, "TO")]
+        [InlineData("QSS2", "QS2", "1", false, "生成失败: 来源单据未生效!")]
+        [InlineData("QSS1", "QS1", "0", false, "没有出库数量!")]
+        public void ShippingABillTakesItsLinesFromStock(string bill, string size, string qty, bool ok, string message)
+        {
+            // CompanyID, SourceBillNo, SourceBillTypeID, Operator, ManualBillNo; rows: MaterialID, SizeID, quantity
+            JObject result = Submit("CreateOutBill", new[] { "Q1", bill, "Sal_Ship", "QU1", "M9" }, new[] { "QM3", size, qty });
+            Assert.Equal(ok, (bool)result["IsOK"]);
+            Assert.StartsWith(message, (string)result["Msg"]);
+            if (ok)
+            {
+                Assert.Equal("Inv_TransOut,QSS1,1,M9", Row("SELECT BillTypeID, SourceBillNo, Qty, ManualBillNo FROM SD_Inv_TransMaster WHERE BillNo = '" + result["Msg"] + "'"));
+                Assert.Equal("2", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST6' AND SizeID = 'QS2'"));
+            }
+        }
+
+        [Fact]
+        public void AShopOrderBecomesAnAuditedTransferOnceOrARequestWhereRequestsAreUsed()
+        {
+            // CompanyID, APPID, ManualBillNo, UserID, OutStockID, InStockID; rows: barcode, quantity. Q1 audits (HA078).
+            string[] list = { "Q1", "app1", "M5", "QU1", "QST9", "QST7" };
+            JObject result = Submit("CreateMoveOutBill", list, new[] { "Q690005", "2" });
+            Assert.True((bool)result["IsOK"]);
+            string bill = (string)result["Msg"];
+            Assert.Equal("Inv_MovOut,4,2,M5", Row("SELECT BillTypeID, OutBillStatus, OutQty, ManualBillNo FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = '" + bill + "'"));
+            Assert.Equal(bill, (string)Submit("CreateMoveOutBill", list, new[] { "Q690005", "2" })["Msg"]);
+            Assert.Equal("条码[X1]不存在!", (string)Submit("CreateMoveOutBill", new[] { "Q1", "app9", "", "QU1", "QST9", "QST7" }, new[] { "X1", "1" })["Msg"]);
+
+            // Q2 makes a move request (H0001)
+            string request = (string)Submit("CreateMoveOutBill", new[] { "Q2", "app2", "M6", "QU1", "Q2ST", "QST1" }, new[] { "Q690004", "2" })["Msg"];
+            Assert.Equal("Inv_MovReq,0,2", Row("SELECT BillTypeID, BillStatus, Qty FROM SD_Inv_MoveReqMaster WHERE CompanyID = 'Q2' AND BillNo = '" + request + "'"));
+        }
+
+        [Fact]
+        public void AMoveRequestIsSentAndReceivedInOneGo()
+        {
+            // CompanyID, SourceBillNo, SourceBillTypeID, operator, IsAudit, "0" = audit out and in
+            JObject result = Submit("CreateOutInBill4LJ", new[] { "Q1", "QMR1", "Inv_MovReq", "QU1", "1", "0" }, new[] { "QM3", "QS1", "2" });
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal("Inv_MovIn,4,4,QMR1", Row("SELECT BillTypeID, OutBillStatus, InBillStatus, SourceBillNo FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = '" + result["Msg"] + "'"));
+            Assert.Equal("2", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST8' AND SizeID = 'QS1'"));
+            Assert.Equal("6,2", Row("SELECT m.BillStatus, s.OutQty FROM SD_Inv_MoveReqMaster m INNER JOIN SD_Inv_MoveReqSize s ON s.CompanyID = m.CompanyID AND s.BillNo = m.BillNo AND s.SizeID = 'QS1' WHERE m.CompanyID = 'Q1' AND m.BillNo = 'QMR1'"));
+        }
+
+        [Fact]
+        public void ShippingARequestIsRefusedWhenTheStockIsShort()
+        {
+            // Q2 checks the stock before shipping (H0002, H0031 0): one M in stock, five asked
+            JObject result = Submit("CreateBillNo", new[] { "Q2", "QMR9", "Inv_MovReq", "QU1" }, new[] { "Q690004", "5" });
+            Assert.False((bool)result["IsOK"]);
+            Assert.Equal("以下货品库存不足:\r\n货品ID[QM3]尺码[M]\r\n", (string)result["Msg"]);
+            Assert.Equal("0", Row("SELECT COUNT(*) FROM Sys_CalcProjectData WHERE CompanyID = 'Q2'"));
+        }
+
+        [Theory]
+        [InlineData("Q690004", "app7", "SS")]
+        [InlineData("Q690005", "app8", "条码[Q690005]库存不足!")]
+        [InlineData("X1", "app9", "条码[X1]不存在!")]
+        public void SpotSalesShipFromTheStockOncePerSubmission(string barcode, string app, string message)
+        {
+            // CompanyID, PersonnelID, VendCustID, StockID, ManualBillNo, Operator, AppNo; rows after the header: barcode, quantity
+            string[] list = { "Q1", "QP1", "QV1", "QST3", "M7", "QU1", app };
+            JObject result = Submit("SumitSpotsData", list, new[] { "BarCode", "Qty" }, new[] { barcode, "1" });
+            Assert.True((bool)result["IsOK"]);
+            Assert.StartsWith(message, (string)result["Msg"]);
+            if (message == "SS")
+            {
+                Assert.Equal(result["Msg"], Submit("SumitSpotsData", list, new[] { "BarCode", "Qty" }, new[] { barcode, "1" })["Msg"]);
+                Assert.Equal("1", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST3' AND SizeID = 'QS1'"));
+                Assert.Equal("Sal_Ship,4,1,399.00", Row("SELECT m.BillTypeID, m.BillStatus, m.Qty, d.RetailPrice FROM SD_Sal_ShipMaster m INNER JOIN SD_Sal_ShipDetail d ON d.CompanyID = m.CompanyID AND d.BillNo = m.BillNo WHERE m.BillNo = '" + result["Msg"] + "'"));
+            }
+        }
+
+        [Fact]
+        public void TheCashierSellsAtTheShopAndFindsTheTicket()
+        {
+            Assert.Equal("QSH1", (string)Unzip(Call("GetTableByLabel", "GetShopList", "Q1", "QU1"))["list"][1][0]);
+            Assert.Equal("CP1", (string)Unzip(Call("GetTableByLabel", "GetSysShopParam", "Q1", "QU1", "QSH1"))["list"][1][6]);
+            Assert.Equal("Q690004,QS1,M,M,白,QM3,QB300,外套", string.Join(",", Unzip(Call("GetTableByLabel", "aa", "Q1", "Q690004", "1", "", "", "QSH1"))["list"][1].Take(8)));
+            Assert.Equal("1,张三", string.Join(",", Unzip(Call("GetTableByLabel", "GetVIPInfo", "Q1", "QSH1", "VIP001"))["list"][1].Where((v, i) => i == 0 || i == 3)));
+            Assert.Equal("-1", (string)Unzip(Call("GetTableByLabel", "GetVIPInfo", "Q1", "QSH1", "VIP009"))["list"][1][0]);
+
+            string bill = (string)Call("GetTableByLabel", "GetBillNo", "Q1", "QU1")["Msg"];
+            Assert.Equal("MP" + DateTime.Now.ToString("yyMMdd") + "qshop0001", bill);
+            // company, bill, shop, cashier, personnel, amount, ticket, duty, remark, pay method, VIP, user, VIP code, receipt type;
+            // rows: quantity, discount, barcode, price, settled price
+            JObject sold = Submit("Cashier", new[] { "Q1", bill, "QSH1", "QU1", "QP1", "399", "T1", "D1", "", "CASH", "VIP001", "QU1", "VIP001", "1" },
+                new[] { "1", "1", "Q690004", "399", "399" });
+            Assert.True((bool)sold["IsOK"]);
+            Assert.Equal(new[] { bill, "T1", "一号店", "店长", "1" }, sold["MsgList"].Where((v, i) => i != 2 && i != 6).Select(v => (string)v));
+            Assert.Equal("4", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST1' AND MaterialID = 'QM3'"));
+
+            JObject tickets = Unzip(Call("GetTablesByLabel", "GetSmallTicket", "Q1", "T1", "", ""));
+            Assert.Equal(bill, (string)tickets["list0"][1][0]);
+            Assert.Equal("Q690004", (string)tickets["list1"][1][2]);
+            Assert.Equal("MP" + DateTime.Now.ToString("yyMMdd") + "qshop0002", (string)Call("GetTableByLabel", "GetBillNo", "Q1", "QU1")["Msg"]);
+        }
+
+        [Theory]
+        [InlineData("GrabOrder", "2024-05-01", "2024-05-31", "HK", "", "")]
+        [InlineData("GetSurBill", "2024-05-01", "2024-05-31", "HK", "", "", "HKST")]
+        [InlineData("GetBillMsg", "HK", "2024-05-01", "2024-05-31")]
+        public void NetOrdersReadyToShipAreListed(string label, params string[] list)
+        {
+            JObject result = Call("GetTableByLabel", label, list);
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal("HKO1", Rows(Unzip(result)["list"]).Split(',')[0]);
+        }
+
+        [Fact]
+        public void TransferBillsAreAuditedOutThenIn()
+        {
+            Assert.True((bool)Call("ExcuteByLabel", "AuditBill", "Q1", "QMO7", "Inv_MovOut", "QU1")["IsOK"]);
+            Assert.Equal("4,QU1", Row("SELECT OutBillStatus, OutChecker FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = 'QMO7'"));
+            Assert.StartsWith("调拨单[QMO7]已审核!", (string)Call("ExcuteByLabel", "AuditBill", "Q1", "QMO7", "Inv_MovOut", "QU1")["Msg"]);
+
+            JObject both = Call("ExcuteByLabel", "MovOutInAuditBill", "Q1", "QMO8", "Inv_MovOut", "QU1");
+            Assert.True((bool)both["IsOK"]);
+            Assert.Equal("Inv_MovIn,4,1", Row("SELECT BillTypeID, InBillStatus, InQty FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = 'QMO8'"));
+            Assert.Equal("6", Row("SELECT BillStatus FROM SD_Inv_MoveReqMaster WHERE CompanyID = 'Q1' AND BillNo = 'QMR2'"));
+            Assert.Equal("1", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST4' AND SizeID = 'QS1'"));
+        }
+
+        [Fact]
+        public void ShipBillsAreTotalledBeforeTheyAreListed()
+        {
+            // CompanyID, from, to, BillNo, BillStatus, VendCustID, StockID, BusinessStatus
+            JObject result = Call("GetTableByLabel", "SalShip_GetBillMaster", "Q1", "2024-05-01", "2024-05-31", "QSS2", "", "", "QST6", "0");
+            JToken rows = Unzip(result)["list"];
+            int qty = rows[0].Select(v => (string)v).ToList().IndexOf("Qty");
+            Assert.Equal("QSS2,4", (string)rows[1][1] + "," + (string)rows[1][qty]);
+        }
+
+        [Fact]
+        public void BoxesOfAPickUpBillCountAgainstItsLines()
+        {
+            // CompanyID, BillNo, PackageNo, UserID, PackageID, PickUserID; rows: MaterialID, SizeID, quantity
+            Assert.True((bool)Submit("PickUp_SubmitPickUpBoxDetail", new[] { "Q1", "QPU1", "P1", "QU1", "PK1", "QP1" }, new[] { "QM3", "QS1", "2" })["IsOK"]);
+            Assert.Equal("2,2,798.00", Row("SELECT s.ScanQty, m.ScanQty, d.RetailAmount FROM SD_Inv_PickUpSize s INNER JOIN SD_Inv_PickUpMaster m ON m.CompanyID = s.CompanyID AND m.BillNo = s.BillNo INNER JOIN SD_Inv_PickUpDetail d ON d.CompanyID = s.CompanyID AND d.BillNo = s.BillNo WHERE s.CompanyID = 'Q1' AND s.BillNo = 'QPU1' AND s.SizeID = 'QS1'"));
+            JObject over = Submit("PickUp_SubmitPickUpBoxDetail", new[] { "Q1", "QPU1", "P2", "QU1", "PK1", "QP1" }, new[] { "QM3", "QS2", "5" });
+            Assert.Equal("装箱数量超出来源单数量!", (string)over["Msg"]);
+            Assert.Null(Row("SELECT PackageNo FROM SD_Inv_PickUpBoxUp WHERE CompanyID = 'Q1' AND PackageNo = 'P2'"));
+
+            // A box's sizes beside what the bill still asks for
+            Assert.Equal("QM3,QS1,Q690004,1,1,2,QB300,外套,M,M", Rows(Unzip(Call("GetTableByLabel", "PickUp_GetBoxDetail", "Q1", "QPU2", "P0"))["list"]));
+        }
+
+        [Fact]
+        public void PartsWithoutARouteMakeSalesOrdersAndMoveStockBetweenLocations()
+        {
+            // LgcSalOrder (internal): header row ManualBillNo, StockID, VendCustID, AmtCalcModeID, PersonnelID, AccountID, YearNo, SeasonID
+            System.Reflection.MethodInfo create = typeof(FenbeRel.LgcComm).Assembly.GetType("FenbeRel.LgcSalOrder").GetMethod("CreateSalOrderBill");
+            var table = new System.Collections.Generic.List<string[]> { new[] { "SO-M1", "QST1", "QV1", "", "QP1", "", "2024", "" }, new[] { "QM3", "QS1", "2" } };
+            Assert.True(((FenbeRel.Model.TableModel)create.Invoke(null, new object[] { "Q1", "Sal_Spec", "QU1", table })).IsOK);
+            Assert.Equal("Sal_Spec,QST1,2", Row("SELECT BillTypeID, StockID, Qty FROM SD_Sal_OrderMaster WHERE CompanyID = 'Q1' AND ManualBillNo = 'SO-M1'"));
+
+            // Old location ID and code, new location ID and code, MaterialID, SizeID, quantity (IDs found by code)
+            var move = new System.Collections.Generic.List<string[]> { new[] { "", "A-01", "", "A-02", "QM3", "QS1", "2" } };
+            Assert.True(FenbeRel.LgcComm.SubmitStorerAdjust("Q1", "QST9", "1", "QP1", "QU1", "", move).IsOK);
+            var sizes = new System.Collections.Generic.List<string[]> { new[] { "QM3", "QS2", "1" } };
+            Assert.True(FenbeRel.LgcComm.SubmitSizeAdjust("Q1", "QST9", "S1", "S2", "1", "QP1", "QU1", "", sizes).IsOK);
+            Assert.Equal("S1,QS1,3;S1,QS2,1;S2,QS1,2;S2,QS2,1", string.Join(";", DataAccess.ExecDataTableQuery(TestDb.ConnString,
+                "SELECT StorerID, SizeID, CAST(StorerQty AS int) FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'Q1' ORDER BY StorerID, SizeID").Rows
+                .Cast<System.Data.DataRow>().Select(r => string.Join(",", r.ItemArray))));
+            var tooMany = new System.Collections.Generic.List<string[]> { new[] { "QM3", "QS1", "9" } };
+            Assert.StartsWith("储位库存不足!", FenbeRel.LgcComm.SubmitSizeAdjust("Q1", "QST9", "S1", "S2", "1", "QP1", "QU1", "", tooMany).Msg);
+        }
+
+        [Fact]
+        public void CompanyCodesCountUpPerObject()
+        {
+            // No route: the company's next code of an object, padded to 4 digits (SP_GETNEXTID keeps the counter)
+            string first = FenbeRel.LgcBase.GetMaxCodeByCompany("Q1", "QCODE", 1, 4);
+            Assert.Matches("^Q1[0-9]{4}$", first);
+            Assert.Equal("Q1" + (int.Parse(first.Substring(2)) + 1).ToString("0000"), FenbeRel.LgcBase.GetMaxCodeByCompany("Q1", "QCODE", 1, 4));
         }
     }
 }

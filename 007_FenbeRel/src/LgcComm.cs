@@ -446,6 +446,7 @@ WHERE  a.BarCode = @Barcode and d.AllowUsed = 1 and d.CompanyID = @CompanyID
                 string MaterialID = GetIDTab.Rows[0]["MaterialID"].ToString();
                 string SizeID = GetIDTab.Rows[0]["SizeID"].ToString();
                 strSQL.AppendFormat(middlesql, SF(MaterialID), SF(SizeID), SF(BillQty));
+                strSQLCheckInvSizeGrid.AppendFormat(SQLStr.CheckInvSizeGrid_Insert, SF(CompanyID), Item, SF(CurGUID), SF(CurGUID), SF(MaterialID), SF(SizeID), SF(BillQty));
             }
 
 
@@ -1316,6 +1317,7 @@ VALUES({0},{1},{2},'1',{3},GETDATE())
                     }
                     else
                     {
+                        tran.Commit();
                     }
                 }
                 catch (Exception ex)
@@ -1404,6 +1406,7 @@ VALUES({0},{1},{2},'1',{3},GETDATE())
                     }
                     else
                     {
+                        tran.Commit();
 
                     }
                 }

@@ -204,7 +204,7 @@ OR      a.StockID = @StockID)
 
             // These session temp tables carry the submitted data to spQUAVABEX_CreateSalORderBill. They
             // must exist on the same connection and transaction before the procedure runs.
-            string sqlTem1 = @"  CREATE TABLE #Wms_MaterialBoxDetail( MaterialID VARCHAR(50), SizeID VARCHAR(50), Qty INT);";
+            string sqlTem1 = @"  CREATE TABLE #Wms_MaterialBoxDetail( MaterialID VARCHAR(50), SizeID VARCHAR(50), ShipQty INT);";
 
             // Values are formatted straight into the SQL text, so each one goes through SF first.
             // The column list must match the temp table defined in sqlTem1.
@@ -265,7 +265,7 @@ OR      a.StockID = @StockID)
                     };
 
                     // An empty result from the procedure counts as failure and the transaction is
-                    // rolled back. Any exception also rolls back and reports its message.
+                    // rolled back, a result commits. Any exception also rolls back and reports its message.
                     System.Data.DataSet ds = DataAccess.TranRunProc("spQUAVABEX_CreateSalORderBill", prams, cb);
 
                     if (isNull(ds))
@@ -274,6 +274,10 @@ OR      a.StockID = @StockID)
 
                         model.IsOK = false;
                         model.Msg = "产生销售单失败,返回空";
+                    }
+                    else
+                    {
+                        cb.Commit();
                     }
                 }
                 catch (Exception ex)

@@ -81,3 +81,120 @@ INSERT INTO SD_Pur_ReceiptDetail (CompanyID, BillNo, Sequence, MaterialID, Mater
     ('Q1', 'QPR1', 1, 'QM1', 'QA100', N'衬衫', 6);
 INSERT INTO SD_Pur_ReceiptSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, Qty) VALUES
     ('Q1', 'QPR1', 1, 'QM1', 'QS2', 6);
+GO
+-- Bills made by the procedures of db/51_quavabex_procs.sql: stock of material QM3 (QB300 外套) in warehouses of
+-- their own per test (QST3..QST9); company Q2 checks the stock before it ships (H0002); company HK has net orders.
+DELETE FROM Sys_ParameterDetail WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM Bas_Stock WHERE CompanyID IN ('Q2', 'HK');
+DELETE FROM SD_Inv_MaterialDetailSize WHERE CompanyID IN ('Q2', 'HK');
+DELETE FROM SD_Mat_MaterialParam WHERE CompanyID = 'Q2';
+DELETE FROM SD_Mat_Material WHERE MaterialID = 'QM3';
+DELETE FROM SD_Mat_MaterialSize WHERE MaterialID = 'QM3';
+DELETE FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q2';
+DELETE FROM SD_Inv_MoveDetail WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM SD_Inv_MoveSize WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM SD_Inv_MoveReqMaster WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM SD_Inv_MoveReqDetail WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM SD_Inv_MoveReqSize WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM SD_Inv_BillSignDetail WHERE SignID NOT IN (SELECT SignID FROM SD_Inv_BillSign);
+DELETE FROM SD_Inv_TransMaster WHERE CompanyID = 'Q1';
+DELETE FROM SD_Inv_TransSize WHERE CompanyID = 'Q1';
+DELETE FROM SD_Sal_ShipMaster WHERE CompanyID = 'Q1';
+DELETE FROM SD_Sal_ShipDetail WHERE CompanyID = 'Q1';
+DELETE FROM SD_Sal_ShipSize WHERE CompanyID = 'Q1';
+DELETE FROM SD_Sal_OrderMaster WHERE CompanyID = 'Q1';
+DELETE FROM SD_Sal_OrderDetail WHERE CompanyID = 'Q1';
+DELETE FROM SD_Sal_OrderSize WHERE CompanyID = 'Q1';
+DELETE FROM QUAVABEX_BillCreateLog WHERE CompanyID IN ('Q1', 'Q2');
+DELETE FROM SD_Inv_PickUpMaster WHERE CompanyID = 'Q1';
+DELETE FROM SD_Inv_PickUpDetail WHERE CompanyID = 'Q1';
+DELETE FROM SD_Inv_PickUpSize WHERE CompanyID = 'Q1';
+DELETE FROM SD_Inv_PickUpBoxUp WHERE CompanyID = 'Q1';
+DELETE FROM SD_Inv_PickUpBoxUpSub WHERE CompanyID = 'Q1';
+DELETE FROM MP_POS_SaleMaster WHERE CompanyID = 'Q1';
+DELETE FROM MP_POS_SaleDetail WHERE CompanyID = 'Q1';
+DELETE FROM MP_POS_SaleReceiptDetail WHERE CompanyID = 'Q1';
+DELETE FROM MP_POS_ShopParam WHERE CompanyID = 'Q1';
+DELETE FROM Bas_Class WHERE CompanyID = 'Q1';
+DELETE FROM CRM_VipCard WHERE CompanyID = 'Q1';
+DELETE FROM BC_Sal_OrderMaster WHERE CompanyID = 'HK';
+DELETE FROM BC_Sal_OrderDetail WHERE CompanyID = 'HK';
+DELETE FROM BC_Sal_OrderSize WHERE CompanyID = 'HK';
+DELETE FROM Bas_InterCompany WHERE VendCustID = 'QV1';
+DELETE FROM Wms_Bas_Storer WHERE CompanyID = 'Q1';
+DELETE FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'Q1';
+GO
+INSERT INTO Sys_ParameterDetail (CompanyID, SysParaCode, SysParaValue) VALUES
+    ('Q1', 'HA078', '1'), ('Q2', 'H0001', '1'), ('Q2', 'H0002', '1'), ('Q2', 'H0031', '0');
+INSERT INTO Bas_Stock (StockID, Lan, CompanyID, StockCode, StockName) VALUES
+    ('QST3', 0, 'Q1', 'ST3', N'三号店仓'), ('QST4', 0, 'Q1', 'ST4', N'四号店仓'), ('QST5', 0, 'Q1', 'ST5', N'五号店仓'),
+    ('QST6', 0, 'Q1', 'ST6', N'发货仓'), ('QST7', 0, 'Q1', 'ST7', N'七号店仓'), ('QST8', 0, 'Q1', 'ST8', N'八号店仓'),
+    ('Q2ST', 0, 'Q2', 'ST1', N'二店仓');
+INSERT INTO SD_Mat_Material (MaterialID, MaterialCode, MaterialShortName, ColorID, ProRetailPrice, ModifyDTM) VALUES
+    ('QM3', 'QB300', N'外套', 'QC1', 399, '2024-05-10 08:00:00');
+INSERT INTO SD_Mat_MaterialSize (MaterialID, SizeID, BarCode) VALUES ('QM3', 'QS1', 'Q690004'), ('QM3', 'QS2', 'Q690005');
+INSERT INTO SD_Mat_MaterialParam (CompanyID, MaterialID, RetailPrice, AllowUsed) VALUES ('Q1', 'QM3', 399, 1);
+INSERT INTO SD_Inv_MaterialDetailSize (CompanyID, StockID, MaterialID, SizeID, ActualQty) VALUES
+    ('Q1', 'QST9', 'QM3', 'QS1', 10), ('Q1', 'QST9', 'QM3', 'QS2', 5), ('Q1', 'QST3', 'QM3', 'QS1', 2),
+    ('Q1', 'QST6', 'QM3', 'QS2', 3), ('Q1', 'QST1', 'QM3', 'QS1', 5), ('Q2', 'Q2ST', 'QM3', 'QS1', 1),
+    ('HK', 'HKST', 'QM3', 'QS1', 5);
+
+-- 调出单：QMO5 签收箱，QMO6 已出库待入库，QMO7、QMO8 待审核（QMO8 来自申请单 QMR2）
+INSERT INTO SD_Inv_MoveMaster (CompanyID, BillNo, BillTypeID, OutDate, OutStockID, InStockID, OutBillStatus, InBillStatus, OutQty, SourceBillNo) VALUES
+    ('Q1', 'QMO5', 'Inv_MovOut', '2024-04-10 10:00:00', 'QST9', 'QST1', '4', '0', 2, NULL),
+    ('Q1', 'QMO6', 'Inv_MovOut', '2024-04-11 10:00:00', 'QST9', 'QST5', '4', '0', 3, NULL),
+    ('Q1', 'QMO7', 'Inv_MovOut', '2024-04-12 10:00:00', 'QST9', 'QST4', '0', '0', 1, NULL),
+    ('Q1', 'QMO8', 'Inv_MovOut', '2024-04-12 11:00:00', 'QST9', 'QST4', '0', '0', 1, 'QMR2');
+INSERT INTO SD_Inv_MoveDetail (CompanyID, BillNo, Sequence, MaterialID, MaterialCode, MaterialShortName, OutQty) VALUES
+    ('Q1', 'QMO6', 1, 'QM3', 'QB300', N'外套', 3), ('Q1', 'QMO7', 1, 'QM3', 'QB300', N'外套', 1), ('Q1', 'QMO8', 1, 'QM3', 'QB300', N'外套', 1);
+INSERT INTO SD_Inv_MoveSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, OutQty) VALUES
+    ('Q1', 'QMO6', 1, 'QM3', 'QS1', 3), ('Q1', 'QMO7', 1, 'QM3', 'QS2', 1), ('Q1', 'QMO8', 1, 'QM3', 'QS1', 1);
+
+-- 调拨申请单（已生效）：QMR1 总仓到八号店，QMR2 已有调出单 QMO8，Q2 的 QMR9
+INSERT INTO SD_Inv_MoveReqMaster (CompanyID, BillNo, BillTypeID, BillDate, OutStockID, InStockID, BillStatus, Qty) VALUES
+    ('Q1', 'QMR1', 'Inv_MovReq', '2024-05-06', 'QST9', 'QST8', '4', 5),
+    ('Q1', 'QMR2', 'Inv_MovReq', '2024-05-06', 'QST9', 'QST4', '4', 1),
+    ('Q2', 'QMR9', 'Inv_MovReq', '2024-05-06', 'Q2ST', 'QST1', '4', 5);
+INSERT INTO SD_Inv_MoveReqDetail (CompanyID, BillNo, Sequence, MaterialID, MaterialCode, MaterialShortName, Qty) VALUES
+    ('Q1', 'QMR1', 1, 'QM3', 'QB300', N'外套', 5);
+INSERT INTO SD_Inv_MoveReqSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, Qty) VALUES
+    ('Q1', 'QMR1', 1, 'QM3', 'QS1', 4), ('Q1', 'QMR1', 1, 'QM3', 'QS2', 1);
+
+-- 发货单：QSS1 已生效（发货仓），QSS2 未生效、表头数量未算
+INSERT INTO SD_Sal_ShipMaster (CompanyID, BillNo, BillTypeID, StockID, VendCustID, BillDate, BillStatus, Qty, BusinessStatus) VALUES
+    ('Q1', 'QSS1', 'Sal_Ship', 'QST6', 'QV1', '2024-05-20', '4', 3, '0'),
+    ('Q1', 'QSS2', 'Sal_Ship', 'QST6', 'QV1', '2024-05-21', '0', 0, '0');
+INSERT INTO SD_Sal_ShipDetail (CompanyID, BillNo, Sequence, MaterialID, MaterialCode, MaterialShortName, Qty) VALUES
+    ('Q1', 'QSS2', 1, 'QM3', 'QB300', N'外套', 4);
+INSERT INTO Bas_InterCompany (VendCustID, Lan, CompanyID, VendCustCode, VendCustName, ShortName) VALUES
+    ('QV1', 0, 'Q1', 'V1', N'青禾批发', N'批发');
+
+-- 出库拣货单 QPU1（装箱）、QPU2（已有箱 P0）
+INSERT INTO SD_Inv_PickUpMaster (CompanyID, BillNo, BillDate, StockID, BillStatus, Qty, ScanQty) VALUES
+    ('Q1', 'QPU1', '2024-05-07', 'QST9', '0', 3, 0), ('Q1', 'QPU2', '2024-05-07', 'QST9', '0', 2, 1);
+INSERT INTO SD_Inv_PickUpDetail (CompanyID, BillNo, Sequence, MaterialID, MaterialCode, MaterialShortName, Qty, ScanQty, RetailPrice) VALUES
+    ('Q1', 'QPU1', 1, 'QM3', 'QB300', N'外套', 3, 0, 399), ('Q1', 'QPU2', 1, 'QM3', 'QB300', N'外套', 2, 1, 399);
+INSERT INTO SD_Inv_PickUpSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, Qty, ScanQty) VALUES
+    ('Q1', 'QPU1', 1, 'QM3', 'QS1', 2, 0), ('Q1', 'QPU1', 1, 'QM3', 'QS2', 1, 0), ('Q1', 'QPU2', 1, 'QM3', 'QS1', 2, 1);
+INSERT INTO SD_Inv_PickUpBoxUp (CompanyID, BillNo, PackageNo, PackageID, UserID, IsBoxing) VALUES ('Q1', 'QPU2', 'P0', 'PK1', 'QU1', 0);
+INSERT INTO SD_Inv_PickUpBoxUpSub (CompanyID, BillNo, PackageNo, Sequence, MaterialID, MaterialCode, SizeID, Qty) VALUES
+    ('Q1', 'QPU2', 'P0', 0, 'QM3', 'QB300', 'QS1', 1);
+
+-- 收银：一号店的班次方案、会员卡
+INSERT INTO MP_POS_ShopParam (CompanyID, ShopID, ClassProjectID) VALUES ('Q1', 'QSH1', 'CP1');
+INSERT INTO Bas_Class (CompanyID, ClassProjectID, ClassID, ClassName) VALUES ('Q1', 'CP1', 'C1', N'早班');
+INSERT INTO CRM_VipCard (CompanyID, CardCode, CustomerName, Tel, ShopID, Points) VALUES ('Q1', 'VIP001', N'张三', '13800000001', 'QSH1', 100);
+
+-- 网销订单（公司 HK）：HKO1 已审核待发货，HKO2 未审核
+INSERT INTO BC_Sal_OrderMaster (CompanyID, BillNo, BillTypeID, BillDate, CheckDate, VendCustID, BillStatus, OperStatus, SaleType, IsHide, Qty) VALUES
+    ('HK', 'HKO1', 'BC_NetSalOrder', '2024-05-10 09:00:00', '2024-05-11 09:00:00', 'QV1', '4', '3', '0', 0, 1),
+    ('HK', 'HKO2', 'BC_NetSalOrder', '2024-05-12 09:00:00', NULL, 'QV1', '0', '0', '0', 0, 1);
+INSERT INTO BC_Sal_OrderDetail (CompanyID, BillNo, Sequence, MaterialID, MaterialCode, MaterialShortName, ColorID, Qty) VALUES
+    ('HK', 'HKO1', 1, 'QM3', 'QB300', N'外套', 'QC1', 1), ('HK', 'HKO2', 1, 'QM3', 'QB300', N'外套', 'QC1', 9);
+INSERT INTO BC_Sal_OrderSize (CompanyID, BillNo, MaterialID, SizeID, Qty) VALUES
+    ('HK', 'HKO1', 'QM3', 'QS1', 1), ('HK', 'HKO2', 'QM3', 'QS1', 9);
+
+-- 储位：总仓 A-01 (S1) 与 A-02 (S2)
+INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode) VALUES ('Q1', 'S1', 'QST9', 'A-01'), ('Q1', 'S2', 'QST9', 'A-02');
+INSERT INTO Wms_Inv_MaterialStorer (CompanyID, StockID, StorerID, MaterialID, SizeID, StorerQty) VALUES
+    ('Q1', 'QST9', 'S1', 'QM3', 'QS1', 5), ('Q1', 'QST9', 'S1', 'QM3', 'QS2', 2);
