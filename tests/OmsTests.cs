@@ -304,6 +304,14 @@ namespace Tests
         }
 
         [Fact]
+        public void MaxCodeOfTheCompanyIsTheObjectsNextID()
+        {
+            // LgcBase.GetMaxCodeByCompany (no caller): SP_GETNEXTID's next ID, padded, after the company
+            Assert.Equal("O100001", ZalbeRen.LgcBase.GetMaxCodeByCompany("O1", "OMS_CODE", 1, 5));
+            Assert.Equal("O100002", ZalbeRen.LgcBase.GetMaxCodeByCompany("O1", "OMS_CODE", 1, 5));
+        }
+
+        [Fact]
         public void OrderRateIsTheShareOfTheOrdersThatHoldTheStyle()
         {
             // {OperatorID, OperationAreaID, VendCustIDList, CardID, KindID, SearchType}
