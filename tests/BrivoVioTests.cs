@@ -47,9 +47,9 @@ namespace Tests
             LgcComm comm = new LgcComm();
 
             // Bill masters of a module with the caller's filter, a page of one, and a bill's lines.
-            BaseDataTable masters = comm.GetBillMaster("W1", "WU1", "WMS_Wave", "BillNo LIKE 'WV-IN%'", 0, 0);
-            Assert.Equal(3, masters.totalCount);
-            Assert.Equal(new[] { "WV-IN1", "WV-IN2", "WV-IN3" }, masters.list.Skip(1).Select(row => row[2]));
+            BaseDataTable masters = comm.GetBillMaster("W1", "WU1", "WMS_Wave", "BillNo IN ('WV-IN1', 'WV-IN2', 'WV-XX')", 0, 0);
+            Assert.Equal(2, masters.totalCount);
+            Assert.Equal(new[] { "WV-IN1", "WV-IN2" }, masters.list.Skip(1).Select(row => row[2]));
             BaseDataTable page = comm.GetBaseData("W1", "DI", "WU1", "WMS_Wave", 1, 2);
             Assert.Equal(2, page.list.Count);
             Assert.Equal("2", page.list[1][0]);

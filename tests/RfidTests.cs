@@ -18,13 +18,13 @@ namespace Tests
             sessionKey = (string)Wms.Login(ApiKey)["SessionKey"];
         }
 
-        private static JObject CheckBox(string boxCode, string barcode)
+        private static JObject CheckBox(string boxCode, string barcode, string wave = "WV-CK1", string sowingNo = "SW-01")
         {
             return (JObject)Wms.Post("RFID/SaveCheckBoxInfo", new
             {
                 boxDetial = new
                 {
-                    CompanyID = "W1", WaveBillNo = "WV-CK1", SowingNo = "SW-01", BoxCode = boxCode, BoxSize = "S", BoxWeight = "1.5", PersonnelID = "WP1",
+                    CompanyID = "W1", WaveBillNo = wave, SowingNo = sowingNo, BoxCode = boxCode, BoxSize = "S", BoxWeight = "1.5", PersonnelID = "WP1",
                     isNeetSowing = 1, ListBoxDetail = new[] { new { Barcode = barcode, Qty = 2 } }
                 }
             })["SaveCheckBoxInfoResult"];
@@ -42,11 +42,11 @@ namespace Tests
             Assert.Equal("WLOG3", left.Rows[0][0]);
         }
 
-        private static JObject SaveBox(string billNo, string boxCode)
+        private static JObject SaveBox(string billNo, string boxCode, string receiptType = "01")
         {
             return (JObject)Wms.Post("RFID/SaveBoxDetail2InBill", new
             {
-                boxDetial = new { CompanyID = "W1", BillNo = billNo, ReceiptType = "01", PersonnelID = "WP1", BoxCode = boxCode, InRule = "", ListBoxDetail = new[] { new { Barcode = "W690001", Qty = 1 } } }
+                boxDetial = new { CompanyID = "W1", BillNo = billNo, ReceiptType = receiptType, PersonnelID = "WP1", BoxCode = boxCode, InRule = "", ListBoxDetail = new[] { new { Barcode = "W690001", Qty = 1 } } }
             })["SaveBoxDetail2InBillResult"];
         }
 
@@ -90,6 +90,34 @@ namespace Tests
             Assert.False((bool)reply["IsOK"]);
             Assert.Equal(ask, (bool)reply["IsAsk"]);
             Assert.Equal(message, (string)reply["Msg"]);
+        }
+
+        [Fact]
+        public void ReceivingByScanPutsTheGoodsIntoTheCrate()
+        {
+            // Without a receipt type the scan rule holds (InRule 5): the box code must be a crate.
+            Assert.Equal("胶框不存在!WRX01", (string)SaveBox("WPO9", "WRX01", "")["Msg"]);
+            Assert.True((bool)SaveBox("WPO9", "WRC01", "")["IsOK"]);
+            Assert.Equal("1.00", Wms.Query("SELECT StorerQty FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'W1' AND StorerID = 'WSC1' AND MaterialID = 'WM1' AND SizeID = 'WZ1'").Rows[0][0].ToString());
+        }
+
+        [Fact]
+        public void ABoxIsReceivedIntoAByGoodsWaveOnce()
+        {
+            Assert.True((bool)SaveBox("WPO10", "WR0013")["IsOK"]);
+            Assert.Equal("1.00", Wms.Query("SELECT InQty FROM Wms_PickTaskReceiptDetail WHERE CompanyID = 'W1' AND BillNo = 'WV-IN4' AND Sequence = 1").Rows[0][0].ToString());
+
+            JObject again = SaveBox("WPO10", "WR0013");
+            Assert.True((bool)again["IsAsk"]);
+            Assert.Equal("箱号[WR0013]已经提交过了,不能再提交!", (string)again["Msg"]);
+        }
+
+        [Fact]
+        public void SaveCheckBoxInfoSowsThenPacksByCustomer()
+        {
+            Assert.True((bool)CheckBox("WCB20", "W690001", "WV-CK2", "SW-02")["IsOK"]);
+            Assert.Equal("2.00", Wms.Query("SELECT SowingQty FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = 'WV-CK2'").Rows[0][0].ToString());
+            Assert.Equal("WCU3", Wms.Query("SELECT b.VendCustID FROM Wms_MaterialBoxMaster a INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID WHERE a.CompanyID = 'W1' AND a.BoxCode = 'WCB20' AND b.BoxType = '3'").Rows[0][0]);
         }
     }
 }

@@ -132,3 +132,29 @@ GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-IN3', 1, 'WSO13', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 1, 0, 0, '0')
 GO
+-- Receiving by scan into crate WRC01 (arrival bill WPO9), and by-goods wave WV-IN4 of arrival bill WPO10
+INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode, StorerName, StorerKind, ExtentCode) VALUES ('W1', 'WSC1', 'WK1', 'WRC01', N'胶框', '0', '4')
+GO
+INSERT INTO SD_Pur_ReceiptMaster (CompanyID, BillNo, BillTypeID, StockID, Chooser, BillStatus, WmsStatus) VALUES
+    ('W1', 'WPO9', 'Pur_Receipt', 'WK1', '', 4, '0'), ('W1', 'WPO10', 'Pur_Receipt', 'WK1', '', 4, '0')
+GO
+INSERT INTO SD_Pur_ReceiptSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, Qty) VALUES ('W1', 'WPO9', 1, 'WM1', 'WZ1', 3), ('W1', 'WPO10', 1, 'WM1', 'WZ1', 3)
+GO
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-IN4', 'WK1', '1', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskReceiptDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, Qty, InQty, ReceiptStatus, CreateType)
+    VALUES ('W1', 'WV-IN4', 1, 'WPO10', 'Pur_Receipt', 'WM1', 'WZ1', 3, 0, '0', '0')
+GO
+INSERT INTO Wms_PickTaskContainBillList (CompanyID, BillNo, SourceBillNo, SourceBillTypeID, Direction) VALUES ('W1', 'WV-IN4', 'WPO10', 'Pur_Receipt', 0)
+GO
+-- Check wave WV-CK2, sown at the check and packed by customer (CheckType 1): WCU3 at SW-02, goods come from OC
+INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode, StorerName, StorerKind) VALUES ('W1', 'WSO', 'WK1', 'OC', N'出货区', '0'), ('W1', 'WSW2', 'WK1', 'SW-02', N'播种位2', '0')
+GO
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType, Operator) VALUES ('W1', 'WV-CK2', 'WK1', '2', '1', '0', '0', '1', '1', 'WU1')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES
+    ('W1', 'WV-CK2', 1, '3', '', '', 'WP1', '1'), ('W1', 'WV-CK2', 2, '5', 'WSO20', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-CK2', 1, 'WSO20', 'Sal_Ship', 'WP1', 'WS1', 'WSW2', 'WCU3', 'WM1', 'WZ1', 2, 2, 0, '0')
+GO
