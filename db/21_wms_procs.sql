@@ -66,11 +66,13 @@ BEGIN
     SELECT -3 Result
     RETURN
 END
-SELECT @CompanyID CompanyID, @BoxID BoxID, @BoxCode BoxCode, WaveBillNo, SourceBillNo, SourceBillTypeID,
-       MAX(ISNULL(VendCustID, '')) VendCustName, SUM(Qty) Qty, SourceBillTypeID BillTypeName
-FROM   Wms_MaterialBoxDetail
-WHERE  CompanyID = @CompanyID AND BoxID = @BoxID
-GROUP BY WaveBillNo, SourceBillNo, SourceBillTypeID
+SELECT @CompanyID CompanyID, @BoxID BoxID, @BoxCode BoxCode, d.WaveBillNo, d.SourceBillNo, d.SourceBillTypeID,
+       ISNULL(c.VendCustName, d.VendCustID) VendCustName, d.Qty, d.SourceBillTypeID BillTypeName
+FROM   (SELECT WaveBillNo, SourceBillNo, SourceBillTypeID, MAX(ISNULL(VendCustID, '')) VendCustID, SUM(Qty) Qty
+        FROM   Wms_MaterialBoxDetail
+        WHERE  CompanyID = @CompanyID AND BoxID = @BoxID
+        GROUP BY WaveBillNo, SourceBillNo, SourceBillTypeID) d
+       LEFT JOIN Bas_InterCompany c ON c.VendCustID = d.VendCustID AND c.Lan = 0
 GO
 
 -- One query per operation (@BillTypeID) over a wave's lines. Callers: Lgc_WMS_Pick.WMS_checkBoxUp
