@@ -110,6 +110,16 @@ namespace Tests
             Assert.Equal(message, (string)result["Msg"]);
         }
 
+        [Theory]
+        [InlineData("pw", true, "OU1")]
+        [InlineData("pw9", false, "密码错误!")]
+        public void LoginLabelChecksTheUserInTheSessionsBatch(string password, bool ok, string message)
+        {
+            JToken result = Label("GetTableByLabel", Session, "UserLogin", "ou1", password);
+            Assert.Equal(ok, (bool)result["IsOK"]);
+            Assert.Equal(message, (string)result["Msg"]);
+        }
+
         [Fact]
         public void AdviceIsStoredWithoutLogin()
         {
