@@ -117,21 +117,21 @@ DELETE FROM Wms_MaterialBoxDetail WHERE CompanyID = @CompanyID AND BoxID = @BoxI
 DELETE FROM Wms_MaterialBoxMaster WHERE CompanyID = @CompanyID AND BoxID = @BoxID
 GO
 
--- Closes the person's task on the wave (task type @BillTypeID, source bill when given)
+-- Closes the person's task of the type on the wave (of the source bill when given)
 CREATE PROCEDURE spWMS_SetFinishedTask
-    @CompanyID nvarchar(50), @StockID nvarchar(50) = '', @BillNo nvarchar(50), @BillTypeID nvarchar(50) = '', @SourceBillNo nvarchar(50) = '',
-    @SourceBillTypeID nvarchar(50) = '', @PersonnelID nvarchar(50), @MaterialID nvarchar(50) = '', @SizeID nvarchar(50) = '',
-    @BarCode nvarchar(50) = '', @Sequence nvarchar(10) = '', @FormLang nvarchar(10) = 'CN'
+    @CompanyID nvarchar(50), @BillNo nvarchar(50), @SourceBillNo nvarchar(50) = '', @SourceBillTypeID nvarchar(50) = '', @PersonnelID nvarchar(50),
+    @TaskType nvarchar(10) = '', @MaterialID nvarchar(50) = '', @SizeID nvarchar(50) = '', @Operator nvarchar(50) = '', @StockID nvarchar(50) = '',
+    @SourceBillParamType nvarchar(10) = '0', @FormLang nvarchar(10) = 'CN'
 AS
 IF NOT EXISTS (SELECT 1 FROM Wms_PickTaskPerson WHERE CompanyID = @CompanyID AND BillNo = @BillNo AND PersonnelID = @PersonnelID
-               AND (@BillTypeID = '' OR TaskType = @BillTypeID) AND (@SourceBillNo = '' OR SourceBillNo = @SourceBillNo))
+               AND (@TaskType = '' OR TaskType = @TaskType) AND (@SourceBillNo = '' OR SourceBillNo = @SourceBillNo))
 BEGIN
     SELECT N'波次[' + @BillNo + N']没有当前人员的任务!' AS Msg
     RETURN
 END
 UPDATE Wms_PickTaskPerson SET TaskStatus = '2', EndDate = ISNULL(EndDate, GETDATE())
 WHERE  CompanyID = @CompanyID AND BillNo = @BillNo AND PersonnelID = @PersonnelID
-       AND (@BillTypeID = '' OR TaskType = @BillTypeID) AND (@SourceBillNo = '' OR SourceBillNo = @SourceBillNo)
+       AND (@TaskType = '' OR TaskType = @TaskType) AND (@SourceBillNo = '' OR SourceBillNo = @SourceBillNo)
 GO
 
 -- Picking: the picked quantities go onto the wave's pick lines and out of the locations' stock

@@ -77,9 +77,10 @@ namespace LgcWMS
                     return RunWriteProc(connString, sysLang, "spWMS_DeleteStyleRecDetail",
                         new string[] { "@CompanyID", "@BillNo", "@BoxCode", "@PersonnelID", "@Operator" }, arParameter);
                 case "WMS_SetFinishedTask":
-                    // {CompanyID, StockID, BillNo, BillTypeID, SourceBillNo, SourceBillTypeID, PersonnelID, MaterialID, SizeID, BarCode, Sequence}
+                    // {CompanyID, BillNo, SourceBillNo, SourceBillTypeID, PersonnelID, TaskType, MaterialID, SizeID, UserID, StockID, SourceBillParamType}
+                    // (the positions Lgc_WMS_Pick.WMS_FinishPickAndBoxUp gives CheckFinishProjectTask; it sets TaskType "5" for its second call)
                     return RunWriteProc(connString, sysLang, "spWMS_SetFinishedTask",
-                        new string[] { "@CompanyID", "@StockID", "@BillNo", "@BillTypeID", "@SourceBillNo", "@SourceBillTypeID", "@PersonnelID", "@MaterialID", "@SizeID", "@BarCode", "@Sequence" }, arParameter);
+                        new string[] { "@CompanyID", "@BillNo", "@SourceBillNo", "@SourceBillTypeID", "@PersonnelID", "@TaskType", "@MaterialID", "@SizeID", "@Operator", "@StockID", "@SourceBillParamType" }, arParameter);
                 case "MaterialTransferStock_GetBoxDetialIsTransfer":
                     // {CompanyID, StockID, BoxCode}
                     return GetBoxDetail(connString, arParameter[0], arParameter[1], arParameter[2]);
