@@ -346,6 +346,7 @@ namespace Tests
         [InlineData("Base_BillCheckCondition", "1", "10", "CompanyID = 'Q1' AND BillNo = 'QCK1'", "1", 2, "Q690001;Q690002")]
         [InlineData("Base_BillSize", "1", "10", "CompanyID = 'Q1' AND BillNo = 'QMO7'", "1", 6, "Q690005")]
         [InlineData("Base_StockInfo", "1", "10", "CompanyID = 'Q2'", "1", 3, "ST1")]
+        [InlineData("Base_CardInfo", "1", "10", "CardCode LIKE 'QCD%'", "1", 3, "青禾")]
         [InlineData("Base_BillMaster", "1", "10", "InStockID = 'QST4'", "2", 0, "")]
         public void BaseDataComesPageByPageWithItsTotal(string label, string page, string size, string filter, string total, int column, string values)
         {

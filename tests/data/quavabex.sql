@@ -90,6 +90,7 @@ DELETE FROM SD_Inv_MaterialDetailSize WHERE CompanyID IN ('Q2', 'HK');
 DELETE FROM SD_Mat_MaterialParam WHERE CompanyID = 'Q2';
 DELETE FROM SD_Mat_Material WHERE MaterialID = 'QM3';
 DELETE FROM SD_Mat_MaterialSize WHERE MaterialID = 'QM3';
+DELETE FROM SD_Mat_Card WHERE CardID = 'QCD1';
 DELETE FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q2';
 DELETE FROM SD_Inv_MoveDetail WHERE CompanyID IN ('Q1', 'Q2');
 DELETE FROM SD_Inv_MoveSize WHERE CompanyID IN ('Q1', 'Q2');
@@ -133,6 +134,7 @@ INSERT INTO Bas_Stock (StockID, Lan, CompanyID, StockCode, StockName) VALUES
 INSERT INTO SD_Mat_Material (MaterialID, MaterialCode, MaterialShortName, ColorID, ProRetailPrice, ModifyDTM) VALUES
     ('QM3', 'QB300', N'外套', 'QC1', 399, '2024-05-10 08:00:00');
 INSERT INTO SD_Mat_MaterialSize (MaterialID, SizeID, BarCode) VALUES ('QM3', 'QS1', 'Q690004'), ('QM3', 'QS2', 'Q690005');
+INSERT INTO SD_Mat_Card (CardID, CardCode, CardName) VALUES ('QCD1', 'QCD1', N'青禾');
 INSERT INTO SD_Mat_MaterialParam (CompanyID, MaterialID, RetailPrice, AllowUsed) VALUES ('Q1', 'QM3', 399, 1);
 INSERT INTO SD_Inv_MaterialDetailSize (CompanyID, StockID, MaterialID, SizeID, ActualQty) VALUES
     ('Q1', 'QST9', 'QM3', 'QS1', 10), ('Q1', 'QST9', 'QM3', 'QS2', 5), ('Q1', 'QST3', 'QM3', 'QS1', 2),
