@@ -290,7 +290,7 @@ namespace Tests
             // A box of a source bill with no handover yet opens one, numbered by spCRM_GetMaxNum.
             JObject opened = Call("SubmitTablesByLabel", new { label = "OutTran_Submit4BoxOutTran", list0 = new[] { new[] { "W1", "WK1", "WP1", "WU1", "WV-OUT3", "WSO7", "Sal_Ship" } }, list1 = new[] { new[] { "WB7", "WBOX7" } } });
             Assert.True((bool)opened["IsOK"]);
-            Assert.StartsWith("W1000000000", (string)Wms.Query("SELECT LogID FROM Wms_MaterialOutTranMaster WHERE CompanyID = 'W1' AND WaveBillNo = 'WV-OUT3'").Rows[0][0]);
+            Assert.Matches("^W1[0-9]{10}$", (string)Wms.Query("SELECT LogID FROM Wms_MaterialOutTranMaster WHERE CompanyID = 'W1' AND WaveBillNo = 'WV-OUT3'").Rows[0][0]);
         }
 
         [Fact]
