@@ -70,13 +70,13 @@ namespace Tests
             source.Tables.Add(data);
             IList<string> where = new List<string> { "StateFixFlag = 'TestSingle'" };
 
-            // Lgc_Basic_SubBase.Save/Select hand on to these after reading the data-language
-            // tables (an If Exists batch the stand-in does not run).
-            BasicOperation.Save(TestDb.ConnString, meta, source);
-            DataTable rows = BasicOperation.Select(TestDb.ConnString, "CN", meta, where);
+            // Save/Select read the data languages and language fields first (If Exists batches),
+            // then hand on to BasicOperation.
+            Lgc_Basic_SubBase single = new Lgc_Basic_SubBase { ConnString = TestDb.ConnString, ModuleCode = "TestSingle" };
+            Assert.Equal("0", single.Save(TestDb.ConnString, meta, source));
+            DataTable rows = single.Select(TestDb.ConnString, "CN", meta, where);
             Assert.Equal(new[] { "一", "二" }, new[] { rows.Rows[0]["CNStateName"], rows.Rows[1]["CNStateName"] });
 
-            Lgc_Basic_SubBase single = new Lgc_Basic_SubBase { ConnString = TestDb.ConnString, ModuleCode = "TestSingle" };
             Assert.Equal("0", single.Delete(TestDb.ConnString, meta, source, data.Rows[0], where));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM Sys_State WHERE StateFixFlag = 'TestSingle'"));
         }
