@@ -55,6 +55,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ACountByMaterialReplacesThePersonsCountAtTheLocation()
+        {
+            string[] mat = { "W1", "", "WMS_StoreCheckLog", "WK1", "LM1", "LMAT1", "夹克", "PCS", "LZ1", "L690001", "4", "0", "LCK1", "", "LP1", "LS3", "L-03", "LV-CK2", "WU1" };
+
+            Assert.True((bool)Call("SubmitTableByLabel", new { label = "StorerCheck_Submit4Mat", list = new[] { mat } })["IsOK"]);
+            mat[10] = "6";
+            Assert.True((bool)Call("SubmitTableByLabel", new { label = "StorerCheck_Submit4Mat", list = new[] { mat } })["IsOK"]);
+
+            DataTable log = Wms.Query("SELECT Qty, SourceBillTypeID FROM Wms_MaterialCheckLog WHERE CompanyID = 'W1' AND WaveBillNo = 'LV-CK2' AND StorerID = 'LS3'");
+            Assert.Single(log.Rows);
+            Assert.Equal(6.0, Convert.ToDouble(log.Rows[0]["Qty"]));
+            Assert.Equal("Inv_Check", log.Rows[0]["SourceBillTypeID"]);
+        }
+
+        [Fact]
         public void ALargeGoodsLocationIsAddedCountedAndListed()
         {
             Assert.True((bool)Call("ExcuteByLabel", new { label = "Wms_addStorerForCheckByBig", list = new[] { "W1", "LV-CK1", "LCK1", "LS2", "L-02", "LP1" } })["IsOK"]);
