@@ -382,6 +382,15 @@ namespace Tests
             Assert.Equal("生成失败: 已经产生下游单据!", (string)Submit("CreateInBill", list, new[] { "QM3", "QS1", "3" })["Msg"]);
         }
 
+        [Fact]
+        public void ReceivingAPurchaseReceiptMakesAnInBill()
+        {
+            JObject result = Submit("CreateInBill", new[] { "Q1", "QPR2", "Pur_Receipt", "QU1" }, new[] { "QM3", "QS2", "2" });
+            Assert.True((bool)result["IsOK"]);
+            Assert.Equal("Inv_TransIn,QST2,QPR2,2", Row("SELECT BillTypeID, StockID, SourceBillNo, Qty FROM SD_Inv_TransMaster WHERE BillNo = '" + result["Msg"] + "'"));
+            Assert.Equal("2", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST2' AND SizeID = 'QS2'"));
+        }
+
         [Theory]
         [InlineData("QSS1", "QS2", "1", true, "TO")]
         [InlineData("QSS2", "QS2", "1", false, "生成失败: 来源单据未生效!")]

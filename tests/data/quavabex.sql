@@ -98,6 +98,7 @@ DELETE FROM SD_Inv_MoveReqMaster WHERE CompanyID IN ('Q1', 'Q2');
 DELETE FROM SD_Inv_MoveReqDetail WHERE CompanyID IN ('Q1', 'Q2');
 DELETE FROM SD_Inv_MoveReqSize WHERE CompanyID IN ('Q1', 'Q2');
 DELETE FROM SD_Inv_BillSignDetail WHERE SignID NOT IN (SELECT SignID FROM SD_Inv_BillSign);
+DELETE FROM SD_Pur_ReceiptMaster WHERE CompanyID = 'Q1';
 DELETE FROM SD_Inv_TransMaster WHERE CompanyID = 'Q1';
 DELETE FROM SD_Inv_TransSize WHERE CompanyID = 'Q1';
 DELETE FROM SD_Sal_ShipMaster WHERE CompanyID = 'Q1';
@@ -151,6 +152,9 @@ INSERT INTO SD_Inv_MoveDetail (CompanyID, BillNo, Sequence, MaterialID, Material
     ('Q1', 'QMO6', 1, 'QM3', 'QB300', N'外套', 3), ('Q1', 'QMO7', 1, 'QM3', 'QB300', N'外套', 1), ('Q1', 'QMO8', 1, 'QM3', 'QB300', N'外套', 1);
 INSERT INTO SD_Inv_MoveSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, OutQty) VALUES
     ('Q1', 'QMO6', 1, 'QM3', 'QS1', 3), ('Q1', 'QMO7', 1, 'QM3', 'QS2', 1), ('Q1', 'QMO8', 1, 'QM3', 'QS1', 1);
+
+-- 采购入库单 QPR2 已生效，收到二号仓
+INSERT INTO SD_Pur_ReceiptMaster (CompanyID, BillNo, BillTypeID, StockID, BillStatus) VALUES ('Q1', 'QPR2', 'Pur_Receipt', 'QST2', 4);
 
 -- 调拨申请单（已生效）：QMR1 总仓到八号店，QMR2 已有调出单 QMO8，Q2 的 QMR9
 INSERT INTO SD_Inv_MoveReqMaster (CompanyID, BillNo, BillTypeID, BillDate, OutStockID, InStockID, BillStatus, Qty) VALUES
