@@ -234,8 +234,8 @@ AS
     SELECT '1' AS RetVal, '' AS RetMsg
 GO
 
--- Check before a reverse audit: no later bill of this database is made from another bill, so none
--- blocks it ('1'; a '0' or a two-column row would be the refusal)
+-- Check before a reverse audit: a bill that a transfer bill was made from, or that a warehouse task holds,
+-- may not be reverse-audited ('0' and the message); else '1'
 CREATE PROCEDURE spSD_BackAuditCheckBill
     @RetVal int = 0,
     @CompanyID nvarchar(50),
@@ -243,7 +243,11 @@ CREATE PROCEDURE spSD_BackAuditCheckBill
     @BillTypeID nvarchar(50),
     @Lang nvarchar(10) = 'CN'
 AS
-    SELECT '1' AS RetVal
+    IF EXISTS (SELECT 1 FROM SD_Inv_MoveMaster WHERE CompanyID = @CompanyID AND SourceBillNo = @BillNo)
+       OR EXISTS (SELECT 1 FROM Wms_PickTaskContainBillList WHERE CompanyID = @CompanyID AND SourceBillNo = @BillNo AND SourceBillTypeID = @BillTypeID)
+        SELECT '0' AS RetVal, N'单据已生成下游单据或已下发仓库，不能反审核！' AS RetMsg
+    ELSE
+        SELECT '1' AS RetVal
 GO
 
 -- One row of the operation log

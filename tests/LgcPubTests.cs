@@ -145,21 +145,25 @@ namespace Tests
             Assert.Equal(3, query.GetMonthOfLastCarry("TC1", "HR", "", 2).Rows.Count);
         }
 
-        [Fact]
-        public void ReverseAuditResetsTheBillStatusAndLogsTheStep()
+        [Theory]
+        [InlineData("TBA1", "0", "3")]
+        [InlineData("TBA2", "单据已生成下游单据或已下发仓库，不能反审核！", "4")]
+        public void ReverseAuditResetsTheBillStatusUnlessALaterBillRestsOnIt(string billNo, string answer, string status)
         {
-            DataAccess.ExecuteNonQuery(TestDb.ConnString, "INSERT INTO FIFA_CHK_CardCheck_M (CompanyID, BillNo, PlanBillNo, BillStatus) VALUES ('TC1', 'TBA1', 'TP1', '4')");
+            // A transfer bill was made from TBA2 (spSD_BackAuditCheckBill refuses); TBA1 passes it and
+            // spSD_AuditBill_WF: its status goes back to 3 (Success = "0") and the step is logged
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, "INSERT INTO FIFA_CHK_CardCheck_M (CompanyID, BillNo, PlanBillNo, BillStatus) VALUES ('TC1', '" + billNo + "', 'TP1', '4')");
+            DataAccess.ExecuteNonQuery(TestDb.ConnString, "INSERT INTO SD_Inv_MoveMaster (CompanyID, BillNo, BillTypeID, SourceBillNo) VALUES ('TC1', 'TMV-" + billNo + "', 'Inv_MovOut', 'TBA2')");
             DataTable info = Table("FIFA_CHK_CardCheck_MA", "TableName", "BillNoFieldName", "BillCheckerField", "BillType", "BillKeyConfigFields", "BillStatusField");
             info.Rows.Add("FIFA_CHK_CardCheck_M", "BillNo", "", "TestCheck", "", "BillStatus");
-            DataRow master = Table("FIFA_CHK_CardCheck_M", "CompanyID", "BillNo", "BillTypeID").Rows.Add("TC1", "TBA1", "TestCheck");
+            DataRow master = Table("FIFA_CHK_CardCheck_M", "CompanyID", "BillNo", "BillTypeID").Rows.Add("TC1", billNo, "TestCheck");
             DataTable audit = Table("Sys_AF_AuditFlow", "CompanyID", "BillKey1", "BillKey2", "BillKey3", "BillKey4", "BillKey5", "ModuleCode", "LevelID", "Sequence",
                 "AuditResult", "AuditTime", "AuditPostil", "AuditUserID", "AuditUserName", "AuditType", "TurnAuditFlag", "SendUserID", "SendUserName", "ModifyDTM");
-            DataRow step = audit.Rows.Add("TC1", "TC1", "TBA1", "", "", "", "TestCheck", "1", "1", "3", "2026-12-01 10:00:00", "", "TU1", "审核员", "1", "0", "", "", "2026-12-01 10:00:00");
+            DataRow step = audit.Rows.Add("TC1", "TC1", billNo, "", "", "", "TestCheck", "1", "1", "3", "2026-12-01 10:00:00", "", "TU1", "审核员", "1", "0", "", "", "2026-12-01 10:00:00");
 
-            // spSD_BackAuditCheckBill and spSD_AuditBill_WF let it through: the status goes back to 3 (Success = "0")
-            Assert.Equal("0", new Lgc_Bill_Base { ModuleCode = "TestCheck" }.BackAuditBill(TestDb.ConnString, "CN", master, info, step));
-            Assert.Equal("3", DataAccess.ExecuteScalar<string>(TestDb.ConnString, "SELECT BillStatus FROM FIFA_CHK_CardCheck_M WHERE BillNo = 'TBA1'"));
-            Assert.Equal(1, Count("SELECT COUNT(*) FROM Sys_AF_AuditFlow WHERE BillKey2 = 'TBA1' AND AuditResult = '3'"));
+            Assert.Equal(answer, new Lgc_Bill_Base { ModuleCode = "TestCheck" }.BackAuditBill(TestDb.ConnString, "CN", master, info, step));
+            Assert.Equal(status, DataAccess.ExecuteScalar<string>(TestDb.ConnString, "SELECT BillStatus FROM FIFA_CHK_CardCheck_M WHERE BillNo = '" + billNo + "'"));
+            Assert.Equal(status == "3" ? 1 : 0, Count("SELECT COUNT(*) FROM Sys_AF_AuditFlow WHERE BillKey2 = '" + billNo + "' AND AuditResult = '3'"));
         }
 
         [Fact]
