@@ -181,18 +181,15 @@ namespace SqlServerStandIn
 
         private StatementResult RunStatement(Statement stmt, IDictionary<string, object> parameters)
         {
-            SqlEngine owner = writer;
-            if (stmt.Kind == StatementKind.Dml && TranCount == 0 && owner != null && owner != this && stmt.Sql.IndexOf("\"#", StringComparison.Ordinal) < 0)
+            SqlEngine owner = Route(stmt.Sql, stmt.Kind == StatementKind.Dml);
+            if (owner != this)
             {
-                // SQLite has one writer. A write outside a transaction while another session's transaction
-                // is open (a log row, which SQL Server's row locks let through) runs in that transaction
-                // and is run again if it rolls back.
                 lock (owner.sync)
                 {
                     if (owner.TranCount > 0)
                     {
                         StatementResult r = owner.RunLocal(stmt, parameters);
-                        owner.foreign.Add(new KeyValuePair<Statement, IDictionary<string, object>>(stmt, parameters));
+                        if (stmt.Kind == StatementKind.Dml) owner.foreign.Add(new KeyValuePair<Statement, IDictionary<string, object>>(stmt, parameters));
                         return r;
                     }
                 }
@@ -201,6 +198,19 @@ namespace SqlServerStandIn
             {
                 return RunLocal(stmt, parameters);
             }
+        }
+
+        /// <summary>
+        /// SQLite has one writer. A write outside a transaction while another session's transaction is
+        /// open (a log row, which SQL Server's row locks let through) runs in that transaction and is run
+        /// again if it rolls back; until that transaction ends, sessions without a transaction read there
+        /// too, so that such writes are seen. Statements on temp tables stay on the session's connection.
+        /// </summary>
+        private SqlEngine Route(string sql, bool write)
+        {
+            SqlEngine owner = writer;
+            if (TranCount > 0 || owner == null || owner == this || sql.IndexOf("\"#", StringComparison.Ordinal) >= 0) return this;
+            return write || owner.foreign.Count > 0 ? owner : this;
         }
 
         private StatementResult RunLocal(Statement stmt, IDictionary<string, object> parameters)

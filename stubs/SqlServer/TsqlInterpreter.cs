@@ -703,8 +703,9 @@ namespace SqlServerStandIn
             List<object[]> rows = new List<object[]>();
             try
             {
-                lock (sync)
-                using (SqliteCommand cmd = new SqliteCommand(stmt.Sql, conn))
+                SqlEngine e = Route(stmt.Sql, false);
+                lock (e.sync)
+                using (SqliteCommand cmd = new SqliteCommand(stmt.Sql, e.TranCount > 0 || e == this ? e.conn : conn))
                 {
                     foreach (KeyValuePair<string, object> p in values) cmd.Parameters.Add(new SqliteParameter(p.Key, ToSqlite(p.Value)));
                     using (SqliteDataReader reader = cmd.ExecuteReader())
