@@ -35,6 +35,9 @@ namespace SqlServerStandIn
         public string Name;
         public List<ProcParam> Params = new List<ProcParam>();
         public List<Node> Body;
+        /// <summary>函数：RETURNS 的类型；内联表值函数为 TABLE，其 SELECT 在 Select 中</summary>
+        public string Returns;
+        internal List<Tok> Select;
     }
 
     /// <summary>
@@ -97,7 +100,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// CREATE [OR ALTER] / ALTER PROC[EDURE] 批：登记后返回 true；其他批返回 false
+        /// CREATE [OR ALTER] / ALTER PROC[EDURE] 或 FUNCTION 批：登记后返回 true；其他批返回 false
         /// </summary>
         public static bool TryDefine(string batch)
         {
@@ -106,21 +109,41 @@ namespace SqlServerStandIn
             if (t.Count > 3 && t[0].Is("CREATE") && t[1].Is("OR") && t[2].Is("ALTER")) at = 3;
             else if (t.Count > 2 && (t[0].Is("CREATE") || t[0].Is("ALTER"))) at = 1;
             else return false;
-            if (!(t[at].Is("PROC") || t[at].Is("PROCEDURE"))) return false;
+            bool function = t[at].Is("FUNCTION");
+            if (!(t[at].Is("PROC") || t[at].Is("PROCEDURE") || function)) return false;
             Procedure p = new Procedure { Name = Bare(t[at + 1].Text) };
             int i = at + 2;
             bool paren = i < t.Count && t[i].IsOp("(");
             if (paren) i++;
             p.Params = ParseParams(t, ref i);
             if (paren && i < t.Count && t[i].IsOp(")")) i++;
+            if (function && i + 1 < t.Count && t[i].Is("RETURNS"))
+            {
+                int start = ++i;
+                i = i + 1 < t.Count && t[i + 1].IsOp("(") ? SqlRewriter.Match(t, i + 1, t.Count) + 1 : i + 1;
+                p.Returns = SqlRewriter.Join(t.Skip(start).Take(i - start).ToList());
+            }
             if (i < t.Count && t[i].Is("WITH"))
             {
-                while (i < t.Count && !t[i].Is("AS")) i++;
+                while (i < t.Count && !t[i].Is("AS") && !t[i].Is("RETURN")) i++;
             }
-            if (i >= t.Count || !t[i].Is("AS")) throw SqlRewriter.Unsupported(i < t.Count ? t[i].Text : p.Name);
+            if (i < t.Count && t[i].Is("AS")) i++;
+            else if (!(function && i < t.Count)) throw SqlRewriter.Unsupported(i < t.Count ? t[i].Text : p.Name);
             try
             {
-                p.Body = SqlRewriter.Parse(t.Skip(i + 1).ToList());
+                if (function && p.Returns.Equals("TABLE", StringComparison.OrdinalIgnoreCase))
+                {
+                    // Inline table-valued function: RETURN [(] SELECT ... [)]
+                    if (!t[i].Is("RETURN")) throw SqlRewriter.Unsupported(t[i].Text);
+                    p.Select = t.Skip(i + 1).ToList();
+                    if (p.Select.Count > 0 && p.Select[0].IsOp("(") && SqlRewriter.Match(p.Select, 0, p.Select.Count) == p.Select.Count - 1)
+                        p.Select = p.Select.Skip(1).Take(p.Select.Count - 2).ToList();
+                    p.Body = new List<Node>();
+                }
+                else
+                {
+                    p.Body = SqlRewriter.Parse(t.Skip(i).ToList());
+                }
             }
             finally
             {
@@ -180,6 +203,8 @@ namespace SqlServerStandIn
         public readonly Dictionary<string, string> Types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public int ReturnValue;
+        public object Result = DBNull.Value;
+        public bool IsFunction;
     }
 
     /// <summary>
@@ -236,8 +261,12 @@ namespace SqlServerStandIn
         /// </summary>
         public int Call(Procedure p, List<ProcArg> args, List<StatementResult> results)
         {
+            return Call(p, args, results, new Frame());
+        }
+
+        private int Call(Procedure p, List<ProcArg> args, List<StatementResult> results, Frame f)
+        {
             if (p.Body == null) throw new SqlError(102, string.Format("Procedure {0} could not be read.", p.Name), 1, 15);
-            Frame f = new Frame();
             Dictionary<ProcParam, ProcArg> map = new Dictionary<ProcParam, ProcArg>();
             for (int i = 0; i < args.Count; i++)
             {
@@ -333,6 +362,7 @@ namespace SqlServerStandIn
 
         private void RunSimple(List<Tok> t, Frame f, List<StatementResult> results, bool batchStart)
         {
+            t = Inline(t, f);
             string w = t[0].Kind == TK.Word ? t[0].Text.ToUpperInvariant() : "";
             switch (w)
             {
@@ -352,7 +382,8 @@ namespace SqlServerStandIn
                     Exec(t, 1, f, results);
                     return;
                 case "RETURN":
-                    if (t.Count > 1) f.ReturnValue = System.Convert.ToInt32(Eval(t.Skip(1).ToList(), f));
+                    if (t.Count > 1 && f.IsFunction) f.Result = Eval(t.Skip(1).ToList(), f);
+                    else if (t.Count > 1) f.ReturnValue = System.Convert.ToInt32(Eval(t.Skip(1).ToList(), f));
                     throw new Signal("RETURN");
                 case "BREAK": case "CONTINUE":
                     throw new Signal(w);
@@ -671,6 +702,46 @@ namespace SqlServerStandIn
         }
         #endregion
 
+        #region 函数
+        private int inlined;
+
+        /// <summary>
+        /// 语句中对 db/ 中函数的调用（实参为常量或变量）：标量函数先求值，换成其值；内联表值函数换成
+        /// 其 SELECT 子查询，参数换成变量
+        /// </summary>
+        private List<Tok> Inline(List<Tok> t, Frame f)
+        {
+            for (int i = 0; i + 1 < t.Count; i++)
+            {
+                Procedure fn;
+                if (!(t[i].Kind == TK.Word || t[i].Kind == TK.Quoted) || !t[i + 1].IsOp("(") || (fn = ProcedureCatalog.Find(t[i].Text)) == null || fn.Returns == null) continue;
+                int close = SqlRewriter.Match(t, i + 1, t.Count);
+                List<ProcArg> args = Items(t, i + 2, close).Select(x => x.Count == 1 && x[0].Is("DEFAULT") ? new ProcArg { IsDefault = true } : new ProcArg { Value = Eval(x, f) }).ToList();
+                List<Tok> replacement = new List<Tok>();
+                string prefix = "@__fn" + (++inlined);
+                if (fn.Select != null)
+                {
+                    Frame scope = new Frame();
+                    Call(fn, args, new List<StatementResult>(), scope);
+                    foreach (KeyValuePair<string, object> v in scope.Values) f.Values[prefix + "_" + v.Key.Substring(1)] = v.Value;
+                    replacement.Add(new Tok(TK.Op, "("));
+                    replacement.AddRange(fn.Select.Select(x => x.Kind == TK.Param && scope.Values.ContainsKey(x.Text) ? new Tok(TK.Param, prefix + "_" + x.Text.Substring(1)) : x));
+                    replacement.Add(new Tok(TK.Op, ")"));
+                }
+                else
+                {
+                    Frame scope = new Frame { IsFunction = true };
+                    Call(fn, args, new List<StatementResult>(), scope);
+                    f.Values[prefix] = Coerce(fn.Returns, scope.Result);
+                    replacement.Add(new Tok(TK.Param, prefix));
+                }
+                t = t.Take(i).Concat(replacement).Concat(t.Skip(close + 1)).ToList();
+                i += replacement.Count - 1;
+            }
+            return t;
+        }
+        #endregion
+
         #region 求值
         /// <summary>
         /// 表达式的值：SELECT expr 的第一格，没有行时为 NULL
@@ -698,6 +769,7 @@ namespace SqlServerStandIn
         /// </summary>
         private List<object[]> Rows(List<Tok> query, Frame f)
         {
+            query = Inline(query, f);
             Statement stmt = SqlRewriter.Classify(query);
             Dictionary<string, object> values = Bind(query, f);
             List<object[]> rows = new List<object[]>();
