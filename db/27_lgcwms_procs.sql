@@ -464,3 +464,40 @@ CREATE PROCEDURE spWMS_UpdateStyleRecDetail
 AS
 EXEC spWMS_UpdateReceiptDetail @Sql = @Sql, @RetVal = @RetVal OUTPUT
 GO
+
+-- Packed boxes (BoxType '3') of a source bill of the wave (WMS_ScanParam.GetBoxCount, Lgc_WMS_BoxUp.GetBoxCount)
+CREATE FUNCTION fnWms_GetBoxCount (@CompanyID nvarchar(50), @BillNo nvarchar(50), @SourceBillNo nvarchar(50), @SourceBillTypeID nvarchar(50))
+RETURNS int
+AS
+BEGIN
+    RETURN (SELECT COUNT(DISTINCT a.BoxID) FROM Wms_MaterialBoxMaster a
+            INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID
+            WHERE  a.CompanyID = @CompanyID AND b.WaveBillNo = @BillNo AND b.BoxType = '3'
+            AND    b.SourceBillNo = @SourceBillNo AND b.SourceBillTypeID = @SourceBillTypeID)
+END
+GO
+
+-- Packed boxes of a customer and its sowing position on the wave (Lgc_WMS_BoxUp.GetBoxCount_Cust)
+CREATE FUNCTION fnWms_GetBoxCount_Cust (@CompanyID nvarchar(50), @BillNo nvarchar(50), @VendCustID nvarchar(50), @SowingStorerID nvarchar(50))
+RETURNS int
+AS
+BEGIN
+    RETURN (SELECT COUNT(DISTINCT a.BoxID) FROM Wms_MaterialBoxMaster a
+            INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID
+            WHERE  a.CompanyID = @CompanyID AND b.WaveBillNo = @BillNo AND b.BoxType = '3'
+            AND    b.VendCustID = @VendCustID AND b.SowingStorerID = @SowingStorerID)
+END
+GO
+
+-- The wave's source bills not yet handed over (no confirmed handover, TaskStatus '1', of the wave and bill)
+CREATE FUNCTION fnWMS_GetNoOutTranSourceBillNo (@CompanyID nvarchar(50), @BillNo nvarchar(50))
+RETURNS TABLE
+AS
+RETURN (
+    SELECT DISTINCT p.SourceBillNo, p.SourceBillTypeID
+    FROM   Wms_PickTaskPickDetail p
+    WHERE  p.CompanyID = @CompanyID AND p.BillNo = @BillNo
+    AND    NOT EXISTS (SELECT 1 FROM Wms_MaterialOutTranMaster m WHERE m.CompanyID = p.CompanyID AND m.WaveBillNo = p.BillNo
+                       AND m.SourceBillNo = p.SourceBillNo AND m.SourceBillTypeID = p.SourceBillTypeID AND m.TaskStatus = '1')
+)
+GO

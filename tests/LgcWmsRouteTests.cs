@@ -233,5 +233,44 @@ namespace Tests
             JObject refused = Call("GetDataSetByDataSet", new { label = "spWMS_Inv_StorerMove2", list = move, table0 = new[] { new[] { "LM1", "LMAT1", "LZ1", "M", "9" } } });
             Assert.Equal("货品[LMAT1]尺码[M]的储位库存不足!", (string)refused["Msg"]);
         }
+
+        [Fact]
+        public void FinishingPickAndBoxUpClosesBothTasksOfAPackedSourceBill()
+        {
+            // {CompanyID, wave, source bill, its type, person, task type, MaterialID, SizeID, UserID, StockID, source bill param type}
+            string[] finish = { "W1", "LV-FB1", "LSO7", "Sal_Ship", "LP3", "2", "", "", "WU1", "WK1", "0" };
+
+            JObject done = Call("ExcuteByLabel", new { label = "WMS_FinishPickAndBoxUp", list = finish });
+            Assert.True((bool)done["IsOK"], (string)done["Msg"]);
+            DataTable tasks = Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'LV-FB1' AND SourceBillNo = 'LSO7'");
+            Assert.Equal(new[] { "2", "2" }, tasks.Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+            Assert.Equal("8", LgcData.Cell("SELECT WmsStatus FROM SD_Sal_ShipMaster WHERE CompanyID = 'W1' AND BillNo = 'LSO7'").ToString());
+            Assert.Equal("装箱任务已经完成!", (string)Call("ExcuteByLabel", new { label = "WMS_FinishPickAndBoxUp", list = finish })["Msg"]);
+
+            // LSO8 of the wave is picked but has no box.
+            finish[2] = "LSO8";
+            Assert.Equal("该来源单没有产生装箱任务,不能确认!", (string)Call("ExcuteByLabel", new { label = "WMS_FinishPickAndBoxUp", list = finish })["Msg"]);
+        }
+
+        [Theory]
+        [InlineData("WMS_MaterialBoxUp", "LSO7", "Sal_Ship", "1")]
+        [InlineData("WMS_MaterialBoxUp", "LSO8", "Sal_Ship", "0")]
+        [InlineData("WMS_MaterialBoxUp_Cust", "LC2", "LSW1", "1")]
+        public void BoxUpLinesComeWithTheNumberOfBoxesPacked(string operation, string bill, string type, string boxes)
+        {
+            JObject reply = Call("GetDataSetByLabel", new { label = "WMS_GetScanTaskSearchData", list = new[] { "W1", "LV-FB1", operation, bill, type, "LP3", "WU1", "WK1" } });
+            Assert.True((bool)reply["IsOK"]);
+            Assert.Equal(boxes, (string)reply["Msg"]);
+        }
+
+        [Theory]
+        [InlineData("LSO8", true, "")]
+        [InlineData("LSO9", false, "波次[LV-FB1]的来源单[LSO9]不在待出库交接的单据中!")]
+        public void ABoxUpTaskIsTakenOnlyForASourceBillNotHandedOver(string bill, bool ok, string message)
+        {
+            JObject reply = Call("CheckCallProjectTask", new { PersonnelID = "LP3", StockID = "WK1", TaskType = "5", ProjectBillNo = "LV-FB1", SourceBillNo = bill, SourceBillTypeID = "Sal_Ship", calltype = "1", sourcebillparamtype = "0" });
+            Assert.Equal(ok, (bool)reply["IsOK"]);
+            Assert.Equal(message, (string)reply["Msg"]);
+        }
     }
 }

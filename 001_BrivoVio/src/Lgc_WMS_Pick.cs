@@ -578,8 +578,8 @@ where a.CompanyID = '{0}' and a.StockID = '{1}' and a.BoxCode = '{2}'
             {
                 DataSet dataSet = Lgc_WMS_ScanPublic.ExecEspecialOperate2("WMS_SetFinishedTask", arr);
                 // Overwrites the caller's array in place, so the second WMS_SetFinishedTask call
-                // gets "5" in position 5 instead of the source bill type; the first call has
-                // already run with the original value and its result is not read.
+                // gets task type "5" in position 5 instead of the task type the client sent; the
+                // first call has already run with the original value and its result is not read.
                 arr[5] = "5";
                 DataSet ds2 = Lgc_WMS_ScanPublic.ExecEspecialOperate2("WMS_SetFinishedTask", arr);
                 // Only the second call decides success: any row returned counts as a failure, a

@@ -100,3 +100,25 @@ INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, S
     ('W1', 'LV-PK3', 1, 'LSO1', 'Sal_Ship', 'LP1', 'LS1', 'LSW1', 'LC1', 'LM1', 'LZ1', 5, 0, 0, '0'),
     ('W1', 'LV-PK4', 1, 'LSO1', 'Sal_Ship', 'LP1', 'LS1', 'LSW1', 'LC1', 'LM1', 'LZ1', 5, 0, 0, '0')
 GO
+-- Wave LV-FB1 (LP3): LSO7 picked and packed in box LBF1 (customer LC2 at LSW1), its pick and box-up tasks open; LSO8 picked,
+-- not packed; LSO9 handed over
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'LV-FB1', 'WK1', '2', '0', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES
+    ('W1', 'LV-FB1', 1, '2', 'LSO7', 'Sal_Ship', 'LP3', '1'), ('W1', 'LV-FB1', 2, '5', 'LSO7', 'Sal_Ship', 'LP3', '1'), ('W1', 'LV-FB1', 3, '5', 'LSO8', 'Sal_Ship', 'LP3', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID,
+    MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus) VALUES
+    ('W1', 'LV-FB1', 1, 'LSO7', 'Sal_Ship', 'LP3', 'LS1', 'LSW1', 'LC2', 'LM1', 'LZ1', 2, 2, 0, '0'),
+    ('W1', 'LV-FB1', 2, 'LSO8', 'Sal_Ship', 'LP3', 'LS1', 'LSW1', 'LC2', 'LM1', 'LZ1', 2, 2, 0, '0'),
+    ('W1', 'LV-FB1', 3, 'LSO9', 'Sal_Ship', 'LP3', 'LS1', 'LSW1', 'LC2', 'LM1', 'LZ1', 1, 1, 0, '0')
+GO
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'LBF1', 'LV-FB1-001', 'WK1', 'LV-FB1')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, VendCustID, MaterialID, SizeID, BarCode, Qty, SowingStorerID)
+    VALUES ('W1', 'LBF1', 1, 'LV-FB1', '3', 'LSO7', 'Sal_Ship', 'LC2', 'LM1', 'LZ1', 'L690001', 2, 'LSW1')
+GO
+INSERT INTO Wms_MaterialOutTranMaster (CompanyID, LogID, StockID, WaveBillNo, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'LLOG2', 'WK1', 'LV-FB1', 'LSO9', 'Sal_Ship', 'LP3', '1')
+GO
+INSERT INTO SD_Sal_ShipMaster (CompanyID, BillNo, BillTypeID, StockID, VendCustID, BillStatus, WmsStatus) VALUES ('W1', 'LSO7', 'Sal_Ship', 'WK1', 'LC2', '4', 1)
+GO
