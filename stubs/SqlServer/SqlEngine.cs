@@ -101,13 +101,20 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// BEGIN TRAN：计数加一，最外层才开始 SQLite 事务
+        /// BEGIN TRAN：计数加一，最外层才开始 SQLite 事务（别的会话有事务时先只读）
         /// </summary>
         public void Begin()
         {
             lock (sync)
             {
-                if (TranCount == 0)
+                SqlEngine owner = writer;
+                if (TranCount == 0 && owner != null && owner != this && owner.TranCount > 0)
+                {
+                    // Another session's transaction is open: this one reads at once (SQL Server's locks
+                    // would let a reader through) and takes the write lock when it first writes.
+                    Run("BEGIN");
+                }
+                else if (TranCount == 0)
                 {
                     Run("BEGIN IMMEDIATE");
                     writer = this;
