@@ -60,6 +60,9 @@ namespace SqlServerStandIn
     {
         private readonly SqliteConnection conn;
         public int TranCount { get; private set; }
+        /// <summary>会话正在执行请求；空闲的起始时间</summary>
+        public volatile bool Busy;
+        public DateTime IdleSince = DateTime.UtcNow;
         private readonly object sync = new object();
         private static volatile SqlEngine writer;
         private readonly List<KeyValuePair<Statement, IDictionary<string, object>>> foreign = new List<KeyValuePair<Statement, IDictionary<string, object>>>();
@@ -91,34 +94,54 @@ namespace SqlServerStandIn
             }
         }
 
-        private void Run(string sql)
+        private void Run(string sql, int timeout = 30)
         {
             lock (sync)
             using (SqliteCommand cmd = new SqliteCommand(sql, conn))
             {
+                cmd.CommandTimeout = timeout;
                 cmd.ExecuteNonQuery();
             }
         }
 
         /// <summary>
-        /// BEGIN TRAN：计数加一，最外层才开始 SQLite 事务（别的会话有事务时先只读）
+        /// BEGIN TRAN：计数加一，最外层才开始 SQLite 事务
         /// </summary>
         public void Begin()
         {
+            if (TranCount == 0)
+            {
+                DateTime start = DateTime.UtcNow;
+                while (true)
+                {
+                    try
+                    {
+                        Run("PRAGMA busy_timeout = 200");
+                        Run("BEGIN IMMEDIATE", 1);
+                        writer = this;
+                        break;
+                    }
+                    catch (SqliteException)
+                    {
+                        // Another session's transaction holds the write lock. When that session has
+                        // sent nothing for 2 s, its client waits on this one (SQL Server's locks would
+                        // let this one through): begin at once, reading, and take the lock when writing.
+                        SqlEngine owner = writer;
+                        if (owner != null && owner != this && owner.TranCount > 0 && !owner.Busy && (DateTime.UtcNow - owner.IdleSince).TotalSeconds > 2)
+                        {
+                            Run("BEGIN");
+                            break;
+                        }
+                        if ((DateTime.UtcNow - start).TotalSeconds > 30) throw;
+                    }
+                    finally
+                    {
+                        Run("PRAGMA busy_timeout = 30000");
+                    }
+                }
+            }
             lock (sync)
             {
-                SqlEngine owner = writer;
-                if (TranCount == 0 && owner != null && owner != this && owner.TranCount > 0)
-                {
-                    // Another session's transaction is open: this one reads at once (SQL Server's locks
-                    // would let a reader through) and takes the write lock when it first writes.
-                    Run("BEGIN");
-                }
-                else if (TranCount == 0)
-                {
-                    Run("BEGIN IMMEDIATE");
-                    writer = this;
-                }
                 TranCount++;
             }
         }
