@@ -60,9 +60,7 @@ namespace SqlServerStandIn
     {
         private readonly SqliteConnection conn;
         public int TranCount { get; private set; }
-        /// <summary>会话正在执行请求；空闲的起始时间</summary>
-        public volatile bool Busy;
-        public DateTime IdleSince = DateTime.UtcNow;
+        private bool begun;
         private readonly object sync = new object();
         private static volatile SqlEngine writer;
         private readonly List<KeyValuePair<Statement, IDictionary<string, object>>> foreign = new List<KeyValuePair<Statement, IDictionary<string, object>>>();
@@ -94,55 +92,34 @@ namespace SqlServerStandIn
             }
         }
 
-        private void Run(string sql, int timeout = 30)
+        private void Run(string sql)
         {
             lock (sync)
             using (SqliteCommand cmd = new SqliteCommand(sql, conn))
             {
-                cmd.CommandTimeout = timeout;
                 cmd.ExecuteNonQuery();
             }
         }
 
         /// <summary>
-        /// BEGIN TRAN：计数加一，最外层才开始 SQLite 事务
+        /// BEGIN TRAN：计数加一。SQLite 的事务到第一条语句才开始，像 SQL Server 到第一次加锁：
+        /// 开了事务又等着另一连接的会话（先读参数再查）不互相等待
         /// </summary>
         public void Begin()
         {
-            if (TranCount == 0)
-            {
-                DateTime start = DateTime.UtcNow;
-                while (true)
-                {
-                    try
-                    {
-                        Run("PRAGMA busy_timeout = 200");
-                        Run("BEGIN IMMEDIATE", 1);
-                        writer = this;
-                        break;
-                    }
-                    catch (SqliteException)
-                    {
-                        // Another session's transaction holds the write lock. When that session has
-                        // sent nothing for 2 s, its client waits on this one (SQL Server's locks would
-                        // let this one through): begin at once, reading, and take the lock when writing.
-                        SqlEngine owner = writer;
-                        if (owner != null && owner != this && owner.TranCount > 0 && !owner.Busy && (DateTime.UtcNow - owner.IdleSince).TotalSeconds > 2)
-                        {
-                            Run("BEGIN");
-                            break;
-                        }
-                        if ((DateTime.UtcNow - start).TotalSeconds > 30) throw;
-                    }
-                    finally
-                    {
-                        Run("PRAGMA busy_timeout = 30000");
-                    }
-                }
-            }
             lock (sync)
             {
                 TranCount++;
+            }
+        }
+
+        private void EnsureBegun()
+        {
+            if (TranCount > 0 && !begun)
+            {
+                Run("BEGIN IMMEDIATE");
+                begun = true;
+                writer = this;
             }
         }
 
@@ -153,7 +130,7 @@ namespace SqlServerStandIn
         {
             lock (sync)
             {
-                if (TranCount == 1)
+                if (TranCount == 1 && begun)
                 {
                     Run("COMMIT");
                     End();
@@ -169,9 +146,9 @@ namespace SqlServerStandIn
         {
             lock (sync)
             {
-                if (TranCount > 0)
+                TranCount = 0;
+                if (begun)
                 {
-                    TranCount = 0;
                     Run("ROLLBACK");
                     List<KeyValuePair<Statement, IDictionary<string, object>>> again = End();
                     foreach (KeyValuePair<Statement, IDictionary<string, object>> f in again)
@@ -185,6 +162,7 @@ namespace SqlServerStandIn
 
         private List<KeyValuePair<Statement, IDictionary<string, object>>> End()
         {
+            begun = false;
             if (writer == this) writer = null;
             List<KeyValuePair<Statement, IDictionary<string, object>>> list = new List<KeyValuePair<Statement, IDictionary<string, object>>>(foreign);
             foreign.Clear();
@@ -216,7 +194,7 @@ namespace SqlServerStandIn
             {
                 lock (owner.sync)
                 {
-                    if (owner.TranCount > 0)
+                    if (owner.begun)
                     {
                         StatementResult r = owner.RunLocal(stmt, parameters);
                         if (stmt.Kind == StatementKind.Dml) owner.foreign.Add(new KeyValuePair<Statement, IDictionary<string, object>>(stmt, parameters));
@@ -226,6 +204,7 @@ namespace SqlServerStandIn
             }
             lock (sync)
             {
+                EnsureBegun();
                 return RunLocal(stmt, parameters);
             }
         }
@@ -454,6 +433,9 @@ namespace SqlServerStandIn
 
         public void Dispose()
         {
+            // A connection closed in a transaction rolls it back (and runs again the writes it carried).
+            try { Rollback(); }
+            catch (SqliteException) { }
             conn.Dispose();
         }
     }

@@ -55,7 +55,6 @@ namespace SqlServerStandIn
                         // Connection reset by the pool: an open transaction and temp tables end.
                         engine.Reset();
                     }
-                    engine.Busy = true;
                     switch (type)
                     {
                         case 0x12: Prelogin(); break;
@@ -68,8 +67,6 @@ namespace SqlServerStandIn
                             Send(Error(new SqlError(50000, "Unsupported TDS request type " + type)).Concat(Done(0xFD, 0x0002, 0, 0)).ToArray());
                             break;
                     }
-                    engine.IdleSince = DateTime.UtcNow;
-                    engine.Busy = false;
                 }
             }
             catch (IOException)

@@ -777,8 +777,9 @@ namespace SqlServerStandIn
             {
                 SqlEngine e = Route(stmt.Sql, false);
                 lock (e.sync)
-                using (SqliteCommand cmd = new SqliteCommand(stmt.Sql, e.TranCount > 0 || e == this ? e.conn : conn))
+                using (SqliteCommand cmd = new SqliteCommand(stmt.Sql, e.begun || e == this ? e.conn : conn))
                 {
+                    if (e == this) EnsureBegun();
                     foreach (KeyValuePair<string, object> p in values) cmd.Parameters.Add(new SqliteParameter(p.Key, ToSqlite(p.Value)));
                     using (SqliteDataReader reader = cmd.ExecuteReader())
                     {
