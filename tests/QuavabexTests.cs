@@ -470,6 +470,8 @@ namespace Tests
         {
             Assert.Equal("QSH1", (string)Unzip(Call("GetTableByLabel", "GetShopList", "Q1", "QU1"))["list"][1][0]);
             Assert.Equal("CP1", (string)Unzip(Call("GetTableByLabel", "GetSysShopParam", "Q1", "QU1", "QSH1"))["list"][1][6]);
+            // The shifts of the shop's class project, read in a transaction while the parameters are read on another connection.
+            Assert.Equal("C1,早班", string.Join(",", Unzip(Call("GetTableByLabel", "GetClassList", "Q1", "QU1", "QSH1"))["list"][1].Skip(2)));
             Assert.Equal("Q690004,QS1,M,M,白,QM3,QB300,外套", string.Join(",", Unzip(Call("GetTableByLabel", "aa", "Q1", "Q690004", "1", "", "", "QSH1"))["list"][1].Take(8)));
             Assert.Equal("1,张三", string.Join(",", Unzip(Call("GetTableByLabel", "GetVIPInfo", "Q1", "QSH1", "VIP001"))["list"][1].Where((v, i) => i == 0 || i == 3)));
             Assert.Equal("-1", (string)Unzip(Call("GetTableByLabel", "GetVIPInfo", "Q1", "QSH1", "VIP009"))["list"][1][0]);
