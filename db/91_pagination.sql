@@ -77,18 +77,16 @@ CREATE PROCEDURE spPub_Pagination2
     @Filter nvarchar(4000) = '',
     @Group nvarchar(200) = ''
 AS
-    DECLARE @Where nvarchar(4000), @Sql nvarchar(4000)
+    DECLARE @Where nvarchar(4000), @Sql nvarchar(4000), @Keys nvarchar(4000)
     SET @Where = ''
     IF ISNULL(@Filter, '') <> '' SET @Where = ' WHERE ' + @Filter
     IF ISNULL(@Group, '') <> '' SET @Where = @Where + ' GROUP BY ' + @Group
     IF ISNULL(@Sort, '') = '' SET @Sort = @PrimaryKey
-    CREATE TABLE #PageKeys (PageKey int)
-    EXEC spPub_PaginationKeys @Tables, @PrimaryKey, @Sort, @PageIndex, @PageSize, @Where
-    SET @Sql = 'SELECT ' + @Fields + ' FROM ' + @Tables + ' WHERE ' + @PrimaryKey + ' IN (SELECT PageKey FROM #PageKeys) ORDER BY ' + @Sort
+    EXEC spPub_PaginationKeys @Tables, @PrimaryKey, @Sort, @PageIndex, @PageSize, @Where, @Keys OUTPUT
+    SET @Sql = 'SELECT ' + @Fields + ' FROM ' + @Tables + ' WHERE ' + @PrimaryKey + ' IN (' + @Keys + ') ORDER BY ' + @Sort
     EXEC (@Sql)
     SET @Sql = 'SELECT COUNT(1) AS TotalCount FROM ' + @Tables + @Where
     EXEC (@Sql)
-    DROP TABLE #PageKeys
 GO
 
 -- As spPub_Pagination2, plus T2: the rows of @Tables1 (by CompanyID and BillNo) of the bills on the page.
@@ -103,33 +101,33 @@ CREATE PROCEDURE spPub_Pagination3
     @Filter nvarchar(4000) = '',
     @Group nvarchar(200) = ''
 AS
-    DECLARE @Where nvarchar(4000), @Sql nvarchar(4000)
+    DECLARE @Where nvarchar(4000), @Sql nvarchar(4000), @Keys nvarchar(4000)
     SET @Where = ''
     IF ISNULL(@Filter, '') <> '' SET @Where = ' WHERE ' + @Filter
     IF ISNULL(@Group, '') <> '' SET @Where = @Where + ' GROUP BY ' + @Group
     IF ISNULL(@Sort, '') = '' SET @Sort = @PrimaryKey
-    CREATE TABLE #PageKeys (PageKey int)
-    EXEC spPub_PaginationKeys @Tables, @PrimaryKey, @Sort, @PageIndex, @PageSize, @Where
-    SET @Sql = 'SELECT ' + @Fields + ' FROM ' + @Tables + ' WHERE ' + @PrimaryKey + ' IN (SELECT PageKey FROM #PageKeys) ORDER BY ' + @Sort
+    EXEC spPub_PaginationKeys @Tables, @PrimaryKey, @Sort, @PageIndex, @PageSize, @Where, @Keys OUTPUT
+    SET @Sql = 'SELECT ' + @Fields + ' FROM ' + @Tables + ' WHERE ' + @PrimaryKey + ' IN (' + @Keys + ') ORDER BY ' + @Sort
     EXEC (@Sql)
     SET @Sql = 'SELECT COUNT(1) AS TotalCount FROM ' + @Tables + @Where
     EXEC (@Sql)
     SET @Sql = 'SELECT b.* FROM ' + @Tables1 + ' b WHERE EXISTS (SELECT 1 FROM ' + @Tables + ' a WHERE a.' + @PrimaryKey
-        + ' IN (SELECT PageKey FROM #PageKeys) AND a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo) ORDER BY b.' + @PrimaryKey
+        + ' IN (' + @Keys + ') AND a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo) ORDER BY b.' + @PrimaryKey
     EXEC (@Sql)
-    DROP TABLE #PageKeys
 GO
 
--- Fills the caller's #PageKeys with the @PrimaryKey values of the rows on page @PageIndex (a @PageSize below 1: all rows).
+-- The query of the @PrimaryKey values of the rows on page @PageIndex (a @PageSize below 1: all rows), for the caller to
+-- put in its page query, so that keys and rows are read in one statement.
 CREATE PROCEDURE spPub_PaginationKeys
     @Tables nvarchar(200),
     @PrimaryKey nvarchar(100),
     @Sort nvarchar(200),
     @PageIndex int,
     @PageSize int,
-    @Where nvarchar(4000)
+    @Where nvarchar(4000),
+    @Keys nvarchar(4000) OUTPUT
 AS
-    DECLARE @Sql nvarchar(4000), @First int, @Last int
+    DECLARE @First int, @Last int
     IF @PageIndex < 1 SET @PageIndex = 1
     SET @First = (@PageIndex - 1) * @PageSize
     SET @Last = @PageIndex * @PageSize
@@ -138,8 +136,7 @@ AS
         SET @First = 0
         SET @Last = 2147483647
     END
-    SET @Sql = 'INSERT INTO #PageKeys (PageKey) SELECT ' + @PrimaryKey + ' FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @Sort
+    SET @Keys = 'SELECT ' + @PrimaryKey + ' FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @Sort
         + ') AS PageRowNo, ' + @PrimaryKey + ' FROM ' + @Tables + @Where + ') p WHERE PageRowNo > ' + CAST(@First AS varchar(10))
         + ' AND PageRowNo <= ' + CAST(@Last AS varchar(10))
-    EXEC (@Sql)
 GO
