@@ -6,8 +6,8 @@
 // what it cannot run is answered with the error SQL Server gives for it.
 // Start: mono SqlServer.exe <port> <database file> [<schema folder>]
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -33,14 +33,13 @@ namespace SqlServerStandIn
             SqlFunctions.Register();
             try
             {
-                CreateDatabase(dbFile, schemaDir);
+                CreateDatabase(dbFile, schemaDir, ProcedureCatalog.Load(schemaDir));
             }
             catch (SqlError e)
             {
                 Console.Error.WriteLine("schema failed: " + e.Message);
                 return 1;
             }
-            ProcedureCatalog.Load(schemaDir);
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("SQL Server stand-in on 127.0.0.1:{0}, database {1}", port, dbFile);
@@ -67,9 +66,9 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// 数据库文件不存在或没有表时，按文件名顺序执行 db/*.sql（以 GO 行分批）
+        /// 数据库文件不存在或没有表时，执行 db/*.sql 中过程以外的批（ProcedureCatalog.Load 按文件名顺序读出）
         /// </summary>
-        private static void CreateDatabase(string dbFile, string schemaDir)
+        private static void CreateDatabase(string dbFile, string schemaDir, List<KeyValuePair<string, List<SqlRewriter.Tok>>> schema)
         {
             using (SqlEngine engine = new SqlEngine(dbFile))
             {
@@ -78,20 +77,15 @@ namespace SqlServerStandIn
                 {
                     return;
                 }
-                foreach (string file in Directory.GetFiles(schemaDir, "*.sql").OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal))
+                foreach (KeyValuePair<string, List<SqlRewriter.Tok>> batch in schema)
                 {
-                    string[] batches = System.Text.RegularExpressions.Regex.Split(File.ReadAllText(file),
-                        @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    foreach (string batch in batches.Where(b => b.Trim().Length > 0))
+                    try
                     {
-                        try
-                        {
-                            engine.Execute(batch, null);
-                        }
-                        catch (SqlError e)
-                        {
-                            throw new SqlError(e.Number, Path.GetFileName(file) + ": " + e.Message);
-                        }
+                        engine.Execute(batch.Value, null);
+                    }
+                    catch (SqlError e)
+                    {
+                        throw new SqlError(e.Number, batch.Key + ": " + e.Message);
                     }
                 }
                 Console.WriteLine("database created from " + schemaDir);

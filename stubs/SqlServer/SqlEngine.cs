@@ -175,13 +175,26 @@ namespace SqlServerStandIn
         public void Reset()
         {
             Rollback();
-            List<string> temp = new List<string>();
+            DropTempTables(new HashSet<string>());
+        }
+
+        private HashSet<string> TempTables()
+        {
+            HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             using (SqliteCommand cmd = new SqliteCommand("SELECT name FROM sqlite_temp_master WHERE type = 'table'", conn))
             using (SqliteDataReader reader = cmd.ExecuteReader())
             {
-                while (reader.Read()) temp.Add(reader.GetString(0));
+                while (reader.Read()) names.Add(reader.GetString(0));
             }
-            foreach (string name in temp)
+            return names;
+        }
+
+        /// <summary>
+        /// 删除 keep 以外的临时表
+        /// </summary>
+        private void DropTempTables(HashSet<string> keep)
+        {
+            foreach (string name in TempTables().Where(x => !keep.Contains(x)))
             {
                 Run("DROP TABLE temp.\"" + name.Replace("\"", "\"\"") + "\"");
             }
@@ -293,25 +306,30 @@ namespace SqlServerStandIn
             return value;
         }
 
+        private static object[] ReadRow(SqliteDataReader reader)
+        {
+            object[] row = new object[reader.FieldCount];
+            for (int i = 0; i < row.Length; i++)
+            {
+                try
+                {
+                    row[i] = reader.GetValue(i);
+                }
+                catch (FormatException)
+                {
+                    row[i] = reader.GetString(i);
+                }
+            }
+            return row;
+        }
+
         private static void ReadRows(SqliteDataReader reader, StatementResult result)
         {
             int n = reader.FieldCount;
             result.Rows = new List<object[]>();
             while (reader.Read())
             {
-                object[] row = new object[n];
-                for (int i = 0; i < n; i++)
-                {
-                    try
-                    {
-                        row[i] = reader.GetValue(i);
-                    }
-                    catch (FormatException)
-                    {
-                        row[i] = reader.GetString(i);
-                    }
-                }
-                result.Rows.Add(row);
+                result.Rows.Add(ReadRow(reader));
             }
             result.RowCount = result.Rows.Count;
             result.Columns = new List<Column>();

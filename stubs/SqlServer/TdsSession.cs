@@ -321,14 +321,12 @@ namespace SqlServerStandIn
                 if (ProcedureCatalog.Bare(name).Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) && args.Count > 0)
                 {
                     // The statement's parameters are variables of the batch, typed by the declaration.
-                    p = new Procedure { Name = "sp_executesql", Body = SqlRewriter.Parse(Convert.ToString(args[0].Value)),
-                        Params = args.Count > 1 ? ProcedureCatalog.ParseParams(Convert.ToString(args[1].Value)) : new List<ProcParam>() };
+                    p = ProcedureCatalog.ExecuteSql(Convert.ToString(args[0].Value), args.Count > 1 ? Convert.ToString(args[1].Value) : null);
                     passed = args.Skip(2).ToList();
                 }
                 else
                 {
-                    p = ProcedureCatalog.Find(name);
-                    if (p == null) throw new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", name.Replace("[", "").Replace("]", "")), 62);
+                    p = ProcedureCatalog.Get(name);
                 }
                 returnStatus = engine.Call(p, passed.Cast<ProcArg>().ToList(), results);
             });

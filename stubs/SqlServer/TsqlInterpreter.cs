@@ -77,18 +77,39 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// 启动时登记 db/*.sql 中的全部过程（按 GO 行分批）；读不懂的过程记日志后跳过
+        /// 被调用的过程；没有时为 SQL Server 的错误 2812
         /// </summary>
-        public static void Load(string schemaDir)
+        public static Procedure Get(string name)
         {
-            if (schemaDir == null) return;
+            Procedure p = Find(name);
+            if (p == null) throw new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", name.Replace("[", "").Replace("]", "")), 62);
+            return p;
+        }
+
+        /// <summary>
+        /// sp_executesql：语句是过程体，参数声明是参数表
+        /// </summary>
+        public static Procedure ExecuteSql(string statement, string declaration)
+        {
+            return new Procedure { Name = "sp_executesql", Body = SqlRewriter.Parse(statement ?? ""), Params = ParseParams(declaration) };
+        }
+
+        /// <summary>
+        /// 启动时读 db/*.sql（按文件名顺序，以 GO 行分批）：登记其中的过程与函数（读不懂的记日志后跳过），
+        /// 其余的批（建表、设置数据）按文件交回，供建库
+        /// </summary>
+        internal static List<KeyValuePair<string, List<Tok>>> Load(string schemaDir)
+        {
+            List<KeyValuePair<string, List<Tok>>> schema = new List<KeyValuePair<string, List<Tok>>>();
+            if (schemaDir == null) return schema;
             foreach (string file in Directory.GetFiles(schemaDir, "*.sql").OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal))
             {
                 foreach (string batch in Regex.Split(File.ReadAllText(file), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
                 {
+                    List<Tok> t = SqlRewriter.Common(SqlRewriter.Tokenize(batch));
                     try
                     {
-                        TryDefine(batch);
+                        if (t.Count > 0 && !TryDefine(t)) schema.Add(new KeyValuePair<string, List<Tok>>(Path.GetFileName(file), t));
                     }
                     catch (SqlError e)
                     {
@@ -97,14 +118,14 @@ namespace SqlServerStandIn
                 }
             }
             Console.WriteLine("{0} procedures loaded from {1}", procs.Count, schemaDir);
+            return schema;
         }
 
         /// <summary>
         /// CREATE [OR ALTER] / ALTER PROC[EDURE] 或 FUNCTION 批：登记后返回 true；其他批返回 false
         /// </summary>
-        public static bool TryDefine(string batch)
+        internal static bool TryDefine(List<Tok> t)
         {
-            List<Tok> t = SqlRewriter.Common(SqlRewriter.Tokenize(batch));
             int at;
             if (t.Count > 3 && t[0].Is("CREATE") && t[1].Is("OR") && t[2].Is("ALTER")) at = 3;
             else if (t.Count > 2 && (t[0].Is("CREATE") || t[0].Is("ALTER"))) at = 1;
@@ -229,8 +250,13 @@ namespace SqlServerStandIn
         /// </summary>
         public List<StatementResult> Execute(string tsql, IDictionary<string, object> parameters, List<StatementResult> results = null)
         {
+            return Execute(SqlRewriter.Common(SqlRewriter.Tokenize(tsql)), parameters, results);
+        }
+
+        internal List<StatementResult> Execute(List<Tok> tokens, IDictionary<string, object> parameters, List<StatementResult> results = null)
+        {
             results = results ?? new List<StatementResult>();
-            if (ProcedureCatalog.TryDefine(tsql)) return results;
+            if (ProcedureCatalog.TryDefine(tokens)) return results;
             Frame frame = new Frame();
             if (parameters != null)
             {
@@ -240,19 +266,26 @@ namespace SqlServerStandIn
                     frame.Values[p.Key] = ToSqlite(p.Value);
                 }
             }
-            List<Node> nodes = SqlRewriter.Parse(tsql);
+            RunBody(SqlRewriter.Parse(tokens), frame, results);
+            return results;
+        }
+
+        /// <summary>
+        /// 一批或一个过程体的语句，到 RETURN 为止（批的第一条语句可以只写过程名）
+        /// </summary>
+        private void RunBody(List<Node> nodes, Frame f, List<StatementResult> results)
+        {
             try
             {
                 for (int i = 0; i < nodes.Count; i++)
                 {
-                    Run(nodes[i], frame, results, i == 0);
+                    Run(nodes[i], f, results, i == 0);
                 }
             }
             catch (Signal s)
             {
                 if (s.Kind != "RETURN") throw new SqlError(135, "Cannot use a " + s.Kind + " statement outside the scope of a WHILE statement.", 1, 15);
             }
-            return results;
         }
 
         /// <summary>
@@ -298,33 +331,18 @@ namespace SqlServerStandIn
             nesting++;
             try
             {
-                foreach (Node n in p.Body) Run(n, f, results, false);
-            }
-            catch (Signal s)
-            {
-                if (s.Kind != "RETURN") throw new SqlError(135, "Cannot use a " + s.Kind + " statement outside the scope of a WHILE statement.", 1, 15);
+                RunBody(p.Body, f, results);
             }
             finally
             {
                 nesting--;
-                foreach (string name in TempTables().Where(x => !temps.Contains(x))) Run("DROP TABLE temp.\"" + name.Replace("\"", "\"\"") + "\"");
+                DropTempTables(temps);
             }
             foreach (KeyValuePair<ProcParam, ProcArg> m in map)
             {
                 if (m.Key.Output && m.Value.Output) m.Value.Value = f.Values[m.Key.Name];
             }
             return f.ReturnValue;
-        }
-
-        private HashSet<string> TempTables()
-        {
-            HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            using (SqliteCommand cmd = new SqliteCommand("SELECT name FROM sqlite_temp_master WHERE type = 'table'", conn))
-            using (SqliteDataReader reader = cmd.ExecuteReader())
-            {
-                while (reader.Read()) names.Add(reader.GetString(0));
-            }
-            return names;
         }
 
         #region 语句
@@ -688,13 +706,12 @@ namespace SqlServerStandIn
             if (ProcedureCatalog.Bare(name).Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
             {
                 if (args.Count == 0) throw new SqlError(201, "Procedure or function 'sp_executesql' expects parameter '@statement', which was not supplied.");
-                p = new Procedure { Name = "sp_executesql", Body = SqlRewriter.Parse(Text(args[0].Value)), Params = args.Count > 1 ? ProcedureCatalog.ParseParams(Text(args[1].Value)) : new List<ProcParam>() };
+                p = ProcedureCatalog.ExecuteSql(Text(args[0].Value), args.Count > 1 ? Text(args[1].Value) : null);
                 args = args.Skip(2).ToList();
             }
             else
             {
-                p = ProcedureCatalog.Find(name);
-                if (p == null) throw new SqlError(2812, string.Format("Could not find stored procedure '{0}'.", name.Replace("[", "").Replace("]", "")), 62);
+                p = ProcedureCatalog.Get(name);
             }
             int rc = Call(p, args, results);
             foreach (ProcArg a in args.Where(x => x.Target != null)) Assign(f, a.Target, a.Value);
@@ -783,16 +800,7 @@ namespace SqlServerStandIn
                     foreach (KeyValuePair<string, object> p in values) cmd.Parameters.Add(new SqliteParameter(p.Key, ToSqlite(p.Value)));
                     using (SqliteDataReader reader = cmd.ExecuteReader())
                     {
-                        while (reader.Read())
-                        {
-                            object[] row = new object[reader.FieldCount];
-                            for (int i = 0; i < row.Length; i++)
-                            {
-                                try { row[i] = reader.GetValue(i); }
-                                catch (FormatException) { row[i] = reader.GetString(i); }
-                            }
-                            rows.Add(row);
-                        }
+                        while (reader.Read()) rows.Add(ReadRow(reader));
                     }
                 }
             }
