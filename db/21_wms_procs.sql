@@ -513,16 +513,17 @@ DROP TABLE #Sow
 SET @RetVal = 1
 GO
 
--- Sowing of a checked box (Lgc_WMS_URRFID.FinishSowing): @SowSql fills #MaterialSowing
+-- Sowing of a checked box (Lgc_WMS_URRFID.FinishSowing): @SowSql fills #MaterialSowing; @IntoStock 1 (spWMS_UpdateSowingInfo2)
+-- moves the sown goods into the position's stock
 CREATE PROCEDURE spWMS_UpdateSowingInfo
     @CompanyID nvarchar(50), @StockID nvarchar(50), @PersonnelID nvarchar(50) = '', @Operator nvarchar(50) = '', @FormLang nvarchar(10) = 'CN',
-    @SowSql nvarchar(max), @RetVal int = 1 OUTPUT
+    @SowSql nvarchar(max), @RetVal int = 1 OUTPUT, @IntoStock int = 0
 AS
 CREATE TABLE #MaterialSowing (CompanyID nvarchar(50), BillNo nvarchar(50), OperType nvarchar(10), Sequence nvarchar(10), OldStorerID nvarchar(50),
     ExpSowingStorerID nvarchar(50), SowingStorerID nvarchar(50), MaterialID nvarchar(50), MaterialCode nvarchar(50), MaterialShortName nvarchar(100),
     UnitID nvarchar(20), SizeID nvarchar(50), SizeName nvarchar(50), BarCode nvarchar(50), BoxID nvarchar(50), BoxSequence nvarchar(10), Qty decimal(18,2))
 EXEC (@SowSql)
-EXEC spWMS_SowRows @CompanyID, @StockID, 0, @RetVal OUTPUT
+EXEC spWMS_SowRows @CompanyID, @StockID, @IntoStock, @RetVal OUTPUT
 GO
 
 -- The same for waves that sow into location stock (CheckType 4, 5): the goods move into the position's stock
@@ -530,11 +531,7 @@ CREATE PROCEDURE spWMS_UpdateSowingInfo2
     @CompanyID nvarchar(50), @StockID nvarchar(50), @PersonnelID nvarchar(50) = '', @Operator nvarchar(50) = '', @FormLang nvarchar(10) = 'CN',
     @SowSql nvarchar(max), @RetVal int = 1 OUTPUT
 AS
-CREATE TABLE #MaterialSowing (CompanyID nvarchar(50), BillNo nvarchar(50), OperType nvarchar(10), Sequence nvarchar(10), OldStorerID nvarchar(50),
-    ExpSowingStorerID nvarchar(50), SowingStorerID nvarchar(50), MaterialID nvarchar(50), MaterialCode nvarchar(50), MaterialShortName nvarchar(100),
-    UnitID nvarchar(20), SizeID nvarchar(50), SizeName nvarchar(50), BarCode nvarchar(50), BoxID nvarchar(50), BoxSequence nvarchar(10), Qty decimal(18,2))
-EXEC (@SowSql)
-EXEC spWMS_SowRows @CompanyID, @StockID, 1, @RetVal OUTPUT
+EXEC spWMS_UpdateSowingInfo @CompanyID, @StockID, @PersonnelID, @Operator, @FormLang, @SowSql, @RetVal OUTPUT, 1
 GO
 
 -- Packing of a checked box from the rows of #MaterialTable (made by the caller), BoxType 3. What each

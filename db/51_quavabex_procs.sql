@@ -147,14 +147,7 @@ CREATE PROCEDURE spQUAVABEX_GetMatSizeInfo
     @QuerySys int = 0
 AS
     DECLARE @First int, @Last int, @Total int
-    IF @PageIndex < 1 SET @PageIndex = 1
-    SET @First = (@PageIndex - 1) * @PageSize
-    SET @Last = @PageIndex * @PageSize
-    IF @PageSize < 1
-    BEGIN
-        SET @First = 0
-        SET @Last = 2147483647
-    END
+    EXEC spPub_PageRange @PageIndex, @PageSize, @First OUTPUT, @Last OUTPUT
     SELECT m.MaterialID, m.MaterialCode, m.MaterialShortName, m.CardID, p.RetailPrice, m.ModifyDTM
     INTO   #Mat
     FROM   SD_Mat_Material m
@@ -201,14 +194,7 @@ CREATE PROCEDURE spQUAVABEX_GetBillSizeInfo
     @QuerySys int = 0
 AS
     DECLARE @First int, @Last int, @Total int
-    IF @PageIndex < 1 SET @PageIndex = 1
-    SET @First = (@PageIndex - 1) * @PageSize
-    SET @Last = @PageIndex * @PageSize
-    IF @PageSize < 1
-    BEGIN
-        SET @First = 0
-        SET @Last = 2147483647
-    END
+    EXEC spPub_PageRange @PageIndex, @PageSize, @First OUTPUT, @Last OUTPUT
     SELECT ROW_NUMBER() OVER (ORDER BY a.BillNo) AS RowNum, a.CompanyID, a.BillNo, a.BillTypeID, a.ManualBillNo, a.OutDate,
            a.OutStockID, a.InStockID, a.OutBillStatus, a.InBillStatus, a.OutQty, ISNULL(a.ModifyDTM, a.OutDate) AS ModifyDTM
     INTO   #Bill

@@ -67,6 +67,7 @@ GO
 
 -- One page of @Tables (rows @PageIndex, 1-based, of @PageSize by @Sort, filtered by the WHERE text @Filter):
 -- T0 the page (@Fields), T1 the count of all filtered rows. @PrimaryKey identifies a row (RowNum).
+-- With @Tables1 (spPub_Pagination3), T2: the rows of @Tables1 (by CompanyID and BillNo) of the bills on the page.
 CREATE PROCEDURE spPub_Pagination2
     @Tables nvarchar(200),
     @PrimaryKey nvarchar(100) = 'RowNum',
@@ -75,7 +76,8 @@ CREATE PROCEDURE spPub_Pagination2
     @PageSize int = 20,
     @Fields nvarchar(1000) = '*',
     @Filter nvarchar(4000) = '',
-    @Group nvarchar(200) = ''
+    @Group nvarchar(200) = '',
+    @Tables1 nvarchar(200) = ''
 AS
     DECLARE @Where nvarchar(4000), @Sql nvarchar(4000), @Keys nvarchar(4000)
     SET @Where = ''
@@ -87,9 +89,13 @@ AS
     EXEC (@Sql)
     SET @Sql = 'SELECT COUNT(1) AS TotalCount FROM ' + @Tables + @Where
     EXEC (@Sql)
+    IF ISNULL(@Tables1, '') = '' RETURN
+    SET @Sql = 'SELECT b.* FROM ' + @Tables1 + ' b WHERE EXISTS (SELECT 1 FROM ' + @Tables + ' a WHERE a.' + @PrimaryKey
+        + ' IN (' + @Keys + ') AND a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo) ORDER BY b.' + @PrimaryKey
+    EXEC (@Sql)
 GO
 
--- As spPub_Pagination2, plus T2: the rows of @Tables1 (by CompanyID and BillNo) of the bills on the page.
+-- spPub_Pagination2 with the rows of @Tables1 of the bills on the page as T2.
 CREATE PROCEDURE spPub_Pagination3
     @Tables nvarchar(200),
     @Tables1 nvarchar(200),
@@ -101,19 +107,7 @@ CREATE PROCEDURE spPub_Pagination3
     @Filter nvarchar(4000) = '',
     @Group nvarchar(200) = ''
 AS
-    DECLARE @Where nvarchar(4000), @Sql nvarchar(4000), @Keys nvarchar(4000)
-    SET @Where = ''
-    IF ISNULL(@Filter, '') <> '' SET @Where = ' WHERE ' + @Filter
-    IF ISNULL(@Group, '') <> '' SET @Where = @Where + ' GROUP BY ' + @Group
-    IF ISNULL(@Sort, '') = '' SET @Sort = @PrimaryKey
-    EXEC spPub_PaginationKeys @Tables, @PrimaryKey, @Sort, @PageIndex, @PageSize, @Where, @Keys OUTPUT
-    SET @Sql = 'SELECT ' + @Fields + ' FROM ' + @Tables + ' WHERE ' + @PrimaryKey + ' IN (' + @Keys + ') ORDER BY ' + @Sort
-    EXEC (@Sql)
-    SET @Sql = 'SELECT COUNT(1) AS TotalCount FROM ' + @Tables + @Where
-    EXEC (@Sql)
-    SET @Sql = 'SELECT b.* FROM ' + @Tables1 + ' b WHERE EXISTS (SELECT 1 FROM ' + @Tables + ' a WHERE a.' + @PrimaryKey
-        + ' IN (' + @Keys + ') AND a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo) ORDER BY b.' + @PrimaryKey
-    EXEC (@Sql)
+    EXEC spPub_Pagination2 @Tables, @PrimaryKey, @Sort, @PageIndex, @PageSize, @Fields, @Filter, @Group, @Tables1
 GO
 
 -- The query of the @PrimaryKey values of the rows on page @PageIndex (a @PageSize below 1: all rows), for the caller to
@@ -128,6 +122,19 @@ CREATE PROCEDURE spPub_PaginationKeys
     @Keys nvarchar(4000) OUTPUT
 AS
     DECLARE @First int, @Last int
+    EXEC spPub_PageRange @PageIndex, @PageSize, @First OUTPUT, @Last OUTPUT
+    SET @Keys = 'SELECT ' + @PrimaryKey + ' FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @Sort
+        + ') AS PageRowNo, ' + @PrimaryKey + ' FROM ' + @Tables + @Where + ') p WHERE PageRowNo > ' + CAST(@First AS varchar(10))
+        + ' AND PageRowNo <= ' + CAST(@Last AS varchar(10))
+GO
+
+-- Rows @First + 1 to @Last are page @PageIndex (1-based; below 1: the first) of @PageSize rows; a @PageSize below 1: all rows.
+CREATE PROCEDURE spPub_PageRange
+    @PageIndex int,
+    @PageSize int,
+    @First int OUTPUT,
+    @Last int OUTPUT
+AS
     IF @PageIndex < 1 SET @PageIndex = 1
     SET @First = (@PageIndex - 1) * @PageSize
     SET @Last = @PageIndex * @PageSize
@@ -136,7 +143,4 @@ AS
         SET @First = 0
         SET @Last = 2147483647
     END
-    SET @Keys = 'SELECT ' + @PrimaryKey + ' FROM (SELECT ROW_NUMBER() OVER (ORDER BY ' + @Sort
-        + ') AS PageRowNo, ' + @PrimaryKey + ' FROM ' + @Tables + @Where + ') p WHERE PageRowNo > ' + CAST(@First AS varchar(10))
-        + ' AND PageRowNo <= ' + CAST(@Last AS varchar(10))
 GO
