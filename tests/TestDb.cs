@@ -4,6 +4,9 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using DBACCESS;
 
+// 各测试类把数据载入同一个库: 一次只跑一个测试类
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>

@@ -118,6 +118,7 @@ namespace SqlServerStandIn
             if (TranCount > 0 && !begun)
             {
                 Run("BEGIN IMMEDIATE");
+                Run("SAVEPOINT tran");
                 begun = true;
                 writer = this;
             }
@@ -140,7 +141,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// ROLLBACK：回滚整个事务；其间别的会话借用本事务写入的语句重新执行
+        /// ROLLBACK：回滚整个事务；其间别的会话借用本事务写入的语句在同一写锁下重新执行后提交，
+        /// 别的会话既看不到它们消失，也插不进来
         /// </summary>
         public void Rollback()
         {
@@ -149,24 +151,23 @@ namespace SqlServerStandIn
                 TranCount = 0;
                 if (begun)
                 {
-                    Run("ROLLBACK");
-                    List<KeyValuePair<Statement, IDictionary<string, object>>> again = End();
-                    foreach (KeyValuePair<Statement, IDictionary<string, object>> f in again)
+                    Run("ROLLBACK TO tran");
+                    foreach (KeyValuePair<Statement, IDictionary<string, object>> f in foreign)
                     {
                         try { RunLocal(f.Key, f.Value); }
                         catch (SqlError) { }
                     }
+                    Run("COMMIT");
+                    End();
                 }
             }
         }
 
-        private List<KeyValuePair<Statement, IDictionary<string, object>>> End()
+        private void End()
         {
             begun = false;
             if (writer == this) writer = null;
-            List<KeyValuePair<Statement, IDictionary<string, object>>> list = new List<KeyValuePair<Statement, IDictionary<string, object>>>(foreign);
             foreign.Clear();
-            return list;
         }
 
         /// <summary>
@@ -226,13 +227,14 @@ namespace SqlServerStandIn
         /// SQLite has one writer. A write outside a transaction while another session's transaction is
         /// open (a log row, which SQL Server's row locks let through) runs in that transaction and is run
         /// again if it rolls back; until that transaction ends, sessions without a transaction read there
-        /// too, so that such writes are seen. Statements on temp tables stay on the session's connection.
+        /// too (and so do sessions whose transaction has not written yet), so that such writes are seen.
+        /// Statements on temp tables stay on the session's connection.
         /// </summary>
         private SqlEngine Route(string sql, bool write)
         {
             SqlEngine owner = writer;
-            if (TranCount > 0 || owner == null || owner == this || sql.IndexOf("\"#", StringComparison.Ordinal) >= 0) return this;
-            return write || owner.foreign.Count > 0 ? owner : this;
+            if (begun || owner == null || owner == this || sql.IndexOf("\"#", StringComparison.Ordinal) >= 0) return this;
+            return (write && TranCount == 0) || (!write && owner.foreign.Count > 0) ? owner : this;
         }
 
         private StatementResult RunLocal(Statement stmt, IDictionary<string, object> parameters)
