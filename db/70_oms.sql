@@ -85,14 +85,14 @@ CREATE TABLE SD_Mat_Item (
     ItemName nvarchar(100) NULL
 );
 
--- Styles on show at a meeting: a style (IsStyle 1) or a single material (IsStyle 0, StyleID holds
+-- Styles on show at a meeting: a style (IsStyle '1') or a single material (IsStyle '0', StyleID holds
 -- the MaterialID), with its attributes; Seq orders the lists, a VendCustID keeps the style to that
 -- customer, prices are the ones the order lines take
 CREATE TABLE SD_Web_OrderingMeetingStyle (
     CompanyID nvarchar(50) NOT NULL,
     ExhibitionID nvarchar(50) NOT NULL,
     StyleID nvarchar(50) NOT NULL,
-    IsStyle bit NOT NULL DEFAULT 1,
+    IsStyle char(1) NOT NULL DEFAULT '1',
     StyleCode nvarchar(50) NOT NULL,
     ShortCode nvarchar(50) NULL,
     Seq int NOT NULL DEFAULT 0,
@@ -132,7 +132,7 @@ CREATE TABLE SD_Web_OrderingMeetingStyleColor (
     ExhibitionID nvarchar(50) NOT NULL,
     BatchID nvarchar(50) NOT NULL,
     StyleID nvarchar(50) NOT NULL,
-    IsStyle bit NOT NULL DEFAULT 1,
+    IsStyle char(1) NOT NULL DEFAULT '1',
     ColorID nvarchar(50) NOT NULL,
     IsCancel bit NOT NULL DEFAULT 0,
     PRIMARY KEY (CompanyID, ExhibitionID, BatchID, StyleID, IsStyle, ColorID)
@@ -262,7 +262,7 @@ GO
 CREATE VIEW vwOMS_Bas_Style2 AS
 SELECT a.*, ISNULL((SELECT SUM(d.Qty) FROM SD_Web_OrderDetail d
                     WHERE d.CompanyID = a.CompanyID AND d.ExhibitionID = a.ExhibitionID
-                    AND ((a.IsStyle = 1 AND d.StyleID = a.StyleID) OR (a.IsStyle = 0 AND d.MaterialID = a.StyleID))), 0) AS TotalOrderQty
+                    AND ((a.IsStyle = '1' AND d.StyleID = a.StyleID) OR (a.IsStyle = '0' AND d.MaterialID = a.StyleID))), 0) AS TotalOrderQty
 FROM   vwOMS_Bas_Style a;
 GO
 CREATE VIEW vwOMS_Bas_Style2OrderSeq AS
@@ -285,7 +285,7 @@ SELECT m.CompanyID, m.ExhibitionID, m.BatchID, m.BillNo, m.Operator, m.SourceTyp
 FROM   SD_Web_OrderMaster m
        INNER JOIN SD_Web_OrderDetail d ON d.CompanyID = m.CompanyID AND d.BillNo = m.BillNo
        INNER JOIN vwOMS_Bas_Style s ON s.CompanyID = d.CompanyID AND s.ExhibitionID = d.ExhibitionID
-         AND ((s.IsStyle = 1 AND s.StyleID = d.StyleID) OR (s.IsStyle = 0 AND s.StyleID = d.MaterialID));
+         AND ((s.IsStyle = '1' AND s.StyleID = d.StyleID) OR (s.IsStyle = '0' AND s.StyleID = d.MaterialID));
 GO
 
 -- Favourites of a user at a meeting (a style, or a material with an empty StyleID)

@@ -88,7 +88,7 @@ SET @sql = 'SELECT * FROM (SELECT c.ID AS CollectID, s.StyleID, s.IsStyle, s.Sty
     s.SeriesID, s.SeasonID, s.ItemID, s.RetailPrice, s.BalaPrice, c.ModifyDTM
 FROM SD_Web_MyCollection c
      INNER JOIN vwOMS_Bas_Style s ON s.CompanyID = c.CompanyID AND s.ExhibitionID = c.ExhibitionID
-       AND ((s.IsStyle = 1 AND s.StyleID = c.StyleID) OR (s.IsStyle = 0 AND s.StyleID = c.MaterialID))
+       AND ((s.IsStyle = ''1'' AND s.StyleID = c.StyleID) OR (s.IsStyle = ''0'' AND s.StyleID = c.MaterialID))
 WHERE c.CompanyID = @CompanyID AND c.ExhibitionID = @ExhibitionID AND c.UserID = @UserID AND c.SourceType = @UserType) t
 WHERE 1 = 1 ' + ISNULL(@AndSql, '') + ' ORDER BY CollectID DESC'
 EXEC sp_executesql @sql, N'@CompanyID nvarchar(50), @ExhibitionID nvarchar(50), @UserID nvarchar(50), @UserType nvarchar(50)',
@@ -420,7 +420,7 @@ CREATE PROCEDURE spOMS_Bas_GetStyleList0QtyPatition
 AS
 DECLARE @And nvarchar(4000)
 SET @And = ' AND NOT EXISTS (SELECT 1 FROM SD_Web_OrderDetail d WHERE d.CompanyID = t.CompanyID AND d.BillNo = '''
-    + REPLACE(@BillNo, '''', '''''') + ''' AND ((t.IsStyle = 1 AND d.StyleID = t.StyleID) OR (t.IsStyle = 0 AND d.MaterialID = t.StyleID))) '
+    + REPLACE(@BillNo, '''', '''''') + ''' AND ((t.IsStyle = ''1'' AND d.StyleID = t.StyleID) OR (t.IsStyle = ''0'' AND d.MaterialID = t.StyleID))) '
     + ISNULL(@SqlAnd, '')
 EXEC spOMS_Bas_GetStyleListPatition @CompanyID, @ExhibitionID, @BatchID, @VendCustID, @SortType, @PageIndex, @PageSize, @And
 GO
@@ -454,9 +454,8 @@ ORDER BY ParamType, Code
 DROP TABLE #Styles
 GO
 
--- A style (@IsStyle 1, or True as QueryStyle sends the bit it read) or material of the meeting
--- (LgcStyle.GetStyleDetail): 1 the style with its attributes' names, 2 its colours on show in the batch,
--- 3 its sizes (of its size type; of a material: its own)
+-- A style (@IsStyle 1) or material of the meeting (LgcStyle.GetStyleDetail): 1 the style with its
+-- attributes' names, 2 its colours on show in the batch, 3 its sizes (of its size type; of a material: its own)
 CREATE PROCEDURE spOMS_Bas_GetStyleDetail
     @CompanyID nvarchar(50),
     @ExhibitionID nvarchar(50),
@@ -465,7 +464,6 @@ CREATE PROCEDURE spOMS_Bas_GetStyleDetail
     @IsStyle nvarchar(50) = '1'
 AS
 DECLARE @SizeTypeID nvarchar(50)
-SET @IsStyle = CASE WHEN @IsStyle IN ('1', 'True') THEN '1' ELSE '0' END
 SELECT s.StyleID, s.IsStyle, s.StyleCode, s.ShortCode, s.CardID, a.CardName, s.KindID, k.KindName, s.SeriesID, e.SeriesName,
        s.SeasonID, q.SeasonName, s.ItemID, i.ItemName, s.SizeTypeID, s.RetailPrice, s.BalaPrice, s.ProSaleDate
 FROM   vwOMS_Bas_Style s
@@ -484,7 +482,7 @@ ORDER BY m.ColorCode
 IF @IsStyle = '1'
 BEGIN
     SELECT @SizeTypeID = SizeTypeID FROM vwOMS_Bas_Style
-    WHERE  CompanyID = @CompanyID AND ExhibitionID = @ExhibitionID AND StyleID = @StyleID AND IsStyle = 1
+    WHERE  CompanyID = @CompanyID AND ExhibitionID = @ExhibitionID AND StyleID = @StyleID AND IsStyle = '1'
     SELECT z.SizeID, z.SizeCode, z.SizeName
     FROM   SD_Mat_SizeTypeDetail t INNER JOIN SD_Mat_Size z ON z.SizeID = t.SizeID
     WHERE  t.SizeTypeID = @SizeTypeID

@@ -281,6 +281,8 @@ namespace Tests
             // {UserID, SourceType, VendCustID, SearchKey}
             Assert.Equal("OST3", (string)Label("GetTablesByLabel", Session, "Style_QueryStyle", "OCU2", "1", "OCU2", "ST3")["list0"][1][0]);
             Assert.Equal(JTokenType.Null, Label("GetTablesByLabel", Session, "Style_QueryStyle", "OCU1", "1", "OCU1", "ST3")["list0"].Type);
+            // An open style comes with the customer's size ratio
+            Assert.Equal(new[] { "OSZL|2", "OSZM|1" }, Rows(Label("GetTablesByLabel", Session, "Style_QueryStyle", "OCU1", "1", "OCU1", "ST1")["list3"]));
         }
 
         [Fact]

@@ -24,19 +24,19 @@ INSERT INTO SD_Mat_Model (ModelID, ModelCode, ModelName) VALUES ('OM1', 'M1', N'
 INSERT INTO SD_Mat_Season (SeasonID, SeasonCode, SeasonName) VALUES ('OQ1', 'Q1', N'春')
 INSERT INTO SD_Mat_Item (ItemID, ItemCode, ItemName) VALUES ('OI1', 'I1', N'上衣')
 INSERT INTO SD_Web_OrderingMeetingStyle (CompanyID, ExhibitionID, StyleID, IsStyle, StyleCode, CardID, ClothesVersionID, SexID, KindID, SeriesID, ModelID, SeasonID, ItemID, SizeTypeID, Seq, VendCustID, RetailPrice, BalaPrice, ProSaleDate) VALUES
-    ('O1', 'OE1', 'OST1', 1, 'ST1', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 1, NULL, 99, 80, '2027-03-01 00:00:00'),
-    ('O1', 'OE1', 'OST2', 1, 'ST2', 'OC1', 'OV1', 'OX1', 'OK2', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 2, NULL, 199, 150, '2027-03-01 00:00:00'),
-    ('O1', 'OE1', 'OMT1', 0, 'MT1', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', NULL, 3, NULL, 59, 50, '2027-03-01 00:00:00'),
-    ('O1', 'OE1', 'OST3', 1, 'ST3', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 0, 'OCU2', 99, 80, '2027-03-01 00:00:00'),
-    ('O1', 'OE0', 'OST9', 1, 'ST9', 'OC1', 'OV1', 'OX1', 'OK9', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 1, NULL, 99, 80, '2000-09-01 00:00:00'),
-    ('O1', 'OE2', 'OST1', 1, 'ST1', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 1, NULL, 99, 80, '2027-09-01 00:00:00'),
-    ('O1', 'OE2', 'OST2', 1, 'ST2', 'OC1', 'OV1', 'OX1', 'OK2', 'OS1', 'OM1', 'OQ2', 'OI1', 'OTS1', 2, NULL, 199, 150, '2027-09-01 00:00:00')
+    ('O1', 'OE1', 'OST1', '1', 'ST1', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 1, NULL, 99, 80, '2027-03-01 00:00:00'),
+    ('O1', 'OE1', 'OST2', '1', 'ST2', 'OC1', 'OV1', 'OX1', 'OK2', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 2, NULL, 199, 150, '2027-03-01 00:00:00'),
+    ('O1', 'OE1', 'OMT1', '0', 'MT1', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', NULL, 3, NULL, 59, 50, '2027-03-01 00:00:00'),
+    ('O1', 'OE1', 'OST3', '1', 'ST3', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 0, 'OCU2', 99, 80, '2027-03-01 00:00:00'),
+    ('O1', 'OE0', 'OST9', '1', 'ST9', 'OC1', 'OV1', 'OX1', 'OK9', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 1, NULL, 99, 80, '2000-09-01 00:00:00'),
+    ('O1', 'OE2', 'OST1', '1', 'ST1', 'OC1', 'OV1', 'OX1', 'OK1', 'OS1', 'OM1', 'OQ1', 'OI1', 'OTS1', 1, NULL, 99, 80, '2027-09-01 00:00:00'),
+    ('O1', 'OE2', 'OST2', '1', 'ST2', 'OC1', 'OV1', 'OX1', 'OK2', 'OS1', 'OM1', 'OQ2', 'OI1', 'OTS1', 2, NULL, 199, 150, '2027-09-01 00:00:00')
 -- Colours on show in batch 1 (OST1's OCR3 taken off; OST3 is kept to customer OCU2), sizes
 INSERT INTO SD_Mat_Color (ColorID, ColorCode, ColorName) VALUES ('OCR1', 'R1', N'黑'), ('OCR2', 'R2', N'白'), ('OCR3', 'R3', N'红')
 INSERT INTO SD_Web_OrderingMeetingStyleColor (CompanyID, ExhibitionID, BatchID, StyleID, IsStyle, ColorID, IsCancel) VALUES
-    ('O1', 'OE1', '1', 'OST1', 1, 'OCR1', 0), ('O1', 'OE1', '1', 'OST1', 1, 'OCR2', 0), ('O1', 'OE1', '1', 'OST1', 1, 'OCR3', 1),
-    ('O1', 'OE1', '1', 'OST2', 1, 'OCR1', 0), ('O1', 'OE1', '1', 'OMT1', 0, 'OCR1', 0), ('O1', 'OE1', '1', 'OST3', 1, 'OCR1', 0),
-    ('O1', 'OE2', '1', 'OST1', 1, 'OCR1', 0), ('O1', 'OE2', '1', 'OST1', 1, 'OCR2', 1), ('O1', 'OE2', '1', 'OST2', 1, 'OCR1', 0)
+    ('O1', 'OE1', '1', 'OST1', '1', 'OCR1', 0), ('O1', 'OE1', '1', 'OST1', '1', 'OCR2', 0), ('O1', 'OE1', '1', 'OST1', '1', 'OCR3', 1),
+    ('O1', 'OE1', '1', 'OST2', '1', 'OCR1', 0), ('O1', 'OE1', '1', 'OMT1', '0', 'OCR1', 0), ('O1', 'OE1', '1', 'OST3', '1', 'OCR1', 0),
+    ('O1', 'OE2', '1', 'OST1', '1', 'OCR1', 0), ('O1', 'OE2', '1', 'OST1', '1', 'OCR2', 1), ('O1', 'OE2', '1', 'OST2', '1', 'OCR1', 0)
 INSERT INTO SD_Mat_Size (SizeID, SizeCode, SizeName) VALUES ('OSZM', 'M', 'M'), ('OSZL', 'L', 'L')
 INSERT INTO SD_Mat_SizeTypeDetail (SizeTypeID, SizeID, Sequence) VALUES ('OTS1', 'OSZM', 1), ('OTS1', 'OSZL', 2)
 INSERT INTO SD_Mat_MaterialSize (MaterialID, SizeID, BarCode) VALUES ('OMT1', 'OSZL', 'O690001')
