@@ -207,6 +207,8 @@ namespace Tests
             Assert.True((bool)result["IsOK"]);
             Assert.Equal(new[] { "1", "3", "240" }, Label("ExcuteByLabel", Session, "Bill_GetUserBillCount", billNo)["MsgList"].Select(t => (string)t));
             Assert.Equal("OCR1|OSZM|1,OCR1|OSZL|2", string.Join(",", Rows(Label("GetTablesByLabel", Session, "Bill_GetStyleSizeQtyWithUser", billNo, "OST1", "1")["list0"]).Reverse()));
+            result = Result("SubmitTableByLabel", Session + "\"label\":\"Bill_Submit\",\"list\":[\"OB99\",\"OST1\",\"1\",\"99\",\"80\",\"99\",\"\"],\"table\":[[\"\",\"\",\"\",\"\",\"\",\"\",\"OSZM\"],[\"OCR1\",\"1\",\"1\",\"1\",\"\",\"\",\"1\"]]");
+            Assert.Equal("False|没有查询到客户订单[OB99] 请尝试重新登录!", result["IsOK"] + "|" + result["Msg"]);
         }
 
         [Fact]

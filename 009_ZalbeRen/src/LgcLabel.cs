@@ -196,7 +196,7 @@ namespace ZalbeRen
             switch (Label)
             {
                 case "Bill_Submit":
-                    LgcBill.AddStyle(CompanyID, ExID, ExBatchID, list[0], list[1], list[2], list[3], list[4], list[5], list[6], table);
+                    model = LgcBill.AddStyle(CompanyID, ExID, ExBatchID, list[0], list[1], list[2], list[3], list[4], list[5], list[6], table);
                     break;
                 default:
                     model.IsOK = false;
