@@ -16,8 +16,9 @@ CREATE TABLE SD_EDI_StockDetail (
     PRIMARY KEY (CompanyID, StockID)
 );
 
--- Delivery orders received (OutBillID given by spEWS_CreateOrder); WmsStatus 0 received, 1 on a pick bill,
--- 2 picking, 4 checked (spEWS_OutBillCheck), >= 5 shipped, -2 cancelled
+-- Delivery orders received (OutBillID given by spEWS_CreateOrder); IsUrgency as the platform sends it (Y/N,
+-- False when left out); WmsStatus 0 received, 1 on a pick bill, 2 picking, 4 checked (spEWS_OutBillCheck),
+-- >= 5 shipped, -2 cancelled
 CREATE TABLE EWS_Out_OrderMaster (
     OutBillID int NOT NULL PRIMARY KEY,
     CompanyID nvarchar(50) NULL,
@@ -37,7 +38,7 @@ CREATE TABLE EWS_Out_OrderMaster (
     LogisticsAreaCode nvarchar(50) NULL,
     ExpressCode nvarchar(50) NULL,
     ShopNick nvarchar(100) NULL,
-    IsUrgency bit NULL,
+    IsUrgency nvarchar(10) NULL,
     BuyerMessage nvarchar(500) NULL,
     WmsStatus int NOT NULL DEFAULT 0,
     IsCancel bit NULL DEFAULT 0,

@@ -38,7 +38,7 @@ namespace Tests
         /// </summary>
         private const string Order = "<deliveryOrder><deliveryOrderCode>E-ORD-9</deliveryOrderCode><orderType>JYCK</orderType>" +
             "<warehouseCode>EWH1</warehouseCode><createTime>2026-12-01 10:00:00</createTime><placeOrderTime>2026-12-01 09:58:00</placeOrderTime>" +
-            "<shopNick>E店</shopNick><totalAmount>198</totalAmount><logisticsCode>SF</logisticsCode>" +
+            "<shopNick>E店</shopNick><isUrgency>Y</isUrgency><totalAmount>198</totalAmount><logisticsCode>SF</logisticsCode>" +
             "<deliveryRequirements><scheduleType>1</scheduleType><deliveryType>PTPS</deliveryType></deliveryRequirements>" +
             "<receiverInfo><name>张三</name><mobile>13800000000</mobile><province>浙江</province><city>杭州</city><detailAddress>文三路1号</detailAddress></receiverInfo>" +
             "</deliveryOrder><orderLines><orderLine><orderLineNo>1</orderLineNo><itemCode>E-M1-SZ1</itemCode><planQty>2</planQty></orderLine></orderLines>";
@@ -83,8 +83,8 @@ namespace Tests
             JToken result = Result("taobao.qimen.deliveryorder.create", Order);
             Assert.Equal("success", (string)result["flag"]);
             Assert.Equal("调用成功！", (string)result["message"]);
-            DataTable order = Query("SELECT OutBillID, CompanyID, StockID, ShopNick, WmsStatus FROM EWS_Out_OrderMaster WHERE OrderBillNo = 'E-ORD-9'");
-            Assert.Equal(new object[] { "E1", "E-OS1", "E店", 0 }, order.Rows[0].ItemArray.Skip(1));
+            DataTable order = Query("SELECT OutBillID, CompanyID, StockID, ShopNick, IsUrgency, WmsStatus FROM EWS_Out_OrderMaster WHERE OrderBillNo = 'E-ORD-9'");
+            Assert.Equal(new object[] { "E1", "E-OS1", "E店", "Y", 0 }, order.Rows[0].ItemArray.Skip(1));
             int id = (int)order.Rows[0][0];
             Assert.Equal(new object[] { "E-M1-SZ1", 2 }, Query("SELECT ItemCode, PlanQty FROM EWS_Out_OrderLine WHERE OutBillID = " + id).Rows[0].ItemArray);
             Assert.Equal("张三", Query("SELECT BuyerName FROM EWS_Out_OrderReceiverInfo WHERE OutBillID = " + id).Rows[0][0]);
@@ -234,7 +234,8 @@ namespace Tests
         [Fact]
         public void ReplenishmentIsPickedFromTheFullestLocationsFirst()
         {
-            // 12 of E-M1 S: 10 from B-01, the rest from B-02; A-01, the location replenished, is no source
+            // 12 of E-M1 S: 10 from B-01, the rest from B-02; A-01, the location replenished, is no source,
+            // nor are EW and PL, which alone hold E-M2 S
             JObject reply = Wms.Unzip(Label("GetTableByLabel", "EWS_GetReplenishDetail", "E1", "E-OS1", "", "E-RP1", "Replenish"));
             Assert.Equal(new[] { "E-RP1,E-R1,B-01,E-M1,EM1,E-SZ1,S,E690011,10", "E-RP1,E-R2,B-02,E-M1,EM1,E-SZ1,S,E690011,2" },
                 Rows(reply["list"]).Select(row => string.Join(",", row)));
