@@ -139,7 +139,8 @@ GO
 
 -- Pick lines of the replenishment bills of #BillList (BillNo, BillTypeID, SowingStorerID): the sizes still to
 -- take down, from the locations of the warehouse holding them (in the sub areas @SubAreaIDList, of the extents
--- @ExtentCodeList when given; never the target location SowingStorerID), the fullest first.
+-- @ExtentCodeList when given; never the target location SowingStorerID, the out location, kind 10, or the
+-- transit PL), the fullest first.
 -- T0: BillNo, StorerID, StorerCode, MaterialID, MaterialCode, SizeID, SizeName, BarCode, Qty
 CREATE PROCEDURE spEWS_ProjectCalcPickDetail
     @CompanyID nvarchar(50),
@@ -163,6 +164,7 @@ AS
          INNER JOIN Wms_Bas_Storer b ON b.CompanyID = s.CompanyID AND b.StorerID = s.StorerID
     WHERE s.CompanyID = @CompanyID AND s.StockID = @StockID AND s.StorerQty > 0 AND b.AllowUsed = 1 AND b.IsFrozen = 0
       AND s.StorerID NOT IN (SELECT ISNULL(SowingStorerID, '') FROM #BillList)
+      AND ISNULL(b.StorerKind, '') <> '10' AND b.StorerCode <> 'PL'
       AND (@Areas = ',,' OR CHARINDEX(',' + b.SubAreaID + ',', @Areas) > 0)
       AND (@Extents = ',,' OR CHARINDEX(',' + b.ExtentCode + ',', @Extents) > 0)
     SELECT @n = COUNT(*) FROM #PickFrom

@@ -28,7 +28,8 @@ INSERT INTO SD_Mat_MaterialSize (MaterialID, SizeID, BarCode) VALUES
 INSERT INTO Wms_Inv_MaterialStorer (CompanyID, StockID, StorerID, MaterialID, SizeID, StorerQty) VALUES
     ('E1', 'E-OS1', 'E-A1', 'E-M1', 'E-SZ1', 5), ('E1', 'E-OS1', 'E-A1', 'E-M1', 'E-SZ2', 1),
     ('E1', 'E-OS1', 'E-R1', 'E-M1', 'E-SZ1', 10), ('E1', 'E-OS1', 'E-R2', 'E-M1', 'E-SZ1', 4),
-    ('E1', 'E-OS1', 'E-A1', 'E-M3', 'E-SZ1', 3), ('E1', 'E-OS1', 'E-EW', 'E-M4', 'E-SZ1', 2), ('E1', 'E-OS1', 'E-R1', 'E-M5', 'E-SZ1', 6)
+    ('E1', 'E-OS1', 'E-A1', 'E-M3', 'E-SZ1', 3), ('E1', 'E-OS1', 'E-EW', 'E-M4', 'E-SZ1', 2), ('E1', 'E-OS1', 'E-R1', 'E-M5', 'E-SZ1', 6),
+    ('E1', 'E-OS1', 'E-EW', 'E-M2', 'E-SZ1', 2), ('E1', 'E-OS1', 'E-PL', 'E-M2', 'E-SZ1', 1)
 -- Orders on the claimed pick bills of wave E-WV2: E-PK2 by order (E-OUT-2, E-OUT-3), E-PK4 in bulk by
 -- wuser (E-OUT-4, E-OUT-5), E-PK5 with the order E-OUT-6 cancelled after its pick, E-PK6 picked (E-OUT-7)
 INSERT INTO EWS_Out_OrderMaster (OutBillID, CompanyID, StockID, OrderBillNo, WarehouseCode, WmsStatus) VALUES
@@ -47,9 +48,10 @@ INSERT INTO EWS_Out_PickBillSize (CompanyID, PickBillNo, orderOutNo, MaterialID,
     ('E1', 'E-PK4', 'E-OUT-4', 'E-M3', 'E-SZ1', 1, 0, 'E-A1'), ('E1', 'E-PK4', 'E-OUT-5', 'E-M3', 'E-SZ1', 1, 0, 'E-A1'),
     ('E1', 'E-PK5', 'E-OUT-6', 'E-M4', 'E-SZ1', 2, 2, 'E-A1'), ('E1', 'E-PK6', 'E-OUT-7', 'E-M1', 'E-SZ2', 1, 2, 'E-A1')
 INSERT INTO EWS_Out_OrderReceiverInfo (OutBillID, BuyerName, Mobile, City, DetailAddress) VALUES (9107, N'李四', '13900000000', N'杭州', N'文二路2号')
--- Replenishment bills: E-RP1 to take down (12 of E-M1 S), E-RP2 claimed and taken down (E-M1 M, E-M2 S), E-RP3 claimed (E-M5 S)
+-- Replenishment bills: E-RP1 to take down (12 of E-M1 S; 3 of E-M2 S, held only by EW and PL), E-RP2 claimed
+-- and taken down (E-M1 M, E-M2 S), E-RP3 claimed (E-M5 S)
 INSERT INTO EWS_Bill_ReplenishMaster (CompanyID, BillNo, StockID, BillDate, SignStatus) VALUES
     ('E1', 'E-RP1', 'E-OS1', '2026-12-01', 0), ('E1', 'E-RP2', 'E-OS1', '2026-12-01', 1), ('E1', 'E-RP3', 'E-OS1', '2026-12-01', 1)
 INSERT INTO EWS_Bill_ReplenishDetail (CompanyID, BillNo, MaterialID, SizeID, Qty, PickQty, UpQty) VALUES
     ('E1', 'E-RP1', 'E-M1', 'E-SZ1', 12, 0, 0), ('E1', 'E-RP2', 'E-M1', 'E-SZ2', 3, 3, 0), ('E1', 'E-RP2', 'E-M2', 'E-SZ1', 2, 2, 0),
-    ('E1', 'E-RP3', 'E-M5', 'E-SZ1', 4, 0, 0)
+    ('E1', 'E-RP3', 'E-M5', 'E-SZ1', 4, 0, 0), ('E1', 'E-RP1', 'E-M2', 'E-SZ1', 3, 0, 0)
