@@ -89,7 +89,7 @@ namespace Tests
             // The rights of the user's roles on the two modules of the card check (spWMS_GetModuleRight)
             JObject result = Call("ExcuteByLabel", "User_GetModuleRight", "F1", "FU1");
             Assert.True((bool)result["IsOK"]);
-            Assert.Equal(new[] { "CardCheck,CardCheckScheme,", "CardCheck," }, result["MsgList"].Values<string>());
+            Assert.Equal(new[] { "CardCheck,CardCheckScheme", "CardCheck" }, result["MsgList"].Values<string>());
         }
 
         [Fact]

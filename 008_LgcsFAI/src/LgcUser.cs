@@ -340,8 +340,8 @@ namespace LgcsFAI
                 rows1Str += row["ModuleCode"] + ",";
             }
 
-            rowsStr.Trim(new char[] { ',' });
-            rows1Str.Trim(new char[] { ',' });
+            rowsStr = rowsStr.Trim(new char[] { ',' });
+            rows1Str = rows1Str.Trim(new char[] { ',' });
             re.MsgList.Add(rowsStr);
             re.MsgList.Add(rows1Str);
 
