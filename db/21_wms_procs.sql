@@ -1,7 +1,8 @@
 -- Stored procedures of api/WMS and api/RFID (BrivoVio and, through LgcWMS, the remote bill service):
--- task queries, receiving, pick and check rules, sowing, packing, pick locations; plus the data
+-- task queries, receiving, pick and check rules, sowing, packing, locations given to checkers; plus the data
 -- interface queries of BrivoVio.LgcComm and the number counter spCRM_GetMaxNum (LgcBase.GetMaxNum).
--- Task types (Wms_PickTaskPerson.TaskType): 0 receive, 1 whole pallet, 2 pick, 3 sow, 4 put away, 5 pack/check, 6 handover.
+-- Task types (Wms_PickTaskPerson.TaskType): 0 receive, 1 whole pallet, 2 pick, 3 sow, 4 put away, 5 pack/check, 6 handover,
+-- 11 location check.
 
 -- Task waves this person has taken and not finished, for the module's task type (Lgc_WMS_Comm.ExecWMS_GetTaskProjectData)
 CREATE PROCEDURE spWMS_GetTaskProjectData
@@ -536,7 +537,7 @@ GO
 
 -- Packing of a checked box from the rows of #MaterialTable (made by the caller), BoxType 3. What each
 -- source bill (@ByCust 1: each customer) packs in all its boxes may not pass what it picked: otherwise
--- @RetVal -1 and T0 with DifQty.
+-- @RetVal -1 and T0 with DifQty. The pick box of the same code (its BoxType 5 lines) counts what is packed in SowBoxQty.
 CREATE PROCEDURE spWMS_PackCheckBox
     @CompanyID nvarchar(50), @StockID nvarchar(50), @BoxCode nvarchar(50), @Operator nvarchar(50), @ByCust int, @RetVal int OUTPUT
 AS
@@ -570,6 +571,10 @@ VALUES (@CompanyID, @BoxID, @BoxCode, @StockID, @BillNo, GETDATE(), '3', GETDATE
 INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, VendCustID, MaterialID, SizeID, BarCode, UnitID, Qty, SowingStorerID)
 SELECT @CompanyID, @BoxID, ROW_NUMBER() OVER (ORDER BY SourceBillNo, MaterialID, SizeID), BillNo, '3', SourceBillNo, SourceBillTypeID, VendCustID, MaterialID, SizeID, BarCode, UnitID, Qty, SowingStorerID
 FROM   #MaterialTable
+UPDATE d SET d.SowBoxQty = ISNULL(d.SowBoxQty, 0) + t.Qty
+FROM   Wms_MaterialBoxDetail d INNER JOIN Wms_MaterialBoxMaster m ON m.CompanyID = d.CompanyID AND m.BoxID = d.BoxID
+       INNER JOIN (SELECT MaterialID, SizeID, SUM(Qty) Qty FROM #MaterialTable GROUP BY MaterialID, SizeID) t ON d.MaterialID = t.MaterialID AND d.SizeID = t.SizeID
+WHERE  d.CompanyID = @CompanyID AND d.WaveBillNo = @BillNo AND d.BoxType = '5' AND m.BoxCode = @BoxCode
 SET @RetVal = 1
 GO
 
@@ -597,15 +602,15 @@ EXEC (@Sql)
 EXEC spWMS_PackCheckBox @CompanyID, @StockID, @BoxCode, @Operator, 1, @RetVal OUTPUT
 GO
 
--- Pick locations of a wave for a person (rows in #pickStorterTable, made by the caller): a location
--- whose lines another person picks is refused (T0 PickedStorer); else the lines are the person's and
--- the person gets a pick task on the wave
+-- Locations of a check wave for a person (rows in #pickStorterTable, made by the caller): a location
+-- another person has is refused (T0 PickedStorer); else the locations (Wms_PickTaskCheckDetail) are the
+-- person's and the person gets a location check task on the wave's source bill
 CREATE PROCEDURE spWMS_AllotPickStorer
     @CompanyID nvarchar(50), @BillNo nvarchar(50), @PersonnelID nvarchar(50)
 AS
 DECLARE @Picked nvarchar(50)
 SELECT TOP 1 @Picked = ISNULL(s.StorerCode, d.StorerID)
-FROM   Wms_PickTaskPickDetail d
+FROM   Wms_PickTaskCheckDetail d
        INNER JOIN #pickStorterTable t ON d.StorerID = t.StorerID
        LEFT JOIN Wms_Bas_Storer s ON d.CompanyID = s.CompanyID AND d.StorerID = s.StorerID
 WHERE  d.CompanyID = @CompanyID AND d.BillNo = @BillNo AND ISNULL(d.PersonnelID, '') NOT IN ('', @PersonnelID)
@@ -614,11 +619,13 @@ BEGIN
     SELECT @Picked PickedStorer
     RETURN
 END
-UPDATE Wms_PickTaskPickDetail SET PersonnelID = @PersonnelID
+UPDATE Wms_PickTaskCheckDetail SET PersonnelID = @PersonnelID
 WHERE  CompanyID = @CompanyID AND BillNo = @BillNo AND StorerID IN (SELECT StorerID FROM #pickStorterTable)
-IF NOT EXISTS (SELECT 1 FROM Wms_PickTaskPerson WHERE CompanyID = @CompanyID AND BillNo = @BillNo AND PersonnelID = @PersonnelID AND TaskType = '2')
+IF NOT EXISTS (SELECT 1 FROM Wms_PickTaskPerson WHERE CompanyID = @CompanyID AND BillNo = @BillNo AND PersonnelID = @PersonnelID AND TaskType = '11')
     INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, InQty, OutQty, TaskStatus, SyncStatus)
-    SELECT @CompanyID, @BillNo, COUNT(1) + 1, '2', '', '', @PersonnelID, 0, 0, '0', '0' FROM Wms_PickTaskPerson WHERE CompanyID = @CompanyID AND BillNo = @BillNo
+    SELECT @CompanyID, @BillNo, COUNT(1) + 1, '11', ISNULL((SELECT MAX(SourceBillNo) FROM Wms_PickTaskCheckDetail WHERE CompanyID = @CompanyID AND BillNo = @BillNo), ''),
+           ISNULL((SELECT MAX(SourceBillTypeID) FROM Wms_PickTaskCheckDetail WHERE CompanyID = @CompanyID AND BillNo = @BillNo), ''), @PersonnelID, 0, 0, '0', '0'
+    FROM   Wms_PickTaskPerson WHERE CompanyID = @CompanyID AND BillNo = @BillNo
 GO
 
 -- Reserves @OccupyCount numbers of the counter @ObjID and gives the first in @MaxNum (LgcBase.GetMaxNum)

@@ -22,13 +22,18 @@ WHERE  a.CompanyID = @CompanyID AND a.BoxCode = @BoxCode AND (@BillNo = '' OR b.
 ORDER BY b.Sequence
 GO
 
--- Waves of the warehouse where the person has a task not yet finished
+-- Waves of the warehouse where the person has a task not yet finished, of the module's task type (as spWMS_GetTaskProjectData)
 CREATE PROCEDURE spWMS_GetTaskProjectBillNo
     @CompanyID nvarchar(50), @BillTypeID nvarchar(50) = '', @PersonnelID nvarchar(50), @StockID nvarchar(50), @FormLang nvarchar(10) = 'CN'
 AS
+DECLARE @TaskType nvarchar(10)
+SET @TaskType = CASE WHEN @BillTypeID LIKE 'WMS_MaterialRec%' THEN '0' WHEN @BillTypeID LIKE 'WMS_MaterialPick%' THEN '2'
+                     WHEN @BillTypeID LIKE 'WMS_MaterialSow%' THEN '3' WHEN @BillTypeID LIKE 'WMS_MaterialPutShelf%' THEN '4'
+                     WHEN @BillTypeID LIKE 'WMS_MaterialBoxUp%' THEN '5' WHEN @BillTypeID LIKE 'WMS_MaterialOutTran%' THEN '6' ELSE '' END
 SELECT DISTINCT a.BillNo, a.BillDate, a.ProjectType
 FROM   Wms_PickTaskMaster a INNER JOIN Wms_PickTaskPerson b ON a.CompanyID = b.CompanyID AND a.BillNo = b.BillNo
 WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID AND b.PersonnelID = @PersonnelID AND ISNULL(b.TaskStatus, '0') <> '2'
+       AND (@TaskType = '' OR b.TaskType = @TaskType)
 ORDER BY a.BillNo
 GO
 
@@ -91,7 +96,7 @@ WHERE  p.CompanyID = @CompanyID AND p.BillNo = @BillNo AND (@SourceBillNo = '' O
 ORDER BY p.Sequence
 GO
 
--- Deletes a received box of the wave and takes its quantity off the receiving lines
+-- Deletes a received box of the wave and takes its quantity off the receiving lines and the person's receiving task
 CREATE PROCEDURE spWMS_DeleteStyleRecDetail
     @CompanyID nvarchar(50), @BillNo nvarchar(50), @BoxCode nvarchar(50), @PersonnelID nvarchar(50) = '', @Operator nvarchar(50) = '', @FormLang nvarchar(10) = 'CN'
 AS
@@ -113,6 +118,8 @@ FROM   Wms_PickTaskReceiptDetail r INNER JOIN (SELECT SourceBillNo, MaterialID, 
        WHERE CompanyID = @CompanyID AND BoxID = @BoxID GROUP BY SourceBillNo, MaterialID, SizeID) b
        ON r.SourceBillNo = b.SourceBillNo AND r.MaterialID = b.MaterialID AND r.SizeID = b.SizeID
 WHERE  r.CompanyID = @CompanyID AND r.BillNo = @BillNo
+UPDATE Wms_PickTaskPerson SET InQty = ISNULL(InQty, 0) - (SELECT SUM(Qty) FROM Wms_MaterialBoxDetail WHERE CompanyID = @CompanyID AND BoxID = @BoxID)
+WHERE  CompanyID = @CompanyID AND BillNo = @BillNo AND PersonnelID = @PersonnelID AND TaskType = '0'
 DELETE FROM Wms_MaterialBoxDetail WHERE CompanyID = @CompanyID AND BoxID = @BoxID
 DELETE FROM Wms_MaterialBoxMaster WHERE CompanyID = @CompanyID AND BoxID = @BoxID
 GO
@@ -198,7 +205,7 @@ FROM   Wms_MaterialBoxDetail b INNER JOIN (SELECT CompanyID, BoxID, BoxSequence,
        FROM #MaterialTable GROUP BY CompanyID, BoxID, BoxSequence) t ON b.CompanyID = t.CompanyID AND b.BoxID = t.BoxID AND b.Sequence = t.BoxSequence
 GO
 
--- Picking group without box: the person takes the wave's lines of the materials and picks the quantities
+-- Picking group without box: the person takes the wave's lines of the materials and picks the quantities out of the lines' locations
 CREATE PROCEDURE spWMS_SavePersGroupInfo
     @FormLang nvarchar(10) = 'CN'
 AS
@@ -214,6 +221,11 @@ UPDATE p SET p.PickQty = ISNULL(p.PickQty, 0) + t.Qty, p.PersonnelID = t.Personn
 FROM   Wms_PickTaskPickDetail p INNER JOIN (SELECT CompanyID, WaveBillNo, SourceBillNo, MaterialID, SizeID, MAX(PersonnelID) AS PersonnelID,
        SUM(CAST(ConfirmQty AS decimal(18,2))) AS Qty FROM #MaterialTable GROUP BY CompanyID, WaveBillNo, SourceBillNo, MaterialID, SizeID) t
        ON p.CompanyID = t.CompanyID AND p.BillNo = t.WaveBillNo AND p.SourceBillNo = t.SourceBillNo AND p.MaterialID = t.MaterialID AND p.SizeID = t.SizeID
+UPDATE a SET a.StorerQty = a.StorerQty - t.Qty
+FROM   Wms_Inv_MaterialStorer a INNER JOIN (SELECT t.CompanyID, t.StockID, p.StorerID, t.MaterialID, t.SizeID, SUM(CAST(t.ConfirmQty AS decimal(18,2))) AS Qty
+       FROM #MaterialTable t INNER JOIN Wms_PickTaskPickDetail p ON p.CompanyID = t.CompanyID AND p.BillNo = t.WaveBillNo AND p.SourceBillNo = t.SourceBillNo
+       AND p.MaterialID = t.MaterialID AND p.SizeID = t.SizeID GROUP BY t.CompanyID, t.StockID, p.StorerID, t.MaterialID, t.SizeID) t
+       ON a.CompanyID = t.CompanyID AND a.StockID = t.StockID AND a.StorerID = t.StorerID AND a.MaterialID = t.MaterialID AND a.SizeID = t.SizeID
 GO
 
 -- Location moves, by OperType: 0 down from StorerID (kept in Wms_MaterialStoreMoveLog), 1 up onto NewStorerID
@@ -338,7 +350,8 @@ WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID AND a.BillNo = @BillNo 
 ORDER BY b.Sequence, c.MaterialCode, d.SizeName
 GO
 
--- Outbound wave of the out bills in #BillList: pick lines (from the location holding most of each size) and out lines
+-- Outbound wave of the out bills in #BillList: pick lines (from the location holding most of each size), out lines and
+-- the bills (Wms_PickTaskContainBillList, Direction 1)
 CREATE PROCEDURE spWMS_CreateWaveBillOut
     @CompanyID nvarchar(50), @StockID nvarchar(50), @PersonnelID nvarchar(50) = '', @Operator nvarchar(50) = '', @FormLang nvarchar(10) = 'CN'
 AS
@@ -364,6 +377,8 @@ FROM   #BillList t INNER JOIN SD_Sal_ShipMaster a ON a.CompanyID = @CompanyID AN
 INSERT INTO Wms_PickTaskOutDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, SowingStorerID, MaterialID, SizeID, Qty, OutQty, OutStatus)
 SELECT CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, SowingStorerID, MaterialID, SizeID, Qty, 0, '0'
 FROM   Wms_PickTaskPickDetail WHERE CompanyID = @CompanyID AND BillNo = @WaveBillNo
+INSERT INTO Wms_PickTaskContainBillList (CompanyID, BillNo, SourceBillNo, SourceBillTypeID, Direction)
+SELECT DISTINCT @CompanyID, @WaveBillNo, BillNo, BillTypeID, 1 FROM #BillList
 UPDATE SD_Sal_ShipMaster SET WmsStatus = 1 WHERE CompanyID = @CompanyID AND BillNo IN (SELECT BillNo FROM #BillList)
 SELECT '1' AS ErrorCode, @WaveBillNo AS ErrorMsg
 GO
@@ -413,7 +428,8 @@ SELECT @CompanyID, @LogID, BoxID, BoxCode, WaveBillNo, SourceBillNo, SourceBillT
 FROM   #LoadCarDetail
 GO
 
--- Line-side stock moved between two locations (#MaterialTable: MaterialID, MaterialCode, SizeID, SizeName, ConfirmQty)
+-- Line-side stock moved between two locations (#MaterialTable: MaterialID, MaterialCode, SizeID, SizeName, ConfirmQty);
+-- a move onto the same location changes nothing
 CREATE PROCEDURE spWMS_Inv_StorerMove2
     @CompanyID nvarchar(50), @StockID nvarchar(50), @StorerID nvarchar(50), @NewStorerID nvarchar(50), @PersonnelID nvarchar(50) = '',
     @Operator nvarchar(50) = '', @FormLang nvarchar(10) = 'CN'
@@ -433,7 +449,7 @@ WHERE  NOT EXISTS (SELECT 1 FROM Wms_Inv_MaterialStorer a WHERE a.CompanyID = @C
 UPDATE a SET a.StorerQty = a.StorerQty + CASE a.StorerID WHEN @NewStorerID THEN t.Qty ELSE -t.Qty END
 FROM   Wms_Inv_MaterialStorer a INNER JOIN (SELECT MaterialID, SizeID, SUM(CAST(ConfirmQty AS decimal(18,2))) AS Qty FROM #MaterialTable
        GROUP BY MaterialID, SizeID) t ON a.MaterialID = t.MaterialID AND a.SizeID = t.SizeID
-WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID AND a.StorerID IN (@StorerID, @NewStorerID)
+WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID AND a.StorerID IN (@StorerID, @NewStorerID) AND @StorerID <> @NewStorerID
 GO
 
 -- Out-bill of the handed-over boxes (#OutBillMaster: the handover, #OutBillDetail: BoxID, BoxCode): the boxes' quantities

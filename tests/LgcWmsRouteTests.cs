@@ -143,7 +143,10 @@ namespace Tests
             Assert.Equal("5", Row(lines["list"], 1, "DifQty")[0]);
 
             row[12] = "5";
+            string stock = "SELECT StorerQty FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'W1' AND StorerID = 'LS1'";
+            double before = Convert.ToDouble(LgcData.Cell(stock));
             Assert.True((bool)Rows("SubmitTableByLabel", "WMS_SavePersGroupInfo", row)["IsOK"]);
+            Assert.Equal(before - 5, Convert.ToDouble(LgcData.Cell(stock)));
             DataTable line = Wms.Query("SELECT PersonnelID, PickQty FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = 'LV-GP1'");
             Assert.Equal("LP1", line.Rows[0]["PersonnelID"]);
             Assert.Equal(5.0, Convert.ToDouble(line.Rows[0]["PickQty"]));
@@ -157,6 +160,7 @@ namespace Tests
 
             Assert.True((bool)reply["IsOK"]);
             Assert.Equal(0.0, Convert.ToDouble(LgcData.Cell("SELECT InQty FROM Wms_PickTaskReceiptDetail WHERE CompanyID = 'W1' AND BillNo = 'LV-IN1'")));
+            Assert.Equal(0.0, Convert.ToDouble(LgcData.Cell("SELECT InQty FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'LV-IN1'")));
             Assert.Empty(Wms.Query("SELECT 1 FROM Wms_MaterialBoxDetail WHERE CompanyID = 'W1' AND BoxID = 'LBR1'").Rows);
             JObject again = Call("ExcuteByLabel", new { label = "WMS_Receipt_DeleteBoxResult", list = new[] { "W1", "LV-IN1", "LR0001", "LP1", "WU1" } });
             Assert.Equal("波次[LV-IN1]没有箱号[LR0001]!", (string)again["Msg"]);
@@ -169,9 +173,9 @@ namespace Tests
             Assert.Equal(new[] { "LBS1", "LBX-S1" }, Row(label["list0"], 1, "BoxID", "BoxCode"));
             Assert.Equal(new[] { "LMAT1", "M", "L690001" }, Row(label["list1"], 1, "MaterialCode", "SizeName", "BarCode"));
 
-            // LP1's task of LV-BX1 is finished.
+            // LP1's only open pick task (the others are receiving, box-up done, checks).
             JToken waves = Table("WMS_GetProjectBill", "W1", "WMS_MaterialPick", "LP1", "WK1")["list"];
-            Assert.Equal(new[] { "LV-CK1", "LV-CK2", "LV-PK1" }, Enumerable.Range(1, waves.Count() - 1).Select(i => Row(waves, i, "BillNo")[0]));
+            Assert.Equal(new[] { "LV-PK1" }, Enumerable.Range(1, waves.Count() - 1).Select(i => Row(waves, i, "BillNo")[0]));
             Assert.Equal("LV-SW1", Row(Table("OUT_GetWaveInfoByBoxCode", "W1", "WK1", "LBX-S1")["list"], 1, "WaveBillNo")[0]);
         }
 
@@ -188,6 +192,7 @@ namespace Tests
             DataTable pick = Wms.Query("SELECT p.StorerID, p.Qty, o.Qty FROM Wms_PickTaskPickDetail p INNER JOIN Wms_PickTaskOutDetail o ON o.CompanyID = p.CompanyID AND o.BillNo = p.BillNo AND o.Sequence = p.Sequence WHERE p.CompanyID = 'W1' AND p.BillNo = '" + wave + "'");
             Assert.Equal("LS1", pick.Rows[0][0]);
             Assert.Equal("1", LgcData.Cell("SELECT WmsStatus FROM SD_Sal_ShipMaster WHERE CompanyID = 'W1' AND BillNo = 'LSH1'").ToString());
+            Assert.Equal("LSH1", Row(Table("Base_PickTaskSourceBill", "1", "20", "BillNo = '" + wave + "'")["list"], 1, "SourceBillNo")[0]);
 
             JObject again = Rows("SubmitTableByLabel", "CreateTask_CreateWaveBillOut", bill);
             Assert.False((bool)again["IsOK"]);
@@ -232,6 +237,11 @@ namespace Tests
 
             JObject refused = Call("GetDataSetByDataSet", new { label = "spWMS_Inv_StorerMove2", list = move, table0 = new[] { new[] { "LM1", "LMAT1", "LZ1", "M", "9" } } });
             Assert.Equal("货品[LMAT1]尺码[M]的储位库存不足!", (string)refused["Msg"]);
+
+            // Onto itself: the stock stays.
+            move[2] = "LS5";
+            Assert.True((bool)Call("GetDataSetByDataSet", new { label = "spWMS_Inv_StorerMove2", list = move, table0 = new[] { new[] { "LM1", "LMAT1", "LZ1", "M", "2" } } })["IsOK"]);
+            Assert.Equal(2.0, Convert.ToDouble(LgcData.Cell("SELECT StorerQty FROM Wms_Inv_MaterialStorer WHERE CompanyID = 'W1' AND StorerID = 'LS5'")));
         }
 
         [Fact]

@@ -42,11 +42,11 @@ namespace Tests
             Assert.Equal("WLOG3", left.Rows[0][0]);
         }
 
-        private static JObject SaveBox(string billNo, string boxCode, string receiptType = "01")
+        private static JObject SaveBox(string billNo, string boxCode, string receiptType = "01", string person = "WP1")
         {
             return (JObject)Wms.Post("RFID/SaveBoxDetail2InBill", new
             {
-                boxDetial = new { CompanyID = "W1", BillNo = billNo, ReceiptType = receiptType, PersonnelID = "WP1", BoxCode = boxCode, InRule = "", ListBoxDetail = new[] { new { Barcode = "W690001", Qty = 1 } } }
+                boxDetial = new { CompanyID = "W1", BillNo = billNo, ReceiptType = receiptType, PersonnelID = person, BoxCode = boxCode, InRule = "", ListBoxDetail = new[] { new { Barcode = "W690001", Qty = 1 } } }
             })["SaveBoxDetail2InBillResult"];
         }
 
@@ -56,6 +56,7 @@ namespace Tests
             JObject refused = (JObject)Wms.Post("RFID/SaveBoxDetail2InBill", new { boxDetial = new { CompanyID = "W1", BillNo = "", ReceiptType = "", PersonnelID = "WP1", BoxCode = "WR0011", InRule = "" } })["SaveBoxDetail2InBillResult"];
             Assert.False((bool)refused["IsOK"]);
             Assert.Equal("必填参数不能为空004", (string)refused["Msg"]);
+            Assert.Equal("任务职员不存在!WPX", (string)SaveBox("DLV-8", "WR0014", "01", "WPX")["Msg"]);
 
             // DLV-8 is the supplier's number of arrival bill WPO8: a wave is made for it and the box received.
             Assert.True((bool)SaveBox("DLV-8", "WR0011")["IsOK"]);

@@ -60,13 +60,15 @@ namespace Tests
             string[] mat = { "W1", "", "WMS_StoreCheckLog", "WK1", "LM1", "LMAT1", "夹克", "PCS", "LZ1", "L690001", "4", "0", "LCK1", "", "LP1", "LS3", "L-03", "LV-CK2", "WU1" };
 
             Assert.True((bool)Call("SubmitTableByLabel", new { label = "StorerCheck_Submit4Mat", list = new[] { mat } })["IsOK"]);
+            // Without material and size: those of the barcode.
             mat[10] = "6";
+            mat[4] = mat[8] = "";
             Assert.True((bool)Call("SubmitTableByLabel", new { label = "StorerCheck_Submit4Mat", list = new[] { mat } })["IsOK"]);
 
-            DataTable log = Wms.Query("SELECT Qty, SourceBillTypeID FROM Wms_MaterialCheckLog WHERE CompanyID = 'W1' AND WaveBillNo = 'LV-CK2' AND StorerID = 'LS3'");
+            DataTable log = Wms.Query("SELECT Qty, SourceBillTypeID, MaterialID, SizeID FROM Wms_MaterialCheckLog WHERE CompanyID = 'W1' AND WaveBillNo = 'LV-CK2' AND StorerID = 'LS3'");
             Assert.Single(log.Rows);
             Assert.Equal(6.0, Convert.ToDouble(log.Rows[0]["Qty"]));
-            Assert.Equal("Inv_Check", log.Rows[0]["SourceBillTypeID"]);
+            Assert.Equal(new object[] { "Inv_Check", "LM1", "LZ1" }, log.Rows[0].ItemArray.Skip(1));
         }
 
         [Fact]

@@ -455,12 +455,25 @@ namespace Tests
         {
             JObject given = Call("SubmitTableByLabel", new { label = "WMS_PickStorerSumbit", list = new[] { new[] { "W1", "WV-PK3", "WP1", "WS1" } } });
             Assert.True((bool)given["IsOK"]);
-            Assert.Equal("WP1", Wms.Query("SELECT PersonnelID FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = 'WV-PK3'").Rows[0][0]);
-            Assert.Single(Wms.Query("SELECT 1 FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-PK3' AND PersonnelID = 'WP1' AND TaskType = '2'").Rows);
+            Assert.Equal(new[] { "WS1", "A-01", "", "0" }, Wms.Unzip(Label("GetTableByLabel", "GetAllotedStorerList", "W1", "WV-PK3", "WP1"))["list"][1].Values<string>());
+            Assert.Single(Wms.Unzip(Label("GetTableByLabel", "GetPickStorerListByBillNo", "W1", "WV-PK3"))["list"]);
+            Assert.Single(Wms.Query("SELECT 1 FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-PK3' AND PersonnelID = 'WP1' AND TaskType = '11' AND SourceBillNo = 'WCK8'").Rows);
 
             JObject taken = Call("SubmitTableByLabel", new { label = "WMS_PickStorerSumbit", list = new[] { new[] { "W1", "WV-PK3", "WP9", "WS1" } } });
             Assert.False((bool)taken["IsOK"]);
             Assert.Equal("储位[A-01]已经被分配过!", (string)taken["Msg"]);
+        }
+
+        [Fact]
+        public void PickAndPackIsFinishedWhenThePickBoxIsPacked()
+        {
+            string[] finish = { "W1", "WV-PP1", "SW-01", "WPP01", "WP1" };
+            Assert.Equal("已完成拣货,尚有箱号没装箱", (string)Label("ExcuteByLabel", "WMS_FinishBoxUp", finish)["Msg"]);
+
+            // The box is saved before the label queues its print order.
+            string[] box = { "W1", "WV-PP1", "SW-01", "WPP01", "S", "1.5", "WMS_MaterialPick", "WSO30", "Sal_Ship", "2", "WK1", "WP1", "WU1", "SW-01", "P1", "0" };
+            Site.PostJson("WMS/SubmitTablesByLabel", Wms.Request(ApiKey, sessionKey, new { label = "WMS_PackPick_MaterialBoxUp", list0 = new[] { box } }).ToString());
+            Assert.Equal("复核完成", (string)Label("ExcuteByLabel", "WMS_FinishBoxUp", finish)["Msg"]);
         }
 
         [Theory]

@@ -151,7 +151,7 @@ FROM Bas_Personnel
 WHERE CompanyID = @CompanyID
       AND PersonnelID = @PersonnelID
 
-IF (isnull(@PersonnelID, '') = '')
+IF (isnull(@PersonnelID2, '') = '')
   BEGIN
     SELECT '任务职员不存在!' + @PersonnelID ErrorMsg
 

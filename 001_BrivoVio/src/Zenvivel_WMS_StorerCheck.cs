@@ -148,8 +148,8 @@ INSERT INTO Wms_MaterialCheckLog
 
                             if (!isNull(Util.GetRow0ByColName(ds, "MaterialID")) && !isNull(Util.GetRow0ByColName(ds, "SizeID")))
                             {
-                                nullMati = Util.GetRow0ByColName(ds, "MaterialID");
-                                nullSizeid = Util.GetRow0ByColName(ds, "SizeID");
+                                nullMati = strArr[4] = Util.GetRow0ByColName(ds, "MaterialID");
+                                nullSizeid = strArr[8] = Util.GetRow0ByColName(ds, "SizeID");
                             }
                             else
                             {

@@ -36,9 +36,11 @@ INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxTy
     ('W1', 'LBS1', 1, 'LV-SW1', '1', 'LSO3', 'Sal_Ship', 'LM1', 'LZ1', 'L690001', 4, 'LS1'),
     ('W1', 'LBR1', 1, 'LV-IN1', '0', 'LPO1', 'Pur_Receipt', 'LM1', 'LZ1', 'L690001', 4, NULL)
 GO
--- Receiving wave LV-IN1: 4 of 10 received in box LR0001
+-- Receiving wave LV-IN1: 4 of 10 received by LP1 in box LR0001
 INSERT INTO Wms_PickTaskReceiptDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, Qty, InQty, ReceiptStatus, CreateType)
     VALUES ('W1', 'LV-IN1', 1, 'LPO1', 'Pur_Receipt', 'LM1', 'LZ1', 10, 4, '1', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, PersonnelID, InQty, TaskStatus) VALUES ('W1', 'LV-IN1', 1, '0', 'LP1', 4, '1')
 GO
 -- Shipping bills LSH1 (for a new wave) and LSH2 (its state synchronised)
 INSERT INTO SD_Sal_ShipMaster (CompanyID, BillNo, BillTypeID, StockID, VendCustID, BillStatus, WmsStatus) VALUES

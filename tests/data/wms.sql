@@ -85,12 +85,15 @@ INSERT INTO SD_Pur_ReceiptMaster (CompanyID, BillNo, BillTypeID, StockID, Choose
 GO
 INSERT INTO SD_Pur_ReceiptSize (CompanyID, BillNo, Sequence, MaterialID, SizeID, Qty) VALUES ('W1', 'WPO7', 1, 'WM1', 'WZ1', 2), ('W1', 'WPO8', 1, 'WM1', 'WZ1', 5)
 GO
--- Picking wave WV-PK2: WSO6 picked, nothing packed; WV-PK3: location WS1 not yet given to a picker
+-- Picking wave WV-PK2: WSO6 picked, nothing packed; location check wave WV-PK3: location WS1 not yet given to anyone
 INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES
-    ('W1', 'WV-PK2', 'WK1', '2', '0', '0', '0', '0'), ('W1', 'WV-PK3', 'WK1', '2', '0', '0', '0', '0')
+    ('W1', 'WV-PK2', 'WK1', '2', '0', '0', '0', '0'), ('W1', 'WV-PK3', 'WK1', '3', '0', '0', '0', '0')
 GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus) VALUES
-    ('W1', 'WV-PK2', 1, 'WSO6', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 3, 3, 0, '0'), ('W1', 'WV-PK3', 1, 'WSO8', 'Sal_Ship', '', 'WS1', 'WM1', 'WZ1', 4, 0, 0, '0')
+    ('W1', 'WV-PK2', 1, 'WSO6', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 3, 3, 0, '0')
+GO
+INSERT INTO Wms_PickTaskCheckDetail (CompanyID, BillNo, Sequence, PersonnelID, SourceBillNo, SourceBillTypeID, StorerID, StorerCode, ConfirmStatus)
+    VALUES ('W1', 'WV-PK3', '00001', '', 'WCK8', 'Inv_Check', 'WS1', 'A-01', 0)
 GO
 -- Wave picked by customer (SowingType 1): WCU1 at SW-01 has goods to pick, WCU2 at A-01 is all picked
 INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-CU1', 'WK1', '2', '0', '0', '0', '1', '1')
@@ -157,4 +160,17 @@ INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBil
 GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-CK2', 1, 'WSO20', 'Sal_Ship', 'WP1', 'WS1', 'WSW2', 'WCU3', 'WM1', 'WZ1', 2, 2, 0, '0')
+GO
+-- Pick-and-pack wave WV-PP1 (CheckType 0): 2 of WSO30 picked into pick box WPP01 for SW-01, not yet packed
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-PP1', 'WK1', '2', '0', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WV-PP1', 1, '5', 'WSO30', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-PP1', 1, 'WSO30', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WM1', 'WZ1', 2, 2, 0, '0')
+GO
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WPB1', 'WPP01', 'WK1', 'WV-PP1')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty, SowingStorerID, SowingQty, SowBoxQty)
+    VALUES ('W1', 'WPB1', 1, 'WV-PP1', '5', 'WSO30', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2, 'WSW1', 2, 0)
 GO
