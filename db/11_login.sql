@@ -44,6 +44,42 @@ CREATE TABLE Bas_Personnel (
     ShopID nvarchar(500) NULL,
     StockID nvarchar(50) NULL,
     ModifyDTM datetime NULL,
+    -- the personnel file of the shop app's cashier lists (007 LgcPosGetData): Is* flags say what the person does
+    PersonnelTypeID nvarchar(50) NULL,
+    DepartMentID nvarchar(50) NULL,
+    PersonnelDuty nvarchar(50) NULL,
+    JobName nvarchar(50) NULL,
+    Sex nvarchar(10) NULL,
+    BirthDate datetime NULL,
+    Telphone nvarchar(50) NULL,
+    Mobilephone nvarchar(50) NULL,
+    Email nvarchar(100) NULL,
+    CardNo nvarchar(50) NULL,
+    ADAccount nvarchar(100) NULL,
+    AllShopName nvarchar(500) NULL,
+    SportCityID nvarchar(50) NULL,
+    IsEmployee bit NOT NULL DEFAULT 0,
+    IsRecipients bit NOT NULL DEFAULT 0,
+    IsBuyer bit NOT NULL DEFAULT 0,
+    IsPicker bit NOT NULL DEFAULT 0,
+    IsStocker bit NOT NULL DEFAULT 0,
+    IsSurveyor bit NOT NULL DEFAULT 0,
+    IsAssistant bit NOT NULL DEFAULT 0,
+    IsSDCashier bit NOT NULL DEFAULT 0,
+    IsEMCashier bit NOT NULL DEFAULT 0,
+    IsEMPerson bit NOT NULL DEFAULT 0,
+    IsPMOperator bit NOT NULL DEFAULT 0,
+    IsCustSrvPerson bit NOT NULL DEFAULT 0,
+    POSLimitNums int NULL,
+    POSLimitTimeRange nvarchar(50) NULL,
+    POSLimitType nvarchar(10) NULL,
+    CheckState nvarchar(10) NULL,
+    Checker nvarchar(50) NULL,
+    CheckDate datetime NULL,
+    LockState nvarchar(10) NULL,
+    SyncState nvarchar(10) NULL,
+    Remark nvarchar(200) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
     PRIMARY KEY (CompanyID, PersonnelID)
 );
 
@@ -52,7 +88,9 @@ CREATE TABLE Bas_Shop (
     CompanyID nvarchar(50) NOT NULL,
     ShopCode nvarchar(50) NOT NULL,
     ShopName nvarchar(100) NOT NULL,
-    StockID nvarchar(50) NULL
+    StockID nvarchar(50) NULL,
+    Lan int NOT NULL DEFAULT 0,
+    AllowUsed bit NOT NULL DEFAULT 1
 );
 
 CREATE TABLE Bas_Stock (
@@ -62,6 +100,9 @@ CREATE TABLE Bas_Stock (
     StockCode nvarchar(50) NOT NULL,
     StockName nvarchar(100) NOT NULL,
     AllowUsed bit NOT NULL DEFAULT 1,
+    -- the shop app (007): IsObject 1 a stock goods ship from, AreaID the region it lies in
+    IsObject bit NOT NULL DEFAULT 1,
+    AreaID nvarchar(50) NULL,
     PRIMARY KEY (StockID, Lan)
 );
 

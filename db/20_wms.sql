@@ -170,6 +170,16 @@ CREATE TABLE SD_Pur_ReceiptMaster (
     Chooser nvarchar(50) NULL,
     BillStatus int NULL,
     WmsStatus nvarchar(10) NULL,
+    -- read by the shop app's receiving list (007 LgcReceipt); BusinessStatus 1: received into stock
+    ManualBillNo nvarchar(99) NULL,
+    BillDate datetime NULL,
+    ReceiptDate datetime NULL,
+    VendCustID nvarchar(50) NULL,
+    Qty int NULL,
+    BusinessStatus nvarchar(10) NULL,
+    Operator nvarchar(50) NULL,
+    Checker nvarchar(50) NULL,
+    CheckDate datetime NULL,
     PRIMARY KEY (CompanyID, BillNo)
 );
 

@@ -25,6 +25,16 @@ CREATE TABLE SD_Inv_BillSignDetail (
     PRIMARY KEY (SignID, BoxCode)
 );
 
+-- 出库箱（签收时按箱号找到出库单）：一箱可装多张出库单
+CREATE TABLE Wms_OutBoxMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    BoxCode nvarchar(50) NOT NULL,
+    OutBillNo nvarchar(50) NOT NULL,
+    OutBillType nvarchar(50) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BoxCode, OutBillNo)
+);
+
 -- 调拨单：BillTypeID Inv_MovOut 为调出单，OutBillStatus 4 为已出库（待调入仓签收）；调入审核后
 -- InBillStatus 4、BillTypeID 变为 Inv_MovIn。SourceBillNo 为来源调拨申请单
 CREATE TABLE SD_Inv_MoveMaster (
@@ -211,6 +221,47 @@ CREATE TABLE SD_Inv_MaterialDetailSize (
     PRIMARY KEY (CompanyID, StockID, MaterialID, SizeID)
 );
 
+-- 装箱单（BillTypeID Inv_PackNo）及其明细：每行一箱（PackBoxNo 箱号，PackBoxNoCode 箱条码）的一个货品尺码，
+-- CargoQty 装箱数量，ReqQty 要求数量；Object* 为明细所属的对象（如门店）
+CREATE TABLE SD_Inv_PackNoMaster (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    BillTypeID nvarchar(50) NOT NULL,
+    BillDate datetime NULL,
+    StockID nvarchar(50) NULL,
+    ReceiptBillNo nvarchar(50) NULL,
+    BillStatus nvarchar(20) NULL,
+    Operator nvarchar(50) NULL,
+    Checker nvarchar(50) NULL,
+    CheckDate datetime NULL,
+    Remark nvarchar(200) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BillNo)
+);
+
+CREATE TABLE SD_Inv_PackNoDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    PackBoxNo nvarchar(50) NULL,
+    PackBoxNoCode nvarchar(50) NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    MaterialCode nvarchar(50) NULL,
+    SizeID nvarchar(50) NOT NULL,
+    ObjectID nvarchar(50) NULL,
+    ObjectCode nvarchar(50) NULL,
+    ObjectName nvarchar(100) NULL,
+    Qty decimal(18,2) NULL,
+    CargoQty decimal(18,2) NULL,
+    ReqQty decimal(18,2) NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourcebtID nvarchar(50) NULL,
+    TypeID nvarchar(50) NULL,
+    Remark nvarchar(200) NULL,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, BillNo, Sequence)
+);
+
 -- 颜色
 CREATE TABLE SD_Mat_Color (
     ColorID nvarchar(50) NOT NULL PRIMARY KEY,
@@ -218,6 +269,9 @@ CREATE TABLE SD_Mat_Color (
     ColorCode nvarchar(50) NULL,
     ColorName nvarchar(50) NULL
 );
+
+-- 尺码（表见 db/25_lgcwms.sql）按语言读取
+ALTER TABLE SD_Mat_Size ADD Lan int NOT NULL DEFAULT 0;
 
 -- 公司的货品价格：AllowUsed 1 为启用
 CREATE TABLE SD_Mat_MaterialParam (
@@ -285,10 +339,41 @@ CREATE TABLE SD_Pur_RejectMaster (
     CompanyID nvarchar(50) NOT NULL,
     BillNo nvarchar(50) NOT NULL,
     BillTypeID nvarchar(50) NOT NULL,
+    ManualBillNo nvarchar(99) NULL,
+    BillDate datetime NULL,
+    RejectDate datetime NULL,
     StockID nvarchar(50) NULL,
+    VendCustID nvarchar(50) NULL,
+    Qty int NULL,
     BillStatus nvarchar(20) NULL,
     BusinessStatus nvarchar(10) NULL,
+    WmsStatus nvarchar(10) NULL,
+    Operator nvarchar(50) NULL,
+    Checker nvarchar(50) NULL,
+    CheckDate datetime NULL,
     PRIMARY KEY (CompanyID, BillNo)
+);
+
+-- 采购退货单货品明细、尺码明细
+CREATE TABLE SD_Pur_RejectDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    MaterialCode nvarchar(50) NULL,
+    MaterialShortName nvarchar(100) NULL,
+    Qty int NULL,
+    PRIMARY KEY (CompanyID, BillNo, Sequence)
+);
+
+CREATE TABLE SD_Pur_RejectSize (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    MaterialID nvarchar(50) NOT NULL,
+    SizeID nvarchar(50) NOT NULL,
+    Qty int NULL,
+    PRIMARY KEY (CompanyID, BillNo, Sequence, SizeID)
 );
 
 -- 发货单（表见 db/26_wms_outtran.sql）：门店程序查询的其余栏位，及货品明细
@@ -337,8 +422,31 @@ CREATE TABLE SD_Sal_ShipDetail (
     MaterialID nvarchar(50) NOT NULL,
     MaterialCode nvarchar(50) NULL,
     MaterialShortName nvarchar(100) NULL,
+    UnitID nvarchar(20) NULL,
     Qty int NULL,
     RetailPrice decimal(18,2) NULL,
+    RetailAmount decimal(18,2) NULL,
+    Price decimal(18,2) NULL,
+    Discount decimal(18,6) NULL,
+    Discount2 decimal(18,6) NULL,
+    BalaPrice decimal(18,2) NULL,
+    BalaAmount decimal(18,2) NULL,
+    BalaQty int NULL,
+    PayAmount decimal(18,2) NULL,
+    TaxRate decimal(18,4) NULL,
+    StockQty int NULL,
+    StockAmount decimal(18,2) NULL,
+    RejectQty int NULL,
+    RejectAmount decimal(18,2) NULL,
+    AccountID nvarchar(50) NULL,
+    PersonnelID nvarchar(50) NULL,
+    BatchNo nvarchar(50) NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourceBillSequence int NULL,
+    SourceOrderType nvarchar(50) NULL,
+    SourceYearNo nvarchar(10) NULL,
+    SourceSeasonID nvarchar(50) NULL,
+    Remark nvarchar(200) NULL,
     PRIMARY KEY (CompanyID, BillNo, Sequence)
 );
 
@@ -553,6 +661,65 @@ CREATE TABLE Bas_Class (
     PRIMARY KEY (CompanyID, ClassProjectID, ClassID)
 );
 
+-- 收款台：门店的收银台，CurCasherID 当前收银员，CurClassID 当前班次
+CREATE TABLE Bas_CheckoutCounter (
+    CompanyID nvarchar(50) NOT NULL,
+    CheckCounterID nvarchar(50) NOT NULL,
+    CheckCounterCode nvarchar(50) NULL,
+    CheckCounterName nvarchar(100) NULL,
+    ShopID nvarchar(50) NULL,
+    SportCityID nvarchar(50) NULL,
+    Address nvarchar(200) NULL,
+    TerminalNum nvarchar(50) NULL,
+    EnabledState nvarchar(10) NULL,
+    OnlineState nvarchar(10) NULL,
+    CurCasherID nvarchar(50) NULL,
+    CurClassID nvarchar(50) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, CheckCounterID)
+);
+
+-- 收银员在门店一个班次的当班号（零售单的 OnDutyNo）
+CREATE TABLE SD_Pos_OnDuty (
+    CompanyID nvarchar(50) NOT NULL,
+    OnDutyNo nvarchar(60) NOT NULL,
+    ShopID nvarchar(50) NOT NULL,
+    ClassID nvarchar(50) NOT NULL,
+    CashierID nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, OnDutyNo)
+);
+
+-- 收款方式：SystemDefID 为类别（2 卡券，3 支付公司），CompanyID 00000000 的行各公司通用
+CREATE TABLE Bas_ReceiptType (
+    ReceiptTypeID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    CompanyID nvarchar(50) NOT NULL,
+    ReceiptTypeCode nvarchar(50) NULL,
+    ReceiptTypeName nvarchar(100) NULL,
+    SystemDefID nvarchar(10) NULL,
+    IsSystem bit NOT NULL DEFAULT 0,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (ReceiptTypeID, Lan)
+);
+
+-- 人员类别、商场（城市）
+CREATE TABLE Bas_PersonnelType (
+    PersonnelTypeID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    PersonnelTypeName nvarchar(100) NULL,
+    PRIMARY KEY (PersonnelTypeID, Lan)
+);
+
+CREATE TABLE EM_Bas_SportCity (
+    SportCityID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    SportCityCode nvarchar(50) NULL,
+    SportCityName nvarchar(100) NULL,
+    PRIMARY KEY (SportCityID, Lan)
+);
+
 -- 网销订单（BillTypeID BC_NetSalOrder；IsHide 1 为隐藏；OperStatus 3 为待发货）及明细
 CREATE TABLE BC_Sal_OrderMaster (
     CompanyID nvarchar(50) NOT NULL,
@@ -599,7 +766,8 @@ SELECT CompanyID, 0 AS Lan, BillNo, Sequence, MaterialID, MaterialCode, Material
 FROM   BC_Sal_OrderDetail;
 GO
 
--- 计量单位、往来单位、核算方式、提货方式、运输方式
+-- 计量单位、往来单位（IsVendor 供应商，IsCustomer 客户；VendProperty 含 4 为快递公司，CustProperty 为客户性质）、
+-- 核算方式、提货方式、运输方式
 CREATE TABLE Bas_Unit (
     UnitID nvarchar(20) NOT NULL,
     Lan int NOT NULL DEFAULT 0,
@@ -614,6 +782,11 @@ CREATE TABLE Bas_InterCompany (
     VendCustCode nvarchar(50) NULL,
     VendCustName nvarchar(200) NULL,
     ShortName nvarchar(100) NULL,
+    IsVendor bit NOT NULL DEFAULT 0,
+    IsCustomer bit NOT NULL DEFAULT 0,
+    VendProperty nvarchar(50) NULL,
+    CustProperty nvarchar(50) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
     PRIMARY KEY (VendCustID, Lan)
 );
 
@@ -636,11 +809,101 @@ CREATE TABLE SD_Bas_ShipType (
     ShipTypeCode nvarchar(50) NULL,
     ShipTypeName nvarchar(100) NULL
 );
+
+-- 结算账户（IsCredit 1 为挂账）、调拨方式、包装（CompanyID 00000000 的行各公司通用）
+CREATE TABLE SD_Bas_Account (
+    AccountID nvarchar(50) NOT NULL PRIMARY KEY,
+    CompanyID nvarchar(50) NULL,
+    AccountName nvarchar(100) NULL,
+    IsCredit bit NOT NULL DEFAULT 0,
+    BookAccountID nvarchar(50) NULL
+);
+
+CREATE TABLE SD_Bas_MoveMode (
+    MoveModeID nvarchar(50) NOT NULL PRIMARY KEY,
+    MoveModeName nvarchar(100) NULL
+);
+
+CREATE TABLE SD_Bas_Package (
+    PackageID nvarchar(50) NOT NULL PRIMARY KEY,
+    CompanyID nvarchar(50) NOT NULL,
+    PackageCode nvarchar(50) NULL,
+    PackageName nvarchar(100) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1
+);
 GO
 
 CREATE VIEW vwBas_Personnel AS
-SELECT CompanyID, PersonnelID, PersonnelCode, PersonnelName, ShopID, StockID
+SELECT CompanyID, Lan, PersonnelID, PersonnelCode, PersonnelName, ShopID, StockID
 FROM   Bas_Personnel;
+GO
+
+-- 人员资料（营业员 IsAssistant 1，ShopID 为所属门店的列表）
+CREATE VIEW vwBas_PersonnelInfo AS
+SELECT CompanyID, Lan, PersonnelID, PersonnelCode, PersonnelName, PersonnelTypeID, DepartMentID, ShopID, StockID, Sex,
+       Mobilephone, IsAssistant, IsSDCashier, AllowUsed
+FROM   Bas_Personnel;
+GO
+
+-- 公司的货品（启用价格的货品）及颜色；vwMaterial 另带货品属性，供盘点方案的货品条件筛选
+CREATE VIEW vwSD_Material AS
+SELECT p.CompanyID, 0 AS Lan, m.MaterialID, m.MaterialCode, m.MaterialShortName, m.ColorID, c.ColorName
+FROM   SD_Mat_MaterialParam p
+       INNER JOIN SD_Mat_Material m ON p.MaterialID = m.MaterialID
+       LEFT JOIN SD_Mat_Color c ON m.ColorID = c.ColorID;
+GO
+
+CREATE VIEW vwMaterial AS
+SELECT p.CompanyID, m.MaterialID, m.MaterialCode, m.MaterialShortName, m.CardID, m.KindID, m.ModelID, m.ColorID, m.UnitID,
+       m.AllowUsed
+FROM   SD_Mat_MaterialParam p INNER JOIN SD_Mat_Material m ON p.MaterialID = m.MaterialID;
+GO
+
+-- 公司的供应商、客户（往来单位）：单位资料之外的栏位（地区、账户、审核等）本库没有，为 NULL
+CREATE VIEW vwSD_VendorManerage AS
+SELECT CompanyID, Lan, VendCustID, VendCustCode, VendCustName, ShortName, VendProperty, IsVendor, IsCustomer, AllowUsed,
+       IsVendor AS ProIsVendor, IsCustomer AS ProIsCustomer, AllowUsed AS ProAllowUsed,
+       NULL AS TempCompanyID, NULL AS ParentID, NULL AS OperationAreaFullParentID, NULL AS OperationAreaID,
+       NULL AS OperationAreaName, NULL AS ForeignName, NULL AS OperationAreaFullName, NULL AS VendorTypeID,
+       NULL AS VendorTypeName, NULL AS VendPropertyValue, NULL AS AreaID, NULL AS AreaFullParentID, NULL AS AreaName,
+       NULL AS AreaFullName, NULL AS InsideCompanyID, NULL AS InsideCompanyName, NULL AS CheckState, NULL AS CheckDate,
+       NULL AS Checker, NULL AS LockState, NULL AS SyncState, NULL AS DealInKind, NULL AS Address, NULL AS LinkMan,
+       NULL AS Zip, NULL AS Telephone, NULL AS Fax, NULL AS Email, NULL AS VendCheckState, NULL AS Http,
+       NULL AS FicPerson, NULL AS License, NULL AS TaxCode, NULL AS RegisterBank, NULL AS MobilePhone,
+       NULL AS InvoiceAddress, NULL AS BankAccount, NULL AS Creator, NULL AS IsCalcPerformance, NULL AS OrganBookID,
+       NULL AS OrganBookName, NULL AS OrganBookCode, NULL AS AccountID, NULL AS AccountName, NULL AS AccountCode,
+       NULL AS CheckItemTypeID, NULL AS CheckItemTypeName, NULL AS InvoiceTypeID, NULL AS InvoiceTypeName,
+       NULL AS InsRate, NULL AS Remark, NULL AS ModifyDTM, NULL AS FullParentID, NULL AS Level, NULL AS IsDetail,
+       NULL AS FullName, NULL AS VendCustType, NULL AS DakID, NULL AS DakName, NULL AS VendChecker,
+       NULL AS VendCheckDate
+FROM   Bas_InterCompany;
+GO
+
+CREATE VIEW vwSD_CustomerManerage AS
+SELECT CompanyID, Lan, VendCustID, VendCustCode, VendCustName, ShortName, CustProperty, IsVendor, IsCustomer, AllowUsed,
+       IsVendor AS ProIsVendor, IsCustomer AS ProIsCustomer, AllowUsed AS ProAllowUsed,
+       NULL AS CompanyName, NULL AS TempCompanyID, NULL AS ForeignName, NULL AS ParentID, NULL AS FullParentID,
+       NULL AS IsDetail, NULL AS Level, NULL AS FullName, NULL AS AreaID, NULL AS AreaName, NULL AS AreaFullName,
+       NULL AS CustPropertyValue, NULL AS LinkMan, NULL AS Zip, NULL AS Telephone, NULL AS Fax, NULL AS Email,
+       NULL AS Http, NULL AS FicPerson, NULL AS License, NULL AS TaxCode, NULL AS RegisterBank, NULL AS BankAccount,
+       NULL AS Remark, NULL AS ModifyDTM, NULL AS ShopCount, NULL AS OperationAreaFullName, NULL AS OperationAreaID,
+       NULL AS OperationAreaName, NULL AS VendCustType, NULL AS OrderPriceMode, NULL AS OrderPriceModeName,
+       NULL AS InsideCompanyID, NULL AS InsideCompanyName, NULL AS PersonnelID, NULL AS PersonnelName,
+       NULL AS SettleTypeID, NULL AS SettleTypeName, NULL AS SalStruID, NULL AS SalStruName, NULL AS InvStruID,
+       NULL AS InvStruName, NULL AS TransportMethodID, NULL AS TransportMethodName, NULL AS CustTypeID,
+       NULL AS CustTypeInfoName, NULL AS CheckState, NULL AS CustStateID, NULL AS CustStateInfoName, NULL AS ChainNo,
+       NULL AS CustomerTypeFullParentID, NULL AS CustomerTypeID, NULL AS CustomerTypeName,
+       NULL AS CustomerTypeParentID, NULL AS LockState, NULL AS SyncState, NULL AS CustLevelID,
+       NULL AS CustLevelInfoName, NULL AS GoodsAddress, NULL AS Flag, NULL AS DealInKind, NULL AS AmtCalcModeID,
+       NULL AS AmtCalcModeName, NULL AS InvoiceDecimal, NULL AS PriceDecimalDigits, NULL AS AmtDecimalDigits,
+       NULL AS Address, NULL AS StartDate, NULL AS SettleMentDate, NULL AS IsBuy, NULL AS IsQuality,
+       NULL AS CustCheckState, NULL AS InvoiceTypeName, NULL AS Creator, NULL AS IsFinance, NULL AS InvoiceTypeID,
+       NULL AS Checker, NULL AS CheckDate, NULL AS DepartMentID, NULL AS DepartMentCode, NULL AS DepartMentName,
+       NULL AS TaxRate, NULL AS BankCode, NULL AS OrganBookID, NULL AS OrganBookName, NULL AS OrganBookCode,
+       NULL AS AccountID, NULL AS AccountName, NULL AS AccountCode, NULL AS CheckItemTypeID, NULL AS CheckItemTypeName,
+       NULL AS CustType, NULL AS CustTypeName, NULL AS IsDisuseCredit, NULL AS GoodsOrder, NULL AS GoodsRatio,
+       NULL AS ThePriceRule
+FROM   Bas_InterCompany;
 GO
 
 -- 可一键入库的来源单据（采购入库单、已出库的调出单），BillStatus 4 为已生效
@@ -653,14 +916,15 @@ FROM   SD_Inv_MoveMaster
 WHERE  BillTypeID = 'Inv_MovOut';
 GO
 
--- 可一键出库的来源单据（调拨申请单、发货单、采购退货单），BillStatus 4 为已生效
+-- 可一键出库的来源单据（调拨申请单、发货单、采购退货单），BillStatus 4 为已生效；发货单、采购退货单的
+-- BusinessStatus 1 为已出库
 CREATE VIEW vwQUAVABEX_OutBill AS
-SELECT CompanyID, BillNo, BillTypeID, BillStatus, OutStockID AS StockID, InStockID
+SELECT CompanyID, BillNo, BillTypeID, BillStatus, OutStockID AS StockID, InStockID, BusinessStatus
 FROM   SD_Inv_MoveReqMaster
 UNION ALL
-SELECT CompanyID, BillNo, BillTypeID, BillStatus, StockID, NULL
+SELECT CompanyID, BillNo, BillTypeID, BillStatus, StockID, NULL, BusinessStatus
 FROM   SD_Sal_ShipMaster
 UNION ALL
-SELECT CompanyID, BillNo, BillTypeID, BillStatus, StockID, NULL
+SELECT CompanyID, BillNo, BillTypeID, BillStatus, StockID, NULL, BusinessStatus
 FROM   SD_Pur_RejectMaster;
 GO

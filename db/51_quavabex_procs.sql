@@ -218,7 +218,8 @@ AS
 GO
 
 -- 一键入库（#Wms_PickTaskReceiptDetail 的入库数量）：已出库的调出单在调入仓入库（单据变为 Inv_MovIn），
--- 采购入库单产生入库单 Inv_TransIn；仓库库存增加。T0 NewBillNo 为成功，否则 Msg 为原因
+-- 采购入库单产生入库单 Inv_TransIn 并记为已入库（BusinessStatus 1，已入库的拒绝）；仓库库存增加。T0 NewBillNo 为成功，
+-- 否则 Msg 为原因
 CREATE PROCEDURE spQUAVABEX_CreateInBill
     @CompanyID nvarchar(50),
     @SourceBillNo nvarchar(50),
@@ -273,6 +274,12 @@ AS
             SELECT N'来源单据[' + @SourceBillNo + N']未生效!' AS Msg
             RETURN
         END
+        IF EXISTS (SELECT 1 FROM SD_Pur_ReceiptMaster WHERE CompanyID = @CompanyID AND BillNo = @SourceBillNo AND BusinessStatus = '1')
+        BEGIN
+            SELECT N'生成失败: 已经产生下游单据!' AS Msg
+            RETURN
+        END
+        UPDATE SD_Pur_ReceiptMaster SET BusinessStatus = '1' WHERE CompanyID = @CompanyID AND BillNo = @SourceBillNo
         SET @Prefix = 'TI' + CONVERT(varchar(6), GETDATE(), 12)
         EXEC spSys_GetMaxBillNoNoLimit @CompanyID, 'SD_Inv_TransMaster', 'BillNo', @Prefix, 1, '0', @BillNo OUTPUT
         INSERT INTO SD_Inv_TransMaster (CompanyID, BillNo, BillTypeID, BillDate, StockID, SourceBillNo, SourcebtID, Qty, BillStatus, Operator)
@@ -284,14 +291,15 @@ AS
 GO
 
 -- 一键出库（#Wms_MaterialBoxDetail 的出库数量）：调拨申请单产生调出单（待审核）；发货单、采购退货单产生已生效的
--- 出库单 Inv_TransOut 并扣减仓库库存。T0 NewBillNo 为成功，否则 Msg 为原因
+-- 出库单 Inv_TransOut 并扣减仓库库存，来源单据记为已出库（BusinessStatus 1，已出库的拒绝）。T0 NewBillNo 为成功，
+-- 否则 Msg 为原因
 CREATE PROCEDURE spQUAVABEX_CreateOutBill
     @CompanyID nvarchar(50),
     @SourceBillNo nvarchar(50),
     @SourceBillTypeID nvarchar(50),
     @Operator nvarchar(50)
 AS
-    DECLARE @BillNo nvarchar(50), @StockID nvarchar(50), @InStockID nvarchar(50), @Qty int, @Prefix nvarchar(20)
+    DECLARE @BillNo nvarchar(50), @StockID nvarchar(50), @InStockID nvarchar(50), @Done nvarchar(10), @Qty int, @Prefix nvarchar(20)
     CREATE TABLE #QLines (MaterialID nvarchar(50), SizeID nvarchar(50), Qty int)
     INSERT INTO #QLines (MaterialID, SizeID, Qty)
     SELECT MaterialID, SizeID, ShipQty FROM #Wms_MaterialBoxDetail WHERE ISNULL(ShipQty, 0) <> 0
@@ -300,7 +308,7 @@ AS
         SELECT N'没有出库数量!' AS Msg
         RETURN
     END
-    SELECT @StockID = StockID, @InStockID = InStockID FROM vwQUAVABEX_OutBill
+    SELECT @StockID = StockID, @InStockID = InStockID, @Done = BusinessStatus FROM vwQUAVABEX_OutBill
     WHERE  CompanyID = @CompanyID AND BillNo = @SourceBillNo AND BillTypeID = @SourceBillTypeID AND BillStatus = '4'
     IF @StockID IS NULL
     BEGIN
@@ -311,6 +319,13 @@ AS
         EXEC spQUAVABEX_CreateMoveOut @CompanyID, @SourceBillNo, @StockID, @InStockID, @Operator, '', @BillNo OUTPUT
     ELSE
     BEGIN
+        IF @Done = '1'
+        BEGIN
+            SELECT N'生成失败: 已经产生下游单据!' AS Msg
+            RETURN
+        END
+        UPDATE SD_Sal_ShipMaster SET BusinessStatus = '1' WHERE CompanyID = @CompanyID AND BillNo = @SourceBillNo AND BillTypeID = @SourceBillTypeID
+        UPDATE SD_Pur_RejectMaster SET BusinessStatus = '1' WHERE CompanyID = @CompanyID AND BillNo = @SourceBillNo AND BillTypeID = @SourceBillTypeID
         SELECT @Qty = SUM(Qty) FROM #QLines
         SET @Prefix = 'TO' + CONVERT(varchar(6), GETDATE(), 12)
         EXEC spSys_GetMaxBillNoNoLimit @CompanyID, 'SD_Inv_TransMaster', 'BillNo', @Prefix, 1, '0', @BillNo OUTPUT

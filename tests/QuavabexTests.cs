@@ -94,6 +94,15 @@ namespace Tests
         }
 
         /// <summary>
+        /// The named columns of a table reply's rows: values comma-separated, rows semicolon-separated.
+        /// </summary>
+        private static string Cells(JToken list, params string[] columns)
+        {
+            var names = list[0].Select(v => (string)v).ToList();
+            return string.Join(";", list.Skip(1).Select(row => string.Join(",", columns.Select(c => (string)row[names.IndexOf(c)]))));
+        }
+
+        /// <summary>
         /// The first row of a query as comma-separated values; null when there is none.
         /// </summary>
         private static string Row(string sql)
@@ -136,6 +145,9 @@ namespace Tests
             // A repeated sign-off answers OK and adds nothing
             Assert.True((bool)Call("ExcuteByLabel", "BillSign_Save", "Q1", "QMO1", "Inv_MovOut", "QSH1", "QST1", "5", "QU1", "QP1", "")["IsOK"]);
             Assert.Equal("1", Row("SELECT COUNT(*) FROM SD_Inv_BillSign WHERE CompanyID = 'Q1' AND BillNo = 'QMO1'"));
+
+            // The code of a box finds the bills that went out in it (CompanyID, box or bill, StockID, Operator)
+            Assert.Equal("0,QMO7,Inv_MovOut", string.Join(",", Call("ExcuteByLabel", "BillSign_MovOut", "Q1", "QBOX1", "QST4", "QU1")["MsgList"]));
         }
 
         [Fact]
@@ -296,6 +308,10 @@ namespace Tests
             Assert.Equal("R1", (string)Call("ExcuteByLabel", "Check_CheckRegionID", "Q1", "QCK1", "R1", "1")["Msg"]);
             Assert.Null((string)Call("ExcuteByLabel", "Check_CheckRegionID", "Q1", "QCK1", "R1", "2")["Msg"]);
             Assert.Equal("必填参数不能为空!", (string)Call("ExcuteByLabel", "Check_CheckRegionID", "Q1", "QCK1", "", "1")["Msg"]);
+
+            // A barcode belongs to the check when its material meets the check plan's condition (brand QCD1)
+            Assert.Equal("QM1,QS1,Q690001", string.Join(",", Unzip(Call("GetTableByLabel", "Check_CheckMatInCheckBill", "Q1", "QCK1", "Q690001"))["list"][1].Take(3)));
+            Assert.Empty(Unzip(Call("GetTableByLabel", "Check_CheckMatInCheckBill", "Q1", "QCK1", "Q690003"))["list"].Skip(1));
         }
 
         [Theory]
@@ -383,12 +399,31 @@ namespace Tests
         }
 
         [Fact]
-        public void ReceivingAPurchaseReceiptMakesAnInBill()
+        public void ReceivingAPurchaseReceiptMakesAnInBillOnce()
         {
-            JObject result = Submit("CreateInBill", new[] { "Q1", "QPR2", "Pur_Receipt", "QU1" }, new[] { "QM3", "QS2", "2" });
+            Assert.Equal("QV2,青禾制衣厂;QV4,青禾快递", Cells(Unzip(Call("GetTableByLabel", "Receipt_GetVendorList", "Q1"))["list"], "VendCustID", "VendCustName"));
+            // Receipts due in: CompanyID, BillNo, VendCustID, StockID, from, to, BusinessStatus (0 not yet in stock)
+            string[] due = { "Q1", "QPR", "QV2", "", "2024-05-01", "2024-05-31", "0" };
+            Assert.Equal("QPR2,二号仓,制衣厂", Cells(Unzip(Call("GetTableByLabel", "Receipt_GetReceiptBill", due))["list"], "BillNo", "StockName", "VendcustName"));
+
+            string[] list = { "Q1", "QPR2", "Pur_Receipt", "QU1" };
+            JObject result = Submit("CreateInBill", list, new[] { "QM3", "QS2", "2" });
             Assert.True((bool)result["IsOK"]);
             Assert.Equal("Inv_TransIn,QST2,QPR2,2", Row("SELECT BillTypeID, StockID, SourceBillNo, Qty FROM SD_Inv_TransMaster WHERE BillNo = '" + result["Msg"] + "'"));
             Assert.Equal("2", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST2' AND SizeID = 'QS2'"));
+            Assert.Empty(Unzip(Call("GetTableByLabel", "Receipt_GetReceiptBill", due))["list"].Skip(1));
+            Assert.Equal("生成失败: 已经产生下游单据!", (string)Submit("CreateInBill", list, new[] { "QM3", "QS2", "2" })["Msg"]);
+        }
+
+        [Fact]
+        public void PurchaseReturnsDueToGoOutAreListedWithTheirLines()
+        {
+            // CompanyID, BillNo, VendCustID, StockID, from, to, "0" = no out bill made from it yet
+            JToken due = Unzip(Call("GetTableByLabel", "TranMaster_GetBillMaster", "Q1", "", "QV2", "", "2024-05-01", "2024-05-31", "0"))["list"];
+            Assert.Equal("QRJ1,总仓,制衣厂,1", Cells(due, "BillNo", "StockName", "VendcustName", "Qty"));
+            JObject tables = Unzip(Call("GetTablesByLabel", "TranMaster_GetBillDetail", "Q1", "QRJ1"));
+            Assert.Equal("QM3,QB300,外套,1,1", Rows(tables["list0"]));
+            Assert.Equal("QM3,1,QS1,Q690004,0,0,QB300,外套,M,M;QM3,1,QS2,Q690005,1,0,QB300,外套,L,L", Rows(tables["list1"]));
         }
 
         [Theory]
@@ -398,13 +433,17 @@ namespace Tests
         public void ShippingABillTakesItsLinesFromStock(string bill, string size, string qty, bool ok, string message)
         {
             // CompanyID, SourceBillNo, SourceBillTypeID, Operator, ManualBillNo; rows: MaterialID, SizeID, quantity
-            JObject result = Submit("CreateOutBill", new[] { "Q1", bill, "Sal_Ship", "QU1", "M9" }, new[] { "QM3", size, qty });
+            Func<JObject> submit = () => Submit("CreateOutBill", new[] { "Q1", bill, "Sal_Ship", "QU1", "M9" }, new[] { "QM3", size, qty });
+            JObject result = submit();
             Assert.Equal(ok, (bool)result["IsOK"]);
             Assert.StartsWith(message, (string)result["Msg"]);
             if (ok)
             {
                 Assert.Equal("Inv_TransOut,QSS1,1,M9", Row("SELECT BillTypeID, SourceBillNo, Qty, ManualBillNo FROM SD_Inv_TransMaster WHERE BillNo = '" + result["Msg"] + "'"));
                 Assert.Equal("2", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST6' AND SizeID = 'QS2'"));
+                // Shipped: out of the bills due to ship, and refused a second time
+                Assert.Empty(Unzip(Call("GetTableByLabel", "SalShip_GetBillMaster", "Q1", "2024-05-01", "2024-05-31", "QSS1", "", "", "QST6", "0"))["list"].Skip(1));
+                Assert.Equal("生成失败: 已经产生下游单据!", (string)submit()["Msg"]);
             }
         }
 
@@ -428,12 +467,16 @@ namespace Tests
         [Fact]
         public void AMoveRequestIsSentAndReceivedInOneGo()
         {
+            // Requests due: CompanyID, from, to, BillNo, BillStatus, InStockID, OutStockID, BusinessStatus, CreateType 2 (effective ones)
+            string[] due = { "Q1", "2024-05-01", "2024-05-31", "QMR1", "", "QST8", "QST9", "0", "2" };
+            Assert.Equal("QMR1,八号店仓,总仓,配送", Cells(Unzip(Call("GetTableByLabel", "MoveReq_GetMoveReqBill", due))["list"], "BillNo", "InStockName", "OutStockName", "MoveModeName"));
             // CompanyID, SourceBillNo, SourceBillTypeID, operator, IsAudit, "0" = audit out and in
             JObject result = Submit("CreateOutInBill4LJ", new[] { "Q1", "QMR1", "Inv_MovReq", "QU1", "1", "0" }, new[] { "QM3", "QS1", "2" });
             Assert.True((bool)result["IsOK"]);
             Assert.Equal("Inv_MovIn,4,4,QMR1", Row("SELECT BillTypeID, OutBillStatus, InBillStatus, SourceBillNo FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = '" + result["Msg"] + "'"));
             Assert.Equal("2", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST8' AND SizeID = 'QS1'"));
             Assert.Equal("6,2", Row("SELECT m.BillStatus, s.OutQty FROM SD_Inv_MoveReqMaster m INNER JOIN SD_Inv_MoveReqSize s ON s.CompanyID = m.CompanyID AND s.BillNo = m.BillNo AND s.SizeID = 'QS1' WHERE m.CompanyID = 'Q1' AND m.BillNo = 'QMR1'"));
+            Assert.Empty(Unzip(Call("GetTableByLabel", "MoveReq_GetMoveReqBill", due))["list"].Skip(1));
         }
 
         [Fact]
@@ -475,6 +518,15 @@ namespace Tests
             Assert.Equal("Q690004,QS1,M,M,白,QM3,QB300,外套", string.Join(",", Unzip(Call("GetTableByLabel", "aa", "Q1", "Q690004", "1", "", "", "QSH1"))["list"][1].Take(8)));
             Assert.Equal("1,张三", string.Join(",", Unzip(Call("GetTableByLabel", "GetVIPInfo", "Q1", "QSH1", "VIP001"))["list"][1].Where((v, i) => i == 0 || i == 3)));
             Assert.Equal("-1", (string)Unzip(Call("GetTableByLabel", "GetVIPInfo", "Q1", "QSH1", "VIP009"))["list"][1][0]);
+            // The company's cashiers, the shop's assistants and counters (with today's date), a cashier's duty in a shift, voucher pay styles
+            Assert.Equal("QP1,王店长", Cells(Unzip(Call("GetTableByLabel", "GetCashierList", "Q1"))["list"], "PersonnelID", "PersonnelName"));
+            Assert.Equal("QP1", Cells(Unzip(Call("GetTableByLabel", "GetAssistantList", "Q1", "QSH1"))["list"], "PersonnelID"));
+            JObject counter = Call("GetTableByLabel", "GetCheckoutCounter", "Q1", "QSH1");
+            Assert.Equal("QCC1,一号店,青禾广场,王店长,早班", Cells(Unzip(counter)["list"], "CheckCounterID", "ShopName", "SportCityName", "CurCasherName", "CurClassName"));
+            Assert.Equal(DateTime.Now.ToString("yyMMdd"), (string)counter["MsgList"][0]);
+            Assert.Equal("QCC1,一号收银台", Rows(Unzip(Call("GetTableByLabel", "GetCheckCounter", "Q1", "QSH1"))["list"]));
+            Assert.Equal("D1", Cells(Unzip(Call("GetTableByLabel", "GetOnDutyNo", "Q1", "QSH1", "C1", "QU1"))["list"], "OnDutyNo"));
+            Assert.Equal("QRT1,购物券", Cells(Unzip(Call("GetTableByLabel", "GetPayStyleList", "Q1", "2"))["list"], "ReceiptTypeID", "ReceiptTypeName"));
 
             string bill = (string)Call("GetTableByLabel", "GetBillNo", "Q1", "QU1")["Msg"];
             Assert.Equal("MP" + DateTime.Now.ToString("yyMMdd") + "qshop0001", bill);
@@ -493,19 +545,23 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("GrabOrder", "2024-05-01", "2024-05-31", "HK", "", "")]
-        [InlineData("GetSurBill", "2024-05-01", "2024-05-31", "HK", "", "", "HKST")]
-        [InlineData("GetBillMsg", "HK", "2024-05-01", "2024-05-31")]
-        public void NetOrdersReadyToShipAreListed(string label, params string[] list)
+        [InlineData("GrabOrder", "HKO1", "2024-05-01", "2024-05-31", "HK", "", "")]
+        [InlineData("GetSurBill", "HKO1", "2024-05-01", "2024-05-31", "HK", "", "", "HKST")]
+        [InlineData("GetBillMsg", "HKO1", "HK", "2024-05-01", "2024-05-31")]
+        [InlineData("GetPostCompany", "QV4", "Q1", "", "")]
+        public void NetOrdersReadyToShipAreListed(string label, string first, params string[] list)
         {
             JObject result = Call("GetTableByLabel", label, list);
             Assert.True((bool)result["IsOK"]);
-            Assert.Equal("HKO1", Rows(Unzip(result)["list"]).Split(',')[0]);
+            Assert.Equal(first, Rows(Unzip(result)["list"]).Split(',')[0]);
         }
 
         [Fact]
         public void TransferBillsAreAuditedOutThenIn()
         {
+            // By the code of a box it went out in: CompanyID, from, to, bill or box, BillStatus, InStockID, OutStockID, BusinessStatus, CreateType
+            JToken bills = Unzip(Call("GetTableByLabel", "MoveOut_GetBillList", "Q1", "2024-04-01", "2024-04-30", "QBOX1", "", "QST4", "", "0", ""))["list"];
+            Assert.Equal("QMO7,四号店仓,总仓,配送", Cells(bills, "BillNo", "InStock", "StockName", "MoveModeName"));
             Assert.True((bool)Call("ExcuteByLabel", "AuditBill", "Q1", "QMO7", "Inv_MovOut", "QU1")["IsOK"]);
             Assert.Equal("4,QU1", Row("SELECT OutBillStatus, OutChecker FROM SD_Inv_MoveMaster WHERE CompanyID = 'Q1' AND BillNo = 'QMO7'"));
             Assert.StartsWith("调拨单[QMO7]已审核!", (string)Call("ExcuteByLabel", "AuditBill", "Q1", "QMO7", "Inv_MovOut", "QU1")["Msg"]);
@@ -518,13 +574,22 @@ namespace Tests
         }
 
         [Fact]
-        public void ShipBillsAreTotalledBeforeTheyAreListed()
+        public void ShipBillsAreListedTotalledAndReadWithTheirLines()
         {
             // CompanyID, from, to, BillNo, BillStatus, VendCustID, StockID, BusinessStatus
             JObject result = Call("GetTableByLabel", "SalShip_GetBillMaster", "Q1", "2024-05-01", "2024-05-31", "QSS2", "", "", "QST6", "0");
-            JToken rows = Unzip(result)["list"];
-            int qty = rows[0].Select(v => (string)v).ToList().IndexOf("Qty");
-            Assert.Equal("QSS2,4", (string)rows[1][1] + "," + (string)rows[1][qty]);
+            Assert.Equal("QSS2,4", Cells(Unzip(result)["list"], "BillNo", "Qty"));
+
+            // A bill's lines with their account and size grid; the accounts, customers and stocks a bill names
+            JObject detail = Unzip(Call("GetTablesByLabel", "SalShip_GetBillDetail", "Q1", "QSS2"));
+            Assert.Equal("QB300,青禾,白,4,现金账户", Cells(detail["list0"], "MaterialCode", "CardName", "ColorName", "Qty", "AccountName"));
+            Assert.Equal("QM3,1,QS1,Q690004,0,4,QB300,外套,M,M;QM3,1,QS2,Q690005,0,0,QB300,外套,L,L", Rows(detail["list1"]));
+            Assert.Equal("QAC1,现金账户", Rows(Unzip(Call("GetTableByLabel", "SalOrder_GetAccountType", "Q1"))["list"]));
+            Assert.Equal("QV1,青禾批发", Cells(Unzip(Call("GetTableByLabel", "SalShip_GetCustomerList", "Q1"))["list"], "VendCustID", "VendCustName"));
+            Assert.Equal("QV1", Cells(Unzip(Call("GetTableByLabel", "spotsSaleGetCustomer", "Q1", "V1", "批发"))["list"], "VendCustID"));
+            string stocks = Rows(Unzip(Call("GetTableByLabel", "SalShip_GetStockList", "Q1"))["list"]);
+            Assert.Contains("QST6,ST6,发货仓", stocks);
+            Assert.DoesNotContain("QST2", stocks);   // goods do not ship from it
         }
 
         [Fact]
@@ -537,8 +602,22 @@ namespace Tests
             Assert.Equal("装箱数量超出来源单数量!", (string)over["Msg"]);
             Assert.Null(Row("SELECT PackageNo FROM SD_Inv_PickUpBoxUp WHERE CompanyID = 'Q1' AND PackageNo = 'P2'"));
 
-            // A box's sizes beside what the bill still asks for
+            // A box's sizes beside what the bill still asks for; the boxes with their package and picker; the packages
             Assert.Equal("QM3,QS1,Q690004,1,1,2,QB300,外套,M,M", Rows(Unzip(Call("GetTableByLabel", "PickUp_GetBoxDetail", "Q1", "QPU2", "P0"))["list"]));
+            Assert.Equal("P0,PK1,纸箱,王店长", Cells(Unzip(Call("GetTableByLabel", "PickUp_GetBoxList", "Q1", "QPU2"))["list"], "PackageNo", "PackageCode", "PackageName", "PersonnelName"));
+            Assert.Equal("QPG1,PK1,纸箱", Rows(Unzip(Call("GetTableByLabel", "Base_GetPackageList", "Q1"))["list"]));
+        }
+
+        [Fact]
+        public void PackingBillsAreQueriedAndABoxIsPrinted()
+        {
+            // CompanyID, from, to, start of the bill number, StockID
+            Assert.Equal("QPK1,总仓", Cells(Unzip(Call("GetTableByLabel", "QueryBoxWork", "Q1", "2024-05-01", "2024-05-31", "QPK", "QST9"))["list"], "BillNo", "StockName"));
+            // The lines of box PB1 (by number or code), each with its barcode's total over the bill
+            Assert.Equal("PB1,Q690004,白,M,2,3;PB1,Q690005,白,L,1,1",
+                Cells(Unzip(Call("GetTableByLabel", "QueryBoxWorkDetail", "Q1", "QPK1", "PB1"))["list"], "PackBoxNo", "BarCode", "ColorName", "SizeName", "Qty", "AllQty"));
+            Assert.Equal("箱号:PB1   数量:3\r;货号:QM3 颜色:白\r数量:3\r;SH1  (一号店)  M/2\r;SH3  (三号店)  L/1\r",
+                Rows(Unzip(Call("GetTableByLabel", "PrintBoxWorkDetail", "Q1", "QPK1", "PBC1"))["list"]));
         }
 
         [Fact]
