@@ -391,7 +391,8 @@ AS
     SELECT @BillNo AS BillNo, 'Inv_MovOut' AS BillTypeID
 GO
 
--- 现货销售（#tm 的条码数量）：从 @StockID 发货给 @VendCustID 的已生效发货单，扣减库存；同一 @AppNo 只产生一张。
+-- 现货销售（#tm 的条码数量）：从 @StockID 发货给 @VendCustID 的已生效、已出库（BusinessStatus 1）发货单，扣减库存；
+-- 同一 @AppNo 只产生一张。
 -- T0 第一格为单号，否则为原因
 CREATE PROCEDURE spQUAVABEX_CreateBillFromQUAVABEX_Spots
     @CompanyID nvarchar(50),
@@ -437,7 +438,7 @@ AS
     INSERT INTO SD_Sal_ShipMaster (CompanyID, BillNo, BillTypeID, StockID, VendCustID, BillDate, BillStatus, ManualBillNo, Operator,
                                    PersonnelID, Qty, RetailAmount, BusinessStatus, SourceBillType, ModifyDTM)
     VALUES (@CompanyID, @BillNo, 'Sal_Ship', @StockID, @VendCustID, GETDATE(), '4', @ManualBillNo, @Operator, @PersonnelID, @Qty,
-            @Amount, '0', 'QUAVABEX', GETDATE())
+            @Amount, '1', 'QUAVABEX', GETDATE())
     EXEC spQUAVABEX_SaveLines @CompanyID, @BillNo, 'SD_Sal_ShipDetail', 'SD_Sal_ShipSize', 'Qty'
     UPDATE SD_Sal_ShipDetail
     SET    RetailPrice = (SELECT p.RetailPrice FROM SD_Mat_MaterialParam p WHERE p.CompanyID = @CompanyID AND p.MaterialID = SD_Sal_ShipDetail.MaterialID)

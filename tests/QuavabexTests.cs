@@ -504,7 +504,7 @@ namespace Tests
             {
                 Assert.Equal(result["Msg"], Submit("SumitSpotsData", list, new[] { "BarCode", "Qty" }, new[] { barcode, "1" })["Msg"]);
                 Assert.Equal("1", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST3' AND SizeID = 'QS1'"));
-                Assert.Equal("Sal_Ship,4,1,399.00", Row("SELECT m.BillTypeID, m.BillStatus, m.Qty, d.RetailPrice FROM SD_Sal_ShipMaster m INNER JOIN SD_Sal_ShipDetail d ON d.CompanyID = m.CompanyID AND d.BillNo = m.BillNo WHERE m.BillNo = '" + result["Msg"] + "'"));
+                Assert.Equal("Sal_Ship,4,1,1,399.00", Row("SELECT m.BillTypeID, m.BillStatus, m.BusinessStatus, m.Qty, d.RetailPrice FROM SD_Sal_ShipMaster m INNER JOIN SD_Sal_ShipDetail d ON d.CompanyID = m.CompanyID AND d.BillNo = m.BillNo WHERE m.BillNo = '" + result["Msg"] + "'"));
             }
         }
 
