@@ -34,13 +34,15 @@ CREATE TABLE Sys_ParameterDetail (
 )
 GO
 
--- 状态说明：StateFixFlag 为状态组，StateType 为状态值，{语言}StateName 为显示名称
+-- 状态说明：StateFixFlag 为状态组，StateType 为状态值（BrivoVio 在 StateId 中读它），{语言}StateName 为显示名称，
+-- AllowUsed 0 的状态不再列出
 CREATE TABLE Sys_State (
-    StateId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    StateId AS (StateType),
     StateFixFlag nvarchar(50) NOT NULL,
     StateType nvarchar(20) NOT NULL,
     CNStateName nvarchar(100) NULL,
     ENStateName nvarchar(100) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
     CONSTRAINT UQ_Sys_State UNIQUE (StateFixFlag, StateType)
 )
 GO

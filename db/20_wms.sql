@@ -38,7 +38,8 @@ CREATE TABLE Wms_PickTaskReceiptDetail (
     PRIMARY KEY (CompanyID, BillNo, Sequence)
 );
 
--- Picking lines of a wave (PickQty picked, SowingQty sown); OutStatus '0' until shipped
+-- Picking lines of a wave (ExpStorerID/ExpStorerCode the location to pick from, PickQty picked, SowingQty sown);
+-- OutStatus '0' until shipped
 CREATE TABLE Wms_PickTaskPickDetail (
     CompanyID nvarchar(50) NOT NULL,
     BillNo nvarchar(50) NOT NULL,
@@ -49,7 +50,10 @@ CREATE TABLE Wms_PickTaskPickDetail (
     StorerID nvarchar(50) NULL,
     SowingStorerID nvarchar(50) NULL,
     VendCustID nvarchar(50) NULL,
+    ExpStorerID nvarchar(50) NULL,
+    ExpStorerCode nvarchar(50) NULL,
     MaterialID nvarchar(50) NULL,
+    MaterialCode nvarchar(50) NULL,
     SizeID nvarchar(50) NULL,
     Qty decimal(18,2) NULL,
     PickQty decimal(18,2) NULL,
@@ -101,14 +105,23 @@ CREATE TABLE Wms_MaterialSizeBarDetail (
     PRIMARY KEY (CompanyID, Sequence)
 );
 
--- Box code prefixes of a warehouse (BoxPrefixType 2, 4: receiving boxes) and the registered box codes
+-- Box code prefixes of a warehouse (BoxPrefixType 2, 4: receiving boxes; IsTransfer 1: its boxes may go to another
+-- stock) and the registered box codes
 CREATE TABLE Wms_Bas_BoxPrefix (
     CompanyID nvarchar(50) NOT NULL,
     StockID nvarchar(50) NOT NULL,
     BoxPrefixCode nvarchar(20) NOT NULL,
     BoxPrefixType int NOT NULL,
     AllowUsed bit NOT NULL DEFAULT 1,
+    IsTransfer bit NOT NULL DEFAULT 0,
     PRIMARY KEY (CompanyID, StockID, BoxPrefixCode)
+);
+
+-- Stocks of the box prefix settings (Bas_GetOtherSDStock lists those not kept by location)
+CREATE TABLE Wms_Bas_BoxPrefixDetailStock (
+    CompanyID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, StockID)
 );
 
 CREATE TABLE Wms_Bas_BoxDetail (
@@ -148,6 +161,15 @@ CREATE TABLE Wms_MaterialWeightDetail (
     CartID nvarchar(50) NULL,
     CreateTime datetime NULL DEFAULT (GETDATE()),
     PRIMARY KEY (CompanyID, BillNo, Sequence)
+);
+
+-- Carts the weighed boxes go on
+CREATE TABLE Wms_Bas_Cart (
+    CompanyID nvarchar(50) NOT NULL,
+    CartID nvarchar(50) NOT NULL,
+    CartCode nvarchar(50) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    PRIMARY KEY (CompanyID, CartID)
 );
 
 
@@ -249,6 +271,38 @@ CREATE TABLE Wms_LogPackPickBox (
     IsFlag nvarchar(10) NULL,
     ModifyDTM datetime NULL,
     PRIMARY KEY (CompanyID, BillNo, SowingNo)
+);
+
+-- Print points (printers) of a warehouse, and what is queued to print there (PrintType WMS_PickPack: the box
+-- label of PrintData, a checked box code); PrintState '0' until printed
+CREATE TABLE Wms_Bas_PrintPoint (
+    CompanyID nvarchar(50) NOT NULL,
+    PrintPointID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    PrintPointCode nvarchar(50) NOT NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    PRIMARY KEY (CompanyID, PrintPointID)
+);
+
+CREATE TABLE Wms_Print_Order (
+    PrintID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    CompanyID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NULL,
+    PrintPointID nvarchar(50) NULL,
+    PrintType nvarchar(50) NULL,
+    PrintData nvarchar(max) NULL,
+    PrintState nvarchar(10) NULL,
+    PrintTime datetime NULL,
+    CreateTime datetime NULL,
+    ModifyDTM datetime NULL
+);
+
+-- The stocks (Bas_Stock) whose goods each warehouse keeps, the warehouse's own among them (vwWMS_StockDetail)
+CREATE TABLE Wms_Bas_StockDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    SDStockID nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, StockID, SDStockID)
 );
 
 -- Picked quantities of the waves that sow into location stock (CheckType 4, 5), per material and size

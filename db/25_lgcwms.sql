@@ -27,6 +27,30 @@ CREATE TABLE Wms_Bas_Storer (
     PRIMARY KEY (CompanyID, StorerID)
 );
 
+-- Sub areas (one row per language, Lan 0 the first; AllowEPick 1: its locations take part in the e-commerce
+-- pick calculation) and passageways of a warehouse, that locations lie in
+CREATE TABLE Wms_Bas_SubArea (
+    CompanyID nvarchar(50) NOT NULL,
+    SubAreaID nvarchar(50) NOT NULL,
+    Lan int NOT NULL DEFAULT 0,
+    StockID nvarchar(50) NOT NULL,
+    SubAreaCode nvarchar(50) NOT NULL,
+    SubAreaName nvarchar(100) NULL,
+    Remark nvarchar(200) NULL,
+    AllowUsed bit NOT NULL DEFAULT 1,
+    AllowEPick bit NOT NULL DEFAULT 0,
+    ModifyDTM datetime NULL,
+    PRIMARY KEY (CompanyID, SubAreaID, Lan)
+);
+
+CREATE TABLE Wms_Bas_Passway (
+    CompanyID nvarchar(50) NOT NULL,
+    PasswayID nvarchar(50) NOT NULL,
+    StockID nvarchar(50) NOT NULL,
+    PasswayCode nvarchar(50) NOT NULL,
+    PRIMARY KEY (CompanyID, PasswayID)
+);
+
 -- Stock per location, material and size
 CREATE TABLE Wms_Inv_MaterialStorer (
     CompanyID nvarchar(50) NOT NULL,
@@ -121,18 +145,21 @@ CREATE TABLE SD_Mat_MaterialSize (
     PRIMARY KEY (MaterialID, SizeID)
 );
 
--- Stock taken down from a location and not yet put up again (MoveType '0'): Qty down, PutQty put up
+-- Stock taken down from a location and not yet put up again (MoveType '0'): a down row has Qty (OldStorerID and
+-- StorerID the location it left), an up row PutQty (StorerID the location it went onto); Operator the user (UserID)
 CREATE TABLE Wms_MaterialStoreMoveLog (
     LogID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     CompanyID nvarchar(50) NOT NULL,
     StockID nvarchar(50) NOT NULL,
     PersonnelID nvarchar(50) NULL,
+    OldStorerID nvarchar(50) NULL,
     StorerID nvarchar(50) NULL,
     MaterialID nvarchar(50) NOT NULL,
     SizeID nvarchar(50) NOT NULL,
     Qty decimal(18,2) NOT NULL DEFAULT 0,
     PutQty decimal(18,2) NOT NULL DEFAULT 0,
     MoveType nvarchar(10) NOT NULL DEFAULT '0',
+    Operator nvarchar(50) NULL,
     ModifyDTM datetime NULL
 );
 

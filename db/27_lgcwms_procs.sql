@@ -222,7 +222,7 @@ CREATE PROCEDURE spWMS_UpdateStorerMove
     @FormLang nvarchar(10) = 'CN'
 AS
 SELECT CompanyID, StockID, PersonnelID, OperType, StorerID, NewStorerID, MaterialID, MAX(MaterialCode) AS MaterialCode, SizeID,
-       SUM(CAST(DwUpQty AS decimal(18,2))) AS Qty
+       SUM(CAST(DwUpQty AS decimal(18,2))) AS Qty, MAX(Operator) AS Operator
 INTO   #Move FROM #MaterialTable GROUP BY CompanyID, StockID, PersonnelID, OperType, StorerID, NewStorerID, MaterialID, SizeID
 IF EXISTS (SELECT 1 FROM #Move t WHERE t.OperType <> '1' AND t.Qty > ISNULL((SELECT a.StorerQty FROM Wms_Inv_MaterialStorer a WHERE a.CompanyID = t.CompanyID
            AND a.StockID = t.StockID AND a.StorerID = t.StorerID AND a.MaterialID = t.MaterialID AND a.SizeID = t.SizeID), 0))
@@ -255,9 +255,9 @@ UPDATE a SET a.StorerQty = a.StorerQty + t.Qty
 FROM   Wms_Inv_MaterialStorer a INNER JOIN #Move t ON a.CompanyID = t.CompanyID AND a.StockID = t.StockID AND a.StorerID = t.NewStorerID
        AND a.MaterialID = t.MaterialID AND a.SizeID = t.SizeID
 WHERE  t.OperType <> '0'
-INSERT INTO Wms_MaterialStoreMoveLog (CompanyID, StockID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PutQty, MoveType, ModifyDTM)
-SELECT CompanyID, StockID, PersonnelID, CASE OperType WHEN '0' THEN StorerID ELSE NewStorerID END, MaterialID, SizeID,
-       CASE OperType WHEN '0' THEN Qty ELSE 0 END, CASE OperType WHEN '0' THEN 0 ELSE Qty END, '0', GETDATE()
+INSERT INTO Wms_MaterialStoreMoveLog (CompanyID, StockID, PersonnelID, OldStorerID, StorerID, MaterialID, SizeID, Qty, PutQty, MoveType, Operator, ModifyDTM)
+SELECT CompanyID, StockID, PersonnelID, StorerID, CASE OperType WHEN '0' THEN StorerID ELSE NewStorerID END, MaterialID, SizeID,
+       CASE OperType WHEN '0' THEN Qty ELSE 0 END, CASE OperType WHEN '0' THEN 0 ELSE Qty END, '0', Operator, GETDATE()
 FROM   #Move WHERE OperType IN ('0', '1')
 DROP TABLE #Move
 GO
@@ -361,6 +361,11 @@ SELECT @CompanyID, @WaveBillNo, ROW_NUMBER() OVER (ORDER BY b.BillNo, b.Sequence
         AND s.SizeID = b.SizeID AND s.StorerQty > 0 ORDER BY s.StorerQty DESC), t.SowingStorerID, a.VendCustID, b.MaterialID, b.SizeID, b.Qty, 0, 0, '0'
 FROM   #BillList t INNER JOIN SD_Sal_ShipMaster a ON a.CompanyID = @CompanyID AND a.BillNo = t.BillNo
        INNER JOIN SD_Sal_ShipSize b ON b.CompanyID = a.CompanyID AND b.BillNo = a.BillNo
+-- The line's location is the one to pick from
+UPDATE Wms_PickTaskPickDetail SET ExpStorerID = StorerID,
+       ExpStorerCode = (SELECT s.StorerCode FROM Wms_Bas_Storer s WHERE s.CompanyID = @CompanyID AND s.StorerID = Wms_PickTaskPickDetail.StorerID),
+       MaterialCode = (SELECT m.MaterialCode FROM SD_Mat_Material m WHERE m.MaterialID = Wms_PickTaskPickDetail.MaterialID)
+WHERE  CompanyID = @CompanyID AND BillNo = @WaveBillNo
 INSERT INTO Wms_PickTaskOutDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, SowingStorerID, MaterialID, SizeID, Qty, OutQty, OutStatus)
 SELECT CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, SowingStorerID, MaterialID, SizeID, Qty, 0, '0'
 FROM   Wms_PickTaskPickDetail WHERE CompanyID = @CompanyID AND BillNo = @WaveBillNo

@@ -59,10 +59,14 @@ namespace Tests
         [Fact]
         public void SigningALogisticsBillNumbersItOnce()
         {
+            // Warehouse WK2 lists what the logistics bill brings from WK1.
+            JToken lines = Wms.Unzip(Label("GetTableByLabel", "GetSignBillDetail", "W1", "WK2", "CFL-1"))["list"];
+            Assert.Equal(new[] { "3", "WMAT1", "3" }, new[] { "BoxQty", "MaterialCode", "Qty" }.Select(c => (string)lines[1][lines[0].Values<string>().ToList().IndexOf(c)]));
+
             JObject reply = Label("ExcuteByLabel", "CreateSpringlogistics", "W1", "CFL-1", "CMV-1", "WU1", "3", "");
             Assert.True((bool)reply["IsOK"]);
             Assert.Equal("已完成签收操作！", (string)reply["Msg"]);
-            string billNo = Value("SELECT BillNo FROM SD_Inv_FollowMoveReqMaster WHERE CompanyID = 'W1' AND FollowBillNo = 'CFL-1'");
+            string billNo = Value("SELECT BillNo FROM SD_Inv_FollowMoveReqMaster WHERE CompanyID = 'W1' AND FollowBillNo = 'CFL-1' AND FollowState = 5");
             Assert.Matches(@"^WL\d{6}wuser-001$", billNo);
             Assert.Equal(billNo + ",3,5", Value("SELECT LogisticsBillNo + ',' + CAST(BoxQty AS varchar(10)) + ',' + CAST(FollowState AS varchar(10)) FROM SD_Inv_MoveMaster WHERE CompanyID = 'W1' AND BillNo = 'CMV-1'"));
 

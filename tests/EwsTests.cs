@@ -238,6 +238,10 @@ namespace Tests
             JObject reply = Wms.Unzip(Label("GetTableByLabel", "EWS_GetReplenishDetail", "E1", "E-OS1", "", "E-RP1", "Replenish"));
             Assert.Equal(new[] { "E-RP1,E-R1,B-01,E-M1,EM1,E-SZ1,S,E690011,10", "E-RP1,E-R2,B-02,E-M1,EM1,E-SZ1,S,E690011,2" },
                 Rows(reply["list"]).Select(row => string.Join(",", row)));
+
+            // Sub area A of W1 takes part in the pick calculation, B does not.
+            Assert.True((bool)Label("ExcuteByLabel", "EWS_ChecktorerSubArea", "W1", "WA1")["IsOK"]);
+            Assert.Equal("该储位未启用参与电商仓储拣货计算！", (string)Label("ExcuteByLabel", "EWS_ChecktorerSubArea", "W1", "WA2")["Msg"]);
         }
 
         [Fact]

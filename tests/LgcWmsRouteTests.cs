@@ -133,6 +133,9 @@ namespace Tests
             Assert.Equal("货品[LMAT1]上架数量超出下架数量!", (string)Rows("SubmitTableByLabel", "WMS_UpdateStorerMove", up)["Msg"]);
             down[10] = "5";
             Assert.Equal("货品[LMAT1]尺码[M]的储位库存不足!", (string)Rows("SubmitTableByLabel", "WMS_UpdateStorerMove", down)["Msg"]);
+
+            // The report of the moves: where the goods came from, who moved them.
+            Assert.Equal(new[] { "L-02", "wuser", "2" }, Row(Table("GetStorerCodeInfo", "W1", "WK1", "LP1", "", "", "L-02", "", "")["list"], 1, "旧储位", "用户代码", "调整数量"));
         }
 
         [Fact]
@@ -185,8 +188,8 @@ namespace Tests
             JObject made = Rows("SubmitTableByLabel", "CreateTask_CreateWaveBillOut", bill);
             Assert.True((bool)made["IsOK"]);
             string wave = (string)made["Msg"];
-            DataTable pick = Wms.Query("SELECT p.StorerID, p.Qty, o.Qty FROM Wms_PickTaskPickDetail p INNER JOIN Wms_PickTaskOutDetail o ON o.CompanyID = p.CompanyID AND o.BillNo = p.BillNo AND o.Sequence = p.Sequence WHERE p.CompanyID = 'W1' AND p.BillNo = '" + wave + "'");
-            Assert.Equal("LS1", pick.Rows[0][0]);
+            DataTable pick = Wms.Query("SELECT p.StorerID, p.ExpStorerCode, p.MaterialCode FROM Wms_PickTaskPickDetail p INNER JOIN Wms_PickTaskOutDetail o ON o.CompanyID = p.CompanyID AND o.BillNo = p.BillNo AND o.Sequence = p.Sequence WHERE p.CompanyID = 'W1' AND p.BillNo = '" + wave + "'");
+            Assert.Equal(new object[] { "LS1", "L-01", "LMAT1" }, pick.Rows[0].ItemArray);
             Assert.Equal("1", LgcData.Cell("SELECT WmsStatus FROM SD_Sal_ShipMaster WHERE CompanyID = 'W1' AND BillNo = 'LSH1'").ToString());
 
             JObject again = Rows("SubmitTableByLabel", "CreateTask_CreateWaveBillOut", bill);

@@ -23,6 +23,7 @@ namespace Tests
         [Theory]
         [InlineData("Base_SizeInfo", "1", "1", "SizeCode LIKE 'PG-%'", "2", 2, "PG-M")]
         [InlineData("Base_PickTaskSourceBill", "2", "1", "BillNo = 'WV-PG1'", "2", 3, "WSRC2")]
+        [InlineData("Base_PickTaskBillNo", "1", "1", "BillNo = 'WV-PK1'", "1", 1, "WV-PK1")]
         [InlineData("Base_PackageBarCodeInfo", "1", "2", "PackageID = 'PKG1'", "2", 2, "PB0001;PB0002")]
         [InlineData("Base_MatSize", "1", "10", "W1", "1", 9, "W690001")]
         public void PagedLabelsGiveOnePageAndTheTotal(string label, string page, string size, string filter, string total, int column, string values)

@@ -35,6 +35,10 @@ namespace Tests
         [Fact]
         public void ALocationIsAddedCountedAndListed()
         {
+            // L-02 is a storage location no one counts yet; LMAT1 meets a condition on its code.
+            Assert.Equal("LS2", (string)Call("ExcuteByLabel", new { label = "WMS_CheckWmsStorer", list = new[] { "W1", "WK1", "L-02", "LV-CK2", "LCK1" } })["Msg"]);
+            Assert.True((bool)Call("ExcuteByLabel", new { label = "WMS_StoreCheck_CheckCheckMaterialCondition", list = new[] { "W1", "LM1", "And MaterialCode = 'LMAT1'" } })["IsOK"]);
+            Assert.False((bool)Call("ExcuteByLabel", new { label = "WMS_StoreCheck_CheckCheckMaterialCondition", list = new[] { "W1", "LM1", "And MaterialCode = 'X'" } })["IsOK"]);
             Assert.True((bool)Call("ExcuteByLabel", new { label = "Wms_addStorerForCheck", list = new[] { "W1", "LV-CK2", "", "LS2", "L-02", "LP1" } })["IsOK"]);
             Assert.Equal("00002", LgcData.Cell("SELECT Sequence FROM Wms_PickTaskCheckDetail WHERE CompanyID = 'W1' AND BillNo = 'LV-CK2' AND StorerID = 'LS2'"));
 

@@ -87,6 +87,16 @@ namespace Tests
             return Call(operation, new { label, list });
         }
 
+        /// <summary>
+        /// GetTableByLabel 的一列
+        /// </summary>
+        private static string[] Column(string label, string column, params string[] list)
+        {
+            JToken rows = Wms.Unzip(Label("GetTableByLabel", label, list))["list"];
+            int at = rows[0].Values<string>().ToList().IndexOf(column);
+            return rows.Skip(1).Select(row => (string)row[at]).ToArray();
+        }
+
         [Fact]
         public void UserLoginGivesASessionKeyThatOpensTheLabelCalls()
         {
@@ -99,7 +109,7 @@ namespace Tests
             // Only the warehouses in use are listed.
             JObject stocks = Wms.Unzip(Wms.Post("WMS/GetTableByLabel", Wms.Request("wms-login", key, new { label = "WOS_StockNameCache" })));
             Assert.True((bool)stocks["IsOK"]);
-            Assert.Equal(new[] { "StockID", "StockName", "WK1", "一号仓" }, stocks["list"].SelectMany(row => row.Values<string>()));
+            Assert.Equal(new[] { "StockID", "StockName", "WK1", "一号仓", "WK3", "门店仓" }, stocks["list"].SelectMany(row => row.Values<string>()));
 
             JObject refused = Wms.Login("wms-login", "wrong");
             Assert.False((bool)refused["IsOK"]);
@@ -230,7 +240,7 @@ namespace Tests
         public void GetDataSetByLabelSendsTheWeighingsOfAConsignee()
         {
             // A second weighing of bill WW1 (ExcuteByLabel), then the bill, its weighings and their totals.
-            Assert.True((bool)Label("ExcuteByLabel", "Weight_PostWeight", "W1", "WK1", "WU1", "WV-OUT1", "WCU1", "1", "2", "WW1", "7.25", "1", "")["IsOK"]);
+            Assert.True((bool)Label("ExcuteByLabel", "Weight_PostWeight", "W1", "WK1", "WU1", "WV-OUT1", "WCU1", "1", "2", "WW1", "7.25", "1", "WCT2")["IsOK"]);
 
             JObject reply = Label("GetDataSetByLabel", "Weight_GetWeightList", "W1", "WK1", "WV-OUT1", "WCU1", "1");
 
@@ -241,6 +251,10 @@ namespace Tests
             Assert.Equal(new[] { "2", "WW1", "2", "7.25", "1" }, tables["list1"][2].Values<string>());
             Assert.Equal(new[] { "2", "19.75", "2" }, tables["list2"][1].Values<string>());
             Assert.Equal(JTokenType.Null, tables["list3"].Type);
+
+            // The wave's consignees with their boxes; the carts, the last used first.
+            Assert.Equal(new[] { "WCU1", "客户一", "1", "2" }, Wms.Unzip(Label("GetTableByLabel", "Weight_GetConsignee", "W1", "WV-OUT1"))["list"][1].Values<string>());
+            Assert.Equal(new[] { "WCT2", "WCT1" }, Column("Weight_GetCartList", "CartID", "W1", "WK1", "WV-OUT1", "WCU1", "1"));
 
             // The people and tasks of a wave.
             JObject persons = Wms.Unzip(Label("GetDataSetByLabel", "WMS_GetMgPersTaskListTable", "W1", "WV-PK1"));
@@ -291,6 +305,12 @@ namespace Tests
             JObject opened = Call("SubmitTablesByLabel", new { label = "OutTran_Submit4BoxOutTran", list0 = new[] { new[] { "W1", "WK1", "WP1", "WU1", "WV-OUT3", "WSO7", "Sal_Ship" } }, list1 = new[] { new[] { "WB7", "WBOX7" } } });
             Assert.True((bool)opened["IsOK"]);
             Assert.Matches("^W1[0-9]{10}$", (string)Wms.Query("SELECT LogID FROM Wms_MaterialOutTranMaster WHERE CompanyID = 'W1' AND WaveBillNo = 'WV-OUT3'").Rows[0][0]);
+
+            // Handing over boxes that may go to another stock refuses a box of prefix WT.
+            string[] transfer = { "W1", "WK1", "WP1", "WU1", "WV-OUT5", "WSO21", "Sal_Ship" };
+            Assert.Equal("箱号[WTB01]不可转仓！", (string)Wms.Unzip(Label("GetTableByLabel", "WMS_CheckBoxIsTransfer", "W1", "WK1", "WTB01"))["Msg"]);
+            Assert.Equal("箱号[WTB01]不可转仓！", (string)Call("SubmitTablesByLabel", new { label = "WMS_SubmitBoxIsTransfer", list0 = new[] { transfer }, list1 = new[] { new[] { "WB8", "WTB01" } } })["Msg"]);
+            Assert.True((bool)Call("SubmitTablesByLabel", new { label = "WMS_SubmitBoxIsTransfer", list0 = new[] { transfer }, list1 = new[] { new[] { "WB9", "WBOX9" } } })["IsOK"]);
         }
 
         [Fact]
@@ -475,7 +495,7 @@ namespace Tests
             Assert.Equal(message, (string)reply["Msg"] ?? "");
             if (ok)
             {
-                Assert.Equal(new[] { "W1", "WB5", "WBOX5", "WV-OUT2", "WSO5", "Sal_Ship", "WCU1" }, reply["list"][1].Values<string>().Take(7));
+                Assert.Equal(new[] { "W1", "WB5", "WBOX5", "WV-OUT2", "WSO5", "Sal_Ship", "客户一" }, reply["list"][1].Values<string>().Take(7));
             }
         }
 
@@ -489,6 +509,13 @@ namespace Tests
             box[3] = "WR0051";
             Assert.True((bool)Label("ExcuteByLabel", "WMS_CheckBoxPrefix", box)["IsOK"]);
             Assert.Equal(new object[] { "WR0051", "0" }, Wms.Query("SELECT BoxCode, IsFlag FROM Wms_LogPackPickBox WHERE CompanyID = 'W1' AND BillNo = 'WV-CK1' AND SowingNo = 'SW-01'").Rows[0].ItemArray);
+
+            // The box of WV-CK3, picked into, is checked and packed: its flag is set, its label goes to printer WPP1.
+            string[] check = { "W1", "WV-CK3", "SW-01", "WR0053", "S", "1.5", "WMS_MaterialPick", "WSO30", "Sal_Ship", "2", "WK1", "WP1", "WU1", "SW-01", "WPP1", "0" };
+            JObject packed = Call("SubmitTablesByLabel", new { label = "WMS_PackPick_MaterialBoxUp", list0 = new[] { check } });
+            Assert.True((bool)packed["IsOK"], (string)packed["Msg"]);
+            Assert.Equal("1", Wms.Query("SELECT IsFlag FROM Wms_LogPackPickBox WHERE CompanyID = 'W1' AND BillNo = 'WV-CK3'").Rows[0][0]);
+            Assert.Equal("WPP1", Wms.Query("SELECT PrintPointID FROM Wms_Print_Order WHERE PrintData = 'WR0053'").Rows[0][0]);
         }
 
         [Theory]
@@ -503,6 +530,45 @@ namespace Tests
             {
                 Assert.Equal(message, (string)reply["Msg"]);
             }
+        }
+
+        [Fact]
+        public void MakingATaskOffersTheAreasZonesAndLocationsOfTheWarehouse()
+        {
+            Assert.Equal(new[] { "0", "1", "4" }, Column("CreateTask_GetArea", "StateId"));
+            Assert.Equal(new[] { "WA1", "WA2" }, Column("CreateTask_GetZone", "SubAreaID", "W1", "WK1"));
+            Assert.Equal(new[] { "A", "B" }, Column("WMS_GetSubAreaList", "SubAreaCode", "WK1"));
+            Assert.Equal(new[] { "一号仓", "一号仓" }, Column("WMS_GetUpSubArea", "StockName", "WK1"));
+            Assert.Equal(new[] { "P1" }, Column("WMS_GetPassWayList", "PasswayCode", "WK1"));
+
+            // A location is found by its code (P-01, which lies on A-01).
+            JObject storer = Label("ExcuteByLabel", "CreateTask_GetStorer", "W1", "WK1", "P-01");
+            Assert.True((bool)storer["IsOK"]);
+            Assert.Equal("WS2", (string)storer["Msg"]);
+        }
+
+        [Fact]
+        public void TheHandheldListsTheStocksPrintersAndStatesOfTheCompany()
+        {
+            Assert.Equal(new[] { "WK1" }, Column("WMS_GetStockList", "StockID"));
+            Assert.Equal(new[] { "PRN-1" }, Column("WMS_GetPrinterList", "PrintPointCode", "W1", "WK1"));
+            Assert.Equal(new[] { "下架上架", "拣货", "生产" }, Column("WMS_SysState", "CNStateName").OrderBy(name => name));
+
+            // The stocks whose goods WK1 keeps, those in use not kept by location, the box prefix stocks not kept by location.
+            Assert.Equal(new[] { "WK1", "WK3" }, Column("Bas_GetWMSSDStock", "StockID", "W1", "WK1"));
+            Assert.Equal(new[] { "WK3" }, Column("Bas_GetWMSSDStock1", "StockID", "W1", "WK1", "and b.IsStorer = 0"));
+            Assert.Equal(new[] { "WK3" }, Column("Bas_GetOtherSDStock", "StockID", "W1", "", ""));
+        }
+
+        [Fact]
+        public void PickingBySkuListsWhatIsLeftWhereAndRecordsThePick()
+        {
+            Assert.Equal(new[] { "3" }, Column("StorerPickBySku", "PickQty", "W1", "WV-SKU1", "", "WP1", ""));
+            Assert.Equal(new[] { "A-01" }, Column("GetStorerListByMatInfo", "ExpStorerCode", "W1", "WV-SKU1", "", "", "WP1", "WM1", ""));
+
+            string[] pick = { "", "W1", "WV-SKU1", "", "", "WP1", "WS1", "WM1", "WZ1", "2" };
+            Assert.True((bool)Call("SubmitTableByLabel", new { label = "CommitStroerQty_PickBySKU", list = new[] { pick } })["IsOK"]);
+            Assert.Equal(new[] { "1" }, Column("StorerPickBySku", "PickQty", "W1", "WV-SKU1", "", "WP1", ""));
         }
 
         [Fact]

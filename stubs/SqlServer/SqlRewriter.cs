@@ -494,7 +494,7 @@ namespace SqlServerStandIn
 
         internal static string Rewrite(List<Tok> t)
         {
-            t = Top(t);
+            t = OrderBySelected(Top(t));
             for (int i = 1; i + 1 < t.Count; i++)
             {
                 // A number selected under an alias gets numeric affinity, so that it equals '1' as in
@@ -509,6 +509,61 @@ namespace SqlServerStandIn
                 }
             }
             return Join(Arith(t, 0, t.Count));
+        }
+
+        /// <summary>
+        /// SELECT 的 ORDER BY 裸名是恰好一个选出列的列名或别名时，改为该列的序号（SQL Server 按选出列排序，
+        /// SQLite 把它当作表的列，两个表都有时报歧义）
+        /// </summary>
+        private static List<Tok> OrderBySelected(List<Tok> t)
+        {
+            int from = -1, order = -1;
+            for (int i = 1, depth = 0; i < t.Count && t[0].Is("SELECT"); i++)
+            {
+                if (t[i].IsOp("(")) depth++;
+                if (t[i].IsOp(")")) depth--;
+                if (depth != 0) continue;
+                if (t[i].Is("UNION") || t[i].Is("EXCEPT") || t[i].Is("INTERSECT") || t[i].Is("INTO")) return t;
+                if (from < 0 && t[i].Is("FROM")) from = i;
+                if (t[i].Is("ORDER") && i + 1 < t.Count && t[i + 1].Is("BY")) order = i + 2;
+            }
+            if (from < 0 || order < 0) return t;
+            List<string> names = new List<string>();
+            foreach (List<Tok> item in TopLevelItems(t, t[1].Is("DISTINCT") || t[1].Is("ALL") ? 2 : 1, from))
+            {
+                Tok last = item[item.Count - 1];
+                if (last.IsOp("*")) return t;
+                bool named = (last.Kind == TK.Word || last.Kind == TK.Quoted) && !Separators.Contains(last.Text);
+                names.Add(named ? last.Text.Trim('[', ']', '"') : null);
+            }
+            t = new List<Tok>(t);
+            int end = order;
+            while (end < t.Count && !t[end].Is("LIMIT")) end++;
+            foreach (List<Tok> item in TopLevelItems(t, order, end))
+            {
+                if (item.Count > 2 || item.Count == 2 && !(item[1].Is("ASC") || item[1].Is("DESC"))
+                    || item[0].Kind != TK.Word && item[0].Kind != TK.Quoted || Separators.Contains(item[0].Text)) continue;
+                string name = item[0].Text.Trim('[', ']', '"');
+                List<int> at = Enumerable.Range(0, names.Count).Where(n => string.Equals(names[n], name, StringComparison.OrdinalIgnoreCase)).ToList();
+                if (at.Count == 1) t[t.IndexOf(item[0], order)] = new Tok(TK.Number, (at[0] + 1).ToString());
+            }
+            return t;
+        }
+
+        /// <summary>
+        /// t[start..end) 中顶层以逗号分隔的各项
+        /// </summary>
+        private static List<List<Tok>> TopLevelItems(List<Tok> t, int start, int end)
+        {
+            List<List<Tok>> items = new List<List<Tok>> { new List<Tok>() };
+            for (int i = start, depth = 0; i < end; i++)
+            {
+                if (t[i].IsOp("(")) depth++;
+                if (t[i].IsOp(")")) depth--;
+                if (depth == 0 && t[i].IsOp(",")) items.Add(new List<Tok>());
+                else items[items.Count - 1].Add(t[i]);
+            }
+            return items.Where(item => item.Count > 0).ToList();
         }
 
         /// <summary>

@@ -7,7 +7,8 @@ INSERT INTO Sys_User_Role (CompanyID, UserID, RoleID) VALUES ('W1', 'WU1', 'R1')
 GO
 INSERT INTO Bas_Personnel (CompanyID, PersonnelID, PersonnelName, StockID) VALUES ('W1', 'WP1', N'张三', 'WK1')
 GO
-INSERT INTO Bas_Stock (StockID, Lan, CompanyID, StockCode, StockName, AllowUsed) VALUES ('WK1', 0, 'W1', 'WK1', N'一号仓', 1), ('WK2', 0, 'W1', 'WK2', N'旧仓', 0)
+INSERT INTO Bas_Stock (StockID, Lan, CompanyID, StockCode, StockName, AllowUsed, IsStorer) VALUES
+    ('WK1', 0, 'W1', 'WK1', N'一号仓', 1, 1), ('WK2', 0, 'W1', 'WK2', N'旧仓', 0, 0), ('WK3', 0, 'W1', 'WK3', N'门店仓', 1, 0)
 GO
 INSERT INTO SDI_ClientVersion (ClientType, ClientVersion, DownloadUrl, UpdateInfo, ModifyDTM) VALUES
     ('W-PDA', '1.0', 'http://127.0.0.1/w10.apk', N'旧版', '2026-01-05 08:00:00'), ('W-PDA', '1.1', 'http://127.0.0.1/w11.apk', N'新版', '2026-03-01 09:30:15')
@@ -157,4 +158,56 @@ INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBil
 GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-CK2', 1, 'WSO20', 'Sal_Ship', 'WP1', 'WS1', 'WSW2', 'WCU3', 'WM1', 'WZ1', 2, 2, 0, '0')
+GO
+-- The handhelds' lists: states (areas 0, 1, 4 are offered when making tasks), sub areas (A in the e-commerce pick
+-- calculation), a passageway, printers, carts; WK1 keeps the goods of WK1 and WK3, WK1 and WK3 are box prefix stocks
+INSERT INTO Sys_State (StateFixFlag, StateType, CNStateName, AllowUsed) VALUES
+    ('ExtentCode', '0', N'存储区', 1), ('ExtentCode', '1', N'拣货区', 1), ('ExtentCode', '2', N'播种区', 1), ('ExtentCode', '4', N'周转区', 1),
+    ('TaskType', '2', N'拣货', 1), ('ProjectType', '2', N'生产', 1), ('ProjectType', '9', N'停用', 0), ('WMS_StorerMoveType', '0', N'下架上架', 1)
+GO
+INSERT INTO Wms_Bas_SubArea (CompanyID, SubAreaID, StockID, SubAreaCode, SubAreaName, AllowEPick) VALUES ('W1', 'WA1', 'WK1', 'A', N'A区', 1), ('W1', 'WA2', 'WK1', 'B', N'B区', 0)
+GO
+INSERT INTO Wms_Bas_Passway (CompanyID, PasswayID, StockID, PasswayCode) VALUES ('W1', 'WPW1', 'WK1', 'P1')
+GO
+INSERT INTO Wms_Bas_PrintPoint (CompanyID, PrintPointID, StockID, PrintPointCode, AllowUsed) VALUES ('W1', 'WPP1', 'WK1', 'PRN-1', 1), ('W1', 'WPP2', 'WK1', 'PRN-2', 0)
+GO
+INSERT INTO Wms_Bas_Cart (CompanyID, CartID, CartCode) VALUES ('W1', 'WCT1', 'C-01'), ('W1', 'WCT2', 'C-02')
+GO
+INSERT INTO Wms_Bas_StockDetail (CompanyID, StockID, SDStockID) VALUES ('W1', 'WK1', 'WK1'), ('W1', 'WK1', 'WK3')
+GO
+INSERT INTO Wms_Bas_BoxPrefixDetailStock (CompanyID, StockID) VALUES ('W1', 'WK1'), ('W1', 'WK3')
+GO
+-- The customer of WSO2 (wave WV-OUT1)
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-OUT1', 1, 'WSO2', 'Sal_Ship', 'WP1', 'WS1', 'WCU1', 'WM1', 'WZ1', 4, 4, 4, '0')
+GO
+INSERT INTO Bas_InterCompany (VendCustID, Lan, CompanyID, VendCustCode, VendCustName) VALUES ('WCU1', 0, 'W1', 'WCU1', N'客户一')
+GO
+-- Wave WV-SKU1 picked by goods: WP1 has 3 of WMAT1 L to pick at A-01
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, ExpStorerID, ExpStorerCode, MaterialID, MaterialCode, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-SKU1', 1, 'WSO40', 'Sal_Ship', 'WP1', 'WS1', 'WS1', 'A-01', 'WM1', 'WMAT1', 'WZ1', 3, 0, 0, '0')
+GO
+-- Boxes of prefix WT may not go to another stock: WTB01; WBOX9 may (wave WV-OUT5)
+INSERT INTO Wms_Bas_BoxPrefix (CompanyID, StockID, BoxPrefixCode, BoxPrefixType, IsTransfer) VALUES ('W1', 'WK1', 'WT', 3, 0)
+GO
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB8', 'WTB01', 'WK1', 'WV-OUT5'), ('W1', 'WB9', 'WBOX9', 'WK1', 'WV-OUT5')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty)
+    VALUES ('W1', 'WB8', 1, 'WV-OUT5', '3', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1), ('W1', 'WB9', 1, 'WV-OUT5', '3', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1)
+GO
+-- Wave WV-CK3 packed without boxes: WSO30 all picked into box WR0053 (a line of BoxType 5), given to sowing position SW-01
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType, Operator) VALUES ('W1', 'WV-CK3', 'WK1', '2', '0', '0', '0', '0', '0', 'WU1')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES
+    ('W1', 'WV-CK3', 1, '2', 'WSO30', 'Sal_Ship', 'WP1', '2'), ('W1', 'WV-CK3', 2, '5', 'WSO30', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-CK3', 1, 'WSO30', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WM1', 'WZ1', 2, 2, 2, '0')
+GO
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB10', 'WR0053', 'WK1', 'WV-CK3')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty)
+    VALUES ('W1', 'WB10', 1, 'WV-CK3', '5', 'WSO30', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2)
+GO
+INSERT INTO Wms_LogPackPickBox (CompanyID, BillNo, SowingNo, BoxCode, PersonnelID, IsFlag) VALUES ('W1', 'WV-CK3', 'SW-01', 'WR0053', 'WP1', '0')
 GO
