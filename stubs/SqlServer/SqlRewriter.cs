@@ -529,7 +529,7 @@ namespace SqlServerStandIn
             }
             if (from < 0 || order < 0) return t;
             List<string> names = new List<string>();
-            foreach (List<Tok> item in TopLevelItems(t, t[1].Is("DISTINCT") || t[1].Is("ALL") ? 2 : 1, from))
+            foreach (List<Tok> item in SqlEngine.Items(t, t[1].Is("DISTINCT") || t[1].Is("ALL") ? 2 : 1, from))
             {
                 Tok last = item[item.Count - 1];
                 if (last.IsOp("*")) return t;
@@ -539,7 +539,7 @@ namespace SqlServerStandIn
             t = new List<Tok>(t);
             int end = order;
             while (end < t.Count && !t[end].Is("LIMIT")) end++;
-            foreach (List<Tok> item in TopLevelItems(t, order, end))
+            foreach (List<Tok> item in SqlEngine.Items(t, order, end))
             {
                 if (item.Count > 2 || item.Count == 2 && !(item[1].Is("ASC") || item[1].Is("DESC"))
                     || item[0].Kind != TK.Word && item[0].Kind != TK.Quoted || Separators.Contains(item[0].Text)) continue;
@@ -548,22 +548,6 @@ namespace SqlServerStandIn
                 if (at.Count == 1) t[t.IndexOf(item[0], order)] = new Tok(TK.Number, (at[0] + 1).ToString());
             }
             return t;
-        }
-
-        /// <summary>
-        /// t[start..end) 中顶层以逗号分隔的各项
-        /// </summary>
-        private static List<List<Tok>> TopLevelItems(List<Tok> t, int start, int end)
-        {
-            List<List<Tok>> items = new List<List<Tok>> { new List<Tok>() };
-            for (int i = start, depth = 0; i < end; i++)
-            {
-                if (t[i].IsOp("(")) depth++;
-                if (t[i].IsOp(")")) depth--;
-                if (depth == 0 && t[i].IsOp(",")) items.Add(new List<Tok>());
-                else items[items.Count - 1].Add(t[i]);
-            }
-            return items.Where(item => item.Count > 0).ToList();
         }
 
         /// <summary>

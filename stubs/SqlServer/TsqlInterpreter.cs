@@ -471,7 +471,7 @@ namespace SqlServerStandIn
         /// <summary>
         /// 以逗号分开的各项（括号与 CASE ... END 之内的逗号不算）
         /// </summary>
-        private static List<List<Tok>> Items(List<Tok> t, int start, int end)
+        internal static List<List<Tok>> Items(List<Tok> t, int start, int end)
         {
             List<List<Tok>> items = new List<List<Tok>>();
             List<Tok> cur = new List<Tok>();
