@@ -78,6 +78,19 @@ CREATE TABLE Wms_PickTaskOutDetail (
     PRIMARY KEY (CompanyID, BillNo, Sequence)
 );
 
+-- Cross-stock adjustment lines of a wave (TaskType 13): ConfirmQty adjusted of Qty; OutStatus '0' until confirmed
+CREATE TABLE Wms_PickTaskCrStockDetail (
+    CompanyID nvarchar(50) NOT NULL,
+    BillNo nvarchar(50) NOT NULL,
+    Sequence int NOT NULL,
+    SourceBillNo nvarchar(50) NULL,
+    SourceBillTypeID nvarchar(50) NULL,
+    Qty decimal(18,2) NULL,
+    ConfirmQty decimal(18,2) NULL,
+    OutStatus nvarchar(10) NULL,
+    PRIMARY KEY (CompanyID, BillNo, Sequence)
+);
+
 -- Work log of the scanners (LgcComm.SaveErrorLog, the timing rows of LgcLabel)
 CREATE TABLE Wms_Log (
     LogID int IDENTITY(1,1) NOT NULL PRIMARY KEY,

@@ -367,9 +367,10 @@ SELECT @n = COUNT(1) + 1 FROM Wms_PickTaskMaster WHERE CompanyID = @CompanyID AN
 SET @WaveBillNo = 'WO' + CONVERT(varchar(8), GETDATE(), 112) + RIGHT('0000' + CAST(@n AS varchar(10)), 4)
 INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, BillDate, ProjectType, PickType, Classify, InRule, SowingType, CheckType, Operator, ModifyDTM)
 VALUES (@CompanyID, @WaveBillNo, @StockID, GETDATE(), '2', '0', '0', '0', '0', '0', @Operator, GETDATE())
-INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID,
+-- The pick lines of a wave are the person's who makes it
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID,
        Qty, PickQty, SowingQty, OutStatus)
-SELECT @CompanyID, @WaveBillNo, ROW_NUMBER() OVER (ORDER BY b.BillNo, b.Sequence, b.MaterialID, b.SizeID), b.BillNo, a.BillTypeID,
+SELECT @CompanyID, @WaveBillNo, ROW_NUMBER() OVER (ORDER BY b.BillNo, b.Sequence, b.MaterialID, b.SizeID), b.BillNo, a.BillTypeID, @PersonnelID,
        (SELECT TOP 1 s.StorerID FROM Wms_Inv_MaterialStorer s WHERE s.CompanyID = @CompanyID AND s.StockID = @StockID AND s.MaterialID = b.MaterialID
         AND s.SizeID = b.SizeID AND s.StorerQty > 0 ORDER BY s.StorerQty DESC), t.SowingStorerID, a.VendCustID, b.MaterialID, b.SizeID, b.Qty, 0, 0, '0'
 FROM   #BillList t INNER JOIN SD_Sal_ShipMaster a ON a.CompanyID = @CompanyID AND a.BillNo = t.BillNo

@@ -17,7 +17,7 @@ CREATE TABLE SD_EDI_StockDetail (
 );
 
 -- Delivery orders received (OutBillID given by spEWS_CreateOrder); IsUrgency as the platform sends it (Y/N,
--- False when left out); WmsStatus 0 received, 1 on a pick bill, 2 picking, 4 checked (spEWS_OutBillCheck),
+-- '0' when left out); WmsStatus 0 received, 1 on a pick bill, 2 picking, 4 checked (spEWS_OutBillCheck),
 -- >= 5 shipped, -2 cancelled
 CREATE TABLE EWS_Out_OrderMaster (
     OutBillID int NOT NULL PRIMARY KEY,

@@ -790,6 +790,14 @@ CREATE TABLE Bas_InterCompany (
     PRIMARY KEY (VendCustID, Lan)
 );
 
+-- 各公司的往来单位性质（VendProperty 含 4 为快递公司）
+CREATE TABLE Bas_InterCompanyParam (
+    VendCustID nvarchar(50) NOT NULL,
+    CompanyID nvarchar(50) NOT NULL,
+    VendProperty nvarchar(50) NULL,
+    PRIMARY KEY (VendCustID, CompanyID)
+);
+
 CREATE TABLE SD_Bas_AmtCalcMode (
     AmtCalcModeID nvarchar(50) NOT NULL PRIMARY KEY,
     CompanyID nvarchar(50) NULL,

@@ -21,11 +21,11 @@ SELECT s.CompanyID, s.BillNo, m.BillTypeID, s.Sequence, s.MaterialID, s.SizeID, 
 FROM   SD_Pur_ReceiptSize s
        INNER JOIN SD_Pur_ReceiptMaster m ON s.CompanyID = m.CompanyID AND s.BillNo = m.BillNo;
 
--- Stocks of the company (Lan 0 rows), IsStorer 1 those kept by location (the warehouses)
+-- Stocks of the company in use (Lan 0 rows), IsStorer 1 those kept by location (the warehouses)
 CREATE VIEW vwWms_Stock AS
 SELECT CompanyID, StockID, StockCode, StockName, IsStorer
 FROM   Bas_Stock
-WHERE  Lan = 0;
+WHERE  Lan = 0 AND AllowUsed = 1;
 
 CREATE VIEW vwWMS_BasStock AS
 SELECT CompanyID, StockID, StockCode, StockName, AllowUsed

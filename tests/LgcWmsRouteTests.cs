@@ -194,6 +194,8 @@ namespace Tests
             string wave = (string)made["Msg"];
             DataTable pick = Wms.Query("SELECT p.StorerID, p.ExpStorerCode, p.MaterialCode FROM Wms_PickTaskPickDetail p INNER JOIN Wms_PickTaskOutDetail o ON o.CompanyID = p.CompanyID AND o.BillNo = p.BillNo AND o.Sequence = p.Sequence WHERE p.CompanyID = 'W1' AND p.BillNo = '" + wave + "'");
             Assert.Equal(new object[] { "LS1", "L-01", "LMAT1" }, pick.Rows[0].ItemArray);
+            // Its maker picks it by SKU.
+            Assert.Equal(new[] { "LMAT1" }, Row(Table("StorerPickBySku", "W1", wave, "", "LP1", "")["list"], 1, "MaterialCode"));
             Assert.Equal("1", LgcData.Cell("SELECT WmsStatus FROM SD_Sal_ShipMaster WHERE CompanyID = 'W1' AND BillNo = 'LSH1'").ToString());
             Assert.Equal("LSH1", Row(Table("Base_PickTaskSourceBill", "1", "20", "BillNo = '" + wave + "'")["list"], 1, "SourceBillNo")[0]);
 

@@ -157,7 +157,7 @@ namespace Tests
             // with the database's DBID; the bill service stand-in (started by .ci/run) runs it.
             Exec("INSERT INTO Wms_UseStock (CompanyID, StockID, DBID) VALUES ('T5', 'K1', 'DB-T5')");
             Exec("INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID) VALUES ('T5', 'RB1', 'RBOX', 'K1')");
-            Exec("INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, MaterialID, SizeID, BarCode, Qty) VALUES ('T5', 'RB1', 1, 'WV-R', 'M1', 'Z1', '6901', 4)");
+            Exec("INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, MaterialID, SizeID, BarCode, Qty) VALUES ('T5', 'RB1', 1, 'WV-R', '3', 'M1', 'Z1', '6901', 4)");
             string[] box = { "T5", "K1", "RBOX" };
             ZenvivelI_BillClient client = new ZenvivelI_BillClient();
 

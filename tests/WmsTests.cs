@@ -309,6 +309,7 @@ namespace Tests
             // Handing over boxes that may go to another stock refuses a box of prefix WT.
             string[] transfer = { "W1", "WK1", "WP1", "WU1", "WV-OUT5", "WSO21", "Sal_Ship" };
             Assert.Equal("箱号[WTB01]不可转仓！", (string)Wms.Unzip(Label("GetTableByLabel", "WMS_CheckBoxIsTransfer", "W1", "WK1", "WTB01"))["Msg"]);
+            Assert.Equal(new[] { "WB9" }, Column("WMS_CheckBoxIsTransfer", "BoxID", "W1", "WK1", "WBOX9"));
             Assert.Equal("箱号[WTB01]不可转仓！", (string)Call("SubmitTablesByLabel", new { label = "WMS_SubmitBoxIsTransfer", list0 = new[] { transfer }, list1 = new[] { new[] { "WB8", "WTB01" } } })["Msg"]);
             Assert.True((bool)Call("SubmitTablesByLabel", new { label = "WMS_SubmitBoxIsTransfer", list0 = new[] { transfer }, list1 = new[] { new[] { "WB9", "WBOX9" } } })["IsOK"]);
         }
@@ -374,7 +375,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ProjectTaskChecksPassAReceivingAndAskBeforeFinishingAPick()
+        public void ProjectTaskChecksPassAReceivingAndAskBeforeFinishingAPickOrAnAdjustment()
         {
             JObject call = Call("CheckCallProjectTask", new { PersonnelID = "WP1", StockID = "WK1", TaskType = "0", ProjectBillNo = "WV-IN1", calltype = "0", sourcebillparamtype = "0" });
             Assert.True((bool)call["IsOK"]);
@@ -385,6 +386,11 @@ namespace Tests
             Assert.True((bool)finish["IsOK"]);
             Assert.True((bool)finish["IsAsk"]);
             Assert.Equal("有挂起的任务,是否继续?", (string)finish["Msg"]);
+
+            // A cross-stock adjustment is called; half adjusted, finishing it asks first.
+            object adjust = new { PersonnelID = "WP1", StockID = "WK1", TaskType = "13", ProjectBillNo = "WV-CR1", SourceBillNo = "WSO50", SourceBillTypeID = "Sal_Ship", calltype = "0", sourcebillparamtype = "0" };
+            Assert.True((bool)Call("CheckCallProjectTask", adjust)["IsOK"]);
+            Assert.Equal("跨仓调整任务没有调整完成,是否确认完成?", (string)Call("CheckFinishProjectTask", adjust)["Msg"]);
         }
 
         [Theory]
@@ -562,6 +568,7 @@ namespace Tests
         {
             Assert.Equal(new[] { "WK1" }, Column("WMS_GetStockList", "StockID"));
             Assert.Equal(new[] { "PRN-1" }, Column("WMS_GetPrinterList", "PrintPointCode", "W1", "WK1"));
+            Assert.Equal(new[] { "顺丰" }, Column("WMS_GetExpressList", "VendCustName"));
             Assert.Equal(new[] { "下架上架", "拣货", "生产" }, Column("WMS_SysState", "CNStateName").OrderBy(name => name));
 
             // The stocks whose goods WK1 keeps, those in use not kept by location, the box prefix stocks not kept by location.

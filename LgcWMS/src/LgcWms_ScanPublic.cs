@@ -205,7 +205,7 @@ namespace LgcWMS
 
         #region 查询
         /// <summary>
-        /// 箱号明细(转仓扫描用)
+        /// 箱号明细(转仓扫描用): 同一箱号的拣货箱不列, 只列出货装箱(BoxType 3), 即交接提交的箱
         /// </summary>
         private static DataSet GetBoxDetail(string connString, string companyID, string stockID, string boxCode)
         {
@@ -215,7 +215,7 @@ FROM   Wms_MaterialBoxMaster a
        INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID
        LEFT JOIN SD_Mat_Material c ON b.MaterialID = c.MaterialID
        LEFT JOIN SD_Mat_Size d ON b.SizeID = d.SizeID
-WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID AND a.BoxCode = @BoxCode
+WHERE  a.CompanyID = @CompanyID AND a.StockID = @StockID AND a.BoxCode = @BoxCode AND b.BoxType = '3'
 ORDER BY c.MaterialCode, d.SizeName";
             return DataAccess.ExecDataSetQuery(connString, sql, new IDbDataParameter[] {
                 InParam("@CompanyID", companyID), InParam("@StockID", stockID), InParam("@BoxCode", boxCode) });

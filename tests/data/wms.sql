@@ -8,7 +8,7 @@ GO
 INSERT INTO Bas_Personnel (CompanyID, PersonnelID, PersonnelName, StockID) VALUES ('W1', 'WP1', N'张三', 'WK1')
 GO
 INSERT INTO Bas_Stock (StockID, Lan, CompanyID, StockCode, StockName, AllowUsed, IsStorer) VALUES
-    ('WK1', 0, 'W1', 'WK1', N'一号仓', 1, 1), ('WK2', 0, 'W1', 'WK2', N'旧仓', 0, 0), ('WK3', 0, 'W1', 'WK3', N'门店仓', 1, 0)
+    ('WK1', 0, 'W1', 'WK1', N'一号仓', 1, 1), ('WK2', 0, 'W1', 'WK2', N'旧仓', 0, 1), ('WK3', 0, 'W1', 'WK3', N'门店仓', 1, 0)
 GO
 INSERT INTO SDI_ClientVersion (ClientType, ClientVersion, DownloadUrl, UpdateInfo, ModifyDTM) VALUES
     ('W-PDA', '1.0', 'http://127.0.0.1/w10.apk', N'旧版', '2026-01-05 08:00:00'), ('W-PDA', '1.1', 'http://127.0.0.1/w11.apk', N'新版', '2026-03-01 09:30:15')
@@ -162,18 +162,18 @@ GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-CK2', 1, 'WSO20', 'Sal_Ship', 'WP1', 'WS1', 'WSW2', 'WCU3', 'WM1', 'WZ1', 2, 2, 0, '0')
 GO
--- Pick-and-pack wave WV-PP1 (CheckType 0): 2 of WSO30 picked into pick box WPP01 for SW-01, logged, not yet packed
+-- Pick-and-pack wave WV-PP1 (CheckType 0): 2 of WSO30 picked from two locations into pick box WPP01 for SW-01, logged, not yet packed
 INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-PP1', 'WK1', '2', '0', '0', '0', '0', '0')
 GO
 INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WV-PP1', 1, '5', 'WSO30', 'Sal_Ship', 'WP1', '1')
 GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
-    VALUES ('W1', 'WV-PP1', 1, 'WSO30', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WM1', 'WZ1', 2, 2, 0, '0')
+    VALUES ('W1', 'WV-PP1', 1, 'WSO30', 'Sal_Ship', 'WP1', 'WS1', 'WSW1', 'WM1', 'WZ1', 1, 1, 0, '0'), ('W1', 'WV-PP1', 2, 'WSO30', 'Sal_Ship', 'WP1', 'WS2', 'WSW1', 'WM1', 'WZ1', 1, 1, 0, '0')
 GO
 INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WPB1', 'WPP01', 'WK1', 'WV-PP1')
 GO
 INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty, SowingStorerID, SowingQty, SowBoxQty)
-    VALUES ('W1', 'WPB1', 1, 'WV-PP1', '5', 'WSO30', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2, 'WSW1', 2, 0)
+    VALUES ('W1', 'WPB1', 1, 'WV-PP1', '5', 'WSO30', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1, 'WSW1', 1, 0), ('W1', 'WPB1', 2, 'WV-PP1', '5', 'WSO30', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1, 'WSW1', 1, 0)
 GO
 INSERT INTO Wms_LogPackPickBox (CompanyID, BillNo, SowingNo, BoxCode, PersonnelID, IsFlag) VALUES ('W1', 'WV-PP1', 'SW-01', 'WPP01', 'WP1', '0')
 GO
@@ -199,17 +199,28 @@ GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-OUT1', 1, 'WSO2', 'Sal_Ship', 'WP1', 'WS1', 'WCU1', 'WM1', 'WZ1', 4, 4, 4, '0')
 GO
-INSERT INTO Bas_InterCompany (VendCustID, Lan, CompanyID, VendCustCode, VendCustName) VALUES ('WCU1', 0, 'W1', 'WCU1', N'客户一')
+INSERT INTO Bas_InterCompany (VendCustID, Lan, CompanyID, VendCustCode, VendCustName, ShortName) VALUES ('WCU1', 0, 'W1', 'WCU1', N'客户一', NULL), ('WEX1', 0, 'W1', 'WEX1', N'顺丰速运', N'顺丰')
+GO
+-- WEX1 is an express company of W1 (property 4)
+INSERT INTO Bas_InterCompanyParam (VendCustID, CompanyID, VendProperty) VALUES ('WCU1', 'W1', '1'), ('WEX1', 'W1', '1,4')
+GO
+-- Cross-stock adjustment wave WV-CR1: WP1 adjusted 1 of the 2 of WSO50
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-CR1', 'WK1', '2', '0', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES ('W1', 'WV-CR1', 1, '13', 'WSO50', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskCrStockDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, Qty, ConfirmQty, OutStatus) VALUES ('W1', 'WV-CR1', 1, 'WSO50', 'Sal_Ship', 2, 1, '0')
 GO
 -- Wave WV-SKU1 picked by goods: WP1 has 3 of WMAT1 L to pick at A-01
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, ExpStorerID, ExpStorerCode, MaterialID, MaterialCode, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-SKU1', 1, 'WSO40', 'Sal_Ship', 'WP1', 'WS1', 'WS1', 'A-01', 'WM1', 'WMAT1', 'WZ1', 3, 0, 0, '0')
 GO
--- Boxes of prefix WT may not go to another stock: WTB01; WBOX9 may (wave WV-OUT5)
+-- Boxes of prefix WT may not go to another stock: WTB01; WBOX9 may (wave WV-OUT5), packed from its pick box WB9P
 INSERT INTO Wms_Bas_BoxPrefix (CompanyID, StockID, BoxPrefixCode, BoxPrefixType, IsTransfer) VALUES ('W1', 'WK1', 'WT', 3, 0)
 GO
-INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB8', 'WTB01', 'WK1', 'WV-OUT5'), ('W1', 'WB9', 'WBOX9', 'WK1', 'WV-OUT5')
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB8', 'WTB01', 'WK1', 'WV-OUT5'), ('W1', 'WB9P', 'WBOX9', 'WK1', 'WV-OUT5'), ('W1', 'WB9', 'WBOX9', 'WK1', 'WV-OUT5')
 GO
 INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty)
-    VALUES ('W1', 'WB8', 1, 'WV-OUT5', '3', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1), ('W1', 'WB9', 1, 'WV-OUT5', '3', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1)
+    VALUES ('W1', 'WB8', 1, 'WV-OUT5', '3', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1), ('W1', 'WB9', 1, 'WV-OUT5', '3', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1),
+    ('W1', 'WB9P', 1, 'WV-OUT5', '5', 'WSO21', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 1)
 GO
