@@ -572,19 +572,17 @@ INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxTy
 SELECT @CompanyID, @BoxID, ROW_NUMBER() OVER (ORDER BY SourceBillNo, MaterialID, SizeID), BillNo, '3', SourceBillNo, SourceBillTypeID, VendCustID, MaterialID, SizeID, BarCode, UnitID, Qty, SowingStorerID
 FROM   #MaterialTable
 -- What is packed of a material and size is shared among the pick box's lines of it, in order, each taking at most its SowingQty
-SELECT d.BoxID, d.Sequence, ISNULL(d.SowingQty, 0) - ISNULL(d.SowBoxQty, 0) FreeQty,
-       t.Qty - ISNULL((SELECT SUM(ISNULL(e.SowingQty, 0) - ISNULL(e.SowBoxQty, 0)) FROM Wms_MaterialBoxDetail e
-                       INNER JOIN Wms_MaterialBoxMaster f ON f.CompanyID = e.CompanyID AND f.BoxID = e.BoxID
-                       WHERE e.CompanyID = @CompanyID AND e.WaveBillNo = @BillNo AND e.BoxType = '5' AND f.BoxCode = @BoxCode
-                       AND e.MaterialID = d.MaterialID AND e.SizeID = d.SizeID
-                       AND (e.BoxID < d.BoxID OR (e.BoxID = d.BoxID AND e.Sequence < d.Sequence))), 0) LeftQty
+SELECT d.BoxID, d.Sequence, d.MaterialID, d.SizeID, t.Qty, ISNULL(d.SowingQty, 0) - ISNULL(d.SowBoxQty, 0) FreeQty
 INTO   #Share
 FROM   Wms_MaterialBoxDetail d INNER JOIN Wms_MaterialBoxMaster m ON m.CompanyID = d.CompanyID AND m.BoxID = d.BoxID
        INNER JOIN (SELECT MaterialID, SizeID, SUM(Qty) Qty FROM #MaterialTable GROUP BY MaterialID, SizeID) t ON d.MaterialID = t.MaterialID AND d.SizeID = t.SizeID
 WHERE  d.CompanyID = @CompanyID AND d.WaveBillNo = @BillNo AND d.BoxType = '5' AND m.BoxCode = @BoxCode
-UPDATE d SET d.SowBoxQty = ISNULL(d.SowBoxQty, 0) + CASE WHEN s.LeftQty < s.FreeQty THEN s.LeftQty ELSE s.FreeQty END
+-- Each line's Qty becomes what the earlier lines of its material and size leave of the packed quantity
+UPDATE #Share SET Qty = Qty - ISNULL((SELECT SUM(e.FreeQty) FROM #Share e WHERE e.MaterialID = #Share.MaterialID AND e.SizeID = #Share.SizeID
+                                      AND (e.BoxID < #Share.BoxID OR (e.BoxID = #Share.BoxID AND e.Sequence < #Share.Sequence))), 0)
+UPDATE d SET d.SowBoxQty = ISNULL(d.SowBoxQty, 0) + CASE WHEN s.Qty < s.FreeQty THEN s.Qty ELSE s.FreeQty END
 FROM   Wms_MaterialBoxDetail d INNER JOIN #Share s ON d.BoxID = s.BoxID AND d.Sequence = s.Sequence
-WHERE  d.CompanyID = @CompanyID AND s.LeftQty > 0 AND s.FreeQty > 0
+WHERE  d.CompanyID = @CompanyID AND s.Qty > 0 AND s.FreeQty > 0
 DROP TABLE #Share
 SET @RetVal = 1
 GO
