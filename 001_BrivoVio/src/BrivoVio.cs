@@ -383,7 +383,7 @@ ORDER BY a.MaterialID, c.SizeName
                 {
                     DataSet ds = new DataSet();
                     // A DataTable can belong to only one DataSet. A table that is already inside
-                    // another DataSet makes Add throw, and the catch below swallows it.
+                    // another DataSet makes Add throw, and the catch below returns its message.
                     ds.Tables.Add(dtSum);
                     DataSet dsBack = new DataSet();
 
@@ -435,8 +435,10 @@ ORDER BY a.MaterialID, c.SizeName
                         bm.IsOK = true;
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    bm.IsOK = false;
+                    bm.Msg = ex.Message;
                 }
             }
             else
