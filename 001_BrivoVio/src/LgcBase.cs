@@ -383,12 +383,13 @@ namespace BrivoVio
         public static string GetMaxCodeByCompany(string companyID, string objID, int isUpdate, int digits)
         {
             string tSql = @"declare @p5 int;";
-            tSql = tSql + @" exec SP_GETNEXTID @COMCODE=@CompanyID,@OBJID=@ObjID, @ISUPDATE=1, @ID=@p5 output;";
+            tSql = tSql + @" exec SP_GETNEXTID @COMCODE=@CompanyID,@OBJID=@ObjID, @ISUPDATE=@IsUpdate, @ID=@p5 output;";
             tSql += @" select @p5;";
             var dbParameters = new[]
             {
                 GetDBParamString("@CompanyID", 0, companyID ?? ""),
                 GetDBParamString("@ObjID", 0, objID ?? ""),
+                GetDBParamInt("@IsUpdate", isUpdate),
             };
 
             string result = DataAccess.ExecuteScalar<String>(ConnString, tSql.ToString(), dbParameters);
