@@ -752,6 +752,7 @@ namespace BrivoVio
                     obj.table = ds.Tables[0];
                     obj.MsgList.Add(GetFirst(ds.Tables[1]));
                 }
+                tran.Commit();
             }
             catch (Exception)
             {
