@@ -185,15 +185,18 @@ order by a.CompanyID, g.StockID, c.StorerCode";
                     string sql = @"
 Declare @MaterialID varchar(20);
 Declare @SizeID varchar(20);
+Declare @PickedRows int;
 
 Select @MaterialID = MaterialID, @SizeID = SizeID  From sd_mat_materialSIze where Barcode='{0}'
 
 Update EWS_Out_PickBillSize set PickStatus = 2 , PickTime = GETDATE()
-Where CompanyID = '{1}' and PickStorerID = '{2}' and PickBillNo in({3}) and MaterialID = @MaterialID  and SizeID = @SizeID 
+Where CompanyID = '{1}' and PickStorerID = '{2}' and PickBillNo in({3}) and MaterialID = @MaterialID  and SizeID = @SizeID and PickStatus <> 2
 and OrderOutNo in (select OrderOutNo from EWS_Out_PickBillDetail where  CompanyID = '{1}' and PickBillNo in ({3}) and OutStatus <> -1)
+Set @PickedRows = @@ROWCOUNT;
 
 UPDATE EWS_Out_PickBillDetail SET PickTime  = GETDATE(), OutStatus = 1
 where CompanyID = '{1}' and PickBillNo in ({3}) and OutStatus <> -1
+and not exists (select 1 from EWS_Out_PickBillSize s where s.CompanyID = EWS_Out_PickBillDetail.CompanyID and s.PickBillNo = EWS_Out_PickBillDetail.PickBillNo and s.OrderOutNo = EWS_Out_PickBillDetail.OrderOutNo and s.PickStatus <> 2)
 
 Select Top 1 1 from EWS_Out_PickBillSize where PickBillNo 
 in ({3})
@@ -202,7 +205,7 @@ AND PickStatus <> 2
 Select MaterialID, SizeID, Sum(IsNull(Qty,0)) Qty 
 Into #StorerInvMove
 From EWS_Out_PickBillSize
-Where CompanyID = '{1}' and PickStorerID = '{2}' and PickBillNo in({3}) and MaterialID = @MaterialID  and SizeID = @SizeID and PickStatus =2
+Where CompanyID = '{1}' and PickStorerID = '{2}' and PickBillNo in({3}) and MaterialID = @MaterialID  and SizeID = @SizeID and PickStatus =2 and @PickedRows > 0
 Group By CompanyID, MaterialID, SizeID, PickStorerID";
                     DataSet ds = DataAccess.TranExecDataSetQuery(trans, string.Format(sql, SafeSql(BarCode), SafeSql(CompanyID), SafeSql(StorerID), BillWithSql, SafeSql(StockID), SafeSql(BillNo), SafeSql(PickUserID), SafeSql(PickPersonnelID)));
 
@@ -340,6 +343,7 @@ and MaterialID = (select Materialid from sd_mat_materialsize where BarCode= '{4}
 and SizeID = (select SizeID from sd_mat_materialsize where BarCode= '{4}')
 UPDATE EWS_Out_PickBillDetail SET OutStatus = 1, PickTime  = GETDATE()
 where CompanyID = '{0}' and PickBillNo = '{1}' and OrderOutNo = '{2}' and OutStatus <> -1
+and not exists (select 1 from EWS_Out_PickBillSize s where s.CompanyID = EWS_Out_PickBillDetail.CompanyID and s.PickBillNo = EWS_Out_PickBillDetail.PickBillNo and s.OrderOutNo = EWS_Out_PickBillDetail.OrderOutNo and s.PickStatus <> 2)
 ";
                     DataAccess.TranExecuteNonQuery(trans, string.Format(sql, SafeSql(CompanyID), SafeSql(PickBillNo), SafeSql(OrderOutNo), SafeSql(PickStorerID), SafeSql(BarCode)));
 
