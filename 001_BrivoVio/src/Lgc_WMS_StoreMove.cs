@@ -281,7 +281,10 @@ namespace BrivoVio
                         }
                     }
             }
-            catch {
+            catch (Exception ex) {
+                bm.IsOK = false;
+                bm.Msg = WMS_ScanParam.ShowAndPlayAsterisk(ex.Message);
+                return bm;
             }
             bm.IsOK = true;
             return bm;
