@@ -824,6 +824,10 @@ WHERE C.CompanyID = '{0}'  AND C.IsTransfer = 1)";
                 Result.Msg = err.Message;
                 return Result;
             }
+            finally
+            {
+                DataAccess.Close(conn);
+            }
             return Result;
         }
 
