@@ -281,10 +281,10 @@ namespace BrivoVio
             DataSet ds = new DataSet();
             if (tableCount == 0)
             {
-                // With fewer rows than rowsNum, the source table itself is added to the DataSet,
-                // not a copy. A DataTable that already belongs to another DataSet cannot be added
+                // With fewer rows than rowsNum, a copy of the source table is added to the DataSet,
+                // because a DataTable that already belongs to another DataSet cannot be added
                 // again.
-                ds.Tables.Add(sourceTable);
+                ds.Tables.Add(sourceTable.Copy());
             }
             else
             {
