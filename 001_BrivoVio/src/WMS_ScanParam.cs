@@ -992,7 +992,7 @@ public class WMS_ScanParam : BrivoVio.LgcBase
                     if (!CheckProjectVendCustPick(CompanyID, _UserID, _StockID, _PersonnelID, "WMS_MaterialPick_Cust", _ProjectBillNo, _VendCustID, _SowingStorerID, "6", "2", false)) //有撿貨下架記錄數
                     {
                         ShowAndPlayAsterisk(GetInfo("WMS_MaterialPick50")); // 該波次下任廠商撿貨任務未完成！
-                        return true;
+                        return false;
                     }
                     if (!CheckProjectVendCustPick(CompanyID, _UserID, _StockID, _PersonnelID, "WMS_MaterialPick_Cust", _ProjectBillNo, _VendCustID, _SowingStorerID, "4", "2", false)) //有挂起的任務
                     {
@@ -1106,7 +1106,7 @@ public class WMS_ScanParam : BrivoVio.LgcBase
                 {
                     if (!CheckProjectVendCustPick(CompanyID, _UserID, _StockID, _PersonnelID, "WMS_MaterialBoxUp_Cust", _ProjectBillNo, _VendCustID, _SowingStorerID, "2", "5", true))
                     {
-                        return true;
+                        return false;
                     }
 
                     if (!CheckProjectVendCustPick(CompanyID, _UserID, _StockID, _PersonnelID, "WMS_MaterialBoxUp_Cust", _ProjectBillNo, _VendCustID, _SowingStorerID, "7", "5", true))
@@ -2185,7 +2185,7 @@ VALUES      ({0}, {1}, {2}, 0, 0, 0, 0, 'AUTO', getdate())
         }
 
         ShowAndPlayAsterisk(BrivoVio.FrmWMS_GetRes.GetInfo("PutselfStorerIsnotExists2"));
-        return true;
+        return false;
     }
 
     /// <summary>
