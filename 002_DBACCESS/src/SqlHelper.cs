@@ -430,6 +430,10 @@ namespace DBACCESS
                 {
                     ocmd.Dispose();
                 }
+                if (isCloseConn)
+                {
+                    Close(conn);
+                }
             }
         }
         #endregion
@@ -1487,10 +1491,9 @@ namespace DBACCESS
                     subTextLt = commandTextLt.Take(30).ToList();
                     foreach (var singelSqlText in subTextLt)
                     {
-                        // Here statements are joined with no separator. Each statement must end in
-                        // a way that keeps it apart from the next one, such as a semicolon or
-                        // trailing whitespace.
-                        sqlTansSqlCommand.Append(singelSqlText);
+                        // Each statement is followed by one space, which keeps it apart from the
+                        // next one in the batch.
+                        sqlTansSqlCommand.AppendFormat("{0} ", singelSqlText);
                     }
                     sqlcommand.CommandText = sqlTansSqlCommand.ToString();
                     // Rows affected are summed over all batches. Commit and rollback are left to
@@ -1831,11 +1834,10 @@ namespace DBACCESS
             }
             param.Direction = direction;
             // Value is left unset only for an Output parameter with a null value. For other
-            // directions a null value is stored as null, not DBNull.Value, and SqlClient then
-            // treats the parameter as not supplied.
+            // directions a null value is stored as DBNull.Value, so SqlClient sends NULL.
             if (direction != ParameterDirection.Output || value != null)
             {
-                param.Value = value;
+                param.Value = (object)value ?? DBNull.Value;
             }
             return param;
         }
@@ -1848,9 +1850,13 @@ namespace DBACCESS
         /// <returns></returns>
         protected V GetValue<V>(object objItem)
         {
-            // Convert.ChangeType converts only between IConvertible types. A DBNull result, a
-            // Nullable<T> target or an incompatible type throws here, and the caller wraps the
-            // exception.
+            // Convert.ChangeType converts only between IConvertible types. A DBNull result with a
+            // value-type target gives default(V). Any other value with a Nullable<T> target or an
+            // incompatible type throws here, and the caller wraps the exception.
+            if (objItem is DBNull && typeof(V).IsValueType)
+            {
+                return default(V);
+            }
             return (V)Convert.ChangeType(objItem, typeof(V));
         }
         #region SqlBulkCopy插入数据库
