@@ -30,7 +30,7 @@ namespace ExManagement
 			// The file is reloaded on every lookup.
 			xmlDoc.Load(this.exManagerConfig.ConnectionString);
 
-			XmlNodeList errorInfoNodes = xmlDoc.SelectNodes("ErrorInfo");
+			XmlNodeList errorInfoNodes = xmlDoc.SelectNodes("//ErrorInfo");
 			foreach(XmlNode errNode in errorInfoNodes)
 			{
 				if(errNode.Attributes["Code"].Value == strErrorCode.ToString())
