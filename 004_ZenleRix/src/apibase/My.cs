@@ -13,21 +13,6 @@ namespace ZenleRix.apibase
 
         public void AddBindingParameters(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase, System.Collections.ObjectModel.Collection<ServiceEndpoint> endpoints, BindingParameterCollection bindingParameters)
         {
-            MyAttribute error = new MyAttribute();
-            error.MaxLength = MaxLength;
-            foreach (ChannelDispatcher dispatcher in serviceHostBase.ChannelDispatchers)
-            {
-                foreach (EndpointDispatcher endpointDispatcher in dispatcher.Endpoints)
-                {
-                    foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
-                    {
-                        operation.ParameterInspectors.Add(new MyParameterInspector (this.MaxLength));
-                        operation.Invoker = new MyOperationInvoker(operation.Invoker);
-                        operation.Formatter = new CompressionMessageFormatter(operation.Name, operation.Formatter);
-                    }
-                    
-                }
-            }
         }
 
         public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
@@ -37,6 +22,12 @@ namespace ZenleRix.apibase
                 foreach (EndpointDispatcher endpointDispatcher in dispatcher.Endpoints)
                 {
                     dispatcher.ErrorHandlers.Add(new ErrorHandler());
+                    foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
+                    {
+                        operation.ParameterInspectors.Add(new MyParameterInspector (this.MaxLength));
+                        operation.Invoker = new MyOperationInvoker(operation.Invoker);
+                        operation.Formatter = new CompressionMessageFormatter(operation.Name, operation.Formatter);
+                    }
 
                 }
             }
