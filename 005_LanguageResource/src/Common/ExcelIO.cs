@@ -506,7 +506,7 @@ namespace LanguageResource.Common
 
             if (ExplortInfoDT != null)
             {
-                ExplortInfoDT.DefaultView.RowFilter = "ErrorMsg<>''";
+                ExplortInfoDT.DefaultView.RowFilter = "[" + errorMsgName + "]<>''";
             }
             if (ExplortInfoDT == null || ExplortInfoDT.DefaultView.Count == 0)
             {
