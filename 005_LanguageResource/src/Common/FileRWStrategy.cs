@@ -125,7 +125,11 @@ namespace LanguageResource.Common
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(xdso.Declaration.ToString()).Append("\r\n").Append(xdso.ToString(SaveOptions.None));
+            if (xdso.Declaration != null)
+            {
+                sb.Append(xdso.Declaration.ToString()).Append("\r\n");
+            }
+            sb.Append(xdso.ToString(SaveOptions.None));
             WriteXmlFile(sb.ToString(), fileName);
         }
 
