@@ -678,7 +678,7 @@ namespace LanguageResource.Common
                 case MIMETypeEnum.Gif:
                     return "image/gif";
                 case MIMETypeEnum.Jpg:
-                    return "image/jpge";
+                    return "image/jpeg";
                 case MIMETypeEnum.Png:
                     return "image/png";
                 case MIMETypeEnum.X_Png:
@@ -696,6 +696,7 @@ namespace LanguageResource.Common
                     return MIMETypeEnum.Bmp;
                 case "image/gif":
                     return MIMETypeEnum.Gif;
+                case "image/jpeg":
                 case "image/jpge":
                     return MIMETypeEnum.Jpg;
                 case "image/png":
@@ -717,6 +718,7 @@ namespace LanguageResource.Common
                 case ".gif":
                     return MIMETypeEnum.Gif;
                 case ".jpg":
+                case ".jpeg":
                 case ".jpge":
                 case ".jpe":
                     return MIMETypeEnum.Jpg;
