@@ -89,17 +89,16 @@ namespace LanguageResource.EntityLibrary
         public virtual void CopyTo(T[] t, int i)
         {
             if (i < 0) return;//索引小于零 -1 <0
-            // A null, empty or short array is replaced by a local one, so the caller's array is
-            // then left unchanged.
-            if (t == null || t.Length == 0 || List.Count < i) t = new T[i];
-            // Copies min(i, Count) items from the start: with 5 items and i = 3, items 0 to 2 are
-            // copied.
-            int len = i > List.Count ? List.Count : i;
+            // A null array leaves nothing to copy into.
+            if (t == null) return;
+            // Copies every item into t, starting at index i: with 5 items and i = 3, items 0 to 4
+            // go to t[3] to t[7].
+            int len = List.Count;
 
             for (int col = 0; col < len; col++)
             {
                 T p = (T)List[col];
-                t[col] = p;
+                t[i + col] = p;
             }
 
         }
