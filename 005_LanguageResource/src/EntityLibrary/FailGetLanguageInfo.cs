@@ -272,7 +272,7 @@ namespace LanguageResource.EntityLibrary
         /// </summary>
         private FailGetLanguageInfo()
         {
-            // Used for new entries; Tag stays null here until it is assigned.
+            // Used for new entries; Tag starts empty here until it is assigned.
             Data_Create();
         }
 
@@ -314,6 +314,7 @@ namespace LanguageResource.EntityLibrary
         /// </summary>
         protected override void Data_Create()
         {
+            _tag = string.Empty;
             _fieldName = string.Empty;
             _cnFieldTitle = string.Empty;
             _twFieldTitle = string.Empty;
