@@ -97,7 +97,7 @@ namespace LanguageResource.EntityLibrary
             catch
             { }
             // On any load failure this falls back to a fresh in-memory document, which leaves
-            // FileName null and the original and deleted lists unset.
+            // FileName null.
             return NewFailGetLanguageInfoLogDoc(name);
         }
         #endregion
@@ -161,6 +161,9 @@ namespace LanguageResource.EntityLibrary
         protected override void Data_Create()
         {
             FGLInfoList = FailGetLanguageInfoList.NewFailGetLanguageInfoList();
+            ChangedFGLInfoList = FailGetLanguageInfoList.NewFailGetLanguageInfoList();
+            OriginalFGLInfoList = FGLInfoList.Clone();
+            DeletedFGLInfoList = FailGetLanguageInfoList.NewFailGetLanguageInfoList();
         }
 
         /// <summary>
@@ -186,6 +189,7 @@ namespace LanguageResource.EntityLibrary
             // object would make the two lists move together.
             OriginalFGLInfoList = FGLInfoList.Clone();
             DeletedFGLInfoList = FailGetLanguageInfoList.NewFailGetLanguageInfoList();
+            ChangedFGLInfoList = FailGetLanguageInfoList.NewFailGetLanguageInfoList();
         }
 
         /// <summary>
@@ -218,8 +222,8 @@ namespace LanguageResource.EntityLibrary
             //Delete all deleted objects
             if (DeletedFGLInfoList != null)
                 DeletedFGLInfoList.Clear();
-            // ChangedFGLInfoList is never created in the shown code, hence the null check;
-            // GetChanges adds to it and relies on it being set elsewhere.
+            // ChangedFGLInfoList is created when the list is built or loaded;
+            // GetChanges adds to it.
             if (ChangedFGLInfoList != null)
                 ChangedFGLInfoList.Clear();
 
