@@ -44,11 +44,11 @@ namespace LgcPUB
                         product = result * divisor;
 
                         // j is the fraction left after truncating. A negative value has j < 0,
-                        // which takes the first branch, so rounding "up" only applies to positive
-                        // values.
+                        // so any nonzero j carries one digit away from zero, as flag gives the
+                        // sign.
                         double j = product - (long)product;
 
-                        if (j <= 0)
+                        if (j == 0)
                         {
                             result = (long)(product) / divisor;
                         }
@@ -134,7 +134,7 @@ namespace LgcPUB
 
                         double j = product - (long)product;
 
-                        if (j <= 0)
+                        if (j == 0)
                         {
                             result = (long)(product) / divisor;
                         }
