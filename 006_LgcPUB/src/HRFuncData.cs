@@ -170,6 +170,7 @@ namespace LgcPUB
         {
             try
             {
+                DescribeInfo objInfo = new DescribeInfo();
                 if (sourceDataSet.Tables.Count > 0)
                 {
 
@@ -188,11 +189,15 @@ namespace LgcPUB
                             {
                                 if (sourceDataSet.Tables[i].Rows[j].RowState == DataRowState.Modified)
                                 {
-                                    UpdateByteData(trn, objInfo, sourceDataSet.Tables[i].Rows[j]);
+                                    string strRet = UpdateByteData(trn, objInfo, sourceDataSet.Tables[i].Rows[j]);
+                                    if (strRet != "0")
+                                        return strRet;
                                 }
                                 else if (sourceDataSet.Tables[i].Rows[j].RowState == DataRowState.Added)
                                 {
-                                    InsertByteData(trn, objInfo, sourceDataSet.Tables[i].Rows[j]);
+                                    string strRet = InsertByteData(trn, objInfo, sourceDataSet.Tables[i].Rows[j]);
+                                    if (strRet != "0")
+                                        return strRet;
                                 }
                             }
                         }
@@ -574,8 +579,8 @@ namespace LgcPUB
 
        
         /// <summary>
-        /// One DescribeInfo is shared by every call to SaveByteData, so two saves running at once
-        /// would overwrite each other's description.
+        /// A shared DescribeInfo; SaveByteData builds its own description for each call instead of
+        /// using this one.
         /// </summary>
         private static DescribeInfo objInfo = new DescribeInfo();
         #endregion
