@@ -658,6 +658,7 @@ namespace LgcPUB
             sbSql.Append("Select Top 1 CompanyID, ModuleCode, TemplateID, TemplateName, TemplateContent, TemplateResources, ISNULL(FileType, 'XtraReport') As FileType ");
             sbSql.Append("FROM Bas_CustomPrintTemplate ");
             sbSql.AppendFormat("Where (CompanyID = '{0}' OR CompanyID = '@Default') And ModuleCode = '{1}' And TemplateID = '{2}' ", EscapeSqlValue(companyID), EscapeSqlValue(moduleCode), EscapeSqlValue(templateID));
+            sbSql.Append("Order By Case When CompanyID = '@Default' Then 1 Else 0 End ");
 
             DataTable dtTemplate = DataAccess.ExecDataTableQuery(this.ConnString, sbSql.ToString().Trim());
             if (dtTemplate != null && dtTemplate.Rows.Count > 0)
