@@ -742,7 +742,7 @@ namespace LgcPUB
             {
                 if (!item.ExtendedProperties.ContainsKey("ReadOnly") && !item.ExtendedProperties.ContainsKey("PrimaryKey"))
                 {
-                    if(!drData[item.ColumnName,DataRowVersion.Original].Equals(drData[item.ColumnName]))
+                    if(drData.RowState != DataRowState.Modified || !drData[item.ColumnName,DataRowVersion.Original].Equals(drData[item.ColumnName]))
                     {
                         if (sql.Length <= 0)
                         {
@@ -818,14 +818,15 @@ namespace LgcPUB
             StringBuilder sql = new StringBuilder();
             sql.Append("Delete From " + tableName);
             string where = string.Empty;
+            DataRowVersion version = drData.HasVersion(DataRowVersion.Original) ? DataRowVersion.Original : DataRowVersion.Current;
             foreach (DataColumn item in dcColumnInfos)
             {
                 if (item.ExtendedProperties.ContainsKey("PrimaryKey"))
                 {
                     if (where == string.Empty)
-                        where = " Where " + item.ColumnName + "='" + drData[item.ColumnName, DataRowVersion.Original].ToString().Replace("'", "''") + "' ";
+                        where = " Where " + item.ColumnName + "='" + drData[item.ColumnName, version].ToString().Replace("'", "''") + "' ";
                     else
-                        where += " And " + item.ColumnName + "='" + drData[item.ColumnName, DataRowVersion.Original].ToString().Replace("'", "''") + "' ";
+                        where += " And " + item.ColumnName + "='" + drData[item.ColumnName, version].ToString().Replace("'", "''") + "' ";
                 }
             }
             sql.Append(where);
