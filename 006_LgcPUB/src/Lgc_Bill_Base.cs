@@ -755,7 +755,7 @@ namespace LgcPUB
                 {
                     // Cleared for each pair, so one module's filter never carries over to the
                     // next.
-                    tmpFilterList.Clear();
+                    tmpFilterList = new List<string>();
                     //根据当前元数据最细明细模块，来获取有效的过滤条件
                     bool hasFounded = false;
                     // The most specific module column wins: ModuleGrandson, then ModuleDetail,
@@ -839,8 +839,8 @@ namespace LgcPUB
 
             if (dtUserDataLanInfo == null) GetUserDataLanInfo();
 
-            // Builds the filter OtherKeyFlag = ''A', 'B'', a literal with the quotes kept.
-            string filter = string.Format("{0} = '{1}'", "OtherKeyFlag", "'A', 'B'");
+            // Builds the filter OtherKeyFlag in ('A', 'B').
+            string filter = string.Format("{0} in ({1})", "OtherKeyFlag", "'A', 'B'");
             for (int i = 0; i < fieldDataSet.Tables.Count; i += 2)
             {
                 dtInfo = GetSingleTableFieldInfo(fieldDataSet, i);
