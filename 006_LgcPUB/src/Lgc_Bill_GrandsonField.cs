@@ -51,9 +51,9 @@ namespace LgcPUB
         {
             IList<string> cmdList = new List<string>();
 
-            // This reset uses the detail-field SQL builder rather than the grandson one, and the
+            // This reset uses the grandson-field SQL builder, and the
             // passed table is never read.
-            cmdList.Add(SQLBase_BillDetailField.ClearCustomSetField(moduleCode, companyID, isDefaultSet, operatorID, null));
+            cmdList.Add(SQLBase_BillGrandsonField.ClearCustomSetField(moduleCode, companyID, isDefaultSet, operatorID, null));
 
             DataAccess.ExecuteNonQuery(connString, cmdList);
 
