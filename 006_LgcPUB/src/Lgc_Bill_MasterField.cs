@@ -51,9 +51,9 @@ namespace LgcPUB
         {
             IList<string> cmdList = new List<string>();
 
-            // This reset uses the detail-field SQL builder, and the passed table is ignored in
+            // This reset uses the master-field SQL builder, and the passed table is ignored in
             // favour of null.
-            cmdList.Add(SQLBase_BillDetailField.ClearCustomSetField(moduleCode, companyID, isDefaultSet, operatorID, null));
+            cmdList.Add(SQLBase_BillMasterField.ClearCustomSetField(moduleCode, companyID, isDefaultSet, operatorID, null));
 
             DataAccess.ExecuteNonQuery(connString, cmdList);
 
