@@ -449,9 +449,9 @@ namespace LgcPUB
             if (xeDocumentElement.HasElements)
             {
                 string tempKeyFieldStr = tempKeyField.ToString().Trim().TrimEnd(new char[] { ',' }).Trim();
-                // The key-field text is passed as a format string. A brace in a key value would
-                // make AppendFormat throw.
-                tempLogKeyContent.AppendFormat(tempKeyFieldStr);
+                // The key-field text is appended as plain text, so braces in a key value are
+                // kept as they are.
+                tempLogKeyContent.Append(tempKeyFieldStr);
                 contentZB = string.Format("[{0}];", LanguageInfo.GetInfo("AddRecord"));
 
                 if (tempLogKeyContent.ToString().Trim().Length > 0)
@@ -599,7 +599,7 @@ namespace LgcPUB
             if (xeDocumentElement.HasElements)
             {
                 string tempKeyFieldStr = tempKeyField.ToString().Trim().TrimEnd(new char[] { ',' }).Trim();
-                tempLogKeyContent.AppendFormat(tempKeyFieldStr);
+                tempLogKeyContent.Append(tempKeyFieldStr);
                 contentZB = string.Format("[{0}];", LanguageInfo.GetInfo("UpdateRecord"));
 
                 if (tempLogKeyContent.ToString().Trim().Length > 0)
@@ -734,7 +734,7 @@ namespace LgcPUB
             if (xeDocumentElement.HasElements)
             {
                 string tempKeyFieldStr = tempKeyField.ToString().Trim().TrimEnd(new char[] { ',' }).Trim();
-                tempLogKeyContent.AppendFormat(tempKeyFieldStr);
+                tempLogKeyContent.Append(tempKeyFieldStr);
                 contentZB = string.Format("[{0}];", LanguageInfo.GetInfo("DeleteRecord"));
 
                 if (tempLogKeyContent.ToString().Trim().Length > 0)
