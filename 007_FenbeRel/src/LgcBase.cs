@@ -201,12 +201,13 @@ namespace FenbeRel
         {
             StringBuilder cmd = new StringBuilder();
             cmd.Append("declare @p5 int;");
-            cmd.Append(" exec SP_GETNEXTID @COMCODE=@comCode,@OBJID=@objID, @ISUPDATE=1, @ID=@p5 output;");
+            cmd.Append(" exec SP_GETNEXTID @COMCODE=@comCode,@OBJID=@objID, @ISUPDATE=@isUpdate, @ID=@p5 output;");
             cmd.Append(" select @p5;");
             IDbDataParameter[] dbParameters = new IDbDataParameter[]
             {
                 GetDBParamString("@comCode", 0, companyID),
-                GetDBParamString("@objID", 0, objID)
+                GetDBParamString("@objID", 0, objID),
+                GetDBParamInt("@isUpdate", isUpdate)
             };
             string p5 = GetFirst(LgcBase.ExecuteQuery(cmd.ToString(), dbParameters));
             return companyID + p5.PadLeft(digits, '0');
