@@ -335,10 +335,10 @@ namespace Tests
         [InlineData("QCK1", "R1", " 以下条码不存在:\r\n[X1]")]
         public void RegionCountIsRefusedForABillNotInEffectOrAFrozenRegion(string bill, string region, string message)
         {
-            // Rows: header, then BarCode (unused), barcode, quantity; the last case counts a barcode that does not exist.
+            // Rows: header, then barcode, sequence, quantity; the last case counts a barcode that does not exist.
             string barcode = message.Contains("X1") ? "X1" : "Q690001";
             JObject request = Request(data.SessionKey, "Check_SubmitCheckRegionDetail", "Q1", bill, region, "1", "QU1");
-            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { "", barcode, "3" } });
+            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { barcode, "1", "3" } });
             JObject result = Call("SubmitTableByLabel", request);
             Assert.False((bool)result["IsOK"]);
             Assert.Equal(message, (string)result["Msg"]);
@@ -349,7 +349,7 @@ namespace Tests
         public void RegionCountReplacesTheRowsOfTheRegion()
         {
             JObject request = Request(data.SessionKey, "Check_SubmitCheckRegionDetail", "Q1", "QCK1", "R5", "1", "QU1");
-            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { "", "Q690001", "3" }, new[] { "", "Q690002", "1" } });
+            request["table"] = JArray.FromObject(new[] { new[] { "BarCode", "Sequence", "Qty" }, new[] { "Q690001", "1", "3" }, new[] { "Q690002", "2", "1" } });
             Assert.True((bool)Call("SubmitTableByLabel", request)["IsOK"]);
             Assert.Equal("2,4,QU1", Row("SELECT COUNT(*), SUM(Qty), MAX(Operator) FROM SD_Inv_CheckFirstRegionSize WHERE CompanyID = 'Q1' AND BillNo = 'QCK1' AND RegionID = 'R5'"));
         }

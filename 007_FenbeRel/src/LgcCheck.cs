@@ -609,7 +609,7 @@ namespace FenbeRel
                     return bm;
                 }
 
-                sb.AppendFormat(s2, SF(SequenceID), iQty);
+                sb.AppendFormat(s2, SF(BarCode), iQty);
             }
 
             string s3 =
