@@ -27,7 +27,7 @@ namespace FenbeRel
             }
             else
             {
-                sql = "EXECUTE spBC_SalMasterGetBillList ' CompanyID =''HK''  and IsHide = 0   and BillTypeID =''BC_NetSalOrder'' and BillDate <=''" + LgcBase.SF(LgcBase.SF(end)) + " 00:00:00'' and BillDate >=''" + LgcBase.SF(LgcBase.SF(begin)) + " 00:00:00'' and CompanyID=''" + LgcBase.SF(LgcBase.SF(companyID)) + "'' and BillStatus = 4 and billNo like''%" + LgcBase.SF(LgcBase.SF(bill)) + "%'' and VendCustID=''" + LgcBase.SF(LgcBase.SF(post)) + "'' ',0,2000";
+                sql = "EXECUTE spBC_SalMasterGetBillList ' CompanyID =''HK''  and IsHide = 0   and BillTypeID =''BC_NetSalOrder'' and BillDate <=''" + LgcBase.SF(LgcBase.SF(end)) + " 23:59:59'' and BillDate >=''" + LgcBase.SF(LgcBase.SF(begin)) + " 00:00:00'' and CompanyID=''" + LgcBase.SF(LgcBase.SF(companyID)) + "'' and BillStatus = 4 and billNo like''%" + LgcBase.SF(LgcBase.SF(bill)) + "%'' and VendCustID=''" + LgcBase.SF(LgcBase.SF(post)) + "'' ',0,2000";
             }
             DataSet ds = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql);
             result.Msg = "没有数据";
@@ -118,7 +118,7 @@ namespace FenbeRel
             }
             else
             {
-                sql = "EXECUTE spBC_SalMasterGetBillList ' CompanyID =''HK''  and IsHide = 0   and BillTypeID =''BC_NetSalOrder'' and BillDate <=''" + LgcBase.SF(LgcBase.SF(end)) + " 00:00:00'' and BillDate >=''" + LgcBase.SF(LgcBase.SF(begin)) + " 00:00:00'' and CompanyID=''" + LgcBase.SF(LgcBase.SF(companyID)) + "'' and billNo like''%" + LgcBase.SF(LgcBase.SF(bill)) + "%'' and VendCustID=''" + LgcBase.SF(LgcBase.SF(post)) + "'' ',0,2000";
+                sql = "EXECUTE spBC_SalMasterGetBillList ' CompanyID =''HK''  and IsHide = 0   and BillTypeID =''BC_NetSalOrder'' and BillDate <=''" + LgcBase.SF(LgcBase.SF(end)) + " 23:59:59'' and BillDate >=''" + LgcBase.SF(LgcBase.SF(begin)) + " 00:00:00'' and CompanyID=''" + LgcBase.SF(LgcBase.SF(companyID)) + "'' and billNo like''%" + LgcBase.SF(LgcBase.SF(bill)) + "%'' and VendCustID=''" + LgcBase.SF(LgcBase.SF(post)) + "'' ',0,2000";
             }
             DataSet ds = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql);
             DataTable dt = ds.Tables[0];
@@ -136,7 +136,7 @@ namespace FenbeRel
             }
             str = str.Substring(0, str.Length - 1);
            
-            string sql1 = " SELECT  a.BillNo, a.MaterialCode,a.MaterialShortName,colorName,c.UnitName,convert(int, ISNULL(d.Qty,0)) as Qty, e.SizeName,f.BarCode,convert(int,ISNULL( g.ActualQty,0)) as StockQty FROM vwBC_Sal_OrderDetail a LEFT JOIN   SD_Mat_Color b ON a.Lan = b.lan AND a.ColorID = b.ColorID LEFT JOIN Bas_Unit c ON a.lan = c.lan AND a.UnitID = c.UnitID  LEFT Join BC_Sal_OrderSize d ON d.BillNo = a.BillNo and a.MaterialID = d.MaterialID AND a.CompanyID = d.CompanyID  LEFT JOIN SD_Mat_Size e ON e.SizeID = d.SizeID LEFT JOIN SD_Mat_MaterialSize f ON f.MaterialID = a.MaterialID AND f.SizeID = d.SizeID  LEFT JOIN  SD_Inv_MaterialDetailSize g ON g.CompanyID = a.CompanyID AND g.SizeID = d.SizeID AND g.MaterialID = a.MaterialID   WHERE a.CompanyID = '" + LgcBase.SF(companyID) + "'  AND convert(int,ISNULL( g.ActualQty,0)) > convert(int, ISNULL(d.Qty,0)) AND a.BillNo in (" + str + "); ";
+            string sql1 = " SELECT  a.BillNo, a.MaterialCode,a.MaterialShortName,colorName,c.UnitName,convert(int, ISNULL(d.Qty,0)) as Qty, e.SizeName,f.BarCode,convert(int,ISNULL( g.ActualQty,0)) as StockQty FROM vwBC_Sal_OrderDetail a LEFT JOIN   SD_Mat_Color b ON a.Lan = b.lan AND a.ColorID = b.ColorID LEFT JOIN Bas_Unit c ON a.lan = c.lan AND a.UnitID = c.UnitID  LEFT Join BC_Sal_OrderSize d ON d.BillNo = a.BillNo and a.MaterialID = d.MaterialID AND a.CompanyID = d.CompanyID  LEFT JOIN SD_Mat_Size e ON e.SizeID = d.SizeID LEFT JOIN SD_Mat_MaterialSize f ON f.MaterialID = a.MaterialID AND f.SizeID = d.SizeID  LEFT JOIN  SD_Inv_MaterialDetailSize g ON g.CompanyID = a.CompanyID AND g.SizeID = d.SizeID AND g.MaterialID = a.MaterialID and g.StockID='" + LgcBase.SF(stockid) + "'   WHERE a.CompanyID = '" + LgcBase.SF(companyID) + "'  AND convert(int,ISNULL( g.ActualQty,0)) > convert(int, ISNULL(d.Qty,0)) AND a.BillNo in (" + str + "); ";
             DataSet ds1 = DataAccess.ExecDataSetQuery(LgcBase.ConnString, sql1);
             DataTable dt1 = ds1.Tables[0];
             DataTable dt2 = dt.Copy();
