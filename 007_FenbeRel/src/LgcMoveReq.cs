@@ -251,8 +251,18 @@ LEFT JOIN SD_Mat_Size d ON a.SizeID = d.SizeID
                         {
                             string newBillNo = ds.Tables[0].Rows[0]["NewBillNo"].ToString();
                             string newBillTypeID = ds.Tables[0].Rows[0]["NewBillTypeID"].ToString();
-                            LgcComm.AuditBillAuto(tran, LgcBase.SysLang, CompanyID, newBillNo, "Inv_MovOut", InOperator);
-                            LgcComm.AuditBillAuto(tran, LgcBase.SysLang, CompanyID, newBillNo, "Inv_MovIn", InOperator);
+                            string auditMsg = LgcComm.AuditBillAuto(tran, LgcBase.SysLang, CompanyID, newBillNo, "Inv_MovOut", InOperator);
+                            if ("1" == auditMsg)
+                            {
+                                auditMsg = LgcComm.AuditBillAuto(tran, LgcBase.SysLang, CompanyID, newBillNo, "Inv_MovIn", InOperator);
+                            }
+                            if ("1" != auditMsg)
+                            {
+                                tran.Rollback();
+                                baseResult.IsOK = false;
+                                baseResult.Msg = auditMsg;
+                                return baseResult;
+                            }
                             string sqlUpdateReq = @" Update a set a.BillStatus = 6 From SD_Inv_MoveReqMaster a Where CompanyID = '{0}' ANd BillNo = '{1}' ";
                             DataAccess.TranExecuteNonQuery(tran, string.Format(sqlUpdateReq, LgcBase.SF(CompanyID), LgcBase.SF(SourceBillNo)));
                         }
