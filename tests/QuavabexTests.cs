@@ -532,8 +532,10 @@ namespace Tests
             Assert.Equal("MP" + DateTime.Now.ToString("yyMMdd") + "qshop0001", bill);
             // company, bill, shop, cashier, personnel, amount, ticket, duty, remark, pay method, VIP, user, VIP code, receipt type;
             // rows: quantity, discount, barcode, price, settled price
-            JObject sold = Submit("Cashier", new[] { "Q1", bill, "QSH1", "QU1", "QP1", "399", "T1", "D1", "", "CASH", "VIP001", "QU1", "VIP001", "1" },
-                new[] { "1", "1", "Q690004", "399", "399" });
+            string[] master = { "Q1", bill, "QSH1", "QU1", "QP1", "399", "T1", "D1", "", "CASH", "VIP001", "QU1", "VIP001", "1" };
+            // A sale with a barcode that is no product is refused whole.
+            Assert.Equal("条码[X1]不存在!", (string)Submit("Cashier", master, new[] { "1", "1", "Q690004", "399", "399" }, new[] { "1", "1", "X1", "10", "10" })["Msg"]);
+            JObject sold = Submit("Cashier", master, new[] { "1", "1", "Q690004", "399", "399" });
             Assert.True((bool)sold["IsOK"]);
             Assert.Equal(new[] { bill, "T1", "一号店", "店长", "1" }, sold["MsgList"].Where((v, i) => i != 2 && i != 6).Select(v => (string)v));
             Assert.Equal("4", Row("SELECT ActualQty FROM SD_Inv_MaterialDetailSize WHERE CompanyID = 'Q1' AND StockID = 'QST1' AND MaterialID = 'QM3'"));

@@ -444,6 +444,12 @@ namespace FenbeRel
 
                     sbd.AppendFormat(temp, SqlNumber(PickQty), SqlNumber(Discount), SF(BarCode), SqlNumber(Price1), SqlNumber(balaPrice), SF(MaterialID), SF(MaterialCode), SF(MaterialShortName), SF(SizeID));
                 }
+                else
+                {
+                    bm.IsOK = false;
+                    bm.Msg = bg.IsOK ? "条码[" + BarCode + "]不存在!" : bg.Msg;
+                    return bm;
+                }
             }
 
             IDbConnection conn = DataAccess.GetConn(ConnString);
