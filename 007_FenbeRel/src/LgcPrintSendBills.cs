@@ -12,7 +12,7 @@ namespace FenbeRel
         public static TableModel GetBills(string companyID, String beginTime, string endTime)
         {
             TableModel bm = new TableModel();
-            string sql = @" EXECUTE spBC_SalMasterGetBillList ' CompanyID =''HK''  and IsHide = 0   and BillTypeID =''BC_NetSalOrder''    and CheckDate >=''" + LgcPosSale.SqlText(LgcPosSale.SqlText(beginTime)) + "''  and CheckDate <= ''" + LgcPosSale.SqlText(LgcPosSale.SqlText(endTime)) + " 23:59:59''  and BillStatus =''4''  and OperStatus in (''3'') and SaleType in (''0'') '" +
+            string sql = @" EXECUTE spBC_SalMasterGetBillList ' CompanyID =''" + LgcPosSale.SqlText(LgcPosSale.SqlText(companyID)) + "''  and IsHide = 0   and BillTypeID =''BC_NetSalOrder''    and CheckDate >=''" + LgcPosSale.SqlText(LgcPosSale.SqlText(beginTime)) + "''  and CheckDate <= ''" + LgcPosSale.SqlText(LgcPosSale.SqlText(endTime)) + " 23:59:59''  and BillStatus =''4''  and OperStatus in (''3'') and SaleType in (''0'') '" +
                 ",0,2000";
 
             DataSet ds = DataAccess.ExecDataSetQuery(ConnString, sql);
