@@ -208,7 +208,7 @@ namespace LgcsFAI
         public static string GetMaxCodeByCompany(string companyID, string objID, int isUpdate, int digits)
         {
             string sql = "declare @p5 int;";
-            sql += " exec SP_GETNEXTID @COMCODE='" + (companyID + "").Replace("'", "''") + "',@OBJID='" + (objID + "").Replace("'", "''") + "', @ISUPDATE=1, @ID=@p5 output;";
+            sql += " exec SP_GETNEXTID @COMCODE='" + (companyID + "").Replace("'", "''") + "',@OBJID='" + (objID + "").Replace("'", "''") + "', @ISUPDATE=" + isUpdate + ", @ID=@p5 output;";
             sql += " select @p5;";
             string code = DataAccess.ExecuteScalar<string>(ConnString, sql.ToString());
             return companyID + code.PadLeft(digits, '0');
