@@ -254,8 +254,8 @@ CREATE TABLE #StyleColorSize(
                               ColorID VARCHAR( 50 ), SizeID VARCHAR( 50 ),
                               Qty INT );
 ";
-            // One row per colour. Sequence is always '0'; the fifth value is the remark column run
-            // through SqlNumber, so a non-numeric remark is stored as 0.
+            // One row per colour. Sequence is always '0'; the fifth value is the pay amount, and
+            // Discount2 is left empty: no column of the table holds the remark.
             string insertStyleColor = "INSERT INTO #StyleColor VALUES ('0', '{0}', '{1}', '{2}', {3}, {4}, '{5}', '{6}', '{7}', '{8}', '{9}'); ";
 
             string insertStyleColorSize = "INSERT INTO #StyleColorSize VALUES ( '{0}', '{1}', '{2}', '{3}', {4} ); ";
@@ -294,11 +294,9 @@ CREATE TABLE #StyleColorSize(
                 {
 
                         string sizeid = sizes[n];
-                        // Each size quantity is multiplied by column 2 (the barcode column).
-                        // Example: a column 2 value of 2 and a size cell of 3 give 6. int.Parse
-                        // throws on a blank or non-numeric cell, and the exception leaves the
-                        // method before any database work.
-                        int sizeqty1 = int.Parse(one[2]) * int.Parse(one[n]);
+                        // Each size cell is the quantity for that size; a blank or non-numeric
+                        // cell counts as 0 and adds no row.
+                        int sizeqty1 = Util.ToInt(one[n]);
                         if (sizeqty1 <= 0)
                         {
                             continue;
@@ -316,8 +314,8 @@ CREATE TABLE #StyleColorSize(
                 sCommand += string.Format(insertStyleColor, 
                     SqlText(IsStyle == "1" ? StyleID : ""),
                     SqlText(IsStyle != "1" ? StyleID : ""),
-                    SqlText(ColorID), SqlNumber(Qty), SqlNumber(Remark),
-                    SqlText(Price), SqlText(RetailPrice), SqlText(BalaPrice), SqlText(DisCount), PayAmount
+                    SqlText(ColorID), SqlNumber(Qty), PayAmount.ToString(CultureInfo.InvariantCulture),
+                    SqlText(Price), SqlText(RetailPrice), SqlText(BalaPrice), SqlText(DisCount), ""
                     );
 
                 i++;
