@@ -261,7 +261,7 @@ namespace Tests
         {
             JToken list = Label("GetTableByLabel", Session, "Style_GetStyleList", "", "")["list"];
             int column = list[0].Select(t => (string)t).ToList().IndexOf("StyleID");
-            Assert.Equal("OST3,OST1,OST1,OST9,OST2,OST2,OMT1", string.Join(",", list.Skip(1).Select(row => (string)row[column])));
+            Assert.Equal("OST3,OST1,OST2,OMT1", string.Join(",", list.Skip(1).Select(row => (string)row[column])));
         }
 
         [Theory]

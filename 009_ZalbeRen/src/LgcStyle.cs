@@ -47,17 +47,20 @@ namespace ZalbeRen
         {
 
 
-            string StrWhere = " CompanyID = @CompanyID AND ExhibitionID = @ExhibitionID " + AndStr;
+            string StrWhere = " CompanyID = '" + EscapeSqlString(CompanyID)
+                              + "' AND ExhibitionID = '" + EscapeSqlString(ExhibitionID) + "' " + AndStr;
 
-            string StrOrder = OrderStr;
+            string StrOrder = LgcBase.isNull(OrderStr) ? "Seq" : OrderStr;
             
-            string sSql = "DECLARE @TotalCount INT ;EXEC spPub_Pagination 'vwOMS_Bas_Style2', 'StyleID', 'Seq', 1 , 50, '*', '', '', @TotalCount OUTPUT ; SELECT @TotalCount";
+            string sSql = "DECLARE @TotalCount INT ;EXEC spPub_Pagination 'vwOMS_Bas_Style2', 'StyleID', @Sort, 1 , 50, '*', @Filter, '', @TotalCount OUTPUT ; SELECT @TotalCount";
 
 
             IDbDataParameter[] ParamArray = new IDbDataParameter[] 
             {
                 GetDBParamString("@CompanyID", 50, CompanyID),
-                GetDBParamString("@ExhibitionID", 50, ExhibitionID)
+                GetDBParamString("@ExhibitionID", 50, ExhibitionID),
+                GetDBParamString("@Sort", StrOrder.Length, StrOrder),
+                GetDBParamString("@Filter", StrWhere.Length, StrWhere)
             };
             return ExecuteQuery(sSql, ParamArray);
         }
