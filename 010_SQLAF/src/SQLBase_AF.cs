@@ -200,10 +200,11 @@ namespace SQLAF
         /// <returns></returns>
         protected virtual string RemoveAndStrInBeginWhere(string strWhere)
         {
-            if (strWhere.TrimStart().StartsWith("And", StringComparison.OrdinalIgnoreCase))
+            string trimmedWhere = strWhere.TrimStart();
+            if (trimmedWhere.StartsWith("And", StringComparison.OrdinalIgnoreCase)
+                && (trimmedWhere.Length == "And".Length || (!char.IsLetterOrDigit(trimmedWhere["And".Length]) && trimmedWhere["And".Length] != '_')))
             {
-                int and = strWhere.IndexOf("And", StringComparison.OrdinalIgnoreCase);
-                strWhere = strWhere.Substring(and + "And".Length + 1, strWhere.Length - and - "And".Length - 1);
+                strWhere = trimmedWhere.Substring("And".Length).TrimStart();
             }
             return strWhere;
         }
