@@ -148,6 +148,12 @@ namespace SQLAF
                 strWhere = GetWhereStr(strWhere, "SysAuditFlow", "Sys_AF_AuditLevel", "");
                 SqlStr = string.Format("{0} {1}", GetSelectSql(), strWhere);
             }
+            else
+            {
+                strWhere = string.Format("ModuleCode = '{0}' ", ReplaceStr(did.Trim()));
+                strWhere = GetWhereStr(strWhere, "SysAuditFlow", "Sys_AF_AuditLevel", "");
+                SqlStr = string.Format("{0} {1}", GetSelectSql(), strWhere);
+            }
             return SqlStr;
         }
 
