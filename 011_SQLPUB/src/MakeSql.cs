@@ -33,9 +33,9 @@ namespace SQLPUB
             strWhere = string.Join(" ", whereList);
 
             //第一個 Where 语句，应用审核状态和审核人，所有单据都会应用这个条件
-            sb.AppendFormat("UPDATE {0} SET {1} = '{2}', {3} = GetDate() Where ", tableName, billStatusField, stateValue.Trim(),"ModifyDTM");
+            sb.AppendFormat("UPDATE {0} SET {1} = '{2}', {3} = GetDate() Where ", tableName, billStatusField, ReplaceStr(stateValue.Trim()),"ModifyDTM");
             if (!string.IsNullOrEmpty(userID))
-                sb.AppendFormat("{0} = '{1}' AND ", billCheckerField, userID);
+                sb.AppendFormat("{0} = '{1}' AND ", billCheckerField, ReplaceStr(userID));
             //第二个 Where 语句，字段数据由程序传递的表结构输出条件内容而确定
             sb.Append(strWhere.Trim());
 
@@ -321,7 +321,7 @@ namespace SQLPUB
             }
             else if (string.Compare(_descInfo[i].FieldType.Trim(), "datetime", true) == 0)
             {
-                value = tempRow[_descInfo[i].FieldName, DataRowVersion.Current].ToString();
+                value = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff}", tempRow[_descInfo[i].FieldName, DataRowVersion.Current]);
                 if (value.Trim().Length == 0 || string.Compare(value.Trim(), "'NULL'", true) == 0)
                     value = "NULL";
                 else
@@ -341,7 +341,7 @@ namespace SQLPUB
                 value = ReplaceStr(tempRow[_descInfo[i].FieldName, DataRowVersion.Current].ToString().Trim()).Trim();
 
                 if (value.Trim() == string.Empty
-                    && (string.Compare(_descInfo[i].FieldType.Trim(), "int", true) == 0 || string.Compare(_descInfo[i].FieldType.Trim(), "decimal", true) == 0 || string.Compare(_descInfo[i].FieldType.Trim(), "numeric", true) == 0))
+                    && (_descInfo[i].FieldType.IndexOf("int", StringComparison.OrdinalIgnoreCase) >= 0 || string.Compare(_descInfo[i].FieldType.Trim(), "decimal", true) == 0 || string.Compare(_descInfo[i].FieldType.Trim(), "numeric", true) == 0 || _descInfo[i].FieldType.IndexOf("float", StringComparison.OrdinalIgnoreCase) >= 0 || _descInfo[i].FieldType.IndexOf("money", StringComparison.OrdinalIgnoreCase) >= 0))
                 {
                     value = "NULL";
                 }
@@ -1195,8 +1195,8 @@ namespace SQLPUB
             }
             else if (string.Compare(fieldType, "datetime", true) == 0)
             {
-                orgFieldValue = row[fieldName, DataRowVersion.Original].ToString();
-                curFieldValue = row[fieldName, DataRowVersion.Current].ToString();
+                orgFieldValue = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff}", row[fieldName, DataRowVersion.Original]);
+                curFieldValue = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff}", row[fieldName, DataRowVersion.Current]);
 
                 if (orgFieldValue.Trim().Length == 0 || string.Compare(orgFieldValue, "'Null'", true) == 0)
                     orgFieldValue = "NULL";
@@ -1269,12 +1269,12 @@ namespace SQLPUB
                 else
                 {
                     if (orgValue == DBNull.Value || orgValue.ToString().Trim().Length == 0)
-                        orgFieldValue = string.Empty;
+                        orgFieldValue = "NULL";
                     else
                         orgFieldValue = ReplaceStr(orgValue.ToString().Trim()).Trim();
 
                     if (curValue == DBNull.Value || curValue.ToString().Trim().Length == 0)
-                        curFieldValue = string.Empty;
+                        curFieldValue = "NULL";
                     else
                         curFieldValue = ReplaceStr(curValue.ToString().Trim()).Trim();
                 }
