@@ -447,12 +447,12 @@ namespace SQLPUB
 
         public virtual SQLBase Factory(String ClassName)
         {
-            return (SQLBase)Activator.CreateInstance(null, "SQLGlobal." + ClassName).Unwrap();
+            return (SQLBase)Activator.CreateInstance(null, "SQLPUB." + ClassName).Unwrap();
         }
 
         public virtual SQLBase Factory(String PartClassName, String TypeName)
         {
-            return (SQLBase)Activator.CreateInstance(null, "SQLGlobal." + PartClassName + "_" + TypeName).Unwrap();
+            return (SQLBase)Activator.CreateInstance(null, "SQLPUB." + PartClassName + "_" + TypeName).Unwrap();
         }
     }
 }
