@@ -893,11 +893,11 @@ namespace SQLPUB
 
         private string RemoveAndStrInBeginWhere(string strWhere)
         {
-            if (strWhere.TrimStart().StartsWith("And", StringComparison.OrdinalIgnoreCase))
+            string trimmedWhere = strWhere.TrimStart();
+            if (trimmedWhere.StartsWith("And", StringComparison.OrdinalIgnoreCase)
+                && (trimmedWhere.Length == "And".Length || (!char.IsLetterOrDigit(trimmedWhere["And".Length]) && trimmedWhere["And".Length] != '_')))
             {
-                int iAnd = strWhere.IndexOf("And", StringComparison.OrdinalIgnoreCase);
-                strWhere = strWhere.Substring(iAnd + "And".Length + 1,
-                                              strWhere.Length - iAnd - "And".Length - 1);
+                strWhere = trimmedWhere.Substring("And".Length).TrimStart();
             }
 
             return strWhere;

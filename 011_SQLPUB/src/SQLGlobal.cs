@@ -615,12 +615,12 @@ namespace SQLPUB
 
         public static string RemoveAndStrInBeginWhere(string strWhere)
         {
-            if (strWhere.TrimStart().StartsWith(StringHelper.And_Const,
-                                                                    StringComparison.OrdinalIgnoreCase))
+            string trimmedWhere = strWhere.TrimStart();
+            if (trimmedWhere.StartsWith(StringHelper.And_Const,
+                                                                    StringComparison.OrdinalIgnoreCase)
+                && (trimmedWhere.Length == StringHelper.And_Const.Length || (!char.IsLetterOrDigit(trimmedWhere[StringHelper.And_Const.Length]) && trimmedWhere[StringHelper.And_Const.Length] != '_')))
             {
-                int location = strWhere.IndexOf(StringHelper.And_Const, StringComparison.OrdinalIgnoreCase);
-                strWhere = strWhere.Substring(location + StringHelper.And_Const.Length + 1,
-                                              strWhere.Length - location - StringHelper.And_Const.Length - 1);
+                strWhere = trimmedWhere.Substring(StringHelper.And_Const.Length).TrimStart();
             }
 
             return strWhere;
