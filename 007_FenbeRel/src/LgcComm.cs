@@ -970,7 +970,14 @@ Select * From #MatSizeQty
 
                             if ("1" == isCreateMoveReq)
                             {
-                                AuditBillAuto(tran, LgcBase.SysLang, CompanyID, NewBillNo, BillTypeID, UserID);
+                                string auditMsg = AuditBillAuto(tran, LgcBase.SysLang, CompanyID, NewBillNo, BillTypeID, UserID);
+                                if ("1" != auditMsg)
+                                {
+                                    tran.Rollback();
+                                    result.IsOK = false;
+                                    result.Msg = auditMsg;
+                                    return result;
+                                }
                             }
 
                             tran.Commit();
