@@ -452,8 +452,7 @@ namespace ZalbeRen
         public static string GetMaxCodeByCompany(string companyID, string objID, int isUpdate, int digits)
         {
             string sql = "declare @p5 int;";
-            // @ISUPDATE is always passed as 1, whatever isUpdate holds.
-            sql += " exec SP_GETNEXTID @COMCODE=@COMCODE,@OBJID=@OBJID, @ISUPDATE=1, @ID=@p5 output;";
+            sql += " exec SP_GETNEXTID @COMCODE=@COMCODE,@OBJID=@OBJID, @ISUPDATE=" + isUpdate + ", @ID=@p5 output;";
             sql += " select @p5;";
             IDbDataParameter[] dbParameters = new IDbDataParameter[2] {
                                               GetDBParamString("@COMCODE", 0, companyID),
