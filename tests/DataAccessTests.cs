@@ -84,6 +84,15 @@ namespace Tests
             Assert.ThrowsAny<Exception>(() => DataAccess.ExecuteNonQuery(TestDb.ConnString, failing));
             Assert.Equal(31, CountStates("TestBatchOk"));
             Assert.Equal(0, CountStates("TestBatchFail"));
+
+            // In the caller's transaction a statement that ends in a name is kept apart from the next one.
+            using (IDbConnection conn = DataAccess.GetConn(TestDb.ConnString))
+            {
+                IDbTransaction tran = DataAccess.OpenTrans(conn);
+                DataAccess.TranExecuteNonQuery(tran, new List<string> { "DELETE FROM Sys_State WHERE StateFixFlag = 'TestBatchOk' AND StateType = StateType", "INSERT INTO Sys_State (StateFixFlag, StateType) VALUES ('TestBatchOk', '1')" });
+                tran.Commit();
+            }
+            Assert.Equal(1, CountStates("TestBatchOk"));
         }
     }
 }

@@ -201,6 +201,9 @@ namespace Tests
             Assert.Equal("2,2", string.Join(",", Wms.Query("SELECT PickStatus FROM EWS_Out_PickBillSize WHERE PickBillNo = 'E-PK4'").Rows.Cast<DataRow>().Select(r => r[0])));
             Assert.Equal(new[] { 1m, 2m }, new[] { Stock("E-A1", "E-M3", "E-SZ1"), Stock("E-EW", "E-M3", "E-SZ1") });
             Assert.Equal("27", Value("SELECT MoveType FROM Wms_Inv_StorerMoveLog WHERE WaveBillNo = 'E-PK4'"));
+            // The same barcode scanned again moves nothing more.
+            Assert.True((bool)Label("ExcuteByLabel", "EWS_UpdateHotPickBillStatus", "E1", "E-PK4", "E-A1", "E-OS1", "E690031", "WU1", "WP1")["IsOK"]);
+            Assert.Equal(new[] { 1m, 2m }, new[] { Stock("E-A1", "E-M3", "E-SZ1"), Stock("E-EW", "E-M3", "E-SZ1") });
         }
 
         [Fact]

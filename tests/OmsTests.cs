@@ -201,7 +201,7 @@ namespace Tests
             Assert.StartsWith("OM", billNo);
             Assert.Equal(billNo, (string)Label("ExcuteByLabel", Session, "Bill_GetUserBillNo", "OU1", "1", "OCU1", "")["Msg"]);
             // {BillNo, StyleID, IsStyle, Price, BalaPrice, RetailPrice, DisCount}; the table: size IDs from
-            // column 6, then per colour {colour, SKUs, multiplier, quantity, -, remark, size quantities}
+            // column 6, then per colour {colour, SKUs, barcode, quantity, -, remark, size quantities}
             JToken result = Result("SubmitTableByLabel", Session + "\"label\":\"Bill_Submit\",\"list\":[\"" + billNo + "\",\"OST1\",\"1\",\"99\",\"80\",\"99\",\"\"]," +
                 "\"table\":[[\"\",\"\",\"\",\"\",\"\",\"\",\"OSZM\",\"OSZL\"],[\"OCR1\",\"2\",\"1\",\"3\",\"\",\"\",\"1\",\"2\"]]");
             Assert.True((bool)result["IsOK"]);
@@ -215,7 +215,7 @@ namespace Tests
         public void SubmittedStyleReplacesAllItsLines()
         {
             Result("SubmitTableByLabel", Session + "\"label\":\"Bill_Submit\",\"list\":[\"OB13\",\"OST1\",\"1\",\"99\",\"80\",\"99\",\"\"]," +
-                "\"table\":[[\"\",\"\",\"\",\"\",\"\",\"\",\"OSZM\",\"OSZL\"],[\"OCR1\",\"2\",\"1\",\"0\",\"\",\"\",\"0\",\"0\"],[\"OCR2\",\"2\",\"1\",\"2\",\"\",\"\",\"0\",\"2\"]]");
+                "\"table\":[[\"\",\"\",\"\",\"\",\"\",\"\",\"OSZM\",\"OSZL\"],[\"OCR1\",\"2\",\"1\",\"0\",\"\",\"\",\"0\",\"0\"],[\"OCR2\",\"2\",\"1\",\"2\",\"\",\"\",\"\",\"2\"]]");
             JToken order = Label("GetTablesByLabel", Session, "Bill_GetMyOrder", "OB13", "");
             Assert.Equal(new[] { "ST1|OCR2|2|160.00", "ST2|OCR1|1|150.00" }, order["list0"].Skip(1).Select(row => row[3] + "|" + row[9] + "|" + row[11] + "|" + row[14]));
             Assert.Equal(new[] { "OSZL|2", "OSZM|1" }, order["list1"].Skip(1).Select(row => row[2] + "|" + row[3]).OrderBy(row => row));

@@ -549,7 +549,9 @@ namespace Tests
         [Theory]
         [InlineData("GrabOrder", "HKO1", "2024-05-01", "2024-05-31", "HK", "", "")]
         [InlineData("GetSurBill", "HKO1", "2024-05-01", "2024-05-31", "HK", "", "", "HKST")]
+        [InlineData("GrabOrder", "HKO1", "2024-05-10", "2024-05-10", "HK", "QV1", "")]
         [InlineData("GetBillMsg", "HKO1", "HK", "2024-05-01", "2024-05-31")]
+        [InlineData("GetBillMsg", "", "Q1", "2024-05-01", "2024-05-31")]
         [InlineData("GetPostCompany", "QV4", "Q1", "", "")]
         public void NetOrdersReadyToShipAreListed(string label, string first, params string[] list)
         {
@@ -650,6 +652,9 @@ namespace Tests
             string first = FenbeRel.LgcBase.GetMaxCodeByCompany("Q1", "QCODE", 1, 4);
             Assert.Matches("^Q1[0-9]{4}$", first);
             Assert.Equal("Q1" + (int.Parse(first.Substring(2)) + 1).ToString("0000"), FenbeRel.LgcBase.GetMaxCodeByCompany("Q1", "QCODE", 1, 4));
+            // isUpdate 0 only reads the next code.
+            string next = FenbeRel.LgcBase.GetMaxCodeByCompany("Q1", "QCODE", 0, 4);
+            Assert.Equal(next, FenbeRel.LgcBase.GetMaxCodeByCompany("Q1", "QCODE", 1, 4));
         }
     }
 }
