@@ -1,4 +1,4 @@
-// IIS stand-in (stubs/, not part of the product). On Windows the site 004_ZenleRix runs under IIS,
+// IIS stand-in (stubs/, not part of the product). On Windows the site ZenleRix runs under IIS,
 // whose Global.RegisterRoutes adds a WCF ServiceRoute per service; Mono 6.8 has no ServiceRoute and
 // Debian's xsp4 does not run on it. This console program does IIS's part and no more: an ASP.NET
 // application domain over the site folder (Web.config, bin/), one WebServiceHost per route that
