@@ -194,6 +194,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ABillIsFinishedOnlyWhenEverySizeOfItsOrdersIsPicked()
+        {
+            string[] pick = { "E1", "E-PK7", "E-OUT-8", "E-A1", "E690061", "E-OS1", "WU1", "WP1" };
+            string[] finish = { "E1", "E-OS1", "E-PK7", "WU1", "WP1" };
+            Assert.True((bool)Label("ExcuteByLabel", "EWS_UpdatePickBillStatus", pick)["IsOK"]);
+            Assert.Equal("还有货品未拣货完成，请拣货！", (string)Label("ExcuteByLabel", "EWS_FinishBillNo", finish)["Msg"]);
+            pick[4] = "E690062";
+            Assert.True((bool)Label("ExcuteByLabel", "EWS_UpdatePickBillStatus", pick)["IsOK"]);
+            Assert.True((bool)Label("ExcuteByLabel", "EWS_FinishBillNo", finish)["IsOK"]);
+            Assert.Equal("2", Value("SELECT PickBillStatus FROM EWS_Out_PickBillMaster WHERE PickBillNo = 'E-PK7'"));
+        }
+
+        [Fact]
         public void BulkPickTakesTheBarcodeOfEveryOrderOfTheBill()
         {
             JObject reply = Label("ExcuteByLabel", "EWS_UpdateHotPickBillStatus", "E1", "E-PK4", "E-A1", "E-OS1", "E690031", "WU1", "WP1");

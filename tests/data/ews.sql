@@ -47,6 +47,17 @@ INSERT INTO EWS_Out_PickBillSize (CompanyID, PickBillNo, orderOutNo, MaterialID,
     ('E1', 'E-PK2', 'E-OUT-2', 'E-M1', 'E-SZ1', 2, 0, 'E-A1'), ('E1', 'E-PK2', 'E-OUT-3', 'E-M1', 'E-SZ2', 9, 0, 'E-A1'),
     ('E1', 'E-PK4', 'E-OUT-4', 'E-M3', 'E-SZ1', 1, 0, 'E-A1'), ('E1', 'E-PK4', 'E-OUT-5', 'E-M3', 'E-SZ1', 1, 0, 'E-A1'),
     ('E1', 'E-PK5', 'E-OUT-6', 'E-M4', 'E-SZ1', 2, 2, 'E-A1'), ('E1', 'E-PK6', 'E-OUT-7', 'E-M1', 'E-SZ2', 1, 2, 'E-A1')
+-- E-PK7: the order E-OUT-8 asks one of each size of E-M6, both at A-01
+INSERT INTO SD_Mat_Material (MaterialID, MaterialCode, MaterialShortName) VALUES ('E-M6', 'EM6', N'围巾')
+INSERT INTO SD_Mat_MaterialSize (MaterialID, SizeID, BarCode) VALUES ('E-M6', 'E-SZ1', 'E690061'), ('E-M6', 'E-SZ2', 'E690062')
+INSERT INTO Wms_Inv_MaterialStorer (CompanyID, StockID, StorerID, MaterialID, SizeID, StorerQty) VALUES
+    ('E1', 'E-OS1', 'E-A1', 'E-M6', 'E-SZ1', 1), ('E1', 'E-OS1', 'E-A1', 'E-M6', 'E-SZ2', 1)
+INSERT INTO EWS_Out_OrderMaster (OutBillID, CompanyID, StockID, OrderBillNo, WarehouseCode, WmsStatus) VALUES (9108, 'E1', 'E-OS1', 'E-ORD-8', 'EWH1', 2)
+INSERT INTO EWS_Out_PickBillMaster (CompanyID, PickBillNo, WaveBillNo, StockID, PickBillType, PickBillStatus, PickUserID, PickPersonnelID) VALUES
+    ('E1', 'E-PK7', 'E-WV2', 'E-OS1', 1, 1, 'WU1', 'WP1')
+INSERT INTO EWS_Out_PickBillDetail (CompanyID, PickBillNo, OutBillID, orderOutNo, OutStatus) VALUES ('E1', 'E-PK7', 9108, 'E-OUT-8', 0)
+INSERT INTO EWS_Out_PickBillSize (CompanyID, PickBillNo, orderOutNo, MaterialID, SizeID, Qty, PickStatus, PickStorerID) VALUES
+    ('E1', 'E-PK7', 'E-OUT-8', 'E-M6', 'E-SZ1', 1, 0, 'E-A1'), ('E1', 'E-PK7', 'E-OUT-8', 'E-M6', 'E-SZ2', 1, 0, 'E-A1')
 INSERT INTO EWS_Out_OrderReceiverInfo (OutBillID, BuyerName, Mobile, City, DetailAddress) VALUES (9107, N'李四', '13900000000', N'杭州', N'文二路2号')
 -- Replenishment bills: E-RP1 to take down (12 of E-M1 S; 3 of E-M2 S, held only by EW and PL), E-RP2 claimed
 -- and taken down (E-M1 M, E-M2 S), E-RP3 claimed (E-M5 S)
