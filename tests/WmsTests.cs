@@ -387,6 +387,11 @@ namespace Tests
             Assert.True((bool)finish["IsAsk"]);
             Assert.Equal("有挂起的任务,是否继续?", (string)finish["Msg"]);
 
+            // A sowing wave whose vendor's lines are not all picked is not finished.
+            finish = Call("CheckFinishProjectTask", new { PersonnelID = "WP1", StockID = "WK1", TaskType = "2", ProjectBillNo = "WV-SW1", SourceBillNo = "WCU9", SourceBillTypeID = "WSW1", sourcebillparamtype = "1" });
+            Assert.False((bool)finish["IsOK"]);
+            Assert.Equal("该波次下的厂商拣货任务未完成!", (string)finish["Msg"]);
+
             // A cross-stock adjustment is called; half adjusted, finishing it asks first.
             object adjust = new { PersonnelID = "WP1", StockID = "WK1", TaskType = "13", ProjectBillNo = "WV-CR1", SourceBillNo = "WSO50", SourceBillTypeID = "Sal_Ship", calltype = "0", sourcebillparamtype = "0" };
             Assert.True((bool)Call("CheckCallProjectTask", adjust)["IsOK"]);

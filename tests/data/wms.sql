@@ -54,6 +54,12 @@ GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-PK1', 1, 'WSO1', 'Sal_Ship', 'WP1', 'WS1', 'WM1', 'WZ1', 3, 0, 0, '0')
 GO
+-- Sowing wave WV-SW1: the line of vendor WCU9 at sowing position WSW1 is not picked yet
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-SW1', 'WK1', '2', '0', '0', '0', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, VendCustID, SowingStorerID, StorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-SW1', 1, 'WSO9', 'Sal_Ship', 'WCU9', 'WSW1', 'WS1', 'WM1', 'WZ1', 2, 0, 0, '0')
+GO
 -- Outbound wave: packed boxes WBOX1, WBOX2 of source bill WSO2, weighed once for consignee WCU1
 INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WB1', 'WBOX1', 'WK1', 'WV-OUT1'), ('W1', 'WB2', 'WBOX2', 'WK1', 'WV-OUT1')
 GO
