@@ -64,6 +64,18 @@ namespace Tests
                 "DELETE FROM Bas_Item Where Code = N'A03'",
                 "Insert Into Bas_Item(Code, Name, Qty, UnitCode) Values (N'A01', N'O''Brien', 3, 'BOX')",
             }, sql);
+
+            // A decimal field that is cleared is saved as NULL.
+            DataTable price = new DataTable("Bas_Item");
+            price.Columns.Add("Code");
+            price.Columns.Add("Price", typeof(decimal));
+            price.Rows.Add("A02", 5m);
+            price.AcceptChanges();
+            price.Rows[0]["Price"] = System.DBNull.Value;
+            source = new DataSet();
+            source.Tables.Add(price);
+            Assert.Equal(new[] { "Update Bas_Item Set Price = NULL Where Code = N'A02' " },
+                new MakeSql().CreateSaveSql(Metadata("Bas_Item", "a", "0", new[] { "Code", "nvarchar", "1" }, new[] { "Price", "decimal", "0" }), source));
         }
 
         [Fact]
@@ -80,6 +92,7 @@ namespace Tests
             SQLBase_AF_AuditFlow flow = new SQLBase_AF_AuditFlow();
             Assert.Equal("Delete From Sys_AF_AuditFlow Where CompanyID='C1' and BillKey1 = 'B''1' ",
                 flow.Delete(new List<string> { " and CompanyID='C1'", "and BillKey1 = 'B''1'" }));
+            Assert.Equal("Delete From Sys_AF_AuditFlow Where (BillKey1 = 'B1') ", flow.Delete(new List<string> { "And(BillKey1 = 'B1')" }));
 
             DataTable audit = new DataTable();
             foreach (string c in new[] { "CompanyID", "BillKey1", "BillKey2", "BillKey3", "BillKey4", "BillKey5", "ModuleCode", "LevelID", "Sequence", "AuditResult",
