@@ -170,7 +170,6 @@ namespace LgcPUB
         {
             try
             {
-                DescribeInfo objInfo = new DescribeInfo();
                 if (sourceDataSet.Tables.Count > 0)
                 {
 
@@ -579,8 +578,8 @@ namespace LgcPUB
 
        
         /// <summary>
-        /// A shared DescribeInfo; SaveByteData builds its own description for each call instead of
-        /// using this one.
+        /// One DescribeInfo is shared by every call to SaveByteData, so two saves running at once
+        /// would overwrite each other's description.
         /// </summary>
         private static DescribeInfo objInfo = new DescribeInfo();
         #endregion
