@@ -893,14 +893,7 @@ namespace SQLPUB
 
         private string RemoveAndStrInBeginWhere(string strWhere)
         {
-            string trimmedWhere = strWhere.TrimStart();
-            if (trimmedWhere.StartsWith("And", StringComparison.OrdinalIgnoreCase)
-                && (trimmedWhere.Length == "And".Length || (!char.IsLetterOrDigit(trimmedWhere["And".Length]) && trimmedWhere["And".Length] != '_')))
-            {
-                strWhere = trimmedWhere.Substring("And".Length).TrimStart();
-            }
-
-            return strWhere;
+            return SQLGlobal.RemoveAndStrInBeginWhere(strWhere);
         }
 
         #endregion
