@@ -119,6 +119,10 @@ namespace Tests
             Assert.True((bool)CheckBox("WCB20", "W690001", "WV-CK2", "SW-02")["IsOK"]);
             Assert.Equal("2.00", Wms.Query("SELECT SowingQty FROM Wms_PickTaskPickDetail WHERE CompanyID = 'W1' AND BillNo = 'WV-CK2'").Rows[0][0].ToString());
             Assert.Equal("WCU3", Wms.Query("SELECT b.VendCustID FROM Wms_MaterialBoxMaster a INNER JOIN Wms_MaterialBoxDetail b ON a.CompanyID = b.CompanyID AND a.BoxID = b.BoxID WHERE a.CompanyID = 'W1' AND a.BoxCode = 'WCB20' AND b.BoxType = '3'").Rows[0][0]);
+
+            // A quality check wave sows from QC and counts the sowing on the pick box of the same code.
+            Assert.True((bool)CheckBox("WCB30", "W690001", "WV-CK3", "SW-03")["IsOK"]);
+            Assert.Equal("2.00,WSW3", string.Join(",", Wms.Query("SELECT SowingQty, SowingStorerID FROM Wms_MaterialBoxDetail WHERE CompanyID = 'W1' AND BoxID = 'WPB3' AND BoxType = '5'").Rows[0].ItemArray));
         }
     }
 }

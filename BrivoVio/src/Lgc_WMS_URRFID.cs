@@ -1424,7 +1424,7 @@ INSERT INTO Wms_Print_Order (CompanyID, StockID, PrintPointID, PrintType, PrintD
                         // Sowing runs first, in the same transaction, so a packing failure below
                         // also rolls the sowing back.
                         Result = FinishSowing(tran, CompanyID, StockID, WaveBillNo, ProjectType, SowingStorerID,
-                            Operator, sqlPersonCheck, dtMatInfo);
+                            Operator, sqlPersonCheck, dtMatInfo, BoxCode);
                         if (!Result.IsOK)
                         {
                             tran.Rollback();
@@ -1500,7 +1500,7 @@ INSERT INTO Wms_Print_Order (CompanyID, StockID, PrintPointID, PrintType, PrintD
         //完成播种
         public static BrivoVio.Model.BaseModel FinishSowing(IDbTransaction tran, string CompanyID, string StockID,
             string WaveBillNo, string ProjectType, string SowingStorerID,
-            string UserID, string PersonnelID, DataTable dtMatInfo)
+            string UserID, string PersonnelID, DataTable dtMatInfo, string BoxCode)
         {
             // Writes the sowing of the given material rows inside the caller's transaction and
             // leaves commit or rollback to the caller. UserID goes in as @Operator. The location
@@ -1529,7 +1529,7 @@ INSERT INTO Wms_Print_Order (CompanyID, StockID, PrintPointID, PrintType, PrintD
                     "   AND a.BoxID = b.BoxID " +
                     "WHERE  a.CompanyID = {0} AND a.BoxCode = {1} AND b.WaveBillNo = {2}";
 
-                BoxID = ExecuteQueryString(string.Format(sqlBoxID, SPF(CompanyID), SPF(WaveBillNo), SPF(WaveBillNo)));
+                BoxID = ExecuteQueryString(string.Format(sqlBoxID, SPF(CompanyID), SPF(BoxCode), SPF(WaveBillNo)));
             }
             else
             {

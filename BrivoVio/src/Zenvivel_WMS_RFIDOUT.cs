@@ -266,7 +266,7 @@ FROM   #BarcodeQty a
                     #region 完成播种
                     if (boxDetail.isNeetSowing == 1)
                     {
-                        ret = FinishSowing(tran, CompanyID, StockID, WaveBillNo, ProjectType, SowingStorerID, ManagerUserID, PersonnelID, dtMatInfo);
+                        ret = FinishSowing(tran, CompanyID, StockID, WaveBillNo, ProjectType, SowingStorerID, ManagerUserID, PersonnelID, dtMatInfo, BoxCode);
                         if (!ret.IsOK)
                         {
                             tran.Rollback();
@@ -337,7 +337,7 @@ FROM   #BarcodeQty a
         /// <summary>
         /// 播种完成
         /// </summary>
-        public static BaseModel FinishSowing(IDbTransaction tran, string CompanyID, string StockID, string WaveBillNo, string ProjectType, string SowingStorerID, string UserID, string PersonnelID, DataTable dtMatInfo)
+        public static BaseModel FinishSowing(IDbTransaction tran, string CompanyID, string StockID, string WaveBillNo, string ProjectType, string SowingStorerID, string UserID, string PersonnelID, DataTable dtMatInfo, string BoxCode)
         {
             BaseModel ret = new BaseModel();
 
@@ -353,7 +353,7 @@ FROM   #BarcodeQty a
                 OldStorerID = ExecuteQueryString(string.Format(sqlStorer, SPF(CompanyID), SPF(StockID)));
 
                 string sqlBox = @"SELECT a.BoxID FROM   Wms_MaterialBoxMaster a  INNER JOIN Wms_MaterialBoxDetail b   ON a.CompanyID = b.CompanyID   AND a.BoxID = b.BoxID WHERE  a.CompanyID = {0} AND a.BoxCode = {1} AND b.WaveBillNo = {2}";
-                BoxID = ExecuteQueryString(string.Format(sqlBox, SPF(CompanyID), SPF(WaveBillNo), SPF(WaveBillNo)));
+                BoxID = ExecuteQueryString(string.Format(sqlBox, SPF(CompanyID), SPF(BoxCode), SPF(WaveBillNo)));
             }
             else
             {

@@ -168,6 +168,22 @@ GO
 INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, VendCustID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
     VALUES ('W1', 'WV-CK2', 1, 'WSO20', 'Sal_Ship', 'WP1', 'WS1', 'WSW2', 'WCU3', 'WM1', 'WZ1', 2, 2, 0, '0')
 GO
+-- Quality check wave WV-CK3 (ProjectType 1): sown at SW-03 from QC, 2 of WSO31 picked into pick box WCB30
+INSERT INTO Wms_Bas_Storer (CompanyID, StorerID, StockID, StorerCode, StorerName, StorerKind) VALUES ('W1', 'WQC', 'WK1', 'QC', N'质检区', '0'), ('W1', 'WSW3', 'WK1', 'SW-03', N'播种位3', '0')
+GO
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType, Operator) VALUES ('W1', 'WV-CK3', 'WK1', '1', '1', '0', '0', '0', '0', 'WU1')
+GO
+INSERT INTO Wms_PickTaskPerson (CompanyID, BillNo, Sequence, TaskType, SourceBillNo, SourceBillTypeID, PersonnelID, TaskStatus) VALUES
+    ('W1', 'WV-CK3', 1, '3', '', '', 'WP1', '1'), ('W1', 'WV-CK3', 2, '5', 'WSO31', 'Sal_Ship', 'WP1', '1')
+GO
+INSERT INTO Wms_PickTaskPickDetail (CompanyID, BillNo, Sequence, SourceBillNo, SourceBillTypeID, PersonnelID, StorerID, SowingStorerID, MaterialID, SizeID, Qty, PickQty, SowingQty, OutStatus)
+    VALUES ('W1', 'WV-CK3', 1, 'WSO31', 'Sal_Ship', 'WP1', 'WS1', 'WSW3', 'WM1', 'WZ1', 2, 2, 0, '0')
+GO
+INSERT INTO Wms_MaterialBoxMaster (CompanyID, BoxID, BoxCode, StockID, BillNo) VALUES ('W1', 'WPB3', 'WCB30', 'WK1', 'WV-CK3')
+GO
+INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty, SowingQty, SowBoxQty)
+    VALUES ('W1', 'WPB3', 1, 'WV-CK3', '5', 'WSO31', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2, 0, 0)
+GO
 -- Pick-and-pack wave WV-PP1 (CheckType 0): 2 of WSO30 picked from two locations into pick box WPP01 for SW-01, logged, not yet packed
 INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-PP1', 'WK1', '2', '0', '0', '0', '0', '0')
 GO
