@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using DBACCESS;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -423,6 +424,9 @@ namespace Tests
             // The start is written, then the person's task list is read.
             Assert.Equal("0", (string)Call("TaskListStartTask", new { list = task })["result"]);
             Assert.Equal("1", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);
+            // In the background the bills of the person's tasks take their WMS state (WSO19 goes out), then the task is marked synchronised.
+            Assert.True(SpinWait.SpinUntil(() => Wms.Query("SELECT SyncStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0].ToString() == "1", 10000));
+            Assert.Equal("2", Wms.Query("SELECT WmsStatus FROM SD_Sal_ShipMaster WHERE CompanyID = 'W1' AND BillNo = 'WSO19'").Rows[0][0].ToString());
 
             Assert.Equal("0", (string)Call("TaskListFinishTask", new { list = task })["result"]);
             Assert.Equal("2", Wms.Query("SELECT TaskStatus FROM Wms_PickTaskPerson WHERE CompanyID = 'W1' AND BillNo = 'WV-TK1'").Rows[0][0]);

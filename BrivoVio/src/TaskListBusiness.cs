@@ -181,7 +181,7 @@ namespace BrivoVio
                 TempBillNoTable.Columns["BillNo"].ExtendedProperties.Add("ReadOnly", true);
             }
 
-            foreach (DataRow dr in TempBillNoTable.Rows)
+            foreach (DataRow dr in dtTaskERPBillList.Rows)
             {
                 TempBillNoTable.ImportRow(dr);
             }
@@ -232,7 +232,7 @@ namespace BrivoVio
                 DataSet dt = ttt.ExecEspecialOperate2(LgcBase.GetDBID(), "CN", "LgcWMS", "WMS_TaskList", "SyncBillWmsStatus", Syncwhere);
             }
 
-            return "";
+            return "0";
         }
 
         public static System.Collections.Generic.List<string> GetAllRowSaveSql(string tableName, DataTable dtData)

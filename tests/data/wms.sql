@@ -184,6 +184,13 @@ GO
 INSERT INTO Wms_MaterialBoxDetail (CompanyID, BoxID, Sequence, WaveBillNo, BoxType, SourceBillNo, SourceBillTypeID, MaterialID, SizeID, BarCode, Qty, SowingQty, SowBoxQty)
     VALUES ('W1', 'WPB3', 1, 'WV-CK3', '5', 'WSO31', 'Sal_Ship', 'WM1', 'WZ1', 'W690001', 2, 0, 0)
 GO
+-- Task wave WV-TK1, which also holds ship bill WSO19 going out
+INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType) VALUES ('W1', 'WV-TK1', 'WK1', '2', '0', '0', '0', '0')
+GO
+INSERT INTO Wms_PickTaskContainBillList (CompanyID, BillNo, SourceBillNo, SourceBillTypeID, Direction) VALUES ('W1', 'WV-TK1', 'WSO19', 'Sal_Ship', 1)
+GO
+INSERT INTO SD_Sal_ShipMaster (CompanyID, BillNo, StockID) VALUES ('W1', 'WSO19', 'WK1')
+GO
 -- Pick-and-pack wave WV-PP1 (CheckType 0): 2 of WSO30 picked from two locations into pick box WPP01 for SW-01, logged, not yet packed
 INSERT INTO Wms_PickTaskMaster (CompanyID, BillNo, StockID, ProjectType, PickType, Classify, InRule, SowingType, CheckType) VALUES ('W1', 'WV-PP1', 'WK1', '2', '0', '0', '0', '0', '0')
 GO
