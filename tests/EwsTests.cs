@@ -284,6 +284,7 @@ namespace Tests
             JObject check = Wms.Unzip(Label("GetTableByLabel", "EWS_CheckOutBill", "E1", "E-OS1", "E-OUT-7"));
             Assert.True((bool)check["IsOK"]);
             Assert.Equal("CheckQty", (string)check["list"][0].Last);
+            Assert.Equal(Rows(data["list1"]), Rows(check["list"]));   // the lines to check, not only their columns
 
             Assert.True((bool)Label("ExcuteByLabel", "EWS_Exec_OutBillCheck", "E1", "E-OS1", "WP1", "E-OUT-7", "WU1")["IsOK"]);
             Assert.Equal("2,4", Value("SELECT OutStatus FROM EWS_Out_PickBillDetail WHERE orderOutNo = 'E-OUT-7'") + "," + Value("SELECT WmsStatus FROM EWS_Out_OrderMaster WHERE OutBillID = 9107"));

@@ -1473,7 +1473,7 @@ Update EWS_Bill_ReplenishMaster set SignStatus = 0, SignUserID = '', SignPersonn
                     TableModel.IsOK = false;
                     return TableModel;
                 }
-                dt21 = ds2.Tables[1].Clone();
+                dt21 = ds2.Tables[1].Copy();
                 TableModel.table = dt21;
             }
             else
