@@ -870,12 +870,12 @@ namespace LgcPUB
         /// <returns>[0](取产品即部件)</returns>
         public static DataSet GetProductInfo(string connString, string companyID, int year, string seasonName, string lang = "CN")
         {
-            IDbDataParameter[] param = new IDbDataParameter[4];
+            IDbDataParameter[] param = new IDbDataParameter[5];
             param[0] = DBACCESS.DataAccess.CreateInParam<string>("@CompanyID", DbType.String, 0, companyID);
             param[1] = DBACCESS.DataAccess.CreateInParam<int>("@YearNo", DbType.Int16, 0, year);
             param[2] = DBACCESS.DataAccess.CreateInParam<string>("@SeasonName", DbType.String, 0, seasonName);
             param[3] = DBACCESS.DataAccess.CreateInParam<string>("@UserID", DbType.String, 0, "TX");
-            param[3] = DBACCESS.DataAccess.CreateInParam<string>("@Lang", DbType.String, 0, lang);
+            param[4] = DBACCESS.DataAccess.CreateInParam<string>("@Lang", DbType.String, 0, lang);
             return DBACCESS.DataAccess.RunProc(connString,param, "spBas_GetMaterial");
         }
 
