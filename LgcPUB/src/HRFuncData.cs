@@ -454,7 +454,7 @@ namespace LgcPUB
 
                 // With no key fields, strWhere stays empty and the update changes every row in the
                 // table.
-                if (strSet.Trim() != "" && ByteDataField.Count > 0)
+                if (strSet.Trim() != "")
                 {
                     string fildName = "";
                     string fildType = "";
